@@ -25,7 +25,7 @@ public sealed class scriptApplicationStartManager : MonoBehaviour
 
         // If any of these locale checks matches, the error label is shown and the next scene is
         // never loaded.
-        if ( CultureInfo.CurrentCulture.ThreeLetterISOLanguageName == "zho" || CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "zh" || Application.systemLanguage == SystemLanguage.Chinese || scriptNetworkManager.cw == "CN" ) {            
+        if ( CultureInfo.CurrentCulture.ThreeLetterISOLanguageName == "zho" || CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "zh" || Application.systemLanguage == SystemLanguage.Chinese || scriptNetworkManager.sm_versionCC == "CN" ) {            
             NGUITools.SetActive( m_labelError.gameObject, true );
             return;
         }

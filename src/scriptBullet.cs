@@ -120,7 +120,7 @@ public sealed class scriptBullet : MonoBehaviour
         // Kick off the nav engine
         if (m_type == TYPE_MINE)
         {
-            scriptNavigationEngine.Kick(m_transform.position.x, m_transform.position.y, m_transform.localScale.x);
+            scriptNavigationEngine.markMap(m_transform.position.x, m_transform.position.y, m_transform.localScale.x);
         }
 
         // m_quit is also set when a fireball or flamer dies in water, so it vanishes with no
@@ -142,7 +142,7 @@ public sealed class scriptBullet : MonoBehaviour
         {
             // Get info
             string owner; int localID;
-            scriptNetworkID.GetID(m_transform, out owner, out localID);
+            scriptNetworkID.GetNetworkID(m_transform, out owner, out localID);
             var position = m_transform.position;
 
             scriptGameController.SendExplosion(localID, position.x, position.y, m_explosionRadius, m_destroyLand, m_type);
@@ -195,7 +195,7 @@ public sealed class scriptBullet : MonoBehaviour
             mass = rigidbody.mass;
         }
 
-        scriptMisc.ApplyImpulse(m_transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
+        scriptMisc.cr(m_transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
     }
 
     void Awake()
@@ -399,7 +399,7 @@ public sealed class scriptBullet : MonoBehaviour
         }
         // Speed cap eases towards its target instead of jumping, so entering or leaving water
         // changes speed smoothly.
-        m_runningMaxSpeed = scriptRocketShip.UpdateChangeValue(m_runningMaxSpeed, maxSpeed, deltaTime);
+        m_runningMaxSpeed = scriptRocketShip.DampenValue(m_runningMaxSpeed, maxSpeed, deltaTime);
 
 
         // Kinematic bodies are skipped because setting their velocity has no effect.
@@ -521,7 +521,7 @@ public sealed class scriptBullet : MonoBehaviour
             }
 
             Vector3 direction;
-            if (!scriptMisc.CanSeeObject(m_transform, enemy.transform, scriptBullet.SEEKER_MISSILE_VISION * scriptBullet.SEEKER_MISSILE_VISION, out direction))
+            if (!scriptMisc.cr(m_transform, enemy.transform, scriptBullet.SEEKER_MISSILE_VISION * scriptBullet.SEEKER_MISSILE_VISION, out direction))
             {
                 continue;
             }
@@ -529,7 +529,7 @@ public sealed class scriptBullet : MonoBehaviour
             scriptRocketShip rocketShip = enemy.GetComponent<scriptRocketShip>();
 
             // No seeker missiles against warp
-            if (rocketShip.HasActivePowerup(scriptBullet.TYPE_WARP) >= 0)
+            if (rocketShip.GetSpecialWeaponSlot(scriptBullet.TYPE_WARP) >= 0)
             {
                 continue;
             }
@@ -646,7 +646,7 @@ public sealed class scriptBullet : MonoBehaviour
                 skip = true;
             }
 
-            bool isMyOwn = scriptMisc.IsMyOwn(transform, go.transform);
+            bool isMyOwn = scriptMisc.nd(transform, go.transform);
 
             // Some bullet types explode on own bullets, some others don't
             if (isMyOwn)

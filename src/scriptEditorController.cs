@@ -874,13 +874,13 @@ public sealed class scriptEditorController : MonoBehaviour
 			DeleteObjectAtMousePosition();
 		}
 
-		Vector3 pos = m_camera.transform.position;
-		m_light.transform.position = new Vector3(pos.x, pos.y, m_light.transform.position.z);
+		Vector3 camPos = m_camera.transform.position;
+		m_light.transform.position = new Vector3(camPos.x, camPos.y, m_light.transform.position.z);
 
 		Vector3 posBG = m_cameraBackground.transform.position;
 		// The background follows the camera at 0.3 of its position, which gives a parallax effect.
-		posBG.x = pos.x * 0.3f;
-		posBG.y = pos.y * 0.3f;
+		posBG.x = camPos.x * 0.3f;
+		posBG.y = camPos.y * 0.3f;
 		m_cameraBackground.transform.position = posBG;
 
 		if (Input.touchCount == 2)

@@ -242,7 +242,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 			return;
 		}
 		if(m_type == TYPE_MINE) {
-			scriptNavigationEngine.cs(transform.position.x, transform.position.y, transform.localScale.x);
+			scriptNavigationEngine.markMap(transform.position.x, transform.position.y, transform.localScale.x);
 		}
 		if(m_explosionPrefab != null) {
 			Transform explosion = (Transform) Instantiate(m_explosionPrefab, transform.position, Quaternion.identity);
@@ -321,7 +321,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		if(m_insideLand == 6) {
 			dmMaxSpeed *= 0.65f;
 		}
-		m_runningMaxSpeed = scriptRocketShip.de(m_runningMaxSpeed, dmMaxSpeed, deltaTime);
+		m_runningMaxSpeed = scriptRocketShip.DampenValue(m_runningMaxSpeed, dmMaxSpeed, deltaTime);
 		if(rigidbody != null) {
 			if(rigidbody.velocity.sqrMagnitude > m_runningMaxSpeed*m_runningMaxSpeed && !rigidbody.isKinematic) {
 				Vector3 diff = rigidbody.velocity.normalized;
@@ -427,7 +427,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				continue;
 			}
 			scriptRocketShip sRocket = tRocket.GetComponent<scriptRocketShip>();
-			if(sRocket.nt(TYPE_FIREBALL_EMITTER) >= 0) {
+			if(sRocket.GetSpecialWeaponSlot(TYPE_FIREBALL_EMITTER) >= 0) {
 				continue;
 			}
 			// The UFO is pushed away from ships closer than 400 and from other physics objects
@@ -549,7 +549,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				continue;
 			}
 			scriptRocketShip sRocket = tRocket.GetComponent<scriptRocketShip>();
-			if(sRocket.nt(TYPE_FIREBALL_EMITTER) >= 0) {
+			if(sRocket.GetSpecialWeaponSlot(TYPE_FIREBALL_EMITTER) >= 0) {
 				continue;
 			}
 			Vector2 diff2 = new Vector2(diff.x, diff.y);

@@ -14,11 +14,11 @@ public class scriptFilterWindow : MonoBehaviour {
 		{
 			UILabel label = m_labelCountry.GetComponent<UILabel>();
 			// Shows the current accepted country and system next to the labels, once at start.
-			label.text = label.text + "(" + scriptNetworkManager.sm_countryAccepted + ")";
+			label.text = label.text + "(" + scriptNetworkManager.sm_versionCC + ")";
 		}
 		{
 			UILabel label = m_labelOS.GetComponent<UILabel>();
-			label.text = label.text + "(" + scriptNetworkManager.sm_osAccepted + ")";
+			label.text = label.text + "(" + scriptNetworkManager.sm_versionOS + ")";
 		}
 
 	} // Start()

@@ -192,7 +192,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
             if (r.m_connectedPlayers >= r.m_playerLimit)
                 continue;
 
-            if (!scriptNetworkManager.IsVersionCorrect(r.m_comment))
+            if (!scriptNetworkManager.checkCanConnectToHost(r.m_comment))
                 continue;
 
             HostData data = new HostData();
@@ -406,7 +406,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
             gO.SendMessage("_", "7-5", SendMessageOptions.DontRequireReceiver);
         }
 
-        scriptNetworkManager.sm_this.ng();
+        scriptNetworkManager.sm_this.cC();
     }
 
     public static int sm_connectedPlayers = 0;

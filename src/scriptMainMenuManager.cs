@@ -40,7 +40,7 @@ public sealed class scriptMainMenuManager : MonoBehaviour {
 		
 		// Chinese language or network region hides the store button and unlinks it from gamepad
 		// navigation.
-		if (CultureInfo.CurrentCulture.ThreeLetterISOLanguageName == "zho" || CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "zh" || Application.systemLanguage == SystemLanguage.Chinese || scriptNetworkManager.cw == "CN" || forceLiteVersion) {
+		if (CultureInfo.CurrentCulture.ThreeLetterISOLanguageName == "zho" || CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "zh" || Application.systemLanguage == SystemLanguage.Chinese || scriptNetworkManager.sm_versionCC == "CN" || forceLiteVersion) {
 			GameObject storeButton = GameObject.Find("StoreButton");
 			if (storeButton != null) {
 				storeButton.SetActiveRecursively(false);

@@ -394,7 +394,7 @@ public sealed class scriptNetworkManager : MonoBehaviour
 			}
 			else
 			{
-				scriptLANSniffer.doSetHost(VERSION, matchName, myPlayerName, SERVER_PORT);
+				scriptLANSniffer.Host(VERSION, matchName, myPlayerName, SERVER_PORT);
 			}
 			sm_serverUsesMasterServer = useMasterServer;
 		}
@@ -500,7 +500,7 @@ public sealed class scriptNetworkManager : MonoBehaviour
 		}
 		else
 		{
-			scriptLANSniffer.doUnsetHost();
+			scriptLANSniffer.Shut();
 		}
 	}
 

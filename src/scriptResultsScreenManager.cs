@@ -288,7 +288,7 @@ public sealed class scriptResultsScreenManager : MonoBehaviour
     {
       case 0:
       {
-        scriptNetworkManager.Disconnect();
+        scriptNetworkManager.disconnectFromMMServer();
 
         // If sm_goBack matches neither value, the game disconnects but no scene is loaded.
         if( scriptWaitScreenManager.sm_goBack ==

@@ -257,7 +257,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		// Each modifier is a percentage of a base value. For type 0, health is 100 * 115 * 0.01 =
 		// 115 and fuel is 30 * 300 * 0.01 = 90.
 		m_healthMax = 100f * (float)MODIFIER_HEALTH_MAX[m_type] * 0.01f;
-		if (scriptNetworkManager.cw == "CN" || Application.systemLanguage == SystemLanguage.Chinese || CultureInfo.CurrentCulture.ThreeLetterISOLanguageName == "zho" || CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "zh")
+		if (scriptNetworkManager.sm_versionCC == "CN" || Application.systemLanguage == SystemLanguage.Chinese || CultureInfo.CurrentCulture.ThreeLetterISOLanguageName == "zho" || CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "zh")
 		{
 			m_healthMax *= 0.75f;
 		}
@@ -310,7 +310,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		string playerID;
 		int playerLocalID;
-		scriptNetworkID.GetDataFrom(base.transform, out playerID, out playerLocalID);
+		scriptNetworkID.GetNetworkID(base.transform, out playerID, out playerLocalID);
 		m_lastHitByPlayer = playerID;
 		m_lastHitByPlayerIndex = playerLocalID;
 		m_remotePlayer = scriptMatchData.GetPlayerWithID(playerID, playerLocalID);
@@ -1033,7 +1033,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 					scriptGameController.SendSpecialWeaponDeactivated(j, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
 					string playerID;
 					int playerLocalID;
-					scriptNetworkID.GetDataFrom(base.transform, out playerID, out playerLocalID);
+					scriptNetworkID.GetNetworkID(base.transform, out playerID, out playerLocalID);
 					Transform transform = scriptGameController.SendCreateObject(2, 11, m_collisionPosition, 1f, Quaternion.identity, Vector3.zero, 0, true, playerID, playerLocalID);
 					Network.Destroy(transform.gameObject);
 				}
@@ -1255,7 +1255,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			damageMultiplier *= 0.25f;
 		}
 		float damage = 0f;
-		if (scriptMisc.DoesCircleHitGameObject(pX, pY, radius, base.gameObject, out damage))
+		if (scriptMisc.cr(pX, pY, radius, base.gameObject, out damage))
 		{
 			damage *= damageMultiplier;
 			LastHittedByUpdate(senderID, senderLocalID);
@@ -1303,7 +1303,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			num = base.rigidbody.mass;
 		}
 		// The impulse scales with mass, so heavier ships get the same change in speed.
-		scriptMisc.CalculateGravityGunForceFor(base.transform, radius * impulseMultiplier * num, new Vector3(pX, pY, 0f), radius);
+		scriptMisc.cr(base.transform, radius * impulseMultiplier * num, new Vector3(pX, pY, 0f), radius);
 		LastHittedByUpdate(senderID, senderLocalID);
 	}
 

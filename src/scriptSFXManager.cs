@@ -389,11 +389,11 @@ public sealed class scriptSFXManager : MonoBehaviour
 	/// <returns>The SFX.</returns>
 	/// <param name="sfxID">Sfx ID.</param>
 	/// <param name="emitter">Emitter.</param>
-	/// <param name="loops">If set to <c>true</c> loops.</param>
+	/// <param name="loop">If set to <c>true</c> loops.</param>
 	/// <param name="volume">Volume.</param>
 	/// <param name="pitch">Pitch.</param>
 	[Obfuscar.Obfuscate]
-	public static AudioSource Play(int sfxID, Transform emitter, bool loops = false, float volume = 1.0f, float pitch = 1.0f)
+	public static AudioSource Play(int sfxID, Transform emitter, bool loop = false, float volume = 1.0f, float pitch = 1.0f)
 	{
 		volume = CalculateVolume(volume);
 		if (volume < 0.01f) return null;
@@ -403,18 +403,18 @@ public sealed class scriptSFXManager : MonoBehaviour
 		// emitter, even if looping.
 		newGO.transform.parent = emitter;
 		newGO.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-		return AddAudioSource(newGO, sfxID, loops, volume, pitch);
+		return AddAudioSource(newGO, sfxID, loop, volume, pitch);
 	}
 
 	[Obfuscar.Obfuscate]
-	public static AudioSource Play(int sfxID, Vector3 position, bool loops = false, float volume = 1.0f, float pitch = 1.0f)
+	public static AudioSource Play(int sfxID, Vector3 position, bool loop = false, float volume = 1.0f, float pitch = 1.0f)
 	{
 		volume = CalculateVolume(volume);
 		if (volume < 0.01f) return null;
 		
 		GameObject newGO = sm_this.CreateNewAudioSource(sfxID);
 		newGO.transform.position = position;
-		return AddAudioSource(newGO, sfxID, loops, volume, pitch);
+		return AddAudioSource(newGO, sfxID, loop, volume, pitch);
 	}
 	
 	[Obfuscar.Obfuscate]

@@ -583,11 +583,11 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 
 				if(sm_mode == MODE_LOCAL)
 				{
-					error = scriptNetworkManager.cz(false, scriptMatchData.sm_maxPlayers, sm_matchName, username);
+					error = scriptNetworkManager.startServer(false, scriptMatchData.sm_maxPlayers, sm_matchName, username);
 				}
 				else
 				{
-					error = scriptNetworkManager.cz(true, scriptMatchData.sm_maxPlayers, sm_matchName, username);
+					error = scriptNetworkManager.startServer(true, scriptMatchData.sm_maxPlayers, sm_matchName, username);
 				}
 
 				if(error != NetworkConnectionError.NoError)
@@ -867,7 +867,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 			int playerClass = 0;
 			scriptPlayerProfiles.GetPlayerDSKPC(profileID, out damages, out skinID, out kills, out accuracy, out playerClass);
 			
-			scriptMatchData.AddRemotePlayer(name, scriptNetworkManager.cw, debugPlayer, localPlayerID,
+			scriptMatchData.AddRemotePlayer(name, scriptNetworkManager.sm_versionCC, debugPlayer, localPlayerID,
 			                                damages, skinID, kills, accuracy, playerClass);
 		}
 	}
@@ -940,7 +940,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 
 		if(sm_mode == MODE_MATCH_MAKING_SERVER)
 		{
-			scriptNetworkManager.cz(saveID, scriptNetworkManager.ServerMode.System);
+			scriptNetworkManager.setMatchMakingServer(saveID, scriptNetworkManager.ServerMode.System);
 		}
 
 		sm_selectedMatchMakingSystem = saveID;
@@ -965,7 +965,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 			// The filtered address is saved under this id before connecting.
 			string ip = FilterMatchMakingAddress(vals);
 			scriptSaveGameManager.dh(saveID, ip);
-			scriptNetworkManager.cz(saveID, scriptNetworkManager.ServerMode.Personal);
+			scriptNetworkManager.setMatchMakingServer(saveID, scriptNetworkManager.ServerMode.Personal);
 		}
 
 		// The reverse of SelectMatchMakingSystem: only the personal choice stays marked.

@@ -156,7 +156,7 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
                 tempS = "MY IP = " + Network.player.externalIP;
             }
             else {
-                tempS = "MY IP = " + Network.player.externalIP + ":" + scriptNetworkManager.cv;
+                tempS = "MY IP = " + Network.player.externalIP + ":" + scriptNetworkManager.SERVER_PORT;
             }
         }
         if (t.text != tempS) {
@@ -191,7 +191,7 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
 
         //Update LAN search status so this host can be found by others
         if (sm_mode == MODE_SERVER) {
-            scriptLANSniffer.cl(Network.connections.Length + 1, Network.maxConnections + 1);
+            scriptLANSniffer.SetPlayerCounts(Network.connections.Length + 1, Network.maxConnections + 1);
         }
 
         //Display empty match notice
@@ -263,12 +263,12 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
                 //If AI controlled game was selected earlier, toggle the control flag back to OFF
                 sm_aiControlledHost = false;
 
-                scriptNetworkManager.nj ();
+                scriptNetworkManager.disconnectFromMMServer ();
                 if (sm_goBack == GO_BACK_TO_HOST_A_GAME) {
-                    scriptNetworkManager.nk();
+                    scriptNetworkManager.stopServer();
                     //Remove from LAN search
                     if (scriptServerScreenHostAGameManager.sm_mode == scriptServerScreenHostAGameManager.MODE_LOCAL) {
-                        scriptLANSniffer.na();
+                        scriptLANSniffer.Shut();
                     }
                     Application.LoadLevel("sceneServerScreenHostAGame");
                 }
@@ -281,7 +281,7 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
 		    case scriptWaitScreenButtons.BUTTON_PLAY: {
 			    if (sm_mode == MODE_SERVER) {
                     //Keep the server alive
-                    scriptNetworkManager.nl();
+                    scriptNetworkManager.unregisterHostInServer();
 
                     //Shuffle the spawn points
                     int count = Network.connections.Length + 1;
@@ -388,7 +388,7 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
         float t = 0f;
         int c = 0;
         scriptPlayerProfiles.GetPlayerDSKPC(profileID1, out d, out s, out k, out t, out c);
-        networkView.RPC(rpcFunctionName, RPCMode.All, nameTmp, scriptNetworkManager.cw, network, l, d, s, k, t, c);
+        networkView.RPC(rpcFunctionName, RPCMode.All, nameTmp, scriptNetworkManager.sm_versionCC, network, l, d, s, k, t, c);
     }
 
     void OnPlayerDisconnected(NetworkPlayer player) {

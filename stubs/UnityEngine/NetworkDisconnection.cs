@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.NetworkDisconnection: why OnDisconnectedFromServer was sent.
+namespace UnityEngine
+{
+	public enum NetworkDisconnection
+	{
+		LostConnection = 20,
+		Disconnected = 19
+	}
+}

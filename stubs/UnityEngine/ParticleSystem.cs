@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.ParticleSystem: keeps its settings and whether it plays; no particles.
+namespace UnityEngine
+{
+	public class ParticleSystem : Component
+	{
+		// Not played nor stopped yet: it plays if playOnAwake, as Unity starts it with its object.
+		[System.NonSerialized]
+		private bool? m_playing;
+
+		public bool playOnAwake = true;
+		public bool enableEmission = true;
+		public Color startColor = Color.white;
+		public float startSize = 1f;
+		public float startSpeed = 5f;
+		public float gravityModifier;
+
+		public bool isPlaying
+		{
+			get { return m_playing ?? playOnAwake; }
+		}
+
+		public void Play()
+		{
+			m_playing = true;
+		}
+
+		public void Stop()
+		{
+			m_playing = false;
+		}
+	}
+}

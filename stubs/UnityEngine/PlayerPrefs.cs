@@ -1,0 +1,159 @@
+// Stand-in for UnityEngine.PlayerPrefs: int, float and string values kept in memory, read lazily from and written by
+// Save to playerprefs.json in the folder UNITY_STANDIN_PREFS names (default ~/.unity-standin).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace UnityEngine
+{
+	public static class PlayerPrefs
+	{
+		private const string FOLDER_VARIABLE = "UNITY_STANDIN_PREFS";
+		private const string DEFAULT_FOLDER = ".unity-standin";
+		private const string FILE_NAME = "playerprefs.json";
+
+		private sealed class Store
+		{
+			public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
+			public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
+			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
+		}
+
+		private static readonly JsonSerializerOptions sm_json = new JsonSerializerOptions
+		{
+			WriteIndented = true,
+			NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals
+		};
+
+		private static Store sm_store;
+
+		// The file the values are kept in.
+		public static string FilePath
+		{
+			get
+			{
+				string folder = Environment.GetEnvironmentVariable(FOLDER_VARIABLE);
+				if (string.IsNullOrEmpty(folder))
+				{
+					folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), DEFAULT_FOLDER);
+				}
+				return Path.Combine(folder, FILE_NAME);
+			}
+		}
+
+		private static Store Values
+		{
+			get
+			{
+				if (sm_store == null)
+				{
+					sm_store = Load();
+				}
+				return sm_store;
+			}
+		}
+
+		private static Store Load()
+		{
+			string path = FilePath;
+			if (!File.Exists(path))
+			{
+				return new Store();
+			}
+			try
+			{
+				return JsonSerializer.Deserialize<Store>(File.ReadAllText(path), sm_json) ?? new Store();
+			}
+			catch (Exception e)
+			{
+				Debug.LogWarning("PlayerPrefs: cannot read " + path + ": " + e.Message);
+				return new Store();
+			}
+		}
+
+		public static void SetInt(string key, int value)
+		{
+			DeleteKey(key);
+			Values.Ints[key] = value;
+		}
+
+		public static void SetFloat(string key, float value)
+		{
+			DeleteKey(key);
+			Values.Floats[key] = value;
+		}
+
+		public static void SetString(string key, string value)
+		{
+			DeleteKey(key);
+			Values.Strings[key] = value ?? "";
+		}
+
+		public static int GetInt(string key)
+		{
+			return GetInt(key, 0);
+		}
+
+		public static int GetInt(string key, int defaultValue)
+		{
+			int value;
+			return Values.Ints.TryGetValue(key, out value) ? value : defaultValue;
+		}
+
+		public static float GetFloat(string key)
+		{
+			return GetFloat(key, 0.0f);
+		}
+
+		public static float GetFloat(string key, float defaultValue)
+		{
+			float value;
+			return Values.Floats.TryGetValue(key, out value) ? value : defaultValue;
+		}
+
+		public static string GetString(string key)
+		{
+			return GetString(key, "");
+		}
+
+		public static string GetString(string key, string defaultValue)
+		{
+			string value;
+			return Values.Strings.TryGetValue(key, out value) ? value : defaultValue;
+		}
+
+		public static bool HasKey(string key)
+		{
+			return Values.Ints.ContainsKey(key) || Values.Floats.ContainsKey(key) || Values.Strings.ContainsKey(key);
+		}
+
+		public static void DeleteKey(string key)
+		{
+			Values.Ints.Remove(key);
+			Values.Floats.Remove(key);
+			Values.Strings.Remove(key);
+		}
+
+		public static void DeleteAll()
+		{
+			sm_store = new Store();
+		}
+
+		public static void Save()
+		{
+			string path = FilePath;
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			string temp = path + ".tmp";
+			File.WriteAllText(temp, JsonSerializer.Serialize(Values, sm_json));
+			File.Move(temp, path, true);
+		}
+
+		// Drops the values in memory; the next read loads the file again, as a restarted game would.
+		internal static void Reset()
+		{
+			sm_store = null;
+		}
+	}
+}

@@ -1,0 +1,121 @@
+// Stand-in for UnityEngine.Rigidbody: keeps velocity, mass and constraints; forces change velocity at once; no simulation.
+namespace UnityEngine
+{
+	public class Rigidbody : Component
+	{
+		private Vector3 m_velocity = Vector3.zero;
+		private Vector3 m_angularVelocity = Vector3.zero;
+		private RigidbodyConstraints m_constraints = RigidbodyConstraints.None;
+
+		public float mass = 1f;
+		public float drag = 0f;
+		public float angularDrag = 0.05f;
+		public bool useGravity = true;
+		public bool isKinematic = false;
+		public CollisionDetectionMode collisionDetectionMode = CollisionDetectionMode.Discrete;
+
+		// Frozen axes read back as zero.
+		public Vector3 velocity
+		{
+			get { return m_velocity; }
+			set { m_velocity = Freeze(value, RigidbodyConstraints.FreezePositionX, RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ); }
+		}
+
+		public Vector3 angularVelocity
+		{
+			get { return m_angularVelocity; }
+			set { m_angularVelocity = Freeze(value, RigidbodyConstraints.FreezeRotationX, RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ); }
+		}
+
+		public RigidbodyConstraints constraints
+		{
+			get { return m_constraints; }
+			set
+			{
+				m_constraints = value;
+				velocity = m_velocity;
+				angularVelocity = m_angularVelocity;
+			}
+		}
+
+		public Vector3 position
+		{
+			get { return transform.position; }
+			set { transform.position = value; }
+		}
+
+		public Quaternion rotation
+		{
+			get { return transform.rotation; }
+			set { transform.rotation = value; }
+		}
+
+		public void AddForce(Vector3 force)
+		{
+			AddForce(force, ForceMode.Force);
+		}
+
+		// Force: F/m over a fixed step; Acceleration: F over a fixed step; Impulse: F/m; VelocityChange: F.
+		// A kinematic body is not moved by forces.
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			if (isKinematic)
+			{
+				return;
+			}
+			switch (mode)
+			{
+				case ForceMode.Force:
+					velocity = m_velocity + force / mass * Time.fixedDeltaTime;
+					break;
+				case ForceMode.Acceleration:
+					velocity = m_velocity + force * Time.fixedDeltaTime;
+					break;
+				case ForceMode.Impulse:
+					velocity = m_velocity + force / mass;
+					break;
+				default:
+					velocity = m_velocity + force;
+					break;
+			}
+		}
+
+		public void AddForce(float x, float y, float z)
+		{
+			AddForce(new Vector3(x, y, z), ForceMode.Force);
+		}
+
+		public void AddForce(float x, float y, float z, ForceMode mode)
+		{
+			AddForce(new Vector3(x, y, z), mode);
+		}
+
+		// Changes the velocity as AddForce does; the spin the force would add about the centre of mass is not modelled.
+		public void AddForceAtPosition(Vector3 force, Vector3 position)
+		{
+			AddForce(force, ForceMode.Force);
+		}
+
+		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
+		{
+			AddForce(force, mode);
+		}
+
+		private Vector3 Freeze(Vector3 v, RigidbodyConstraints x, RigidbodyConstraints y, RigidbodyConstraints z)
+		{
+			if ((m_constraints & x) != 0)
+			{
+				v.x = 0f;
+			}
+			if ((m_constraints & y) != 0)
+			{
+				v.y = 0f;
+			}
+			if ((m_constraints & z) != 0)
+			{
+				v.z = 0f;
+			}
+			return v;
+		}
+	}
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of every test: a fresh stand-in world, an English culture and a PlayerPrefs folder of its own.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string m_prefsFolder;
+
+	protected GameTest()
+	{
+		CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
+		m_prefsFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(m_prefsFolder);
+		Environment.SetEnvironmentVariable("UNITY_STANDIN_PREFS", m_prefsFolder);
+		EngineHost.Reset();
+	}
+
+	public virtual void Dispose()
+	{
+		EngineHost.Reset();
+		Directory.Delete(m_prefsFolder, true);
+	}
+
+	protected static void Step(int frames = 1, float deltaTime = 0.1f)
+	{
+		EngineHost.Steps(frames, deltaTime);
+	}
+
+	// Steps frames until the condition holds (a web request, a thread), within a few seconds of real time.
+	protected static bool StepUntil(Func<bool> condition, int maxMilliseconds = 5000)
+	{
+		DateTime end = DateTime.Now.AddMilliseconds(maxMilliseconds);
+		while (!condition())
+		{
+			if (DateTime.Now > end)
+			{
+				return false;
+			}
+			System.Threading.Thread.Sleep(5);
+			Step();
+		}
+		return true;
+	}
+
+	protected static GameObject Make(string name, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		return go;
+	}
+
+	protected static T Make<T>(string name, Transform parent = null) where T : Component
+	{
+		return Make(name, parent).AddComponent<T>();
+	}
+
+	protected static string LastLevel
+	{
+		get { return EngineHost.LoadedLevels.Count > 0 ? EngineHost.LoadedLevels[EngineHost.LoadedLevels.Count - 1] : null; }
+	}
+}
