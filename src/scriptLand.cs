@@ -194,7 +194,7 @@ public sealed class scriptLand : MonoBehaviour
             // area turns into rubble.
             if (results.Count <= 0)
             {
-                AddRubble(x, m_explosionPosition, CalculateAABBCenter(m_aabb) + (Vector3)transform.position, Clipper.Area(m_polygons[0]));
+                AddRubble(x, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(m_aabb) + (Vector3)transform.position, Clipper.Area(m_polygons[0]));
 
                 Destroy(gameObject);
             }
@@ -268,7 +268,7 @@ public sealed class scriptLand : MonoBehaviour
                         Transform newChunk = polygonManager.ns(results[0].outer, transform.position, m_type);
                         scriptLand level = newChunk.GetComponent<scriptLand>();
 
-                        AddRubble(x, m_explosionPosition, CalculateAABBCenter(level.m_aabb) + (Vector3)(newChunk.position), Clipper.Area(results[0].outer));
+                        AddRubble(x, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(level.m_aabb) + (Vector3)(newChunk.position), Clipper.Area(results[0].outer));
 
                         Destroy(newChunk.gameObject);
                     }

@@ -524,6 +524,17 @@ public sealed partial class scriptMisc : MonoBehaviour
         return false;
     }
 
+    // cr(), explosion force:
+    // The vector points from the blast to the target in XY, as long as the damage the hit does.
+	[Obfuscate]
+    public static bool cr(float pX, float pY, float radius, GameObject target, out Vector3 fVector)
+    {
+        float damage;
+        bool hit = cr(pX, pY, radius, target, out damage);
+        fVector = m_explosionVector.normalized * damage;
+        return hit;
+    }
+
     // ScaleParticleSystem():
     [Obfuscate]
     public static void ScaleParticleSystem(GameObject gO, float scale)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A scene object that records what the game sends it by SendMessage under the name "Received".
+/// A scene object that records what the game sends it by SendMessage under the name "Received" and the fixed names some scripts use.
 /// </summary>
 public sealed class Receiver : MonoBehaviour
 {
@@ -11,5 +11,10 @@ public sealed class Receiver : MonoBehaviour
 	private void Received(object value)
 	{
 		m_received.Add(value);
+	}
+
+	private void ScrollableListManagerListItemPressed(ScrollableListItem item)
+	{
+		m_received.Add(item);
 	}
 }

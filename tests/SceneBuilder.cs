@@ -71,4 +71,43 @@ public static class SceneBuilder
 		}
 		return selection;
 	}
+
+	// The scene's "Polygon Manager" with a material per land type and a rubble prefab.
+	public static scriptPolygonManager PolygonManager()
+	{
+		GameObject rubble;
+		using (EngineHost.Assets())
+		{
+			rubble = new GameObject("Rubble");
+			rubble.tag = "Rubble";
+			rubble.AddComponent<MeshRenderer>();
+			rubble.AddComponent<Rigidbody>();
+			rubble.AddComponent<scriptLandRubble>();
+		}
+		scriptPolygonManager manager = new GameObject("Polygon Manager").AddComponent<scriptPolygonManager>();
+		manager.m_materials = new Material[scriptLand.TEXTURE_MAP_UV_SCALE.Length];
+		for (int i = 0; i < manager.m_materials.Length; i++)
+		{
+			manager.m_materials[i] = new Material();
+			manager.m_materials[i].name = "Land" + i;
+		}
+		manager.m_prefabRubble = rubble.transform;
+		return manager;
+	}
+
+	// An editor polygon of the given land type with a vertex at each point, its land built as the editor builds it.
+	public static scriptEditorPolygon EditorPolygon(int type, params Vector2[] points)
+	{
+		scriptEditorPolygon polygon = new GameObject("Polygon").AddComponent<scriptEditorPolygon>();
+		polygon.m_type = type;
+		foreach (Vector2 point in points)
+		{
+			GameObject vertex = new GameObject("Vertex");
+			vertex.transform.position = point;
+			vertex.AddComponent<scriptEditorPolygonVertex>();
+			polygon.AddVertex(vertex.transform, true);
+		}
+		polygon.RecreateMesh();
+		return polygon;
+	}
 }

@@ -23,6 +23,11 @@ namespace UnityEngine
 		}
 
 		// Unsigned angle in degrees, 0..180; a zero vector gives 90.
+		public static Vector2 zero
+		{
+			get { return new Vector2(0.0f, 0.0f); }
+		}
+
 		public static float Angle(Vector2 from, Vector2 to)
 		{
 			double lengths = System.Math.Sqrt(((double)from.x * from.x + (double)from.y * from.y) * ((double)to.x * to.x + (double)to.y * to.y));
