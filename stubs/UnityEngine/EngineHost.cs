@@ -129,8 +129,18 @@ namespace UnityEngine
 			}
 		}
 
+		// Ends the world: every object is destroyed without messages, so references the scripts keep in statics
+		// compare equal to null, and the stand-in's own state starts afresh.
 		public static void Reset()
 		{
+			foreach (GameObject go in sm_objects.Concat(sm_assets))
+			{
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components)
+				{
+					c.m_destroyed = true;
+				}
+			}
 			sm_objects.Clear();
 			sm_assets.Clear();
 			sm_deferred.Clear();
