@@ -1694,6 +1694,7 @@ public sealed class scriptEditorController : MonoBehaviour
 				}
 
 				scriptBase baseObj = t.GetComponent<scriptBase>();
+				baseObj.m_type = subType == 0 ? scriptBase.TYPE_BASE : scriptBase.TYPE_REPAIR_SHOP;
 				baseObj.SetScale(scale);
 
 				// The building is placed 50 units above the base. Load and ChangeType then move it

@@ -452,14 +452,14 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				newVelocity -= dist.normalized*2;
 			}
 		}
-		// The probes start at a random angle and step by 90 each time. The step is in radians, so
-		// the four directions are not at right angles to each other.
+		// The probes start at a random angle and step by a quarter turn, so the four directions are
+		// at right angles to each other.
 		float start = Random.Range(0f, Mathf.PI*2);
 		for(int i = 0; i < 4; i++) {
 			realDistance = Random.Range(200f, 300f);
 			float y = Mathf.Sin(start)*realDistance;
 			float z = Mathf.Cos(start)*realDistance;
-			start += 90;
+			start += Mathf.PI*0.5f;
 			Vector3 dest = new Vector3(z, y, 0) + ourPosition;
 			Vector3 startPos = new Vector3(z, y, 100) + ourPosition;
 			Vector3 endPos = new Vector3(z, y, -100) + ourPosition;
@@ -477,7 +477,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 					if(sLand.m_type == 6) {
 						continue;
 					}
-				} else if(ch.tag == "Players") {
+				} else if(ch.tag == "Player") {
 					continue;
 				}
 				newVelocity -= (dest - ourPosition).normalized*3;

@@ -52,7 +52,7 @@ public sealed class scriptFireballEmitter : MonoBehaviour {
 		// Launch strength grows with the local z scale, e.g. z scale 10 gives a force of about
 		// 57.3 along the aim direction.
 		Vector3 force = angleV * transform.localScale.z * 0.1f;
-		scriptGameController.SendCreateObject( (int)ObjectType.BALL_MISC, 92, transform.position, 1.0f, Quaternion.Euler( 0.0f, 0.0f, angle ), force, 0, true, Network.player.ToString(), -100 );
+		scriptGameController.SendCreateObject( (int)ObjectType.BALL_MISC, 92, transform.position, 1.0f, Quaternion.Euler( 0.0f, 0.0f, angle * Mathf.Rad2Deg ), force, 0, true, Network.player.ToString(), -100 );
 
 	} // Emit()
 	

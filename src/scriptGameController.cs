@@ -1,14 +1,284 @@
 using UnityEngine;
 
 /// <summary>
-/// Runs the match in the game scenes.
+/// Runs the match in the game scenes: loads the scene's level, creates objects and explosions on
+/// every peer through RPCs, and scores the deaths and kills.
 /// </summary>
 public sealed class scriptGameController : MonoBehaviour
 {
+	// Explosions push with this strength, scaled by radius and mass.
+	private const float IMPULSE_MULTIPLIER = 1.0f;
+
+	public static scriptGameController sm_this = null;
+
+	/// <summary>
+	/// True while the match scene is torn down or the game quits: nothing explodes then.
+	/// </summary>
+	public static bool sm_disabled = false;
+	public static float sm_deltaTime = 0.02f;
+	// Kept by the main thread for the path-finding thread.
+	public static float sm_timeSinceLevelLoad = 0.0f;
+	public static int sm_aiBotsN = 0;
+	// The editor's level, which the test scene plays.
+	public static string sm_testLevel = null;
+
 	public bool m_gameIsOn = false;
+	public Transform m_levelItemPrefabs;
+	// Indexed by scriptBullet.TYPE_*.
+	public Transform[] m_projectilePrefabs;
+
+	void Awake()
+	{
+		sm_this = this;
+		sm_disabled = false;
+	}
+
+	void Start()
+	{
+		sm_aiBotsN = 0;
+		for (int i = 0; i < scriptPlayTypeSelectionManager.sm_localPlayerCount; i++)
+		{
+			if (scriptPlayTypeSelectionManager.IsLocalPlayerAIControlled(i))
+				sm_aiBotsN++;
+		}
+
+		scriptNetworkManager.onServerStartUp(this);
+
+		string level = null;
+		if (Application.loadedLevelName == "sceneTestLevel")
+			level = sm_testLevel;
+		else if (scriptMatchData.sm_level < scriptMatchData.sm_levelData.Length)
+			level = scriptMatchData.sm_levelData[scriptMatchData.sm_level];
+
+		if (level != null)
+			scriptEditorController.LoadLevelFromString(level, m_levelItemPrefabs);
+	}
+
+	void FixedUpdate()
+	{
+		sm_deltaTime = Time.deltaTime;
+	}
+
+	void Update()
+	{
+		sm_timeSinceLevelLoad = Time.timeSinceLevelLoad;
+	}
+
+	void OnDisable()
+	{
+		sm_disabled = true;
+	}
+
+	void OnApplicationQuit()
+	{
+		sm_disabled = true;
+	}
 
 	public void OnServerInitialized()
 	{
 		m_gameIsOn = true;
+	}
+
+	/// <summary>
+	/// Creates the object on every peer and returns this peer's copy. Kind 0 is a physics object of
+	/// the type subType, kind 2 a projectile.
+	/// </summary>
+	public static Transform SendCreateObject(int kind, int subType, Vector3 position, float scale, Quaternion rotation, Vector3 velocity, int miscBits, bool allocateViewID, string ownerPlayerID, int ownerLocalIndex)
+	{
+		NetworkViewID viewID = allocateViewID ? Network.AllocateViewID() : NetworkViewID.unassigned;
+		sm_this.networkView.RPC("RPCCreateObject", RPCMode.Others, kind, subType, position, scale, rotation, velocity, miscBits, viewID, ownerPlayerID, ownerLocalIndex);
+		return sm_this.RPCCreateObject(kind, subType, position, scale, rotation, velocity, miscBits, viewID, ownerPlayerID, ownerLocalIndex);
+	}
+
+	[RPC]
+	private Transform RPCCreateObject(int kind, int subType, Vector3 position, float scale, Quaternion rotation, Vector3 velocity, int miscBits, NetworkViewID viewID, string ownerPlayerID, int ownerLocalIndex)
+	{
+		Transform t;
+		if (kind == scriptNetworkID.TYPE_PHYSICS_OBJECT)
+		{
+			t = CreateSharedPhysicsObject(subType, position, scale, rotation, miscBits, m_levelItemPrefabs);
+		}
+		else
+		{
+			t = (Transform)Instantiate(m_projectilePrefabs[ProjectileType(subType)], position, rotation);
+			t.localScale *= scale;
+		}
+
+		if (t.rigidbody != null)
+			t.rigidbody.velocity = velocity;
+		if (t.networkView != null && viewID != NetworkViewID.unassigned)
+			t.networkView.viewID = viewID;
+
+		scriptNetworkID networkID = t.GetComponent<scriptNetworkID>();
+		if (networkID == null)
+			networkID = t.gameObject.AddComponent<scriptNetworkID>();
+		networkID.m_networkPlayerToString = ownerPlayerID;
+		networkID.m_localIndex = ownerLocalIndex;
+		return t;
+	}
+
+	// Projectile subtypes are the weapon types, and 91..94 the hazards' and fragments' types.
+	private static int ProjectileType(int subType)
+	{
+		switch (subType)
+		{
+			case 91: return scriptBullet.TYPE_CLUSTER_BOMB_FRAGMENT;
+			case 92: return scriptBullet.TYPE_FIREBALL;
+			case 93: return scriptBullet.TYPE_TURRET_GUN;
+			case 94: return scriptBullet.TYPE_TURRET_ROCKET;
+			default: return subType;
+		}
+	}
+
+	/// <summary>
+	/// A physics object made on this peer only: the prefab of its type at the graphics quality.
+	/// </summary>
+	public static Transform CreateSharedPhysicsObject(int type, Vector3 position, float scale, Quaternion rotation, int miscBits, Transform prefabsT)
+	{
+		scriptLevelItemPrefabs prefabs = prefabsT.GetComponent<scriptLevelItemPrefabs>();
+		Transform[] byQuality = prefabs.m_physicsObjectPrefabs;
+		if (scriptSaveGameManager.sm_gfxQuality == scriptSaveGameManager.GFX_QUALITY_LOW)
+			byQuality = prefabs.m_physicsObjectPrefabsLowQuality;
+		else if (scriptSaveGameManager.sm_gfxQuality == scriptSaveGameManager.GFX_QUALITY_LOWEST)
+			byQuality = prefabs.m_physicsObjectPrefabsLowestQuality;
+
+		Transform t = (Transform)Instantiate(byQuality[type], position, rotation);
+		t.tag = "PhysicsObject";
+		scriptEditorPhysicsObject physicsObject = t.GetComponent<scriptEditorPhysicsObject>();
+		physicsObject.SetScale(scale);
+		physicsObject.SetMiscBits(miscBits);
+		return t;
+	}
+
+	public static void SendExplosion(int senderLocalID, float x, float y, float radius, bool destroyLand, int type)
+	{
+		ck(Network.player.ToString(), senderLocalID, x, y, radius, destroyLand, type);
+	}
+
+	/// <summary>
+	/// An explosion of a projectile type on every peer: it hurts and pushes what it reaches, and cuts
+	/// the land when destroyLand is set.
+	/// </summary>
+	[Obfuscar.Obfuscate]
+	public static void ck(string senderID, int senderLocalID, float x, float y, float radius, bool destroyLand, int type)
+	{
+		sm_this.networkView.RPC("RPCExplosion", RPCMode.All, senderID, senderLocalID, x, y, radius, scriptMisc.BoolToInt(destroyLand), type);
+	}
+
+	[RPC]
+	private void RPCExplosion(string senderID, int senderLocalID, float x, float y, float radius, int destroyLand, int type)
+	{
+		float damageMultiplier = scriptBullet.BULLET_DAMAGE_MULTIPLIER[type];
+		bool impulse = scriptBullet.GENERATE_IMPULSE[type];
+
+		foreach (Transform t in scriptRocketShip.sm_instances.ToArray())
+		{
+			scriptRocketShip ship = t.GetComponent<scriptRocketShip>();
+			ship.DoDamageInRadius(senderID, senderLocalID, x, y, radius, damageMultiplier, type);
+			if (impulse)
+				ship.DoImpulseDamageInRadius(senderID, senderLocalID, x, y, radius, IMPULSE_MULTIPLIER);
+		}
+
+		if (impulse)
+		{
+			foreach (scriptBullet bullet in (scriptBullet[])FindObjectsOfType(typeof(scriptBullet)))
+			{
+				bullet.Die(senderID, senderLocalID, x, y, radius, IMPULSE_MULTIPLIER);
+			}
+		}
+
+		foreach (Transform t in scriptEditorPhysicsObject.sm_instances.ToArray())
+		{
+			scriptEditorPhysicsObject physicsObject = t.GetComponent<scriptEditorPhysicsObject>();
+			physicsObject.mm(senderID, x, y, radius, damageMultiplier);
+			if (impulse)
+				physicsObject.ci(senderID, x, y, radius, IMPULSE_MULTIPLIER);
+		}
+
+		if (scriptMisc.IntToBool(destroyLand))
+		{
+			foreach (Transform t in scriptLand.sm_instances.ToArray())
+			{
+				t.GetComponent<scriptLand>().IsExplosionOverlapping(x, y, radius);
+			}
+		}
+
+		if (scriptBullet.AUDIBLE_EXPLOSION[type])
+		{
+			if (type == scriptBullet.TYPE_IMPULSE)
+				scriptSFXManager.PlayImpulseExplosion(radius, new Vector3(x, y, 0.0f));
+			else
+				scriptSFXManager.PlayExplosion(radius, new Vector3(x, y, 0.0f));
+		}
+	}
+
+	/// <summary>
+	/// On every peer: the death goes to the dead player, a suicide when the killer is the player
+	/// itself, the kill to the killer, and the dead ship goes.
+	/// </summary>
+	public static void SendMyDeath(string killerID, int killerLocalIndex, int myLocalIndex)
+	{
+		sm_this.networkView.RPC("RPCMyDeath", RPCMode.All, Network.player.ToString(), myLocalIndex, killerID, killerLocalIndex);
+	}
+
+	[RPC]
+	private void RPCMyDeath(string deadID, int deadLocalIndex, string killerID, int killerLocalIndex)
+	{
+		scriptRemotePlayer dead = scriptMatchData.GetPlayerWithID(deadID, deadLocalIndex);
+		scriptRemotePlayer killer = scriptMatchData.GetPlayerWithID(killerID, killerLocalIndex);
+		if (dead != null)
+		{
+			if (killer == dead)
+				dead.m_suicides++;
+			else
+				dead.m_deaths++;
+			dead.m_score = dead.m_kills - dead.m_suicides;
+			dead.m_lastKilledByWithColor = killer == null ? null : killer.GetColorCodedName();
+		}
+		if (killer != null && killer != dead)
+		{
+			killer.m_kills++;
+			killer.m_score = killer.m_kills - killer.m_suicides;
+		}
+
+		Transform ship = FindShip(deadID, deadLocalIndex);
+		if (ship != null)
+			Destroy(ship.gameObject);
+	}
+
+	/// <summary>
+	/// On every peer: that player's ship ends the special weapon in the slot.
+	/// </summary>
+	public static void SendSpecialWeaponDeactivated(int gunID, int localIndex)
+	{
+		sm_this.networkView.RPC("RPCSpecialWeaponDeactivated", RPCMode.All, Network.player.ToString(), localIndex, gunID);
+	}
+
+	[RPC]
+	private void RPCSpecialWeaponDeactivated(string playerID, int localIndex, int gunID)
+	{
+		Transform shipT = FindShip(playerID, localIndex);
+		if (shipT == null)
+			return;
+
+		scriptRocketShip ship = shipT.GetComponent<scriptRocketShip>();
+		if (ship.GetSpecialWeaponSlot(scriptBullet.TYPE_CAMOUFLAGE) == gunID)
+			ship.GetCamouflageOff();
+		if (ship.GetSpecialWeaponSlot(scriptBullet.TYPE_WARP) == gunID)
+			ship.GetWarpOff();
+		ship.SpecialWeaponDeactivated(gunID);
+	}
+
+	private static Transform FindShip(string playerID, int localIndex)
+	{
+		foreach (Transform t in scriptRocketShip.sm_instances)
+		{
+			string id;
+			int index;
+			scriptNetworkID.GetNetworkID(t, out id, out index);
+			if (id == playerID && index == localIndex)
+				return t;
+		}
+		return null;
 	}
 }

@@ -149,7 +149,7 @@ public class scriptNavigationEngine : MonoBehaviour
 					int dx = j - iCX;
 					int dy = i - iCY;
 
-					if(dx*dx + dy*dy > radius)
+					if(dx*dx + dy*dy > radius*radius)
 					{
 						continue;
 					}
