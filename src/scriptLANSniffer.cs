@@ -19,6 +19,8 @@ public sealed class scriptLANSniffer : MonoBehaviour
     public const int MODE_HOST = 2;
 
     private static int SNIFFER_CLIENT_PORT = 22043;
+    // Where hosts send their advertisement.
+    public static IPAddress sm_broadcastAddress = IPAddress.Broadcast;
     private static int SNIFFER_SERVER_PORT = 22044;
 
     public static int sm_mode = MODE_IDLE;
@@ -147,7 +149,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
                 string sendThis = sm_gameTypeName + ";" + sm_gameName + ";" + sm_connectedPlayers + ";" + sm_playerLimit + ";" + sm_comment + ";" + sm_serverPort;
 
                 byte[] bSendData = Encoding.ASCII.GetBytes(sendThis);
-                sm_objUDPClient.Send(bSendData, bSendData.Length, new IPEndPoint(IPAddress.Broadcast, SNIFFER_CLIENT_PORT));
+                sm_objUDPClient.Send(bSendData, bSendData.Length, new IPEndPoint(sm_broadcastAddress, SNIFFER_CLIENT_PORT));
             }
         }
     }

@@ -24,6 +24,13 @@ public static class scriptSaveGameManager
 	/// </summary>
 	public static int dg = 0;
 
+	// As many personal matchmaking addresses as the selection box has slots.
+	public const int MATCH_MAKING_SLOTS = 10;
+
+	// The screen names of the system matchmaking servers, and the personal addresses typed in.
+	public static string[] sm_systemMatchMakingServerList = new string[0];
+	public static string[] sm_myMatchMakingServerList = NewMatchMakingSlots();
+
 	[Obfuscar.Obfuscate]
 	public static void oo()
 	{
@@ -37,13 +44,59 @@ public static class scriptSaveGameManager
 	}
 
 	/// <summary>
-	/// Saves everything; the match settings of the host screen only when saveMatchData is set.
+	/// Saves the profiles, levels and settings, and the host screen's match settings when
+	/// saveMatchData is set.
 	/// </summary>
 	[Obfuscar.Obfuscate]
 	public static void dh(bool saveMatchData)
 	{
 		Sync(true, saveMatchData);
 		PlayerPrefs.Save();
+	}
+
+	/// <summary>
+	/// Stores the personal matchmaking address typed for a slot and saves.
+	/// </summary>
+	[Obfuscar.Obfuscate]
+	public static void dh(int slot, string address)
+	{
+		sm_myMatchMakingServerList[slot] = address;
+		op();
+		dh(false);
+	}
+
+	/// <summary>
+	/// Rebuilds the matchmaking server lists the host screen shows, and the network manager's
+	/// personal servers from the stored addresses, one per slot: "host" or "host:port", the
+	/// NAT facilitator on the same host.
+	/// </summary>
+	[Obfuscar.Obfuscate]
+	public static void op()
+	{
+		sm_systemMatchMakingServerList = scriptNetworkManager.sm_systemMatchMakingServers.ConvertAll(s => s.m_screenName).ToArray();
+
+		scriptNetworkManager.sm_personalMatchMakingServers.Clear();
+		foreach (string address in sm_myMatchMakingServerList)
+		{
+			string[] parts = address.Split(':');
+			scriptMatchMakingServer server = new scriptMatchMakingServer();
+			server.m_screenName = address;
+			server.m_mmsIP = parts[0];
+			server.m_mmsPort = MasterServer.port;
+			if (parts.Length > 1)
+				int.TryParse(parts[1], out server.m_mmsPort);
+			server.m_natFacilitatorIP = parts[0];
+			server.m_natFacilitatorPort = Network.natFacilitatorPort;
+			scriptNetworkManager.sm_personalMatchMakingServers.Add(server);
+		}
+	}
+
+	private static string[] NewMatchMakingSlots()
+	{
+		string[] slots = new string[MATCH_MAKING_SLOTS];
+		for (int i = 0; i < MATCH_MAKING_SLOTS; i++)
+			slots[i] = string.Empty;
+		return slots;
 	}
 
 	public static void Save(bool saveMatchData)
@@ -108,6 +161,21 @@ public static class scriptSaveGameManager
 		sm_acceptConnectionsOnlyFromMyCountry = Sync(save, "acceptConnectionsOnlyFromMyCountry", sm_acceptConnectionsOnlyFromMyCountry);
 		sm_acceptConnectionsOnlyFromMyOS = Sync(save, "acceptConnectionsOnlyFromMyOS", sm_acceptConnectionsOnlyFromMyOS);
 		SetGFXQuality(Sync(save, "gfxQuality", sm_gfxQuality));
+		for (int i = 0; i < MATCH_MAKING_SLOTS; i++)
+		{
+			sm_myMatchMakingServerList[i] = Sync(save, "matchMakingAddress" + i, sm_myMatchMakingServerList[i]);
+		}
+		if (!matchData)
+			return;
+
+		// The match settings the host screen keeps; its Start restores them from the backups.
+		scriptServerScreenHostAGameManager.sm_matchName = Sync(save, "matchName", scriptServerScreenHostAGameManager.sm_matchName);
+		scriptMatchData.sm_timeLimitMBackup = Sync(save, "matchTimeLimit", scriptMatchData.sm_timeLimitMBackup);
+		scriptMatchData.sm_scoreTargetBackup = Sync(save, "matchScoreTarget", scriptMatchData.sm_scoreTargetBackup);
+		scriptMatchData.sm_maxPlayersBackup = Sync(save, "matchMaxPlayers", scriptMatchData.sm_maxPlayersBackup);
+		scriptMatchData.sm_pickUpsBackup = Sync(save, "matchPickUps", scriptMatchData.sm_pickUpsBackup);
+		scriptMatchData.sm_teamsBackup = Sync(save, "matchTeams", scriptMatchData.sm_teamsBackup);
+		scriptMatchData.sm_ownBulletsCollideWithEachOthersBackup = Sync(save, "matchOwnBullets", scriptMatchData.sm_ownBulletsCollideWithEachOthersBackup);
 	}
 
 	private static int Sync(bool save, string key, int value)
