@@ -24,8 +24,10 @@ public abstract class GameTest : IDisposable
 
 	public virtual void Dispose()
 	{
+		Exception[] thrown = EngineHost.Exceptions.ToArray();
 		EngineHost.Reset();
 		Directory.Delete(m_prefsFolder, true);
+		Assert.Empty(thrown);
 	}
 
 	protected static void Step(int frames = 1, float deltaTime = 0.1f)

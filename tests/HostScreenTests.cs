@@ -1,0 +1,316 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class HostScreenTests : GameTest
+{
+	private scriptServerScreenHostAGameManager m_host;
+	private Receiver m_handler;
+
+	public HostScreenTests()
+	{
+		scriptPlayerProfiles.InitProfiles();
+		scriptPlayTypeSelectionManager.sm_mode = scriptPlayTypeSelectionManager.MODE_NETWORK_MULTIPLAYER;
+		scriptPlayTypeSelectionManager.sm_localPlayerCount = 1;
+		scriptServerScreenHostAGameManager.sm_mode = scriptServerScreenHostAGameManager.MODE_LOCAL;
+		scriptServerScreenHostAGameManager.sm_matchName = "Friday";
+		scriptServerScreenHostAGameManager.sm_levelDataCollectorThread = null;
+		scriptNetworkManager.sm_systemMatchMakingServers.Clear();
+		scriptLANSniffer.sm_broadcastAddress = System.Net.IPAddress.Loopback;
+		scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyCountry = false;
+		scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyOS = false;
+		scriptMatchData.sm_timeLimitMBackup = 8;
+		scriptMatchData.sm_scoreTargetBackup = 0;
+		scriptMatchData.sm_maxPlayersBackup = 6;
+		scriptMatchData.sm_teamsBackup = true;
+		for (int i = 0; i < 3; i++)
+		{
+			scriptMatchData.sm_levelsBackup[i] = 0;
+			scriptMatchData.sm_levelRotate180Backup[i] = false;
+		}
+	}
+
+	public override void Dispose()
+	{
+		scriptLANSniffer.Shut();
+		base.Dispose();
+	}
+
+	private static Transform Slider(string name, Transform parent)
+	{
+		Transform root = Make(name, parent).transform;
+		SceneBuilder.Label("Label", root);
+		Make<UISlider>("Slider", root);
+		return root;
+	}
+
+	private static Transform LevelButton(string name)
+	{
+		Transform button = Make(name).transform;
+		SceneBuilder.Label("label", button);
+		Make<UISprite>("Sprite-Rotate180-Root", button);
+		return button;
+	}
+
+	private static Transform Window(string name, params string[] children)
+	{
+		Transform window = Make(name).transform;
+		foreach (string child in children)
+		{
+			Make(child, window).AddComponent<BoxCollider>();
+		}
+		return window;
+	}
+
+	private static TwoButtonSelectorManager Selector(string name, Transform parent, params string[] items)
+	{
+		TwoButtonSelectorManager selector = Make<TwoButtonSelectorManager>(name, parent);
+		selector.m_items = items.ToList();
+		return selector;
+	}
+
+	// The host-a-game scene: the network manager and LAN sniffer from the start, and the screen's widgets.
+	private void BuildHostScreen()
+	{
+		EngineHost.BuildScene(() =>
+		{
+			Make<scriptNetworkManager>("NetworkManager");
+			Make<scriptLANSniffer>("LANSniffer");
+			m_handler = Make<Receiver>("handler");
+			SceneBuilder.SelectionBox("connectionSelectionBoxSystem", new[] { "match_making" }, null, "SelectMatchMakingSystem", "");
+			SceneBuilder.SelectionBox("connectionSelectionBoxPersonal", new[] { "match_making" }, null, "SelectAndUpdateMatchMakingPersonal", "SelectAndUpdateMatchMakingPersonal");
+			m_host = Make<scriptServerScreenHostAGameManager>("HostManager");
+			foreach (string boxName in new[] { "connectionSelectionBoxSystem", "connectionSelectionBoxPersonal" })
+			{
+				scriptSelectionBoxNGUI selection = GameObject.Find(boxName).GetComponent<scriptSelectionBoxNGUI>();
+				selection.ModeInputHandlers[0] = m_host.gameObject;
+			}
+			m_host.m_labelHostAGame = Make<UILabel>("labelHostAGame").transform;
+			m_host.m_labelMatchName = Make("labelMatchName").transform;
+			SceneBuilder.Label("label", m_host.m_labelMatchName);
+			m_host.m_labelHostButtonLabel = Make<UILabel>("labelHost").transform;
+			m_host.m_buttonPlay = Make("ButtonPlay").transform;
+			m_host.m_buttonLevel1 = LevelButton("ButtonLevel1");
+			m_host.m_buttonLevel2 = LevelButton("ButtonLevel2");
+			m_host.m_buttonLevel3 = LevelButton("ButtonLevel3");
+			m_host.m_locationSelector = Selector("locationSelector", null, "LAN", "MATCHMAKING").transform;
+			m_host.m_matchConfiguration = Make("matchConfiguration").transform;
+			m_host.m_matchTimeLimit = Slider("timeLimit", m_host.m_matchConfiguration);
+			m_host.m_matchScoreTarget = Slider("scoreTarget", m_host.m_matchConfiguration);
+			m_host.m_matchMaxPlayers = Slider("maxPlayers", m_host.m_matchConfiguration);
+			m_host.m_matchPickUps = Make<UICheckbox>("pickUps").transform;
+			m_host.m_matchTeams = Make<UICheckbox>("teams").transform;
+			m_host.m_matchOwnBullets = Make<UICheckbox>("ownBullets").transform;
+			m_host.m_errorBox = Window("errorBox");
+			SceneBuilder.Label("labelTitle", m_host.m_errorBox);
+			SceneBuilder.Label("labelError", m_host.m_errorBox);
+			m_host.m_errorBox.gameObject.SetActive(false);
+			m_host.m_matchNameInput = SceneBuilder.Input("inputMatchName", null);
+			m_host.m_filterWindow = Window("filterWindow", "ButtonClose");
+			m_host.m_buttonColorAdder = Make<scriptAddSelectionColorToButtons>("colors");
+			m_host.m_buttonColorAdder.DontOperateThese = new GameObject[0];
+			m_host.m_chooseOneWindow = Window("chooseOne");
+			m_host.m_levelSelectionWindow = Window("levelSelection", "ButtonLevel-USE");
+			m_host.m_levelSelectionLevelName = SceneBuilder.Label("levelName", m_host.m_levelSelectionWindow).transform;
+			m_host.m_levelSelectionLevelNumber = SceneBuilder.Label("levelNumber", m_host.m_levelSelectionWindow).transform;
+			m_host.m_levelSelectionCategoryName = SceneBuilder.Label("categoryName", m_host.m_levelSelectionWindow).transform;
+			m_host.m_levelSelectionLevelIcon = Make<UISprite>("levelIcon", m_host.m_levelSelectionWindow).transform;
+			m_host.m_generatorSettingsWindow = Window("generatorSettings", "buttonCancel");
+			scriptGeneratorSettings generator = m_host.m_generatorSettingsWindow.gameObject.AddComponent<scriptGeneratorSettings>();
+			generator.m_twoButtonSelectorTheme = Selector("theme", m_host.m_generatorSettingsWindow, "ALIEN WORLD", "DEEP SPACE", "DARK CAVE", "TOY LAND").transform;
+			generator.m_twoButtonSelectorSize = Selector("size", m_host.m_generatorSettingsWindow, "S", "M", "L").transform;
+			generator.m_twoButtonSelectorPlayerCount = Selector("players", m_host.m_generatorSettingsWindow, "2", "3", "4").transform;
+			generator.m_twoButtonSelectorGunTurrets = Selector("gunTurrets", m_host.m_generatorSettingsWindow, "NONE", "A FEW", "SOME", "A LOT").transform;
+			generator.m_twoButtonSelectorRocketTurrets = Selector("rocketTurrets", m_host.m_generatorSettingsWindow, "NONE", "A FEW", "SOME", "A LOT").transform;
+			generator.m_twoButtonSelectorUFOs = Selector("ufos", m_host.m_generatorSettingsWindow, "NONE", "A FEW", "SOME", "A LOT").transform;
+			m_host.m_generatorSettingsWindow.gameObject.SetActive(false);
+			scriptQuickResultBox box = Make<scriptQuickResultBox>("quickResultBox");
+			box.m_labelTitle = SceneBuilder.Label("title", box.transform);
+			box.m_labelMessage = SceneBuilder.Label("message", box.transform);
+			m_host.m_quickResultBox = box.transform;
+		});
+		Step();
+	}
+
+	private static void Click(Transform manager, int id)
+	{
+		scriptServerScreenHostAGameButtons button = Make<scriptServerScreenHostAGameButtons>("button" + id);
+		button.m_manager = manager;
+		button.m_iD = id;
+		button.SendMessage("OnClick");
+	}
+
+	[Fact]
+	public void PlayTypeButtonsGoToTheirScreensAndStepTheMode()
+	{
+		int[] ids = { scriptPlayTypeSelectionButtons.BUTTON_NEXT_MODE, scriptPlayTypeSelectionButtons.BUTTON_PREV_MODE, scriptPlayTypeSelectionButtons.BUTTON_PREV_MODE };
+		List<int> modes = new List<int>();
+		foreach (int id in ids.Concat(new[] { scriptPlayTypeSelectionButtons.BUTTON_BACK, scriptPlayTypeSelectionButtons.BUTTON_PLAY, scriptPlayTypeSelectionButtons.BUTTON_HOST_A_GAME, scriptPlayTypeSelectionButtons.BUTTON_LOOK_FOR_A_GAME }))
+		{
+			scriptPlayTypeSelectionButtons button = Make<scriptPlayTypeSelectionButtons>("button");
+			button.m_manager = Make<scriptPlayTypeSelectionManager>("PlayTypeManager").transform;
+			button.m_iD = id;
+			button.SendMessage("OnClick");
+			modes.Add(scriptPlayTypeSelectionManager.sm_mode);
+			Step();
+		}
+		Assert.Equal(new[] { 1, 0, 1, 1, 1, 0, 0 }, modes);
+		Assert.Equal(new[] { "sceneMainMenu", "sceneServerScreenHostAGame", "sceneServerScreenHostAGame", "sceneServerScreenLookForAGame" }, EngineHost.LoadedLevels);
+	}
+
+	[Fact]
+	public void HostScreenShowsTheSavedMatchAndItsSlidersWriteTheSettings()
+	{
+		BuildHostScreen();
+		Assert.Equal("HOST", m_host.m_labelHostButtonLabel.GetComponent<UILabel>().text);
+		Assert.Equal("HOST A MATCH", m_host.m_labelHostAGame.GetComponent<UILabel>().text);
+		Assert.Equal("Friday", m_host.m_matchNameInput.text);
+		Assert.Equal("Friday", scriptServerScreenHostAGameManager.GetRecursiveLabel(m_host.m_labelMatchName));
+		Assert.Equal("---", m_host.m_buttonLevel2.GetComponentInChildren<UILabel>().text);
+		Assert.True(scriptMisc.ReadCheckBox(m_host.m_matchTeams));
+		Assert.Equal("TIME LIMIT - 8min", m_host.m_matchTimeLimit.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("SCORE TARGET - OFF", m_host.m_matchScoreTarget.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("MAX PLAYERS - 6", m_host.m_matchMaxPlayers.Find("Label").GetComponent<UILabel>().text);
+		Assert.False(m_host.m_buttonPlay.gameObject.activeSelf);
+
+		m_host.m_matchScoreTarget.Find("Slider").GetComponent<UISlider>().sliderValue = 0.5f;
+		m_host.m_matchMaxPlayers.Find("Slider").GetComponent<UISlider>().sliderValue = 0.0f;
+		m_host.SendMessage("OnMessageDoChangeName", "Saturday");
+		Step();
+		Assert.Equal((8, 10, 2), (scriptMatchData.sm_timeLimitM, scriptMatchData.sm_scoreTarget, scriptMatchData.sm_maxPlayers));
+		Assert.Equal("MAX PLAYERS - 2", m_host.m_matchMaxPlayers.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Saturday", scriptServerScreenHostAGameManager.sm_matchName);
+
+		scriptServerScreenHostAGameManager.SetRecursiveLabels(m_host.m_labelMatchName, "Sunday");
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_BACK);
+		Step();
+		Assert.Equal("scenePlayTypeSelection", LastLevel);
+		scriptMatchData.sm_maxPlayersBackup = 0;
+		scriptServerScreenHostAGameManager.sm_matchName = "";
+		scriptSaveGameManager.oo();
+		Assert.Equal(("Sunday", 10, 2), (scriptServerScreenHostAGameManager.sm_matchName, scriptMatchData.sm_scoreTargetBackup, scriptMatchData.sm_maxPlayersBackup));
+	}
+
+	[Fact]
+	public void LevelWindowBrowsesUsesAndGeneratesLevels()
+	{
+		BuildHostScreen();
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
+		Assert.True(m_host.m_levelSelectionWindow.gameObject.activeSelf);
+		Assert.Equal("ButtonLevel-USE", UICamera.selectedObject.name);
+		Assert.Equal(("LEVEL 1", "1 of 4", "BUILT-IN", "01"), (m_host.m_levelSelectionLevelName.GetComponent<UILabel>().text, m_host.m_levelSelectionLevelNumber.GetComponent<UILabel>().text, m_host.m_levelSelectionCategoryName.GetComponent<UILabel>().text, m_host.m_levelSelectionLevelIcon.GetComponent<UISprite>().spriteName));
+		m_host.SendMessage("ButtonPressedLSPrevLevel");
+		Assert.Equal("4 of 4", m_host.m_levelSelectionLevelNumber.GetComponent<UILabel>().text);
+		m_host.SendMessage("ButtonPressedLS180");
+		Assert.Equal((4, true, "LEVEL 4"), (scriptMatchData.sm_levels[0], scriptMatchData.sm_levelRotate180[0], m_host.m_buttonLevel1.GetComponentInChildren<UILabel>().text));
+		Assert.True(m_host.m_buttonLevel1.Find("Sprite-Rotate180-Root").gameObject.activeInHierarchy);
+		Step();
+		Assert.True(m_host.m_buttonPlay.gameObject.activeSelf);
+
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_2);
+		m_host.SendMessage("ButtonPressedLSPrevCategory");
+		Assert.Equal(("BONUS", "100"), (m_host.m_levelSelectionCategoryName.GetComponent<UILabel>().text, m_host.m_levelSelectionLevelIcon.GetComponent<UISprite>().spriteName));
+		m_host.SendMessage("ButtonPressedLSPrevCategory");
+		Assert.Equal(("GENERATOR", "-100"), (m_host.m_levelSelectionCategoryName.GetComponent<UILabel>().text, m_host.m_levelSelectionLevelIcon.GetComponent<UISprite>().spriteName));
+		m_host.SendMessage("ButtonPressedLSUse");
+		Assert.True(m_host.m_generatorSettingsWindow.gameObject.activeSelf);
+		Assert.False(m_host.m_levelSelectionWindow.gameObject.activeSelf);
+		m_host.m_generatorSettingsWindow.Find("size").SendMessage("OnButtonNext");
+		m_host.SendMessage("OnButtonMessageGeneratorGenerate");
+		Assert.Equal((-100, "ALIEN WORLD / M", "1;2;0;0;0;0"), (scriptMatchData.sm_levels[1], scriptMatchData.sm_levelNames[1], scriptMatchData.sm_levelGeneratorParameters[1]));
+		Assert.False(m_host.m_generatorSettingsWindow.gameObject.activeSelf);
+
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
+		m_host.SendMessage("ButtonPressedLSNone");
+		Assert.Equal((0, "---"), (scriptMatchData.sm_levels[0], m_host.m_buttonLevel1.GetComponentInChildren<UILabel>().text));
+	}
+
+	[Fact]
+	public void ChosenMatchmakingServerGoesToTheNetworkManager()
+	{
+		scriptNetworkManager.sm_systemMatchMakingServers.Add(new scriptMatchMakingServer { m_screenName = "Europe", m_mmsIP = "10.1.2.3", m_mmsPort = 23000, m_natFacilitatorIP = "10.1.2.4", m_natFacilitatorPort = 50000 });
+		BuildHostScreen();
+		m_host.m_locationSelector.SendMessage("OnButtonNext");
+		Step();
+		Assert.Equal(scriptServerScreenHostAGameManager.MODE_MATCH_MAKING_SERVER, scriptServerScreenHostAGameManager.sm_mode);
+		m_host.m_matchTimeLimit.Find("Slider").GetComponent<UISlider>().sliderValue = 0.0f;
+		m_host.SendMessage("Start");
+		scriptSelectionBoxNGUI system = GameObject.Find("connectionSelectionBoxSystem").GetComponent<scriptSelectionBoxNGUI>();
+		scriptSelectionBoxNGUI personal = GameObject.Find("connectionSelectionBoxPersonal").GetComponent<scriptSelectionBoxNGUI>();
+		Assert.Equal("Europe", system.GetInputValue(0));
+
+		personal.SendMessage("OnSubmitSelectionName_02", "127.0.0.1:23467");
+		Assert.Equal(2, scriptServerScreenHostAGameManager.sm_selectedMatchMakingUser);
+		Assert.Equal("127.0.0.1:23467", scriptSaveGameManager.sm_myMatchMakingServerList[2]);
+		Step();
+		Assert.Equal(("127.0.0.1", 23467, "127.0.0.1"), (MasterServer.ipAddress, MasterServer.port, Network.natFacilitatorIP));
+
+		system.SendMessage("OnButtonMessageSelection_00");
+		Step();
+		Assert.Equal((0, -1), (scriptServerScreenHostAGameManager.sm_selectedMatchMakingSystem, scriptServerScreenHostAGameManager.sm_selectedMatchMakingUser));
+		Assert.Equal(("10.1.2.3", 23000, 50000), (MasterServer.ipAddress, MasterServer.port, Network.natFacilitatorPort));
+
+		EngineHost.Reset();
+		scriptSaveGameManager.sm_myMatchMakingServerList[2] = "";
+		scriptSaveGameManager.oo();
+		Assert.Equal("127.0.0.1:23467", scriptSaveGameManager.sm_myMatchMakingServerList[2]);
+	}
+
+	[Fact]
+	public void HostStartsTheServerAdvertisesOnLanAndGoesToTheLobby()
+	{
+		scriptMatchData.sm_levelsBackup[0] = -100;
+		scriptMatchData.sm_levelGeneratorParametersBackup[0] = "0;2;0;0;0;0";
+		BuildHostScreen();
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_HOST);
+		Assert.True(StepUntil(() => LastLevel != null));
+		Assert.Equal("sceneWaitScreen", LastLevel);
+		Assert.True(Network.isServer);
+		Assert.Equal(5, Network.maxConnections);
+		Assert.Equal(scriptLANSniffer.MODE_HOST, scriptLANSniffer.sm_mode);
+		Assert.Equal("Friday", scriptLANSniffer.sm_gameName);
+		Assert.Equal(scriptPlayerProfiles.sm_names[0] + " (0)^00^N^ANDROID^N", scriptLANSniffer.sm_comment);
+		Assert.StartsWith("cam;", scriptMatchData.sm_levelData[0]);
+		Assert.Equal(scriptWaitScreenManager.MODE_SERVER, scriptWaitScreenManager.sm_mode);
+		Assert.Equal(scriptWaitScreenManager.GO_BACK_TO_HOST_A_GAME, scriptWaitScreenManager.sm_goBack);
+	}
+
+	[Fact]
+	public void LocalMatchStartsALocalServerAndGoesThroughTheLoadingScreen()
+	{
+		scriptPlayTypeSelectionManager.sm_mode = scriptPlayTypeSelectionManager.MODE_LOCAL_MULTIPLAYER;
+		scriptPlayTypeSelectionManager.sm_localPlayerCount = 2;
+		scriptPlayerProfiles.sm_names[1] = "SECOND";
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 1;
+		scriptMatchData.sm_levelsBackup[2] = 3;
+		BuildHostScreen();
+		Assert.Equal("START", m_host.m_labelHostButtonLabel.GetComponent<UILabel>().text);
+		Assert.Equal("LOCAL MULTIPLAYER", m_host.m_labelHostAGame.GetComponent<UILabel>().text);
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_HOST);
+		Assert.True(StepUntil(() => LastLevel != null));
+		Assert.Equal("sceneLoadingScreen", LastLevel);
+		Assert.Equal("sceneInGame", scriptLoadingScreenManager.sm_loadNextSceneName);
+		Assert.True(Network.isServer);
+		Assert.Equal(scriptLANSniffer.MODE_IDLE, scriptLANSniffer.sm_mode);
+		Assert.Equal(new[] { scriptPlayerProfiles.sm_names[0], "SECOND" }, scriptMatchData.sm_playerList.Select(p => p.m_name));
+		Assert.Equal(new[] { 0, 1 }, scriptMatchData.sm_playerList.Select(p => p.m_localPlayerIndex));
+		Assert.Equal(2, scriptMatchData.sm_level);
+		scriptPlayTypeSelectionManager.sm_localPlayerCount = 1;
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
+	}
+
+	[Fact]
+	public void ServerStartErrorShowsInTheErrorBoxUntilItsTimeRunsOut()
+	{
+		BuildHostScreen();
+		Network.InitializeServer(0, 25000, false);
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_HOST);
+		Assert.True(StepUntil(() => m_host.m_errorBox.gameObject.activeSelf));
+		UILabel[] labels = m_host.m_errorBox.GetComponentsInChildren<UILabel>();
+		Assert.Equal(("Error starting server", "CreateSocketOrThreadFailure"), (labels[0].text, labels[1].text));
+		Assert.Empty(EngineHost.LoadedLevels);
+		Step((int)(scriptServerScreenLookForAGameManager.ERROR_BOX_TIME_S / 0.1f) + 1);
+		Assert.False(m_host.m_errorBox.gameObject.activeSelf);
+	}
+}
