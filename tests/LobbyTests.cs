@@ -233,6 +233,11 @@ public class LobbyTests : GameTest
 		Step();
 		Assert.Equal("[FFFFFF]ME[-]\n[FF0000]ALICE[-]", Text(m_lobby.m_labelPlayers));
 		Assert.Equal("0\n6", Text(m_lobby.m_labelTotalScores));
+		NetworkPlayer bob = Network.AddRemotePeer();
+		Network.DeliverRPC(m_lobby.networkView, "RPCJoinedGame", bob, "BOB", "FI", bob.ToString(), 0, 0, 0, 0, 0.0f, 0x00FF00);
+		Network.RemoveRemotePeer(bob);
+		Step();
+		Assert.Equal("[FFFFFF]ME[-]\n[FF0000]ALICE[-]", Text(m_lobby.m_labelPlayers));
 
 		for (int i = 0; i < 9; i++)
 		{
