@@ -283,14 +283,18 @@ public sealed class scriptLANSniffer : MonoBehaviour
     [Obfuscar.Obfuscate]
     public static void Stop()
     {
-        if (sm_objUDPClient != null)
+        // Under the lock, so the receive that the close completes finds the client gone.
+        lock (sm_lock)
         {
-            sm_objUDPClient.Close();
+            if (sm_objUDPClient != null)
+            {
+                sm_objUDPClient.Close();
 
-            sm_objUDPClient = null;
+                sm_objUDPClient = null;
+            }
+
+            sm_mode = MODE_IDLE;
         }
-
-        sm_mode = MODE_IDLE;
     }
 
     [Obfuscar.Obfuscate]

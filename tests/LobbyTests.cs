@@ -104,10 +104,9 @@ public class LobbyTests : GameTest
 			Assert.True(scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyOS);
 			for (int i = 0; i < refused.Length; i++)
 			{
-				scriptLANSniffer.Stop();
-				scriptLANSniffer.Search(scriptNetworkManager.VERSION);
 				Advertise(sender, refused[i], players[i], 4, comments[i]);
 				Assert.False(Listed(refused[i]));
+				Step(55);
 			}
 		}
 	}
