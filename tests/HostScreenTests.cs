@@ -20,6 +20,7 @@ public class HostScreenTests : GameTest
 		scriptLANSniffer.sm_broadcastAddress = System.Net.IPAddress.Loopback;
 		scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyCountry = false;
 		scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyOS = false;
+		scriptNetworkManager.sm_versionCC = "00";
 		scriptMatchData.sm_timeLimitMBackup = 8;
 		scriptMatchData.sm_scoreTargetBackup = 0;
 		scriptMatchData.sm_maxPlayersBackup = 6;
