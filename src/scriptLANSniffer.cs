@@ -283,17 +283,18 @@ public sealed class scriptLANSniffer : MonoBehaviour
     [Obfuscar.Obfuscate]
     public static void Stop()
     {
-        // Under the lock, so the receive that the close completes finds the client gone.
+        // The client is let go before it is closed, so the receive that the close completes (at
+        // once, on this thread, or later) finds it gone and asks for no other.
+        UdpClient client = sm_objUDPClient;
         lock (sm_lock)
         {
-            if (sm_objUDPClient != null)
-            {
-                sm_objUDPClient.Close();
-
-                sm_objUDPClient = null;
-            }
-
+            sm_objUDPClient = null;
             sm_mode = MODE_IDLE;
+        }
+
+        if (client != null)
+        {
+            client.Close();
         }
     }
 
