@@ -284,7 +284,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
     public static void Stop()
     {
         // The client is let go before it is closed, so the receive that the close completes (at
-        // once, on this thread, or later) finds it gone and asks for no other.
+        // once, on this thread, or later) finds it gone.
         UdpClient client = sm_objUDPClient;
         lock (sm_lock)
         {
@@ -303,7 +303,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
     {
         // Only one receive is pending at a time; Receive queues the next one while still
         // searching.
-        sm_objUDPClient.BeginReceive(new System.AsyncCallback(Receive), null);
+        sm_objUDPClient.BeginReceive(new System.AsyncCallback(Receive), sm_objUDPClient);
     }
 
     [Obfuscar.Obfuscate]
@@ -314,10 +314,10 @@ public sealed class scriptLANSniffer : MonoBehaviour
             IPEndPoint r = new IPEndPoint(IPAddress.Any, 0);
             byte[] bReceiveData = null;
 
-            if (sm_objUDPClient != null)
+            if (sm_objUDPClient != null && objResult.AsyncState == sm_objUDPClient)
             {
-                // The client may have been closed by Stop and set to null, in which case the
-                // callback does nothing.
+                // The client may have been closed by Stop and let go, in which case the callback
+                // does nothing.
                 bReceiveData = sm_objUDPClient.EndReceive(objResult, ref r);
             }
 
