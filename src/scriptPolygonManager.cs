@@ -81,7 +81,6 @@ public sealed class scriptPolygonManager : MonoBehaviour
 		mesh.vertices = vertices;
 		mesh.uv = uvs;
 		mesh.triangles = triangles.ToArray();
-		mesh.RecalculateNormals();
 		mesh.RecalculateBounds();
 		land.GetComponent<MeshFilter>().mesh = mesh;
 		land.GetComponent<MeshCollider>().sharedMesh = mesh;

@@ -425,7 +425,7 @@ public class EditorTests : GameTest
 		Near(new Vector3(-100, 0, -1100), m_camera.transform.position);
 
 		m_camera.orthographicSize = 1000;
-		Input.SetTouches(new Touch(0, new Vector2(900, 1000), new Vector2(-50, 0), TouchPhase.Moved), new Touch(1, new Vector2(1100, 1000), new Vector2(50, 0), TouchPhase.Moved));
+		Input.SetTouches(new Touch(new Vector2(900, 1000), new Vector2(-50, 0), TouchPhase.Moved), new Touch(new Vector2(1100, 1000), new Vector2(50, 0), TouchPhase.Moved));
 		Step();
 		Input.SetTouches();
 		Assert.Equal(800, m_camera.orthographicSize);

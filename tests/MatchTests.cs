@@ -209,7 +209,7 @@ public abstract class MatchTest : GameTest
 
 	protected static Collision Hit(Component other, Vector3 velocity, Vector3 normal = default(Vector3))
 	{
-		return new Collision(other.GetComponent<Collider>(), velocity, new ContactPoint(other.transform.position, normal, null, null));
+		return new Collision(other.GetComponent<Collider>(), velocity, new ContactPoint(other.transform.position, normal));
 	}
 
 	protected static int Sounds(params int[] ids)

@@ -4,8 +4,6 @@ namespace ClipperLib
 	public enum ClipType
 	{
 		ctIntersection,
-		ctUnion,
-		ctDifference,
-		ctXor
+		ctDifference
 	}
 }

@@ -75,14 +75,7 @@ namespace ClipperLib
 
 		private static Clipper2Lib.ClipType ToClipper2(ClipType clipType)
 		{
-			switch (clipType)
-			{
-				case ClipType.ctIntersection: return Clipper2Lib.ClipType.Intersection;
-				case ClipType.ctUnion: return Clipper2Lib.ClipType.Union;
-				case ClipType.ctDifference: return Clipper2Lib.ClipType.Difference;
-				case ClipType.ctXor: return Clipper2Lib.ClipType.Xor;
-				default: throw new ArgumentOutOfRangeException(nameof(clipType));
-			}
+			return clipType == ClipType.ctIntersection ? Clipper2Lib.ClipType.Intersection : Clipper2Lib.ClipType.Difference;
 		}
 
 		private static Path64 ToPath64(List<IntPoint> polygon)

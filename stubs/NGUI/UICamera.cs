@@ -52,61 +52,6 @@ public class UICamera : MonoBehaviour
 		set { sm_mouseUsed = value; }
 	}
 
-	// The pointer goes down (true) or up (false) on go. Down clears a different selection; up over the same
-	// object selects it and clicks it, as NGUI does. Returns false when go cannot be hit (inactive, or its
-	// collider is disabled).
-	public static bool Press(GameObject go, bool isPressed)
-	{
-		if (!CanHit(go))
-		{
-			return false;
-		}
-		Notify(go, "OnPress", isPressed);
-		if (isPressed)
-		{
-			if (sm_selectedObject != go)
-			{
-				selectedObject = null;
-			}
-		}
-		else
-		{
-			selectedObject = go;
-			Notify(go, "OnClick", null);
-		}
-		return true;
-	}
-
-	// A full click (press and release) on go.
-	public static bool Click(GameObject go)
-	{
-		return Press(go, true) && Press(go, false);
-	}
-
-	// A submit key pressed and released: a selected UIInput submits its text; any other selection is pressed
-	// and clicked. Returns false when nothing is selected or the submit was skipped.
-	public static bool Submit()
-	{
-		GameObject target = sm_selectedObject;
-		if (target == null || !target.activeInHierarchy)
-		{
-			return false;
-		}
-		UIInput input = target.GetComponent<UIInput>();
-		if (input != null)
-		{
-			return input.Submit();
-		}
-		if (ConsumeSkip(target))
-		{
-			return false;
-		}
-		Notify(target, "OnPress", true);
-		Notify(target, "OnPress", false);
-		Notify(target, "OnClick", null);
-		return true;
-	}
-
 	internal static bool ConsumeSkip(GameObject target)
 	{
 		if (skipFirstSubmitOnSelected && target == sm_selectedObject)
@@ -115,11 +60,6 @@ public class UICamera : MonoBehaviour
 			return true;
 		}
 		return false;
-	}
-
-	private static bool CanHit(GameObject go)
-	{
-		return go != null && go.activeInHierarchy && (go.collider == null || go.collider.enabled);
 	}
 
 	private static void Notify(GameObject go, string message, object value)

@@ -1,30 +1,10 @@
-// Stand-in for NGUI's UICheckbox: keeps its state, toggles on OnClick and sends functionName to eventReceiver on a change.
+// Stand-in for NGUI's UICheckbox: keeps its state and toggles on OnClick.
 using UnityEngine;
 
 public class UICheckbox : MonoBehaviour
 {
-	public GameObject eventReceiver;
-	public string functionName = "OnActivate";
-
 	// Checked until set, as NGUI starts a checkbox by default.
-	private bool m_checked = true;
-
-	public bool isChecked
-	{
-		get { return m_checked; }
-		set
-		{
-			if (m_checked == value)
-			{
-				return;
-			}
-			m_checked = value;
-			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
-			{
-				eventReceiver.SendMessage(functionName, m_checked, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-	}
+	public bool isChecked = true;
 
 	private void OnClick()
 	{

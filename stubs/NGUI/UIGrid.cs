@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIGrid: Reposition lays the children out in cells, sorted by name when asked; z is kept.
+// Stand-in for NGUI's UIGrid: Reposition lays the children out in a column of cells, sorted by name when asked; z is kept.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,15 +6,6 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
-	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public bool sorted;
 
@@ -31,18 +22,8 @@ public class UIGrid : MonoBehaviour
 		}
 		for (int i = 0; i < children.Count; i++)
 		{
-			int line = maxPerLine > 0 ? i / maxPerLine : 0;
-			int place = maxPerLine > 0 ? i % maxPerLine : i;
 			Transform t = children[i];
-			float z = t.localPosition.z;
-			if (arrangement == Arrangement.Horizontal)
-			{
-				t.localPosition = new Vector3(cellWidth * place, 0f - cellHeight * line, z);
-			}
-			else
-			{
-				t.localPosition = new Vector3(cellWidth * line, 0f - cellHeight * place, z);
-			}
+			t.localPosition = new Vector3(0f, -cellHeight * i, t.localPosition.z);
 		}
 	}
 }

@@ -4,8 +4,6 @@ using UnityEngine;
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
-	public GameObject eventReceiver;
-	public string functionName = "OnSubmit";
 
 	private string m_text;
 
@@ -54,19 +52,15 @@ public class UIInput : MonoBehaviour
 		FindLabel();
 	}
 
-	// What NGUI does when Enter is typed: sends functionName with the text to eventReceiver (this object when
-	// null), then drops the focus. Ignored once when UICamera.skipFirstSubmitOnSelected is set for this input.
+	// What NGUI does when Enter is typed: sends OnSubmit with the text, then drops the focus. Ignored once when
+	// UICamera.skipFirstSubmitOnSelected is set for this input.
 	public bool Submit()
 	{
 		if (UICamera.ConsumeSkip(gameObject))
 		{
 			return false;
 		}
-		GameObject receiver = eventReceiver != null ? eventReceiver : gameObject;
-		if (!string.IsNullOrEmpty(functionName))
-		{
-			receiver.SendMessage(functionName, text, SendMessageOptions.DontRequireReceiver);
-		}
+		SendMessage("OnSubmit", text, SendMessageOptions.DontRequireReceiver);
 		selected = false;
 		return true;
 	}

@@ -8,6 +8,6 @@ public class UISlider : MonoBehaviour
 	public float sliderValue
 	{
 		get { return m_value; }
-		set { m_value = Mathf.Clamp01(value); }
+		set { m_value = Mathf.Clamp(value, 0.0f, 1.0f); }
 	}
 }

@@ -23,16 +23,6 @@ namespace UnityEngine
 			get { return sm_loadedLevelName; }
 		}
 
-		public static int loadedLevel
-		{
-			get { return sm_loadedLevel; }
-		}
-
-		public static bool isLoadingLevel
-		{
-			get { return EngineHost.IsLoadingLevel; }
-		}
-
 		public static bool isEditor
 		{
 			get { return false; }

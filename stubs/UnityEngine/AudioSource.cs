@@ -13,7 +13,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 
 		public bool isPlaying
 		{
@@ -42,9 +41,5 @@ namespace UnityEngine
 			m_playing = false;
 		}
 
-		public void Pause()
-		{
-			m_playing = false;
-		}
 	}
 }

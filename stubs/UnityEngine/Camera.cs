@@ -9,16 +9,13 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		private const double DEG_TO_RAD = System.Math.PI / 180.0;
-
-		private float m_aspect = -1f;
+		private const float NEAR_CLIP_PLANE = 0.3f;
 
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		// The first enabled camera tagged "MainCamera" on an active object.
@@ -28,7 +25,7 @@ namespace UnityEngine
 			{
 				foreach (Camera camera in LiveCameras())
 				{
-					if (camera.CompareTag("MainCamera"))
+					if (camera.tag == "MainCamera")
 					{
 						return camera;
 					}
@@ -37,36 +34,19 @@ namespace UnityEngine
 			}
 		}
 
-		public Rect pixelRect
+		private Rect pixelRect
 		{
-			get
-			{
-				float x = Mathf.Clamp01(rect.xMin) * Screen.width;
-				float y = Mathf.Clamp01(rect.yMin) * Screen.height;
-				float xMax = Mathf.Clamp01(rect.xMax) * Screen.width;
-				float yMax = Mathf.Clamp01(rect.yMax) * Screen.height;
-				return new Rect(x, y, xMax - x, yMax - y);
-			}
+			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
 		}
 
-		// The pixel rect's width / height until set.
-		public float aspect
+		private float aspect
 		{
-			get
-			{
-				if (m_aspect > 0f)
-				{
-					return m_aspect;
-				}
-				Rect r = pixelRect;
-				return r.height > 0f ? r.width / r.height : 1f;
-			}
-			set { m_aspect = value; }
+			get { return pixelRect.width / pixelRect.height; }
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+			Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, NEAR_CLIP_PLANE));
 			Vector3 direction = orthographic ? transform.forward : origin - transform.position;
 			return new Ray(origin, direction);
 		}

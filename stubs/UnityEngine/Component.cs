@@ -29,11 +29,6 @@ namespace UnityEngine
 			set { m_gameObject.tag = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return m_gameObject.CompareTag(tag);
-		}
-
 		public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Collider collider { get { return m_gameObject.collider; } }
@@ -42,7 +37,6 @@ namespace UnityEngine
 		public Light light { get { return m_gameObject.light; } }
 		public NetworkView networkView { get { return m_gameObject.networkView; } }
 		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
-		public ParticleEmitter particleEmitter { get { return m_gameObject.particleEmitter; } }
 
 		public T GetComponent<T>() where T : class
 		{
@@ -50,11 +44,6 @@ namespace UnityEngine
 		}
 
 		public Component GetComponent(Type type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
-		public Component GetComponent(string type)
 		{
 			return m_gameObject.GetComponent(type);
 		}
@@ -84,11 +73,6 @@ namespace UnityEngine
 			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public T[] GetComponentsInParent<T>() where T : class
-		{
-			return m_gameObject.GetComponentsInParent<T>();
-		}
-
 		public void SendMessage(string methodName)
 		{
 			m_gameObject.SendMessage(methodName);
@@ -109,29 +93,5 @@ namespace UnityEngine
 			m_gameObject.SendMessage(methodName, value, options);
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			m_gameObject.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			m_gameObject.BroadcastMessage(methodName, parameter);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			m_gameObject.BroadcastMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			m_gameObject.BroadcastMessage(methodName, parameter, options);
-		}
 	}
 }

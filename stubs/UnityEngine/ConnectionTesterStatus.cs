@@ -3,16 +3,14 @@ namespace UnityEngine
 {
 	public enum ConnectionTesterStatus
 	{
-		Error = -2,
-		Undetermined = -1,
-		PrivateIPNoNATPunchthrough = 0,
-		PrivateIPHasNATPunchThrough = 1,
-		PublicIPIsConnectable = 2,
-		PublicIPPortBlocked = 3,
-		PublicIPNoServerStarted = 4,
-		LimitedNATPunchthroughPortRestricted = 5,
-		LimitedNATPunchthroughSymmetric = 6,
-		NATpunchthroughFullCone = 7,
-		NATpunchthroughAddressRestrictedCone = 8
+		Error,
+		Undetermined,
+		PublicIPIsConnectable,
+		PublicIPPortBlocked,
+		PublicIPNoServerStarted,
+		LimitedNATPunchthroughPortRestricted,
+		LimitedNATPunchthroughSymmetric,
+		NATpunchthroughFullCone,
+		NATpunchthroughAddressRestrictedCone
 	}
 }

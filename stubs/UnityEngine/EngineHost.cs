@@ -16,7 +16,6 @@ namespace UnityEngine
 			public MonoBehaviour m_target;
 			public string m_method;
 			public float m_due;
-			public float m_repeat;
 		}
 
 		private static List<GameObject> sm_objects = new List<GameObject>();
@@ -165,7 +164,6 @@ namespace UnityEngine
 			Network.Reset();
 			MasterServer.Reset();
 			PlayerPrefs.Reset();
-			WWW.Reset();
 			global::UICamera.Reset();
 			global::NGUITools.Reset();
 		}
@@ -442,37 +440,16 @@ namespace UnityEngine
 			sm_coroutines.RemoveAll(co => co.m_done);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+		internal static void AddInvoke(MonoBehaviour target, string method, float time)
 		{
-			foreach (Coroutine co in sm_coroutines)
-			{
-				if (co.m_owner == owner && (methodName == null || co.m_routine.GetType().Name.Contains("<" + methodName + ">")))
-				{
-					co.m_done = true;
-				}
-			}
-		}
-
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-		{
-			sm_invokes.Add(new Invocation { m_target = target, m_method = method, m_due = Time.time + time, m_repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			sm_invokes.RemoveAll(i => i.m_target == target && (method == null || i.m_method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return sm_invokes.Exists(i => i.m_target == target && i.m_method == method);
+			sm_invokes.Add(new Invocation { m_target = target, m_method = method, m_due = Time.time + time });
 		}
 
 		private static void RunInvokes()
 		{
 			foreach (Invocation inv in sm_invokes.ToArray())
 			{
-				if (inv.m_due > Time.time || !sm_invokes.Contains(inv))
+				if (inv.m_due > Time.time)
 				{
 					continue;
 				}
@@ -480,12 +457,6 @@ namespace UnityEngine
 				if (inv.m_target == null || !inv.m_target.m_gameObject.activeInHierarchy)
 				{
 					continue;
-				}
-				if (inv.m_repeat > 0.0f)
-				{
-					Invocation next = inv;
-					next.m_due += inv.m_repeat;
-					sm_invokes.Add(next);
 				}
 				Messages.Deliver(inv.m_target, inv.m_method, null);
 			}
@@ -687,19 +658,6 @@ namespace UnityEngine
 				if (t != null && t.m_gameObject.activeInHierarchy)
 				{
 					return t.m_gameObject;
-				}
-			}
-			return null;
-		}
-
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
-				if (t != null)
-				{
-					return t;
 				}
 			}
 			return null;

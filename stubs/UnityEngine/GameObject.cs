@@ -61,11 +61,6 @@ namespace UnityEngine
 			set { m_tag = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return m_tag == tag;
-		}
-
 		public bool activeSelf
 		{
 			get { return m_activeSelf; }
@@ -125,11 +120,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Component AddComponent(string className)
-		{
-			return AddComponent(EngineHost.FindType(className));
-		}
-
 		public T GetComponent<T>() where T : class
 		{
 			return GetComponent(typeof(T)) as T;
@@ -145,12 +135,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			Type t = EngineHost.FindType(type);
-			return t == null ? null : GetComponent(t);
 		}
 
 		public T[] GetComponents<T>() where T : class
@@ -186,11 +170,6 @@ namespace UnityEngine
 			return m_transform.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public T[] GetComponentsInParent<T>() where T : class
-		{
-			return m_transform.GetComponentsInParent<T>();
-		}
-
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -199,7 +178,6 @@ namespace UnityEngine
 		public Light light { get { return GetComponent<Light>(); } }
 		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		public void SendMessage(string methodName)
 		{
@@ -221,55 +199,9 @@ namespace UnityEngine
 			Messages.Send(this, methodName, value, options);
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-			{
-				received |= Messages.Send(t.m_gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-			Messages.CheckReceived(received, methodName, options, this);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (Transform t in m_transform.GetComponentsInChildren<Transform>(false))
-			{
-				received |= Messages.Send(t.m_gameObject, methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			}
-			Messages.CheckReceived(received, methodName, options, this);
-		}
-
 		public static GameObject Find(string name)
 		{
 			return EngineHost.FindGameObject(name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

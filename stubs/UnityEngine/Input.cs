@@ -42,11 +42,6 @@ namespace UnityEngine
 			return sm_keys.TryGetValue(key, out state) && state.m_upFrame == Time.frameCount;
 		}
 
-		public static bool GetMouseButton(int button)
-		{
-			return GetKey(KeyCode.Mouse0 + button);
-		}
-
 		public static bool GetMouseButtonDown(int button)
 		{
 			return GetKeyDown(KeyCode.Mouse0 + button);

@@ -18,11 +18,6 @@ namespace UnityEngine
 			Reset();
 		}
 
-		public static void RegisterHost(string gameTypeName, string gameName)
-		{
-			RegisterHost(gameTypeName, gameName, "");
-		}
-
 		public static void RegisterHost(string gameTypeName, string gameName, string comment)
 		{
 			if (!Network.isServer)

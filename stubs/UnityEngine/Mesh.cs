@@ -38,12 +38,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3[] normals
-		{
-			get { return (Vector3[])m_normals.Clone(); }
-			set { m_normals = Copy(value); }
-		}
-
 		public Vector2[] uv
 		{
 			get { return (Vector2[])m_uv.Clone(); }
@@ -71,15 +65,6 @@ namespace UnityEngine
 			set { m_bounds = value; }
 		}
 
-		public void Clear()
-		{
-			m_vertices = new Vector3[0];
-			m_normals = new Vector3[0];
-			m_uv = new Vector2[0];
-			m_triangles = new int[0];
-			m_bounds = new Bounds();
-		}
-
 		public void RecalculateBounds()
 		{
 			if (m_vertices.Length == 0)
@@ -93,27 +78,6 @@ namespace UnityEngine
 				b.Encapsulate(v);
 			}
 			m_bounds = b;
-		}
-
-		// Each vertex gets the normalized sum of the normals of the triangles that use it, weighted by their area.
-		public void RecalculateNormals()
-		{
-			Vector3[] sums = new Vector3[m_vertices.Length];
-			for (int i = 0; i + 2 < m_triangles.Length; i += 3)
-			{
-				int a = m_triangles[i];
-				int b = m_triangles[i + 1];
-				int c = m_triangles[i + 2];
-				Vector3 face = Vector3.Cross(m_vertices[b] - m_vertices[a], m_vertices[c] - m_vertices[a]);
-				sums[a] += face;
-				sums[b] += face;
-				sums[c] += face;
-			}
-			for (int i = 0; i < sums.Length; i++)
-			{
-				sums[i] = sums[i].normalized;
-			}
-			m_normals = sums;
 		}
 
 		private static Vector3[] Copy(Vector3[] value)

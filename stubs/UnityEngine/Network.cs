@@ -42,7 +42,6 @@ namespace UnityEngine
 		// Host side: what TestConnection answers, the error a Connect attempt fails with (NoError: it succeeds),
 		// and every RPC sent to other peers.
 		public static ConnectionTesterStatus ConnectionTestResult;
-		public static NetworkConnectionError ConnectFailure;
 		public static readonly List<SentRPC> SentRPCs = new List<SentRPC>();
 
 		static Network()
@@ -108,35 +107,16 @@ namespace UnityEngine
 
 		public static NetworkConnectionError Connect(string IP, int remotePort)
 		{
-			return Connect(new string[] { IP }, remotePort, "");
-		}
-
-		public static NetworkConnectionError Connect(string IP, int remotePort, string password)
-		{
-			return Connect(new string[] { IP }, remotePort, password);
-		}
-
-		public static NetworkConnectionError Connect(string[] IPs, int remotePort)
-		{
-			return Connect(IPs, remotePort, "");
+			return Connect(new string[] { IP }, remotePort);
 		}
 
 		public static NetworkConnectionError Connect(HostData hostData)
 		{
-			return Connect(hostData, "");
-		}
-
-		public static NetworkConnectionError Connect(HostData hostData, string password)
-		{
-			if (hostData == null)
-			{
-				return NetworkConnectionError.EmptyConnectTarget;
-			}
-			return Connect(hostData.ip, hostData.port, password);
+			return Connect(hostData.ip, hostData.port);
 		}
 
 		// Joins as the first client; the server is then this peer's one connection.
-		public static NetworkConnectionError Connect(string[] IPs, int remotePort, string password)
+		private static NetworkConnectionError Connect(string[] IPs, int remotePort)
 		{
 			if (IsConnected)
 			{
@@ -145,15 +125,6 @@ namespace UnityEngine
 			if (IPs == null || IPs.Length == 0 || string.IsNullOrEmpty(IPs[0]))
 			{
 				return NetworkConnectionError.EmptyConnectTarget;
-			}
-			if (remotePort < 0 || remotePort > 65535)
-			{
-				return NetworkConnectionError.IncorrectParameters;
-			}
-			if (ConnectFailure != NetworkConnectionError.NoError)
-			{
-				EngineHost.SendToAll("OnFailedToConnect", ConnectFailure);
-				return NetworkConnectionError.NoError;
 			}
 			sm_isClient = true;
 			sm_playerIndex = FIRST_CLIENT_INDEX;
@@ -308,7 +279,6 @@ namespace UnityEngine
 			natFacilitatorIP = "127.0.0.1";
 			natFacilitatorPort = 50005;
 			ConnectionTestResult = ConnectionTesterStatus.Error;
-			ConnectFailure = NetworkConnectionError.NoError;
 			SentRPCs.Clear();
 		}
 	}

@@ -4,19 +4,9 @@ namespace UnityEngine
 	public enum NetworkConnectionError
 	{
 		NoError = 0,
-		InternalDirectConnectFailed,
-		EmptyConnectTarget,
-		IncorrectParameters,
 		CreateSocketOrThreadFailure,
-		AlreadyConnectedToAnotherServer,
-		ConnectionFailed,
-		AlreadyConnectedToServer,
-		TooManyConnectedPlayers,
-		RSAPublicKeyMismatch,
-		ConnectionBanned,
-		InvalidPassword,
-		NATTargetNotConnected,
-		NATTargetConnectionLost,
-		NATPunchthroughFailed
+		IncorrectParameters,
+		EmptyConnectTarget,
+		AlreadyConnectedToServer
 	}
 }

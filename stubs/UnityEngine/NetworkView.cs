@@ -17,7 +17,6 @@ namespace UnityEngine
 		[NonSerialized]
 		internal NetworkViewID m_viewID;
 
-		public Component observed;
 		public int group;
 
 		// A view without an id gets one, owned by this peer, when it is first asked for it.

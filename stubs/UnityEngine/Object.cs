@@ -23,11 +23,6 @@ namespace UnityEngine
 			set { m_name = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return m_instanceID;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().FullName + ")";
@@ -101,11 +96,6 @@ namespace UnityEngine
 			Destroy(obj);
 		}
 
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -129,11 +119,6 @@ namespace UnityEngine
 			return Cloner.Instantiate(original, position, rotation);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, null, null);
-		}
-
 		public static Object FindObjectOfType(Type type)
 		{
 			Object[] found = FindObjectsOfType(type);
@@ -143,11 +128,6 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			return EngineHost.FindObjects(type, false, false);
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

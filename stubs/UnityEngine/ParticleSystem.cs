@@ -3,11 +3,10 @@ namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
-		// Not played nor stopped yet: it plays if playOnAwake, as Unity starts it with its object.
+		// Not played nor stopped yet: it plays, as Unity starts it with its object.
 		[System.NonSerialized]
 		private bool? m_playing;
 
-		public bool playOnAwake = true;
 		public bool enableEmission = true;
 		public Color startColor = Color.white;
 		public float startSize = 1f;
@@ -16,7 +15,7 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return m_playing ?? playOnAwake; }
+			get { return m_playing ?? true; }
 		}
 
 		public void Play()

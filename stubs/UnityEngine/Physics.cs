@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics: gravity, ignored pairs, and ray and sphere casts against the live colliders; no simulation.
+// Stand-in for UnityEngine.Physics: gravity, and ray and sphere casts against the live colliders; no simulation.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,23 +9,11 @@ namespace UnityEngine
 		private static readonly Vector3 DEFAULT_GRAVITY = new Vector3(0f, -9.81f, 0f);
 		private const int IGNORE_RAYCAST_LAYER = 2;
 
-		private static List<KeyValuePair<Collider, Collider>> sm_ignored = new List<KeyValuePair<Collider, Collider>>();
-
 		public static Vector3 gravity = DEFAULT_GRAVITY;
 
 		public static RaycastHit[] RaycastAll(Ray ray)
 		{
 			return CastAll(ray, 0f, Mathf.Infinity);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance)
-		{
-			return CastAll(ray, 0f, distance);
-		}
-
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
-		{
-			return CastAll(new Ray(origin, direction), 0f, Mathf.Infinity);
 		}
 
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
@@ -43,28 +31,9 @@ namespace UnityEngine
 			return CastAll(new Ray(origin, direction), radius, distance);
 		}
 
+		// Nothing collides without a simulation, so there is no pair to keep apart.
 		public static void IgnoreCollision(Collider collider1, Collider collider2)
 		{
-			IgnoreCollision(collider1, collider2, true);
-		}
-
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
-		{
-			sm_ignored.RemoveAll(pair => IsPair(pair, collider1, collider2));
-			if (ignore)
-			{
-				sm_ignored.Add(new KeyValuePair<Collider, Collider>(collider1, collider2));
-			}
-		}
-
-		public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
-		{
-			return sm_ignored.Exists(pair => IsPair(pair, collider1, collider2));
-		}
-
-		private static bool IsPair(KeyValuePair<Collider, Collider> pair, Collider a, Collider b)
-		{
-			return (ReferenceEquals(pair.Key, a) && ReferenceEquals(pair.Value, b)) || (ReferenceEquals(pair.Key, b) && ReferenceEquals(pair.Value, a));
 		}
 
 		// Hits on every enabled collider of an active object, triggers included, nearest first; objects on
@@ -98,7 +67,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			gravity = DEFAULT_GRAVITY;
-			sm_ignored.Clear();
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace UnityEngine
 		{
 			float along = Vector3.Dot(ray.direction, m_normal);
 			float toPlane = -Vector3.Dot(ray.origin, m_normal) - m_distance;
-			if (Mathf.Approximately(along, 0f))
+			if (along == 0f)
 			{
 				enter = 0f;
 				return false;

@@ -29,8 +29,19 @@ namespace UnityEngine
 
 		private static Store sm_store;
 
-		// The file the values are kept in.
-		public static string FilePath
+		private static Store Values
+		{
+			get
+			{
+				if (sm_store == null)
+				{
+					sm_store = Load();
+				}
+				return sm_store;
+			}
+		}
+
+		private static string FilePath
 		{
 			get
 			{
@@ -43,16 +54,11 @@ namespace UnityEngine
 			}
 		}
 
-		private static Store Values
+		private static void Remove(string key)
 		{
-			get
-			{
-				if (sm_store == null)
-				{
-					sm_store = Load();
-				}
-				return sm_store;
-			}
+			Values.Ints.Remove(key);
+			Values.Floats.Remove(key);
+			Values.Strings.Remove(key);
 		}
 
 		private static Store Load()
@@ -75,25 +81,20 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value)
 		{
-			DeleteKey(key);
+			Remove(key);
 			Values.Ints[key] = value;
 		}
 
 		public static void SetFloat(string key, float value)
 		{
-			DeleteKey(key);
+			Remove(key);
 			Values.Floats[key] = value;
 		}
 
 		public static void SetString(string key, string value)
 		{
-			DeleteKey(key);
+			Remove(key);
 			Values.Strings[key] = value ?? "";
-		}
-
-		public static int GetInt(string key)
-		{
-			return GetInt(key, 0);
 		}
 
 		public static int GetInt(string key, int defaultValue)
@@ -102,43 +103,16 @@ namespace UnityEngine
 			return Values.Ints.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0.0f);
-		}
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			float value;
 			return Values.Floats.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
-		public static string GetString(string key)
-		{
-			return GetString(key, "");
-		}
-
 		public static string GetString(string key, string defaultValue)
 		{
 			string value;
 			return Values.Strings.TryGetValue(key, out value) ? value : defaultValue;
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Values.Ints.ContainsKey(key) || Values.Floats.ContainsKey(key) || Values.Strings.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Values.Ints.Remove(key);
-			Values.Floats.Remove(key);
-			Values.Strings.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			sm_store = new Store();
 		}
 
 		public static void Save()

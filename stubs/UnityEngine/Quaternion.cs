@@ -58,17 +58,6 @@ namespace UnityEngine
 			return Euler(euler.x, euler.y, euler.z);
 		}
 
-		// Rotation of angle degrees about axis; a zero axis gives identity.
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			double length = System.Math.Sqrt((double)axis.x * axis.x + (double)axis.y * axis.y + (double)axis.z * axis.z);
-			if (length < 1e-12)
-				return identity;
-			double half = angle * DEG_TO_RAD * 0.5;
-			double s = System.Math.Sin(half) / length;
-			return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)System.Math.Cos(half));
-		}
-
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			double norm = (double)rotation.x * rotation.x + (double)rotation.y * rotation.y + (double)rotation.z * rotation.z + (double)rotation.w * rotation.w;

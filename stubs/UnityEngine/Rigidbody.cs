@@ -4,12 +4,9 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		private Vector3 m_velocity = Vector3.zero;
-		private Vector3 m_angularVelocity = Vector3.zero;
 		private RigidbodyConstraints m_constraints = RigidbodyConstraints.None;
 
 		public float mass = 1f;
-		public float drag = 0f;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic = false;
 		public CollisionDetectionMode collisionDetectionMode = CollisionDetectionMode.Discrete;
@@ -21,12 +18,6 @@ namespace UnityEngine
 			set { m_velocity = Freeze(value, RigidbodyConstraints.FreezePositionX, RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ); }
 		}
 
-		public Vector3 angularVelocity
-		{
-			get { return m_angularVelocity; }
-			set { m_angularVelocity = Freeze(value, RigidbodyConstraints.FreezeRotationX, RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ); }
-		}
-
 		public RigidbodyConstraints constraints
 		{
 			get { return m_constraints; }
@@ -34,7 +25,6 @@ namespace UnityEngine
 			{
 				m_constraints = value;
 				velocity = m_velocity;
-				angularVelocity = m_angularVelocity;
 			}
 		}
 
@@ -55,45 +45,18 @@ namespace UnityEngine
 			AddForce(force, ForceMode.Force);
 		}
 
-		// Force: F/m over a fixed step; Acceleration: F over a fixed step; Impulse: F/m; VelocityChange: F.
-		// A kinematic body is not moved by forces.
+		// Force: F/m over a fixed step; Impulse: F/m at once. A kinematic body is not moved by forces.
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			if (isKinematic)
+			if (!isKinematic)
 			{
-				return;
-			}
-			switch (mode)
-			{
-				case ForceMode.Force:
-					velocity = m_velocity + force / mass * Time.fixedDeltaTime;
-					break;
-				case ForceMode.Acceleration:
-					velocity = m_velocity + force * Time.fixedDeltaTime;
-					break;
-				case ForceMode.Impulse:
-					velocity = m_velocity + force / mass;
-					break;
-				default:
-					velocity = m_velocity + force;
-					break;
+				velocity = m_velocity + force / mass * (mode == ForceMode.Force ? Time.fixedDeltaTime : 1.0f);
 			}
 		}
 
 		public void AddForce(float x, float y, float z)
 		{
 			AddForce(new Vector3(x, y, z), ForceMode.Force);
-		}
-
-		public void AddForce(float x, float y, float z, ForceMode mode)
-		{
-			AddForce(new Vector3(x, y, z), mode);
-		}
-
-		// Changes the velocity as AddForce does; the spin the force would add about the centre of mass is not modelled.
-		public void AddForceAtPosition(Vector3 force, Vector3 position)
-		{
-			AddForce(force, ForceMode.Force);
 		}
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)

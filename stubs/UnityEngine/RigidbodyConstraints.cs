@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RigidbodyConstraints: the axes a Rigidbody may not move or turn along.
+// Stand-in for UnityEngine.RigidbodyConstraints: the axes a Rigidbody may not move along.
 namespace UnityEngine
 {
 	[System.Flags]
@@ -8,11 +8,6 @@ namespace UnityEngine
 		FreezePositionX = 2,
 		FreezePositionY = 4,
 		FreezePositionZ = 8,
-		FreezePosition = 14,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezePosition = 14
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		private static int sm_frameCount;
 
 		public static float fixedDeltaTime = 0.02f;
-		public static float timeScale = 1.0f;
 
 		public static float time
 		{
@@ -56,7 +55,6 @@ namespace UnityEngine
 			sm_levelLoadTime = 0.0f;
 			sm_frameCount = 0;
 			fixedDeltaTime = 0.02f;
-			timeScale = 1.0f;
 		}
 	}
 }

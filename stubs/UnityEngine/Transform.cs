@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.Transform: the hierarchy with local and world position, rotation and scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_parent;
 		internal List<Transform> m_children = new List<Transform>();
@@ -32,12 +31,6 @@ namespace UnityEngine
 		{
 			get { return m_localScale; }
 			set { m_localScale = value; }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return m_localRotation.eulerAngles; }
-			set { m_localRotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 position
@@ -102,7 +95,7 @@ namespace UnityEngine
 			get { return m_children.Count; }
 		}
 
-		public void SetParent(Transform newParent, bool worldPositionStays)
+		private void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			if (newParent == m_parent)
 			{
@@ -182,23 +175,6 @@ namespace UnityEngine
 			return Find(name);
 		}
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent)
-			{
-				if (t == parent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return m_children.ToArray().GetEnumerator();
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, point);
@@ -212,75 +188,9 @@ namespace UnityEngine
 			return new Vector3(Divide(p.x, m_localScale.x), Divide(p.y, m_localScale.y), Divide(p.z, m_localScale.z));
 		}
 
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public void Rotate(Vector3 eulerAngles)
-		{
-			Rotate(eulerAngles, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self)
-			{
-				m_localRotation = m_localRotation * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
-		}
-
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			Rotate(axis, angle, Space.Self);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self)
-			{
-				m_localRotation = m_localRotation * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
+			m_localRotation = m_localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class
@@ -294,19 +204,6 @@ namespace UnityEngine
 		{
 			T[] found = GetComponentsInChildren<T>(false);
 			return found.Length > 0 ? found[0] : null;
-		}
-
-		public new T[] GetComponentsInParent<T>() where T : class
-		{
-			List<Component> found = new List<Component>();
-			for (Transform t = this; t != null; t = t.m_parent)
-			{
-				foreach (Component c in t.m_gameObject.GetComponents(typeof(T)))
-				{
-					found.Add(c);
-				}
-			}
-			return (T[])(object)EngineHost.ToTypedArray<Component>(found, typeof(T));
 		}
 
 		private void CollectInChildren(System.Type type, bool includeInactive, List<Component> found)

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.WWWForm: form fields that WWW posts as application/x-www-form-urlencoded.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text;
 
 namespace UnityEngine
@@ -13,11 +12,6 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value)
 		{
 			m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
 		}
 
 		public byte[] data
