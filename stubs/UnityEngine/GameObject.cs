@@ -199,6 +199,17 @@ namespace UnityEngine
 			Messages.Send(this, methodName, value, options);
 		}
 
+		// The message goes to this object and every active child below it.
+		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool received = false;
+			foreach (Transform t in m_transform.GetComponentsInChildren<Transform>(false))
+			{
+				received |= Messages.Send(t.m_gameObject, methodName, parameter, SendMessageOptions.DontRequireReceiver);
+			}
+			Messages.CheckReceived(received, methodName, options, this);
+		}
+
 		public static GameObject Find(string name)
 		{
 			return EngineHost.FindGameObject(name);
