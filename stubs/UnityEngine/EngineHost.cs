@@ -558,11 +558,6 @@ namespace UnityEngine
 			sm_pendingLevel = name;
 		}
 
-		internal static bool IsLoadingLevel
-		{
-			get { return sm_pendingLevel != null; }
-		}
-
 		internal static int LevelIndex(string name)
 		{
 			int index = sm_levelNames.IndexOf(name);

@@ -28,11 +28,6 @@ namespace UnityEngine
 			});
 		}
 
-		public static bool Has(object target, string name)
-		{
-			return Find(target.GetType(), name).Length > 0;
-		}
-
 		private static MethodInfo Choose(MethodInfo[] methods, object value)
 		{
 			MethodInfo best = null;
