@@ -46,43 +46,35 @@ namespace UnityEngine
 			return best;
 		}
 
-		public static bool Call(MonoBehaviour target, string name, object value, out object result)
+		// Calls the named method; an IEnumerator it returns runs as a coroutine of the behaviour.
+		public static bool Deliver(MonoBehaviour target, string name, object value)
 		{
-			result = null;
 			MethodInfo m = Choose(Find(target.GetType(), name), value);
 			if (m == null)
 			{
 				return false;
 			}
-			result = Invoke(target, m, value);
+			Run(target, m, m.GetParameters().Length == 0 ? null : new object[] { value });
 			return true;
 		}
 
-		// Calls the named method; an IEnumerator it returns runs as a coroutine of the behaviour.
-		public static bool Deliver(MonoBehaviour target, string name, object value)
+		// Calls m: an exception it throws is reported, as Unity logs it, and an IEnumerator it returns runs as a
+		// coroutine of the behaviour.
+		public static void Run(MonoBehaviour target, MethodInfo m, object[] args)
 		{
 			object result;
-			if (!Call(target, name, value, out result))
-			{
-				return false;
-			}
-			if (result is IEnumerator)
-			{
-				EngineHost.StartCoroutine(target, (IEnumerator)result);
-			}
-			return true;
-		}
-
-		public static object Invoke(object target, MethodInfo m, object value)
-		{
 			try
 			{
-				return m.Invoke(target, m.GetParameters().Length == 0 ? null : new object[] { value });
+				result = m.Invoke(target, args);
 			}
 			catch (TargetInvocationException e)
 			{
 				EngineHost.ReportException(e.InnerException);
-				return null;
+				return;
+			}
+			if (result is IEnumerator)
+			{
+				EngineHost.StartCoroutine(target, (IEnumerator)result);
 			}
 		}
 

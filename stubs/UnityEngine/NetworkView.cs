@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.NetworkView: its id and owner, and RPCs, which run the [RPC] methods of the scripts on
 // its object on this peer and are recorded in Network.SentRPCs when they go to other peers.
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Reflection;
@@ -115,20 +114,7 @@ namespace UnityEngine
 					Debug.LogError("Sending RPC '" + name + "' failed: the arguments do not match the parameters of " + m.DeclaringType.Name + "." + name + ".");
 					continue;
 				}
-				object result;
-				try
-				{
-					result = m.Invoke(mb, values);
-				}
-				catch (TargetInvocationException e)
-				{
-					EngineHost.ReportException(e.InnerException);
-					continue;
-				}
-				if (result is IEnumerator)
-				{
-					mb.StartCoroutine((IEnumerator)result);
-				}
+				Messages.Run(mb, m, values);
 			}
 			if (!found)
 			{
