@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera (with the game's additions): the selection and OnSelect, plus host clicks, presses and submits.
+// Stand-in for NGUI's UICamera (with the game's additions): the selection with OnSelect, the skipped first submit and whether the mouse is used.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
