@@ -119,6 +119,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 			if(m_isStatic) {
 				rigidbody.constraints = rigidbody.constraints | RigidbodyConstraints.FreezePosition;
 			}
+			rigidbody.useGravity = m_useGravity;
 			// Sub-pieces are ignored against the body and against each other, so a turret's parts
 			// never push each other apart. Pieces with no collider or a disabled one are skipped.
 			if(m_subPieces != null) {

@@ -72,6 +72,7 @@ public class EditorTests : GameTest
 		{
 			Transform t = Prefab("Physics" + quality + i, "PhysicsObject", new Vector3(1, 1, 5), typeof(MeshFilter), typeof(MeshRenderer), typeof(Rigidbody), typeof(SphereCollider), typeof(scriptEditorPhysicsObject));
 			t.GetComponent<scriptEditorPhysicsObject>().m_type = i;
+			t.rigidbody.useGravity = false;
 			if (i == scriptEditorPhysicsObject.TYPE_TURRET_GUN)
 			{
 				GameObject barrel = new GameObject("Barrel", typeof(SphereCollider), typeof(scriptCollisionTransmitter));
@@ -274,6 +275,17 @@ public class EditorTests : GameTest
 		Near(new Vector3(-300, 700, 0), bases[2].transform.position);
 		Tap(-300, -700);
 		Assert.Equal(("SELECT MODE", bases[1].transform), (Labels().Item1, m_editor.m_selectedObject));
+	}
+
+	[Fact]
+	public void TapSelectsALandOnlyInsideItsTriangles()
+	{
+		OpenEditor();
+		Load("aA;0;0;0;5;3;100;-300;700;-300;400;300;");
+		Tap(150, 250);
+		Assert.Null(m_editor.m_selectedObject);
+		Tap(400, 0);
+		Assert.Equal(All<scriptEditorPolygon>().Single().transform, m_editor.m_selectedObject);
 	}
 
 	[Fact]

@@ -150,6 +150,9 @@ public class LobbyTests : GameTest
 			Assert.True(StepUntil(() => manager.m_labelGameNames.text == "Friday", 2000));
 			Assert.Equal(("Bob (3)", "1/4"), (manager.m_labelPlayerNames.text, manager.m_labelPlayerCounts.text));
 		}
+		Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
+		UILabel[] labels = manager.m_errorBox.GetComponentsInChildren<UILabel>();
+		Assert.Equal(("ConnectionFailed", false), (labels[1].text, Network.isClient));
 
 		MasterServer.AddHost(new HostData { gameType = scriptNetworkManager.VERSION, gameName = "Online", comment = "Ann (9)^FI^N^ANDROID^N", connectedPlayers = 2, playerLimit = 8, ip = new[] { "127.0.0.1" }, port = 25002 });
 		MasterServer.AddHost(new HostData { gameType = scriptNetworkManager.VERSION, gameName = "Packed", comment = HOST_COMMENT, connectedPlayers = 8, playerLimit = 8, ip = new[] { "127.0.0.1" }, port = 25002 });
@@ -160,7 +163,6 @@ public class LobbyTests : GameTest
 
 		Network.InitializeServer(0, 25000, false);
 		Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
-		UILabel[] labels = manager.m_errorBox.GetComponentsInChildren<UILabel>();
 		Assert.Equal("AlreadyConnectedToServer", labels[1].text);
 		Step(51);
 		Assert.False(manager.m_errorBox.gameObject.activeSelf);
@@ -264,6 +266,7 @@ public class LobbyTests : GameTest
 	{
 		scriptWaitScreenManager.sm_mode = scriptWaitScreenManager.MODE_CLIENT;
 		scriptWaitScreenManager.sm_goBack = scriptWaitScreenManager.GO_BACK_TO_LOOK_FOR_A_GAME;
+		MasterServer.AddHost(new HostData { ip = new[] { "127.0.0.1" }, port = 25002 });
 		Network.Connect("127.0.0.1", 25002);
 		BuildLobby();
 		Assert.Equal("???", Text(m_lobby.m_labelMatchInfoName));

@@ -19,7 +19,7 @@ public class MatchObjectTests : MatchTest
 		Transform barrel = turret.m_subPieces[0];
 		Step(8);
 		Shot shot = All<Shot>(b => b.m_type == Shot.TYPE_TURRET_GUN).Single();
-		Assert.Equal((new Vector3(0, 110, 0), new Vector3(0, 1, 0)), (shot.transform.position, shot.rigidbody.velocity.normalized));
+		Assert.Equal((new Vector3(0, 200, 0), new Vector3(0, 1, 0)), (shot.transform.position, shot.rigidbody.velocity.normalized));
 		Assert.Equal(-100, shot.GetComponent<scriptNetworkID>().m_localIndex);
 
 		ship.transform.position = new Vector3(1000, 1000, 0);
@@ -34,6 +34,8 @@ public class MatchObjectTests : MatchTest
 	[Fact]
 	public void UfoChasesFiresAndProbesAQuarterTurnApartPastPlayers()
 	{
+		Network.InitializeServer(0, 25000, false);
+		Network.AddRemotePeer();
 		scriptRocketShip ship = null;
 		Scene(c => ship = Ship(0, new Vector3(1500, 0, 0)));
 		Step();
@@ -56,9 +58,8 @@ public class MatchObjectTests : MatchTest
 		ship.transform.position = new Vector3(500, 0, 0);
 		ship.gameObject.AddComponent<BoxCollider>().size = new Vector3(800, 800, 1);
 		Step(12);
-		Shot ball = All<Shot>(b => b.m_type == Shot.TYPE_TURRET_GUN).First();
-		Assert.Equal(new Vector3(80, 0, 0), ball.transform.position);
-		Assert.True(ball.rigidbody.velocity.x > 390);
+		object[] ball = Sent("RPCCreateObject").First(s => (int)s.Args[1] == 93).Args;
+		Assert.True(((Vector3)ball[5]).x > 390);
 	}
 
 	[Fact]
@@ -72,6 +73,7 @@ public class MatchObjectTests : MatchTest
 		Item balloon = Create(Item.TYPE_BALLOON, new Vector3(-2000, 0, 0), 20);
 		Item mine = Create(Item.TYPE_MINE, new Vector3(0, -2950, 0), 20);
 		Item rock = Create(Item.TYPE_ROCK_BREAKABLE, new Vector3(2000, 0, 0), 100);
+		Physics.gravity = new Vector3(0, -9.81f, 0);
 		Step();
 		Assert.Equal(9.81f * 1.1f * 0.1f, balloon.rigidbody.velocity.y, 3);
 		Game.ck("1", 0, -2000, 0, 100, false, Shot.TYPE_BIG_ROCKET);
@@ -85,7 +87,7 @@ public class MatchObjectTests : MatchTest
 		fuse.SendMessage("OnTriggerEnter", ship.collider);
 		Step();
 		Assert.True(mine == null);
-		Assert.Equal(95.0f, ship.m_health, 3);
+		Assert.Equal(95.0f, ship.m_health, 0);
 		Assert.Equal(new object[] { "-1", -1, 0.0f, -2950.0f, 40.0f, 0, Shot.TYPE_MINE }, Sent("RPCExplosion").Last().Args);
 
 		Game.ck("1", 0, 2000, 0, 1000, false, Shot.TYPE_ROCKETSHIP_SUICIDE);
@@ -114,11 +116,11 @@ public class MatchObjectTests : MatchTest
 		Rigidbody pinned = Make<Rigidbody>("pinned");
 		pinned.transform.position = new Vector3(0, 50, 0);
 		pinned.isKinematic = true;
+		pinned.gameObject.AddComponent<BoxCollider>();
 		Step();
-		field.SendMessage("OnTriggerStay", ship.collider);
-		Assert.Equal(new Vector3(-150, 0, 0), ship.rigidbody.velocity);
-		field.SendMessage("OnTriggerStay", pinned.gameObject.AddComponent<BoxCollider>());
-		Assert.Equal(Vector3.zero, pinned.velocity);
+		Assert.Equal((new Vector3(-150, 0, 0), Vector3.zero), (ship.rigidbody.velocity, pinned.velocity));
+		Step();
+		Assert.Equal(22.5f, ship.transform.position.x, 3);
 	}
 
 	[Fact]

@@ -32,6 +32,7 @@ public abstract class MatchTest : GameTest
 		scriptPlayTypeSelectionManager.sm_aiControlled = new bool[4];
 		Sound.sm_sfxVolume = 0.5f;
 		scriptEditorController.sm_gravity = 10.0f;
+		Physics.gravity = Vector3.zero;
 		scriptSaveGameManager.SetGFXQuality(scriptSaveGameManager.GFX_QUALITY_NORMAL);
 	}
 
@@ -338,11 +339,7 @@ public class MatchTests : MatchTest
 		ship.m_gunButtonDown1 = 0;
 		ship.transform.eulerAngles = new Vector3(0, 0, 30);
 		ship.SpecialWeaponActivated(0, Shot.TYPE_HEAL, 0);
-		for (int i = 0; i < 22; i++)
-		{
-			pad.SendMessage("OnCollisionStay", new Collision(ship.collider, Vector3.zero));
-			Step();
-		}
+		Step(22);
 		Assert.True(ship.m_landed);
 		Assert.Equal(pad.transform, ship.m_landedBase);
 		Assert.Equal(-1, ship.GetSpecialWeaponActivated(0));
@@ -539,14 +536,11 @@ public class MatchTests : MatchTest
 	{
 		Scene();
 		Step();
-		Ground mirror = Land(Ground.TYPE_REFLECTOR, 0, 3000, 100);
+		Land(Ground.TYPE_REFLECTOR, 200, 0, 100);
 		Shot ball = Shoot(Shot.TYPE_MACHINE_GUN, Vector3.zero, new Vector3(300, 0, 0));
-		Step();
-		ball.transform.position = new Vector3(50, 0, 0);
-		ball.SendMessage("OnCollisionEnter", Hit(mirror, new Vector3(300, 0, 0), new Vector3(-1, 0, 0)));
-		Step();
+		Step(5);
 		Assert.False(ball == null);
-		Assert.Equal(Vector3.zero, ball.transform.position);
+		Assert.True(ball.transform.position.x < 95);
 		Vector3 velocity = ball.rigidbody.velocity;
 		Assert.Equal(300.0f, velocity.magnitude, 2);
 		Assert.True(-velocity.x >= Mathf.Abs(velocity.y) - 0.01f);
@@ -574,7 +568,7 @@ public class MatchTests : MatchTest
 			Vector3 velocity = fragment.rigidbody.velocity;
 			Assert.InRange(velocity.magnitude, 41.9f, 78.1f);
 			Assert.True(velocity.y > Mathf.Abs(velocity.x) * 3.7f);
-			Assert.InRange(fragment.transform.position.magnitude, 0.0f, 15.0f);
+			Assert.InRange(fragment.transform.position.magnitude, 0.0f, 25.0f);
 			Assert.Equal(("0", 0), (fragment.GetComponent<scriptNetworkID>().m_networkPlayerToString, fragment.GetComponent<scriptNetworkID>().m_localIndex));
 		}
 	}

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Collider: a shape in world space that rays and sphere casts test against; no simulation.
+// Stand-in for UnityEngine.Collider: a shape in world space that rays, sphere casts and the physics step's contacts test
+// against.
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -50,7 +51,7 @@ namespace UnityEngine
 
 		// Sweeps a sphere of the given radius (0: a ray) along the ray against the world bounds. A ray starting
 		// inside misses; a sphere overlapping at the start hits at distance 0.
-		internal bool Cast(Ray ray, float radius, float maxDistance, out RaycastHit hit)
+		internal virtual bool Cast(Ray ray, float radius, float maxDistance, out RaycastHit hit)
 		{
 			Bounds b = WorldBounds();
 			b.size += Vector3.one * (2.0f * radius);
@@ -59,6 +60,12 @@ namespace UnityEngine
 			distance = Mathf.Max(distance, 0.0f);
 			hit = new RaycastHit(this, ray.GetPoint(distance), -ray.direction, distance);
 			return hits;
+		}
+
+		// Whether the shape touches a world-space box.
+		internal virtual bool Touches(Bounds box)
+		{
+			return WorldBounds().Intersects(box);
 		}
 
 		// World-space axis-aligned box around a local box taken through the transform.

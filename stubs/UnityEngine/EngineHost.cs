@@ -103,6 +103,7 @@ namespace UnityEngine
 			Time.BeginFrame(deltaTime);
 			RunStarts();
 			CallAll("FixedUpdate");
+			Physics.Step(deltaTime);
 			CallAll("Update");
 			RunCoroutines();
 			RunInvokes();

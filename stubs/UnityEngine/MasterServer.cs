@@ -75,6 +75,12 @@ namespace UnityEngine
 			sm_requestedType = null;
 		}
 
+		// Whether a game listed here, of any type, is at that address and port.
+		internal static bool IsHosted(string ip, int port)
+		{
+			return sm_hosts.Exists(h => h.port == port && System.Array.IndexOf(h.ip, ip) >= 0);
+		}
+
 		internal static void Reset()
 		{
 			sm_hosts.Clear();

@@ -39,8 +39,7 @@ namespace UnityEngine
 		public static string natFacilitatorIP;
 		public static int natFacilitatorPort;
 
-		// Host side: what TestConnection answers, the error a Connect attempt fails with (NoError: it succeeds),
-		// and every RPC sent to other peers.
+		// Host side: what TestConnection answers, and every RPC sent to other peers.
 		public static ConnectionTesterStatus ConnectionTestResult;
 		public static readonly List<SentRPC> SentRPCs = new List<SentRPC>();
 
@@ -115,7 +114,8 @@ namespace UnityEngine
 			return Connect(hostData.ip, hostData.port);
 		}
 
-		// Joins as the first client; the server is then this peer's one connection.
+		// Joins a game the master server lists at that address and port as the first client; the server, with that
+		// address and port, is then this peer's one connection.
 		private static NetworkConnectionError Connect(string[] IPs, int remotePort)
 		{
 			if (IsConnected)
@@ -126,9 +126,14 @@ namespace UnityEngine
 			{
 				return NetworkConnectionError.EmptyConnectTarget;
 			}
+			if (!MasterServer.IsHosted(IPs[0], remotePort))
+			{
+				EngineHost.SendToAll("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+				return NetworkConnectionError.ConnectionFailed;
+			}
 			sm_isClient = true;
 			sm_playerIndex = FIRST_CLIENT_INDEX;
-			sm_connections.Add(new NetworkPlayer(SERVER_INDEX));
+			sm_connections.Add(new NetworkPlayer(SERVER_INDEX, IPs[0], remotePort));
 			EngineHost.SendToAll("OnConnectedToServer", null);
 			return NetworkConnectionError.NoError;
 		}

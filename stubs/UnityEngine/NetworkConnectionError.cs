@@ -7,6 +7,7 @@ namespace UnityEngine
 		CreateSocketOrThreadFailure,
 		IncorrectParameters,
 		EmptyConnectTarget,
-		AlreadyConnectedToServer
+		AlreadyConnectedToServer,
+		ConnectionFailed
 	}
 }

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Physics: gravity, and ray and sphere casts against the live colliders; no simulation.
+// Stand-in for UnityEngine.Physics: ray and sphere casts against the live colliders, and the host's physics step: each
+// non-kinematic body falls by gravity if it uses it and moves by its velocity, and colliders that touch, where one has
+// a body, get the trigger or collision messages. No solver: nothing bounces, pushes out or turns; the scripts react.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,6 +12,10 @@ namespace UnityEngine
 		private const int IGNORE_RAYCAST_LAYER = 2;
 
 		public static Vector3 gravity = DEFAULT_GRAVITY;
+
+		private static HashSet<(Collider, Collider)> sm_ignored = new HashSet<(Collider, Collider)>();
+		// The pairs that touched in the last step, and whether theirs was a trigger contact.
+		private static Dictionary<(Collider, Collider), bool> sm_touching = new Dictionary<(Collider, Collider), bool>();
 
 		public static RaycastHit[] RaycastAll(Ray ray)
 		{
@@ -31,9 +37,97 @@ namespace UnityEngine
 			return CastAll(new Ray(origin, direction), radius, distance);
 		}
 
-		// Nothing collides without a simulation, so there is no pair to keep apart.
 		public static void IgnoreCollision(Collider collider1, Collider collider2)
 		{
+			sm_ignored.Add((collider1, collider2));
+			sm_ignored.Add((collider2, collider1));
+		}
+
+		internal static void Step(float deltaTime)
+		{
+			List<Collider> colliders = new List<Collider>();
+			foreach (GameObject go in EngineHost.AllObjects.ToArray())
+			{
+				foreach (Component c in go.m_components.ToArray())
+				{
+					Rigidbody body = c as Rigidbody;
+					if (body != null && !body.isKinematic && !body.m_destroyed && go.activeInHierarchy)
+					{
+						body.velocity += body.useGravity ? gravity * deltaTime : Vector3.zero;
+						body.position += body.velocity * deltaTime;
+					}
+					if (c is Collider && ((Collider)c).IsLive)
+					{
+						colliders.Add((Collider)c);
+					}
+				}
+			}
+			Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i];
+					Collider b = colliders[j];
+					Rigidbody bodyA = a.attachedRigidbody;
+					if ((bodyA == null && b.attachedRigidbody == null) || bodyA == b.attachedRigidbody || sm_ignored.Contains((a, b)) || !a.IsLive || !b.IsLive || !a.Touches(b.WorldBounds()) || !b.Touches(a.WorldBounds()))
+					{
+						continue;
+					}
+					bool trigger = a.isTrigger || b.isTrigger;
+					touching[(a, b)] = trigger;
+					string phase = sm_touching.ContainsKey((a, b)) ? "Stay" : "Enter";
+					Report(a, b, trigger, phase);
+					Report(b, a, trigger, phase);
+				}
+			}
+			foreach (KeyValuePair<(Collider, Collider), bool> pair in sm_touching)
+			{
+				Collider a = pair.Key.Item1;
+				Collider b = pair.Key.Item2;
+				if (!touching.ContainsKey(pair.Key) && a.IsLive && b.IsLive)
+				{
+					Report(a, b, pair.Value, "Exit");
+					Report(b, a, pair.Value, "Exit");
+				}
+			}
+			sm_touching = touching;
+		}
+
+		// A trigger message gets the other collider; a collision message a Collision with the middle of the overlap,
+		// its normal pointing out of the other, and the other's velocity relative to this one's. Both the collider's
+		// object and its body's get it.
+		private static void Report(Collider self, Collider other, bool trigger, string phase)
+		{
+			object value = other;
+			if (!trigger)
+			{
+				Bounds mine = self.WorldBounds();
+				Bounds theirs = other.WorldBounds();
+				Vector3 lo = mine.min;
+				Vector3 hi = mine.max;
+				Vector3 point = new Vector3(Middle(lo.x, hi.x, theirs.min.x, theirs.max.x), Middle(lo.y, hi.y, theirs.min.y, theirs.max.y), Middle(lo.z, hi.z, theirs.min.z, theirs.max.z));
+				Vector3 normal = mine.center == point ? mine.center - theirs.center : mine.center - point;
+				value = new Collision(other, Velocity(other) - Velocity(self), new ContactPoint(point, normal.normalized));
+			}
+			string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+			Messages.Send(self.gameObject, message, value, SendMessageOptions.DontRequireReceiver);
+			Rigidbody body = self.attachedRigidbody;
+			if (body != null && body.gameObject != self.gameObject)
+			{
+				Messages.Send(body.gameObject, message, value, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+
+		private static float Middle(float lo, float hi, float otherLo, float otherHi)
+		{
+			return (Mathf.Max(lo, otherLo) + Mathf.Min(hi, otherHi)) * 0.5f;
+		}
+
+		private static Vector3 Velocity(Collider collider)
+		{
+			Rigidbody body = collider.attachedRigidbody;
+			return body == null ? Vector3.zero : body.velocity;
 		}
 
 		// Hits on every enabled collider of an active object, triggers included, nearest first; objects on
@@ -67,6 +161,8 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			gravity = DEFAULT_GRAVITY;
+			sm_ignored.Clear();
+			sm_touching.Clear();
 		}
 	}
 }

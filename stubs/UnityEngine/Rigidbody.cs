@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Rigidbody: keeps velocity, mass and constraints; forces change velocity at once; no simulation.
+// Stand-in for UnityEngine.Rigidbody: keeps velocity, mass and constraints; forces change velocity at once; the physics
+// step (Physics) moves it.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
