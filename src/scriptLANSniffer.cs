@@ -87,16 +87,15 @@ public sealed class scriptLANSniffer : MonoBehaviour
                         {
                             ReceivedMessage t = sm_lstServers[j];
 
-                            // Servers are keyed by sender IP, so a host that sends again only has
-                            // its timestamp refreshed.
+                            // Servers are keyed by sender IP, so a newer advert from a host replaces
+                            // its entry whole.
                             if (t.m_ip == r.m_ip)
                             {
                                 isDuplicate = true;
 
                                 if (t.m_time < r.m_time)
                                 {
-                                    t.m_time = r.m_time;
-                                    sm_lstServers[j] = t;
+                                    sm_lstServers[j] = r;
                                 }
                             }
                         }

@@ -502,6 +502,11 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 		NGUITools.SetActive(g, rotate180);
 	}
 
+	void TwoButtonSelectorManagerSelectionChanged(int mode)
+	{
+		UpdateSelectionBoxToMode();
+	}
+
 	private void UpdateSelectionBoxToMode()
 	{
 		// Both connection boxes are closed in local mode; in matchmaking mode they are filled from

@@ -2,13 +2,14 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The look-for-a-game screen: lists the games hosted on the LAN or on the matchmaking server and
-/// joins the one chosen by its place in the list.
+/// The look-for-a-game screen: lists the games hosted on the LAN or on the matchmaking server,
+/// one pickable item each in m_list, and joins the one picked.
 /// </summary>
 public sealed class scriptServerScreenLookForAGameManager : MonoBehaviour
 {
 	// How long an error box stays.
 	public const float ERROR_BOX_TIME_S = 5.0f;
+	public const int PICKED_COLOR = 0xFFFF00;
 
 	// As the host screen's two places.
 	public static int sm_mode = scriptServerScreenHostAGameManager.MODE_LOCAL;
@@ -18,11 +19,15 @@ public sealed class scriptServerScreenLookForAGameManager : MonoBehaviour
 	public UILabel m_labelPlayerNames;
 	public UILabel m_labelPlayerCounts;
 	public Transform m_errorBox;
+	public ScrollableListManager m_list;
+	// A list item: a ScrollableListItem with a label for the game's name.
+	public Transform m_prefabListItem;
 	// The place in the list of the game JOIN joins.
 	public int m_selectedHost = 0;
 
 	private List<HostData> m_hosts = new List<HostData>();
 	private float m_errorBoxTimerS = 0.0f;
+	private string m_listedGames = null;
 
 	void Start()
 	{
@@ -74,6 +79,20 @@ public sealed class scriptServerScreenLookForAGameManager : MonoBehaviour
 		m_labelGameNames.text = gameNames;
 		m_labelPlayerNames.text = playerNames;
 		m_labelPlayerCounts.text = playerCounts;
+		if (gameNames != m_listedGames)
+		{
+			m_listedGames = gameNames;
+			ScrollableListData data = new ScrollableListData();
+			data.m_categories.Add(new List<object>());
+			for (int i = 0; i < m_hosts.Count; i++)
+			{
+				Transform item = (Transform)Instantiate(m_prefabListItem);
+				item.GetComponent<ScrollableListItem>().m_iD = i;
+				item.GetComponentInChildren<UILabel>().text = i == m_selectedHost ? scriptMisc.ColorCodeString(m_hosts[i].gameName, PICKED_COLOR) : m_hosts[i].gameName;
+				data.m_categories[0].Add(item);
+			}
+			m_list.Initialize(data, 0);
+		}
 
 		if (m_errorBoxTimerS > 0.0f)
 		{
@@ -81,6 +100,12 @@ public sealed class scriptServerScreenLookForAGameManager : MonoBehaviour
 			if (m_errorBoxTimerS <= 0.0f)
 				scriptMisc.SetEnabled(m_errorBox.gameObject, false);
 		}
+	}
+
+	void ScrollableListManagerListItemPressed(ScrollableListItem item)
+	{
+		m_selectedHost = item.m_iD;
+		m_listedGames = null;
 	}
 
 	public void ButtonPressed(int button)

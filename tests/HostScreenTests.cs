@@ -96,6 +96,7 @@ public class HostScreenTests : GameTest
 			m_host.m_buttonLevel2 = LevelButton("ButtonLevel2");
 			m_host.m_buttonLevel3 = LevelButton("ButtonLevel3");
 			m_host.m_locationSelector = Selector("locationSelector", null, "LAN", "MATCHMAKING").transform;
+			m_host.m_locationSelector.GetComponent<TwoButtonSelectorManager>().m_target = m_host.gameObject;
 			m_host.m_matchConfiguration = Make("matchConfiguration").transform;
 			m_host.m_matchTimeLimit = Slider("timeLimit", m_host.m_matchConfiguration);
 			m_host.m_matchScoreTarget = Slider("scoreTarget", m_host.m_matchConfiguration);
@@ -235,8 +236,6 @@ public class HostScreenTests : GameTest
 		m_host.m_locationSelector.SendMessage("OnButtonNext");
 		Step();
 		Assert.Equal(scriptServerScreenHostAGameManager.MODE_MATCH_MAKING_SERVER, scriptServerScreenHostAGameManager.sm_mode);
-		m_host.m_matchTimeLimit.Find("Slider").GetComponent<UISlider>().sliderValue = 0.0f;
-		m_host.SendMessage("Start");
 		scriptSelectionBoxNGUI system = GameObject.Find("connectionSelectionBoxSystem").GetComponent<scriptSelectionBoxNGUI>();
 		scriptSelectionBoxNGUI personal = GameObject.Find("connectionSelectionBoxPersonal").GetComponent<scriptSelectionBoxNGUI>();
 		Assert.Equal("Europe", system.GetInputValue(0));

@@ -90,6 +90,8 @@ public class LobbyTests : GameTest
 			Assert.True(Listed("Open"));
 			HostData host = scriptLANSniffer.GetServers().Single();
 			Assert.Equal((1, 4, "127.0.0.1", 25002), (host.connectedPlayers, host.playerLimit, host.ip[0], host.port));
+			Advertise(sender, "Open", 2, 4, HOST_COMMENT);
+			Assert.True(StepUntil(() => scriptLANSniffer.GetServers().Single().connectedPlayers == 2, 2000));
 			Step(55);
 			Assert.Empty(scriptLANSniffer.GetServers());
 
@@ -126,6 +128,14 @@ public class LobbyTests : GameTest
 			SceneBuilder.Label("labelTitle", manager.m_errorBox);
 			SceneBuilder.Label("labelError", manager.m_errorBox);
 			manager.m_errorBox.gameObject.SetActive(false);
+			manager.m_list = Make<ScrollableListManager>("list");
+			manager.m_list.m_grid = Make<UIGrid>("grid").transform;
+			manager.m_list.m_target = manager.transform;
+			using (EngineHost.Assets())
+			{
+				manager.m_prefabListItem = Make<ScrollableListItem>("item").transform;
+				SceneBuilder.Label("label", manager.m_prefabListItem);
+			}
 		});
 		return manager;
 	}
@@ -154,11 +164,16 @@ public class LobbyTests : GameTest
 		UILabel[] labels = manager.m_errorBox.GetComponentsInChildren<UILabel>();
 		Assert.Equal(("ConnectionFailed", false), (labels[1].text, Network.isClient));
 
-		MasterServer.AddHost(new HostData { gameType = scriptNetworkManager.VERSION, gameName = "Online", comment = "Ann (9)^FI^N^ANDROID^N", connectedPlayers = 2, playerLimit = 8, ip = new[] { "127.0.0.1" }, port = 25002 });
-		MasterServer.AddHost(new HostData { gameType = scriptNetworkManager.VERSION, gameName = "Packed", comment = HOST_COMMENT, connectedPlayers = 8, playerLimit = 8, ip = new[] { "127.0.0.1" }, port = 25002 });
+		foreach (string name in new[] { "Online", "Packed", "Second", "Third" })
+		{
+			MasterServer.AddHost(new HostData { gameType = scriptNetworkManager.VERSION, gameName = name, comment = "Ann (9)^FI^N^ANDROID^N", connectedPlayers = name == "Packed" ? 8 : 2, playerLimit = 8, ip = new[] { "127.0.0.1" }, port = 25000 + name[0] });
+		}
 		Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_NEXT_MODE);
 		Step();
-		Assert.Equal(("MATCHMAKING SERVER", "Online", "Ann (9)", "2/8"), (manager.m_labelMode.text, manager.m_labelGameNames.text, manager.m_labelPlayerNames.text, manager.m_labelPlayerCounts.text));
+		Assert.Equal(("MATCHMAKING SERVER", "Online\nSecond\nThird", "Ann (9)\nAnn (9)\nAnn (9)", "2/8\n2/8\n2/8"), (manager.m_labelMode.text, manager.m_labelGameNames.text, manager.m_labelPlayerNames.text, manager.m_labelPlayerCounts.text));
+		manager.m_list.m_grid.GetChild(1).SendMessage("OnClick");
+		Step();
+		Assert.Equal("[FFFF00]Second[-]", manager.m_list.m_grid.GetChild(1).GetComponentInChildren<UILabel>().text);
 		Assert.Equal(scriptLANSniffer.MODE_IDLE, scriptLANSniffer.sm_mode);
 
 		Network.InitializeServer(0, 25000, false);
@@ -170,7 +185,7 @@ public class LobbyTests : GameTest
 		Network.Disconnect();
 		Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
 		Step();
-		Assert.True(Network.isClient);
+		Assert.Equal(25000 + (int)'S', Network.connections[0].port);
 		Assert.Equal("sceneWaitScreen", LastLevel);
 		Assert.Equal((scriptWaitScreenManager.MODE_CLIENT, scriptWaitScreenManager.GO_BACK_TO_LOOK_FOR_A_GAME), (scriptWaitScreenManager.sm_mode, scriptWaitScreenManager.sm_goBack));
 	}
