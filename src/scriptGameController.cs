@@ -1,13 +1,18 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// Runs the match in the game scenes: loads the scene's level, creates objects and explosions on
-/// every peer through RPCs, and scores the deaths and kills.
+/// Runs the match in the game scenes: loads the scene's level, creates the ships of the seats on
+/// this device and again after they die, creates objects and explosions on every peer through
+/// RPCs, scores the deaths and kills, and on the server ends the level when the rules say so.
 /// </summary>
 public sealed class scriptGameController : MonoBehaviour
 {
 	// Explosions push with this strength, scaled by radius and mass.
 	private const float IMPULSE_MULTIPLIER = 1.0f;
+	public const float RESPAWN_DELAY_S = 3.0f;
+	// A spawn point with no ship this near is free.
+	public const float FREE_SPAWN_POINT_DISTANCE = 200.0f;
 
 	public static scriptGameController sm_this = null;
 
@@ -26,6 +31,12 @@ public sealed class scriptGameController : MonoBehaviour
 	public Transform m_levelItemPrefabs;
 	// Indexed by scriptBullet.TYPE_*.
 	public Transform[] m_projectilePrefabs;
+	public Transform m_rocketShipPrefab;
+	// The input of each seat on this device.
+	public scriptPlayerInput[] m_playerInputs;
+
+	private float[] m_respawnTimersS = new float[4];
+	private bool m_levelOver = false;
 
 	void Awake()
 	{
@@ -52,16 +63,95 @@ public sealed class scriptGameController : MonoBehaviour
 
 		if (level != null)
 			scriptEditorController.LoadLevelFromString(level, m_levelItemPrefabs);
+
+		// The lobby dealt this device its first spawn point; the test level has none.
+		bool dealt = Application.loadedLevelName != "sceneTestLevel";
+		for (int i = 0; i < scriptPlayTypeSelectionManager.sm_localPlayerCount; i++)
+			CreateShip(i, dealt ? scriptWaitScreenManager.sm_spawnPointID + i : -1);
 	}
 
 	void FixedUpdate()
 	{
 		sm_deltaTime = Time.deltaTime;
+
+		for (int i = 0; i < scriptPlayTypeSelectionManager.sm_localPlayerCount; i++)
+		{
+			if (FindShip(Network.player.ToString(), i) != null)
+				continue;
+			m_respawnTimersS[i] += Time.deltaTime;
+			if (m_respawnTimersS[i] >= RESPAWN_DELAY_S)
+				CreateShip(i, -1);
+		}
 	}
 
 	void Update()
 	{
 		sm_timeSinceLevelLoad = Time.timeSinceLevelLoad;
+		scriptMatchData.sm_timeS += Time.deltaTime;
+		scriptMatchData.sm_totalPlayTimeS += Time.deltaTime;
+		if (Network.isServer && !m_levelOver && scriptMatchData.EnforceRules())
+		{
+			m_levelOver = true;
+			networkView.RPC("RPCLevelOver", RPCMode.All);
+		}
+	}
+
+	/// <summary>
+	/// The ship of a seat on this device, of its profile's type, at that player spawn point, or
+	/// at a free one for -1; none without player spawn points.
+	/// </summary>
+	private void CreateShip(int seat, int spawnPoint)
+	{
+		List<Transform> points = scriptSpawnPoint.sm_instancesPlayer;
+		if (points.Count == 0)
+			return;
+		if (spawnPoint < 0)
+		{
+			spawnPoint = points.FindIndex(p => !scriptRocketShip.sm_instances.Exists(s => (s.position - p.position).sqrMagnitude < FREE_SPAWN_POINT_DISTANCE * FREE_SPAWN_POINT_DISTANCE));
+			if (spawnPoint < 0)
+				spawnPoint = Random.Range(0, points.Count);
+		}
+		m_respawnTimersS[seat] = 0.0f;
+
+		int profile = scriptPlayTypeSelectionManager.GetProfileIndexForLocalPlayer(seat);
+		Transform t = SendCreateObject(scriptNetworkID.TYPE_ROCKETSHIP, scriptPlayerProfiles.sm_currentRocketShipType[profile], points[spawnPoint % points.Count].position, 1.0f, Quaternion.identity, Vector3.zero, 0, true, Network.player.ToString(), seat);
+		scriptPlayer player = t.gameObject.AddComponent<scriptPlayer>();
+		player.m_localPlayerIndex = seat;
+		if (scriptPlayTypeSelectionManager.IsLocalPlayerAIControlled(seat))
+		{
+			player.m_aStar = t.gameObject.AddComponent<scriptAStar>();
+			player.m_aStar.m_sNE = (scriptNavigationEngine)FindObjectOfType(typeof(scriptNavigationEngine));
+		}
+		else
+		{
+			player.m_input = m_playerInputs[seat];
+		}
+		t.GetComponent<scriptRocketShip>().m_localPlayer = player;
+	}
+
+	/// <summary>
+	/// On every peer: the match moves to its next chosen level, or ends on the results screen.
+	/// </summary>
+	[RPC]
+	private void RPCLevelOver()
+	{
+		scriptMatchData.SortPlayers();
+		if (scriptMatchData.MoveToNextLevel())
+		{
+			// The results screen adds the last level's numbers to the totals itself.
+			scriptMatchData.AccumulateStatistics();
+			foreach (scriptRemotePlayer player in scriptMatchData.sm_playerList)
+			{
+				player.m_deaths = player.m_suicides = player.m_kills = player.m_score = 0;
+			}
+			scriptMatchData.sm_timeS = 0.0f;
+			scriptLoadingScreenManager.sm_loadNextSceneName = "sceneInGame";
+			Application.LoadLevel("sceneLoadingScreen");
+		}
+		else
+		{
+			Application.LoadLevel("sceneResultsScreen");
+		}
 	}
 
 	void OnDisable()
@@ -97,6 +187,11 @@ public sealed class scriptGameController : MonoBehaviour
 		if (kind == scriptNetworkID.TYPE_PHYSICS_OBJECT)
 		{
 			t = CreateSharedPhysicsObject(subType, position, scale, rotation, miscBits, m_levelItemPrefabs);
+		}
+		else if (kind == scriptNetworkID.TYPE_ROCKETSHIP)
+		{
+			t = (Transform)Instantiate(m_rocketShipPrefab, position, rotation);
+			t.GetComponent<scriptRocketShip>().m_type = subType;
 		}
 		else
 		{
@@ -175,7 +270,8 @@ public sealed class scriptGameController : MonoBehaviour
 		{
 			scriptRocketShip ship = t.GetComponent<scriptRocketShip>();
 			ship.DoDamageInRadius(senderID, senderLocalID, x, y, radius, damageMultiplier, type);
-			if (impulse)
+			float reached;
+			if (impulse && scriptMisc.cr(x, y, radius, t.gameObject, out reached))
 				ship.DoImpulseDamageInRadius(senderID, senderLocalID, x, y, radius, IMPULSE_MULTIPLIER);
 		}
 
@@ -244,6 +340,31 @@ public sealed class scriptGameController : MonoBehaviour
 		Transform ship = FindShip(deadID, deadLocalIndex);
 		if (ship != null)
 			Destroy(ship.gameObject);
+	}
+
+	/// <summary>
+	/// On every peer: that player's ship starts the special weapon in the slot, and shows the
+	/// camouflage or warp it brings.
+	/// </summary>
+	public static void SendSpecialWeaponActivated(int gunID, int gunType, float timeLeft, int localIndex)
+	{
+		sm_this.networkView.RPC("RPCSpecialWeaponActivated", RPCMode.All, Network.player.ToString(), localIndex, gunID, gunType, timeLeft);
+	}
+
+	[RPC]
+	private void RPCSpecialWeaponActivated(string playerID, int localIndex, int gunID, int gunType, float timeLeft)
+	{
+		Transform shipT = FindShip(playerID, localIndex);
+		if (shipT == null)
+			return;
+
+		scriptRocketShip ship = shipT.GetComponent<scriptRocketShip>();
+		if (ship.SpecialWeaponActivated(gunID, gunType, timeLeft))
+			return;
+		if (gunType == scriptBullet.TYPE_CAMOUFLAGE)
+			ship.RPCGetCamouflageBy(ship.networkView.isMine);
+		if (gunType == scriptBullet.TYPE_WARP)
+			ship.RPCGetWarpBy(ship.networkView.isMine);
 	}
 
 	/// <summary>

@@ -200,6 +200,8 @@ public sealed class scriptMatchData : MonoBehaviour
 
         sm_totalPlayTimeS = 0;
 
+        scriptPlayerProfiles.ResetUsageTimes();
+
         sm_networkPlayerToString = string.Empty;
 
         // Only the server clears the roster; clients keep the list they already hold.

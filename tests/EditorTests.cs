@@ -139,7 +139,14 @@ public class EditorTests : GameTest
 		{
 			Camera camera = MainCamera();
 			SceneBuilder.PolygonManager();
-			Make<scriptGameController>("GameController").m_levelItemPrefabs = LevelItemPrefabs(camera).transform;
+			scriptGameController controller = Make<scriptGameController>("GameController");
+			controller.gameObject.AddComponent<NetworkView>();
+			controller.m_levelItemPrefabs = LevelItemPrefabs(camera).transform;
+			controller.m_playerInputs = new[] { Make<scriptPlayerInput>("Input") };
+			using (EngineHost.Assets())
+			{
+				controller.m_rocketShipPrefab = SceneBuilder.Ship(Vector3.zero).transform;
+			}
 		}
 		else if (name == "sceneEditor")
 		{

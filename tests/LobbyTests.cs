@@ -331,29 +331,6 @@ public class LobbyTests : GameTest
 		Assert.False(scriptWaitScreenManager.sm_aiControlledHost);
 	}
 
-	private scriptResultsScreenManager BuildResults()
-	{
-		scriptResultsScreenManager results = null;
-		EngineHost.BuildScene(() =>
-		{
-			results = Make<scriptResultsScreenManager>("ResultsManager");
-			results.gameObject.AddComponent<NetworkView>();
-			results.m_labelPlayers = Label("labelPlayers");
-			results.m_labelKills = Label("labelKills");
-			results.m_labelSuicides = Label("labelSuicides");
-			results.m_labelTotal = Label("labelTotal");
-			results.m_labelDeaths = Label("labelDeaths");
-			results.m_panelSadStory = Make("panelSadStory").transform;
-			results.m_panelSadStory.gameObject.SetActive(false);
-			results.m_inputChat = SceneBuilder.Input("inputChat", null).transform;
-			results.m_labelChatText = Label("labelChat");
-			results.m_youWonThings = Make("youWon").transform;
-			Make<UISprite>("cup", results.m_youWonThings);
-			Make<BoxCollider>("ButtonBack");
-		});
-		return results;
-	}
-
 	[Fact]
 	public void ResultsAccumulateCreditTheProfileShowTheWinnerAndGoBack()
 	{
@@ -370,7 +347,7 @@ public class LobbyTests : GameTest
 		scriptMatchData.sm_playerList[1].m_suicides = 1;
 		scriptMatchData.sm_playerList[1].m_score = 2;
 		scriptResultsScreenManager.sm_visits = 0;
-		scriptResultsScreenManager results = BuildResults();
+		scriptResultsScreenManager results = SceneBuilder.Results();
 		Step();
 		Assert.Equal(("[FF0000]ALICE[-]\n[FFFFFF]ME[-]", "2\n1", "3\n1", "1\n0", "0\n2"), (Text(results.m_labelPlayers), Text(results.m_labelTotal), Text(results.m_labelKills), Text(results.m_labelSuicides), Text(results.m_labelDeaths)));
 		Assert.False(results.m_youWonThings.gameObject.activeSelf);
@@ -380,7 +357,7 @@ public class LobbyTests : GameTest
 
 		results.SendMessage("OnMessageNewChatLine", "gg");
 		Assert.EndsWith("<[FFFFFF]ME[-]>\ngg", Text(results.m_labelChatText).TrimEnd('\n'));
-		results.ButtonPressed(0);
+		GameObject.Find("ButtonBack").SendMessage("OnClick");
 		Step();
 		Assert.False(Network.isServer);
 		Assert.Equal("sceneServerScreenHostAGame", LastLevel);
@@ -399,12 +376,12 @@ public class LobbyTests : GameTest
 		while (UnityEngine.Random.Range(0.0f, 1.0f) <= 0.75f);
 		scriptResultsScreenManager.sm_visits = 1;
 		UnityEngine.Random.seed = seed;
-		scriptResultsScreenManager results = BuildResults();
+		scriptResultsScreenManager results = SceneBuilder.Results();
 		Step();
 		Assert.False(results.m_panelSadStory.gameObject.activeSelf);
 
 		UnityEngine.Random.seed = seed;
-		results = BuildResults();
+		results = SceneBuilder.Results();
 		Step();
 		Assert.True(results.m_panelSadStory.gameObject.activeSelf);
 		Assert.False(GameObject.Find("ButtonBack").collider.enabled);

@@ -6,6 +6,7 @@ using Item = scriptEditorPhysicsObject;
 using Ground = scriptLand;
 using Sound = scriptSFXManager;
 using Game = scriptGameController;
+using static SceneBuilder;
 
 public class MatchObjectTests : MatchTest
 {

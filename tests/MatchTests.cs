@@ -10,6 +10,7 @@ using Item = scriptEditorPhysicsObject;
 using Ground = scriptLand;
 using Sound = scriptSFXManager;
 using Game = scriptGameController;
+using static SceneBuilder;
 
 // The match scene as the tests build it: a server, the controller and its prefabs, the polygon and SFX managers, ships.
 public abstract class MatchTest : GameTest
@@ -23,6 +24,9 @@ public abstract class MatchTest : GameTest
 		scriptMatchData.sm_level = 0;
 		scriptMatchData.sm_levelData = new string[3];
 		scriptMatchData.sm_ownBulletsCollideWithEachOthers = false;
+		scriptMatchData.sm_scoreTarget = scriptMatchData.sm_timeLimitM = 0;
+		scriptSpawnPoint.sm_instancesPlayer.Clear();
+		scriptPlayerProfiles.ResetUsageTimes();
 		Game.sm_disabled = false;
 		Game.sm_aiBotsN = 0;
 		Game.sm_testLevel = null;
@@ -38,23 +42,6 @@ public abstract class MatchTest : GameTest
 
 	public sealed class Blast : MonoBehaviour
 	{
-	}
-
-	protected static Material Mat(string name)
-	{
-		Material material = new Material();
-		material.name = name;
-		return material;
-	}
-
-	protected static Transform Asset<T>(string name) where T : Component
-	{
-		using (EngineHost.Assets())
-		{
-			GameObject go = new GameObject(name);
-			go.AddComponent<T>();
-			return go.transform;
-		}
 	}
 
 	private static Transform PhysicsPrefab(int type, Transform explosion)
@@ -117,6 +104,7 @@ public abstract class MatchTest : GameTest
 		Transform explosion = Asset<Blast>("Explosion");
 		using (EngineHost.Assets())
 		{
+			controller.m_rocketShipPrefab = SceneBuilder.Ship(Vector3.zero).transform;
 			scriptLevelItemPrefabs prefabs = new GameObject("Prefabs").AddComponent<scriptLevelItemPrefabs>();
 			prefabs.m_physicsObjectPrefabs = Enumerable.Range(0, 16).Select(t => PhysicsPrefab(t, explosion)).ToArray();
 			prefabs.m_polygonPrefab = new GameObject("Polygon").AddComponent<scriptEditorPolygon>().transform;
@@ -156,38 +144,23 @@ public abstract class MatchTest : GameTest
 		return controller;
 	}
 
-	// A ship as its prefab is; a peer given makes it that peer's ship.
+	// A ship with its network id and, unless a peer is given whose ship it is, the player flying it.
 	protected static scriptRocketShip Ship(int localIndex, Vector3 position, NetworkPlayer? peer = null, int type = scriptRocketShip.TYPE_B)
 	{
-		GameObject go = new GameObject("Ship");
-		go.tag = "Player";
-		go.transform.position = position;
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<SphereCollider>().radius = 20.0f;
-		NetworkView view = go.AddComponent<NetworkView>();
-		go.AddComponent<NetworkRigidbody>();
+		scriptRocketShip ship = SceneBuilder.Ship(position);
+		GameObject go = ship.gameObject;
 		scriptNetworkID id = go.AddComponent<scriptNetworkID>();
 		id.m_networkPlayerToString = (peer ?? Network.player).ToString();
 		id.m_localIndex = localIndex;
+		ship.m_type = type;
 		if (peer.HasValue)
 		{
-			view.viewID = Network.AllocateViewID(peer.Value);
+			ship.networkView.viewID = Network.AllocateViewID(peer.Value);
+			return ship;
 		}
-		scriptPlayer player = go.AddComponent<scriptPlayer>();
-		player.m_localPlayerIndex = localIndex;
-		SceneBuilder.Child("Visualization", go.transform).AddComponent<MeshRenderer>().sharedMaterials = new[] { Mat("Ship"), Mat("Glass") };
-		scriptRocketShip ship = go.AddComponent<scriptRocketShip>();
-		ship.m_type = type;
-		ship.m_localPlayer = player;
-		ship.m_materialsCamouflageMyself = new[] { Mat("CamoMine") };
-		ship.m_materialsCamouflageOthers = new[] { Mat("CamoOthers") };
-		ship.m_materialsWarpMyself = new[] { Mat("WarpMine") };
-		ship.m_materialsWarpOthers = new[] { Mat("WarpOthers") };
-		ship.m_explosionPrefabPlayer = Asset<Blast>("ExplosionPlayer");
-		ship.m_explosionPrefabEnemy = Asset<Blast>("ExplosionEnemy");
-		ship.m_explosionPrefabSuicide = Asset<Blast>("ExplosionSuicide");
-		ship.m_prefabParticleSystemThrust = Asset<ParticleSystem>("Thrust");
-		ship.m_prefabParticleSystemThrustNoFuel = Asset<ParticleSystem>("ThrustNoFuel");
+		ship.m_localPlayer = go.AddComponent<scriptPlayer>();
+		ship.m_localPlayer.m_localPlayerIndex = localIndex;
+		ship.m_localPlayer.m_input = go.AddComponent<scriptPlayerInput>();
 		return ship;
 	}
 
@@ -452,10 +425,11 @@ public class MatchTests : MatchTest
 		Assert.Equal((1, 1), (bob.m_kills, bob.m_score));
 		Assert.Equal(new object[] { "0", 0, "1", 0 }, Sent("RPCMyDeath").Single().Args);
 		Assert.Equal(new object[] { "0", 0, 0.0f, 0.0f, 60.0f, 1, Shot.TYPE_ROCKETSHIP_DEATH }, Sent("RPCExplosion").Last().Args);
-		Assert.Equal(-10.0f, All<Blast>(b => b.name == "ExplosionPlayer(Clone)").Single().transform.position.z);
+		Assert.Equal(-10.0f, All<MeshRenderer>(b => b.name == "ExplosionPlayer(Clone)").Single().transform.position.z);
 
 		EngineHost.BuildScene(() => ship = Ship(0, new Vector3(500, 0, 0)));
 		Step();
+		Game.ck("1", 0, 1350, 0, 100, false, Shot.TYPE_BIG_ROCKET);
 		ship.m_suicidePressed = true;
 		ship.m_health = 0;
 		Step();
@@ -463,7 +437,7 @@ public class MatchTests : MatchTest
 		Assert.Equal((1, 1, -1, ann.GetColorCodedName()), (ann.m_deaths, ann.m_suicides, ann.m_score, ann.m_lastKilledByWithColor));
 		Assert.Equal(1, bob.m_kills);
 		Assert.Equal(new object[] { "0", 0, 500.0f, 0.0f, 120.0f, 1, Shot.TYPE_ROCKETSHIP_SUICIDE }, Sent("RPCExplosion").Last().Args);
-		Assert.Equal(10.0f, All<Blast>(b => b.name == "ExplosionSuicide(Clone)").Single().transform.position.z);
+		Assert.Equal(10.0f, All<MeshRenderer>(b => b.name == "ExplosionSuicide(Clone)").Single().transform.position.z);
 	}
 
 	[Fact]
@@ -519,8 +493,8 @@ public class MatchTests : MatchTest
 		Scene(c =>
 		{
 			owner = Ship(0, new Vector3(-50, 400, 0));
-			warped = Ship(1, new Vector3(-300, 300, 0));
-			Ship(2, new Vector3(600, 300, 0));
+			warped = Ship(0, new Vector3(-300, 300, 0));
+			Ship(0, new Vector3(600, 300, 0));
 		});
 		Step();
 		warped.SpecialWeaponActivated(0, Shot.TYPE_WARP, 0);
@@ -679,5 +653,109 @@ public class MatchTests : MatchTest
 		Assert.Equal(2, Sounds(Sound.SFX_EXPLOSION_BIG_1, Sound.SFX_EXPLOSION_BIG_2, Sound.SFX_EXPLOSION_BIG_3));
 		Game.SendExplosion(0, 0, 0, 100, false, Shot.TYPE_IMPULSE);
 		Assert.Equal(1, Sounds(Sound.SFX_IMPULSE_EXPLOSION_1, Sound.SFX_IMPULSE_EXPLOSION_2, Sound.SFX_IMPULSE_EXPLOSION_3));
+	}
+
+	private static scriptPlayerInput Seat(Game controller, params Vector3[] spawnPoints)
+	{
+		foreach (Vector3 at in spawnPoints)
+		{
+			Make<scriptSpawnPoint>("SpawnPoint").transform.position = at;
+		}
+		scriptPlayerInput input = Make<scriptPlayerInput>("Input");
+		input.AxisThrusting = "Thrust";
+		input.AxisTurning = "Turn";
+		input.AxisShooting1 = "Fire";
+		controller.m_playerInputs = new[] { input };
+		return input;
+	}
+
+	[Fact]
+	public void SeatsShipAppearsAtItsSpawnPointAndFliesAndFiresByItsInput()
+	{
+		Network.InitializeServer(0, 25000, false);
+		NetworkPlayer peer = Network.AddRemotePeer();
+		scriptWaitScreenManager.sm_spawnPointID = 1;
+		scriptPlayerProfiles.sm_currentRocketShipType[0] = scriptRocketShip.TYPE_C;
+		Game controller = Scene(c => Seat(c, new Vector3(-500, 0, 0), new Vector3(500, 0, 0)));
+		Step();
+		scriptRocketShip ship = All<scriptRocketShip>(s => true).Single();
+		Assert.Equal((new Vector3(500, 0, 0), scriptRocketShip.TYPE_C, 0), (ship.transform.position, ship.m_type, ship.m_localPlayer.m_localPlayerIndex));
+		Assert.Equal(new object[] { scriptNetworkID.TYPE_ROCKETSHIP, scriptRocketShip.TYPE_C }, Sent("RPCCreateObject").Single().Args.Take(2));
+		Network.DeliverRPC(controller.networkView, "RPCCreateObject", peer, 1, scriptRocketShip.TYPE_A, Vector3.zero, 1.0f, Quaternion.identity, Vector3.zero, 0, Network.AllocateViewID(peer), "1", 0);
+		Assert.Null(All<scriptRocketShip>(s => s.m_type == scriptRocketShip.TYPE_A).Single().GetComponent<scriptPlayer>());
+
+		UnityEngine.Input.SetAxis("Thrust", 1);
+		UnityEngine.Input.SetAxis("Turn", 1);
+		UnityEngine.Input.SetAxis("Fire", 1);
+		Step();
+		Assert.Equal(360 - 3.45f * 5, ship.transform.eulerAngles.z, 2);
+		Assert.True(ship.rigidbody.velocity.y > 100 && ship.m_fuel < ship.m_fuelMax);
+		Shot shot = All<Shot>(b => true).Single();
+		Assert.Equal((Shot.TYPE_BIG_ROCKET, ship.transform, 1, ship.m_gunButtonDown1), (shot.m_type, shot.m_owner, scriptPlayerProfiles.sm_matchGunFired[0, 1], 1));
+		ship.m_gunOverheat1 = ship.m_gunOverheatMax1 + 1;
+		Step(5);
+		Assert.Equal(1, scriptPlayerProfiles.sm_matchGunFired[0, 1]);
+	}
+
+	[Fact]
+	public void DeadShipComesBackAtAFreeSpawnPointAfterTheDelay()
+	{
+		scriptPlayerInput input = null;
+		Scene(c => input = Seat(c, Vector3.zero, new Vector3(1000, 0, 0)));
+		Step();
+		UnityEngine.Input.SetKey(input.m_gamepadButtonMap["buttonSuicide"], true);
+		Step(2);
+		UnityEngine.Input.SetKey(input.m_gamepadButtonMap["buttonSuicide"], false);
+		Assert.Empty(scriptRocketShip.sm_instances);
+		Step(25);
+		Assert.Empty(scriptRocketShip.sm_instances);
+		Step(10);
+		Assert.Equal(Vector3.zero, scriptRocketShip.sm_instances.Single().position);
+	}
+
+	[Fact]
+	public void BotTurnsToTheNearestShipClosesOnItAndFires()
+	{
+		Network.InitializeServer(0, 25000, false);
+		NetworkPlayer peer = Network.AddRemotePeer();
+		scriptPlayTypeSelectionManager.sm_aiControlled[0] = true;
+		scriptRocketShip target = null;
+		Scene(c =>
+		{
+			Make<scriptNavigationEngine>("Navigation").m_gameController = c;
+			Make<scriptSpawnPoint>("SpawnPoint");
+			target = Ship(0, new Vector3(1500, 1500, 0), peer);
+		});
+		Step(30);
+		Transform bot = scriptRocketShip.sm_instances.Single(t => t != target.transform);
+		Assert.True((target.transform.position - bot.position).magnitude < 1500);
+		Assert.Contains(Sent("RPCCreateObject"), s => (int)s.Args[0] == scriptNetworkID.TYPE_BULLET && (int)s.Args[9] == 0);
+	}
+
+	[Fact]
+	public void ReachedScoreTargetMovesToTheNextLevelThenEndsTheMatchOnEveryPeerAndCreditsThePlayTime()
+	{
+		Network.InitializeServer(0, 25000, false);
+		NetworkPlayer peer = Network.AddRemotePeer();
+		scriptPlayerProfiles.InitProfiles();
+		scriptMatchData.sm_levels = new[] { 1, 1, 0 };
+		scriptMatchData.sm_scoreTarget = 1;
+		scriptMatchData.sm_totalPlayTimeS = 0;
+		scriptMatchData.sm_networkPlayerToString = "0";
+		scriptMatchData.AddRemotePlayer("Ann", "", "0", 0, 0, 0, 0, 0, 0);
+		scriptMatchData.AddRemotePlayer("Bob", "", "1", 0, 0, 0, 0, 0, 0);
+		scriptRemotePlayer bob = scriptMatchData.sm_playerList[1];
+		EngineHost.SetLevelLoader(name => { if (name == "sceneResultsScreen") SceneBuilder.Results(); });
+		for (int level = 0; level < 2; level++)
+		{
+			Game controller = Scene();
+			Step(10);
+			Network.DeliverRPC(controller.networkView, "RPCMyDeath", peer, "0", 0, "1", 0);
+			Step();
+		}
+		Assert.Equal(new[] { "sceneLoadingScreen", "sceneResultsScreen" }, EngineHost.LoadedLevels);
+		Assert.All(Sent("RPCLevelOver"), s => Assert.Equal(RPCMode.All, s.Mode));
+		Step();
+		Assert.Equal((3, 2, 2.2f), (scriptMatchData.sm_level, bob.m_killsAccum, scriptPlayerProfiles.sm_playTimeS[0]));
 	}
 }

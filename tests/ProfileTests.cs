@@ -178,6 +178,7 @@ public class ProfileTests : GameTest
 		scriptPlayerProfiles.GetPlayerDSKPC(2, out deaths, out suicides, out kills, out playTime, out color);
 		Assert.Equal((3, 3, 6, 90.0f, 0xFFFFFF), (deaths, suicides, kills, playTime, color));
 
+		scriptPlayerProfiles.ResetUsageTimes();
 		scriptPlayerProfiles.RecordUsageTimes(0, 1, 1, 2, 0.5f);
 		scriptPlayerProfiles.RecordGunshot(0, 1);
 		scriptPlayerProfiles.AccumulateUsageTimes();

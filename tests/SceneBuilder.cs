@@ -72,6 +72,74 @@ public static class SceneBuilder
 		return selection;
 	}
 
+	public static Material Mat(string name)
+	{
+		Material material = new Material();
+		material.name = name;
+		return material;
+	}
+
+	public static Transform Asset<T>(string name) where T : Component
+	{
+		using (EngineHost.Assets())
+		{
+			GameObject go = new GameObject(name);
+			go.AddComponent<T>();
+			return go.transform;
+		}
+	}
+
+	// A ship as its prefab is.
+	public static scriptRocketShip Ship(Vector3 position)
+	{
+		GameObject go = new GameObject("Ship");
+		go.tag = "Player";
+		go.transform.position = position;
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<SphereCollider>().radius = 20.0f;
+		go.AddComponent<NetworkView>();
+		go.AddComponent<NetworkRigidbody>();
+		Child("Visualization", go.transform).AddComponent<MeshRenderer>().sharedMaterials = new[] { Mat("Ship"), Mat("Glass") };
+		scriptRocketShip ship = go.AddComponent<scriptRocketShip>();
+		ship.m_materialsCamouflageMyself = new[] { Mat("CamoMine") };
+		ship.m_materialsCamouflageOthers = new[] { Mat("CamoOthers") };
+		ship.m_materialsWarpMyself = new[] { Mat("WarpMine") };
+		ship.m_materialsWarpOthers = new[] { Mat("WarpOthers") };
+		ship.m_explosionPrefabPlayer = Asset<MeshRenderer>("ExplosionPlayer");
+		ship.m_explosionPrefabEnemy = Asset<MeshRenderer>("ExplosionEnemy");
+		ship.m_explosionPrefabSuicide = Asset<MeshRenderer>("ExplosionSuicide");
+		ship.m_prefabParticleSystemThrust = Asset<ParticleSystem>("Thrust");
+		ship.m_prefabParticleSystemThrustNoFuel = Asset<ParticleSystem>("ThrustNoFuel");
+		return ship;
+	}
+
+	// The results screen, its BACK button a results-screen button.
+	public static scriptResultsScreenManager Results()
+	{
+		scriptResultsScreenManager results = null;
+		EngineHost.BuildScene(() =>
+		{
+			results = Child("ResultsManager", null).AddComponent<scriptResultsScreenManager>();
+			results.gameObject.AddComponent<NetworkView>();
+			results.m_labelPlayers = Label("labelPlayers", null).transform;
+			results.m_labelKills = Label("labelKills", null).transform;
+			results.m_labelSuicides = Label("labelSuicides", null).transform;
+			results.m_labelTotal = Label("labelTotal", null).transform;
+			results.m_labelDeaths = Label("labelDeaths", null).transform;
+			results.m_panelSadStory = Child("panelSadStory", null).transform;
+			results.m_panelSadStory.gameObject.SetActive(false);
+			results.m_inputChat = Input("inputChat", null).transform;
+			results.m_labelChatText = Label("labelChat", null).transform;
+			results.m_youWonThings = Child("youWon", null).transform;
+			Child("cup", results.m_youWonThings).AddComponent<UISprite>();
+			scriptResultsScreenButtons back = Child("ButtonBack", null).AddComponent<scriptResultsScreenButtons>();
+			back.gameObject.AddComponent<BoxCollider>();
+			back.m_manager = results.transform;
+			back.m_iD = scriptResultsScreenButtons.BUTTON_BACK;
+		});
+		return results;
+	}
+
 	// The scene's "Polygon Manager" with a material per land type and a rubble prefab.
 	public static scriptPolygonManager PolygonManager()
 	{
