@@ -28,6 +28,11 @@ public sealed class scriptEditorNGUI : MonoBehaviour
 		m_editorController = (scriptEditorController)FindObjectOfType(typeof(scriptEditorController));
 	}
 
+	void OnSliderChange(float value)
+	{
+		scriptEditorController.sm_depth = value * DEPTH_MAX;
+	}
+
 	public void UpdateSelectedObject(Transform selected, string noteText, string noteTitle)
 	{
 		m_labelNoteTitle.text = noteTitle;

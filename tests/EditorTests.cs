@@ -204,6 +204,9 @@ public class EditorTests : GameTest
 		m_editor.m_levelItemPrefabs = m_prefabs.transform;
 		m_editor.m_quickResultBox = m_box.transform;
 		m_editor.m_submitToContestButton = m_contestButton.transform;
+		m_panel.m_checkboxUseGravity.eventReceiver = Button(E.GUI_BUTTON_USE_GRAVITY, m_panel.m_checkboxUseGravity.gameObject).gameObject;
+		m_panel.m_checkboxIsStatic.eventReceiver = Button(E.GUI_BUTTON_IS_STATIC, m_panel.m_checkboxIsStatic.gameObject).gameObject;
+		m_panel.m_sliderDepth.eventReceiver = m_panel.gameObject;
 	}
 
 	private void OpenEditor()
@@ -469,7 +472,7 @@ public class EditorTests : GameTest
 		Tap(-500, 0);
 		Assert.Equal(("Metal", 8.0f, 0.8f), (Labels().Item3, E.sm_depth, m_panel.m_sliderDepth.sliderValue));
 		scriptEditorPolygon polygon = Selected<scriptEditorPolygon>();
-		E.sm_depth = 2.0f;
+		m_panel.m_sliderDepth.sliderValue = 0.2f;
 		Step();
 		Assert.Equal((2.0f, 300), (polygon.m_depth, polygon.m_land.renderer.material.renderQueue));
 		Tap(500, -500);
@@ -720,9 +723,18 @@ public class EditorTests : GameTest
 
 	private void Hold(int button, int frames, float deltaTime)
 	{
-		m_editor.m_guiButtonPressed = button;
+		scriptEditorButtons pressed = Button(button);
+		pressed.SendMessage("OnPress", true);
 		Step(frames, deltaTime);
-		m_editor.Release();
+		pressed.SendMessage("OnPress", false);
+	}
+
+	private scriptEditorButtons Button(int id, GameObject go = null)
+	{
+		scriptEditorButtons button = (go ?? Make("button")).AddComponent<scriptEditorButtons>();
+		button.m_manager = m_editor.transform;
+		button.m_iD = id;
+		return button;
 	}
 
 	private void Load(string level)
@@ -819,5 +831,19 @@ public class EditorTests : GameTest
 		Step(8);
 		Assert.Single(scriptEditorPhysicsObject.sm_instances);
 		Assert.Single(scriptSpawnPoint.sm_instancesPlayer);
+	}
+
+	[Fact]
+	public void CheckboxClickChangesTheSelectedObject()
+	{
+		OpenEditor();
+		Load("a3+;300;300;0;45;0;1;");
+		Tap(300, 300);
+		UICheckbox gravity = m_panel.m_checkboxUseGravity;
+		gravity.SendMessage("OnHover", true);
+		Tap(-900, -900);
+		gravity.SendMessage("OnClick");
+		Step();
+		Assert.Equal((false, false), (Selected<scriptEditorPhysicsObject>().m_useGravity, gravity.isChecked));
 	}
 }
