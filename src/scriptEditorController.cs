@@ -73,9 +73,9 @@ public sealed class scriptEditorController : MonoBehaviour
 	public const int GUI_BUTTON_FLIP_Y = 31;
 	public const int GUI_BUTTON_DECORATIONS = 32;
 	public const int GUI_BUTTON_IS_STATIC = 33;
+	public const int GUI_BUTTON_SUBMIT_TO_CONTEST = 34;
 
 	public bool m_guiButtonBool;
-	private bool m_clearPressed;
 
 	public Transform m_levelItemPrefabs;
 	public bool m_mouseInsideGUIButton;
@@ -491,7 +491,13 @@ public sealed class scriptEditorController : MonoBehaviour
 			}
 			else if (m_guiButtonPressed == GUI_BUTTON_CLEAR)
 			{
-				m_clearPressed = true;
+				ClearLevel(true);
+				m_guiButtonPressed = GUI_BUTTON_NONE;
+			}
+			else if (m_guiButtonPressed == GUI_BUTTON_SUBMIT_TO_CONTEST)
+			{
+				SubmitToContest();
+				m_guiButtonPressed = GUI_BUTTON_NONE;
 			}
 			else if (m_guiButtonPressed == GUI_BUTTON_TEST)
 			{

@@ -511,8 +511,7 @@ public class EditorTests : GameTest
 		Near(new Vector3(100, -50, -1100), m_camera.transform.position);
 		Assert.Equal((1500.0f, false, true, 2), (m_camera.orthographicSize, E.sm_scrollX, E.sm_scrollY, scriptBGMManager.sm_play));
 
-		m_editor.ClearLevel(true);
-		Step();
+		Press(E.GUI_BUTTON_CLEAR);
 		Assert.DoesNotContain(All<GameObject>(), go => go.tag != "Untagged" && go.tag != "MainCamera");
 		E.sm_gravity = 10.0f;
 		m_camera.transform.position = new Vector3(0, 0, -1100);
@@ -575,7 +574,7 @@ public class EditorTests : GameTest
 			m_editor.SendMessage("OnSubmitToContestName", "Ann");
 			m_editor.SendMessage("OnSubmitToContestEMail", "");
 			m_editor.SendMessage("OnSubmitToContestLevelName", "Cave");
-			m_editor.SubmitToContest();
+			Press(E.GUI_BUTTON_SUBMIT_TO_CONTEST);
 			Assert.False(m_contestButton.activeSelf);
 			Assert.True(StepUntil(m_box.IsShowing));
 			Assert.Equal(("SUBMIT", "RESULT - SUCCESS"), (m_box.m_labelTitle.text, m_box.m_labelMessage.text));
