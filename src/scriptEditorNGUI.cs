@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The editor's NGUI panel: the note, the selected object's type, the depth slider, the gravity
-/// and static checkboxes and the gamepad selector sprite.
+/// and static checkboxes, the gamepad selector sprite and the home-made level slots that SAVE and
+/// LOAD open.
 /// </summary>
 public sealed class scriptEditorNGUI : MonoBehaviour
 {
@@ -19,6 +20,7 @@ public sealed class scriptEditorNGUI : MonoBehaviour
 	public UICheckbox m_checkboxIsStatic;
 	public Transform m_selectorSprite;
 	public Camera m_uiCamera;
+	public scriptSelectionBoxNGUI m_levelSlots;
 
 	private scriptEditorController m_editorController;
 
@@ -26,11 +28,44 @@ public sealed class scriptEditorNGUI : MonoBehaviour
 	{
 		sm_this = this;
 		m_editorController = (scriptEditorController)FindObjectOfType(typeof(scriptEditorController));
+		if (!scriptEditorController.sm_handledExternally.Contains(scriptEditorController.GUI_BUTTON_SAVE))
+		{
+			scriptEditorController.sm_handledExternally.AddRange(new int[] { scriptEditorController.GUI_BUTTON_LOAD, scriptEditorController.GUI_BUTTON_SAVE });
+		}
+	}
+
+	void Update()
+	{
+		int button = m_editorController.m_guiButtonPressed;
+		if (scriptEditorController.sm_handledExternally.Contains(button))
+		{
+			m_editorController.m_guiButtonPressed = scriptEditorController.GUI_BUTTON_NONE;
+			m_levelSlots.UpdateSelectionNames(scriptPlayerProfiles.sm_levelNames);
+			m_levelSlots.OnMessageOpenInMode(button == scriptEditorController.GUI_BUTTON_SAVE ? "save" : "load");
+		}
 	}
 
 	void OnSliderChange(float value)
 	{
 		scriptEditorController.sm_depth = value * DEPTH_MAX;
+	}
+
+	/// <summary>
+	/// The slot box sends {slot, name}: SAVE keeps the level under the typed name, LOAD replaces the
+	/// editor's level with the slot's.
+	/// </summary>
+	public void OnSaveLevel(string[] vals)
+	{
+		int slot = int.Parse(vals[0]);
+		scriptPlayerProfiles.sm_levels[slot] = scriptEditorController.GetLevelAsString(m_editorController.m_levelItemPrefabs);
+		scriptPlayerProfiles.sm_levelNames[slot] = vals[1];
+		scriptSaveGameManager.SaveAll(false);
+	}
+
+	public void OnLoadLevel(string[] vals)
+	{
+		m_editorController.ClearLevel(true);
+		scriptEditorController.LoadLevelFromString(scriptPlayerProfiles.sm_levels[int.Parse(vals[0])], m_editorController.m_levelItemPrefabs);
 	}
 
 	public void UpdateSelectedObject(Transform selected, string noteText, string noteTitle)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -207,6 +208,8 @@ public class EditorTests : GameTest
 		m_panel.m_checkboxUseGravity.eventReceiver = Button(E.GUI_BUTTON_USE_GRAVITY, m_panel.m_checkboxUseGravity.gameObject).gameObject;
 		m_panel.m_checkboxIsStatic.eventReceiver = Button(E.GUI_BUTTON_IS_STATIC, m_panel.m_checkboxIsStatic.gameObject).gameObject;
 		m_panel.m_sliderDepth.eventReceiver = m_panel.gameObject;
+		m_panel.m_levelSlots = SceneBuilder.SelectionBox("levelSlots", new[] { "save", "load" }, m_panel.gameObject, "OnSaveLevel", "");
+		m_panel.m_levelSlots.ModeSelectionFunctions[1] = "OnLoadLevel";
 	}
 
 	private void OpenEditor()
@@ -736,6 +739,13 @@ public class EditorTests : GameTest
 		return button;
 	}
 
+	private void PickSlot(int button, int slot)
+	{
+		Press(button);
+		m_panel.m_levelSlots.SendMessage("OnButtonMessageSelection_0" + slot);
+		Step();
+	}
+
 	private void Load(string level)
 	{
 		E.LoadLevelFromString(level, m_prefabs.transform);
@@ -844,5 +854,28 @@ public class EditorTests : GameTest
 		gravity.SendMessage("OnClick");
 		Step();
 		Assert.Equal((false, false), (Selected<scriptEditorPhysicsObject>().m_useGravity, gravity.isChecked));
+	}
+
+	[Fact]
+	public void SavedLevelShowsInTheHostScreensHomeMadeListAndLoadsBack()
+	{
+		OpenEditor();
+		Load(SQUARE + "a1+;300;0;0;");
+		string level = Save();
+		Press(E.GUI_BUTTON_SAVE);
+		m_panel.m_levelSlots.SendMessage("OnSubmitSelectionName_02", "Cave");
+		m_panel.m_levelSlots.SendMessage("OnButtonMessageSelection_02");
+		scriptPlayerProfiles.InitProfiles();
+		scriptSaveGameManager.oo();
+		List<string> categories;
+		List<List<scriptLevel>> levels;
+		scriptPlayerProfiles.GetAllLevels(out categories, out levels);
+		Assert.Equal(("HOME MADE", "Cave", -3), (categories[1], levels[1].Single().m_name, levels[1].Single().m_iD));
+		Assert.Equal(level, scriptPlayerProfiles.GetLevelDataForDistribution(-3, null));
+
+		Press(E.GUI_BUTTON_SPAWN_POINT);
+		Tap(-300, 0);
+		PickSlot(E.GUI_BUTTON_LOAD, 2);
+		Assert.Equal(level, Save());
 	}
 }
