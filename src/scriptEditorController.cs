@@ -392,7 +392,7 @@ public sealed class scriptEditorController : MonoBehaviour
 		}
 
 		// Each frame, while a physics object is selected its type and scale are remembered for the
-		// next one added. A selected polygon or decoration takes the shared depth slider value.
+		// next physics object added. A selected polygon or decoration takes the depth slider value.
 		if (m_selectedObject != null)
 		{
 			GameObject go = m_selectedObject.gameObject;
@@ -436,7 +436,7 @@ public sealed class scriptEditorController : MonoBehaviour
 				{
 					Vector2 pos = m_addObjectPos;
 
-					Transform t = AddNewObject(m_adding, pos, m_levelItemPrefabs, m_previousPhysicsObjectType, m_previousPhysicsObjectScale);
+					Transform t = m_adding == ADD_PHYSICS_OBJECT ? AddNewObject(m_adding, pos, m_levelItemPrefabs, m_previousPhysicsObjectType, m_previousPhysicsObjectScale) : AddNewObject(m_adding, pos, m_levelItemPrefabs, 0);
 
 					if (m_addObjectType == ADD_POLYGON)
 					{

@@ -812,7 +812,7 @@ public class EditorTests : GameTest
 		scriptBase baseObject = All<scriptBase>().Single();
 		Near(new Vector3(600, 400, 0), baseObject.transform.position);
 		Near(new Vector3(600, 450, 0), baseObject.m_building.position);
-		Assert.Equal((scriptBase.TYPE_BASE, 225.0f), (baseObject.m_type, baseObject.transform.localScale.x));
+		Assert.Equal((scriptBase.TYPE_BASE, 150.0f), (baseObject.m_type, baseObject.transform.localScale.x));
 		Press(E.GUI_BUTTON_PHYSICS);
 		Tap(600, -400);
 		scriptEditorPhysicsObject rock = scriptEditorPhysicsObject.sm_instances.Single().GetComponent<scriptEditorPhysicsObject>();
@@ -822,7 +822,7 @@ public class EditorTests : GameTest
 		Tap(-600, -400);
 		scriptDecoration decoration = All<scriptDecoration>().Single();
 		Near(new Vector3(-600, -400, 50), decoration.transform.position);
-		Assert.Equal((0, 45.0f), (decoration.m_type, decoration.m_scale));
+		Assert.Equal((0, 30.0f), (decoration.m_type, decoration.m_scale));
 
 		// A press on an object selects it instead; a press that turns into a GUI button press adds nothing.
 		Press(E.GUI_BUTTON_PHYSICS);
@@ -877,5 +877,18 @@ public class EditorTests : GameTest
 		Tap(-300, 0);
 		PickSlot(E.GUI_BUTTON_LOAD, 2);
 		Assert.Equal(level, Save());
+	}
+
+	[Fact]
+	public void SpawnPointAndBaseToolsAfterABalloonAddTheirOwnKinds()
+	{
+		OpenEditor();
+		Load("a3+;600;-500;6;50;0;0;");
+		Tap(600, -500);
+		Press(E.GUI_BUTTON_SPAWN_POINT);
+		Tap(-600, 400);
+		Press(E.GUI_BUTTON_BASE);
+		Tap(0, 400);
+		Assert.Equal((0, scriptBase.TYPE_BASE), (All<scriptSpawnPoint>().Single().m_type, All<scriptBase>().Single().m_type));
 	}
 }
