@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -1276,9 +1277,7 @@ public sealed class scriptEditorController : MonoBehaviour
 		Vector3 pos = camT.position;
 		str = str + "cam" + s + f2S(pos.x) + s + f2S(pos.y) + s + f2S(camT.camera.orthographicSize) + s;
 		str = str + "scr" + s + scriptMisc.BoolToInt(sm_scrollX) + s + scriptMisc.BoolToInt(sm_scrollY) + s;
-		// Gravity, background and music are written with the default ToString, not f2S, so their
-		// format can differ from the coordinate fields.
-		str = str + "gra" + s + sm_gravity + s;
+		str = str + "gra" + s + f2S(sm_gravity) + s;
 		str = str + "bim" + s + sm_backgroundID + s;
 		str = str + "bgm" + s + sm_bgmID + s;
 
@@ -1392,9 +1391,9 @@ public sealed class scriptEditorController : MonoBehaviour
 		{			
 		case "cam":
 
-			x = float.Parse(words[i++]);
-			y = float.Parse(words[i++]);
-			z = float.Parse(words[i++]);
+			x = float.Parse(words[i++], CultureInfo.InvariantCulture);
+			y = float.Parse(words[i++], CultureInfo.InvariantCulture);
+			z = float.Parse(words[i++], CultureInfo.InvariantCulture);
 
 			scriptLevelItemPrefabs prefabsCamera = prefabsT.GetComponent<scriptLevelItemPrefabs>();
 			foreach (Transform cam in prefabsCamera.m_cameras)
@@ -1416,7 +1415,7 @@ public sealed class scriptEditorController : MonoBehaviour
 			
 		case "gra":
 
-			sm_gravity = float.Parse(words[i++]);
+			sm_gravity = float.Parse(words[i++], CultureInfo.InvariantCulture);
 
 			break;
 			
@@ -1436,8 +1435,8 @@ public sealed class scriptEditorController : MonoBehaviour
 		case "a0+":
 		case "aA":
 			{
-				x = float.Parse(words[i++]) * world2Size;
-				y = float.Parse(words[i++]) * world2Size;
+				x = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+				y = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 
 				t = AddNewObject(ADD_POLYGON, new Vector3(x, y, 0.0f), prefabsT);
 				scriptEditorPolygon poly = t.GetComponent<scriptEditorPolygon>();
@@ -1448,7 +1447,7 @@ public sealed class scriptEditorController : MonoBehaviour
 				// depends on the key.
 				if (key != "a0")
 				{
-					poly.m_depth = float.Parse(words[i++]);
+					poly.m_depth = float.Parse(words[i++], CultureInfo.InvariantCulture);
 				}
 
 				int verticesCount = int.Parse(words[i++]);
@@ -1461,8 +1460,8 @@ public sealed class scriptEditorController : MonoBehaviour
 				{
 					for (int v = 0; v < verticesCount; v++)
 					{
-						float vx = float.Parse(words[i++]) * world2Size;
-						float vy = float.Parse(words[i++]) * world2Size;
+						float vx = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+						float vy = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 
 						Transform t2 = AddNewObject(ADD_POLYGON_VERTEX, new Vector3(x + vx, y + vy, 0.0f), prefabsT);
 						poly.AddVertex(t2, false);
@@ -1474,8 +1473,8 @@ public sealed class scriptEditorController : MonoBehaviour
 					{
 						// This overwrites x and y, which is harmless here because absolute
 						// vertices do not need the origin after the polygon exists.
-						x = float.Parse(words[i++]) * world2Size;
-						y = float.Parse(words[i++]) * world2Size;
+						x = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+						y = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 
 						Transform t2 = AddNewObject(ADD_POLYGON_VERTEX, new Vector3(x, y, 0.0f), prefabsT);
 						poly.AddVertex(t2, false);
@@ -1490,8 +1489,8 @@ public sealed class scriptEditorController : MonoBehaviour
 		case "a1":
 		case "a1+":
 
-			x = float.Parse(words[i++]) * world2Size;
-			y = float.Parse(words[i++]) * world2Size;
+			x = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+			y = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 
 			subType = 0;
 			if (key == "a1+")
@@ -1505,10 +1504,10 @@ public sealed class scriptEditorController : MonoBehaviour
 			
 		case "a2":
 
-			x = float.Parse(words[i++]) * world2Size;
-			y = float.Parse(words[i++]) * world2Size;
+			x = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+			y = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 			subType = int.Parse(words[i++]);
-			size = float.Parse(words[i++]) * world2Size;
+			size = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 
 			t = AddNewObject(ADD_BASE, new Vector3(x, y, 0.0f), prefabsT, subType, size);
 
@@ -1524,8 +1523,8 @@ public sealed class scriptEditorController : MonoBehaviour
 			else
 			{
 				i++;
-				x = float.Parse(words[i++]) * world2Size;
-				y = float.Parse(words[i++]) * world2Size;
+				x = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+				y = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 
 				baseObj.m_building.position = new Vector3(x, y, 0.0f);
 			}
@@ -1535,11 +1534,11 @@ public sealed class scriptEditorController : MonoBehaviour
 		case "a3":
 		case "a3+":
 
-			x = float.Parse(words[i++]) * world2Size;
-			y = float.Parse(words[i++]) * world2Size;
+			x = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+			y = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 			subType = int.Parse(words[i++]);
-			size = float.Parse(words[i++]) * world2Size;
-			rotVal = float.Parse(words[i++]);
+			size = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+			rotVal = float.Parse(words[i++], CultureInfo.InvariantCulture);
 
 			useGravity = true;
 			isStatic = false;
@@ -1558,19 +1557,19 @@ public sealed class scriptEditorController : MonoBehaviour
 			
 		case "a4":
 
-			x = float.Parse(words[i++]) * world2Size;
-			y = float.Parse(words[i++]) * world2Size;
+			x = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+			y = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
 			subType = int.Parse(words[i++]);
-			float depth = float.Parse(words[i++]);
-			size = float.Parse(words[i++]) * world2Size;
-			rotVal = float.Parse(words[i++]);
+			float depth = float.Parse(words[i++], CultureInfo.InvariantCulture);
+			size = float.Parse(words[i++], CultureInfo.InvariantCulture) * world2Size;
+			rotVal = float.Parse(words[i++], CultureInfo.InvariantCulture);
 
 			t = AddNewObject(ADD_DECORATION, new Vector3(x, y, 0.0f), prefabsT, subType, size, rotVal, false);
 
 			scriptDecoration decoration = t.GetComponent<scriptDecoration>();
 			decoration.m_depth = depth;
-			decoration.m_flipX = float.Parse(words[i++]);
-			decoration.m_flipY = float.Parse(words[i++]);
+			decoration.m_flipX = float.Parse(words[i++], CultureInfo.InvariantCulture);
+			decoration.m_flipY = float.Parse(words[i++], CultureInfo.InvariantCulture);
 
 			break;		
 		}

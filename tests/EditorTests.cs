@@ -891,4 +891,18 @@ public class EditorTests : GameTest
 		Tap(0, 400);
 		Assert.Equal((0, scriptBase.TYPE_BASE), (All<scriptSpawnPoint>().Single().m_type, All<scriptBase>().Single().m_type));
 	}
+
+	[Fact]
+	public void LevelSavedAndLoadedUnderACommaCultureKeepsItsNumbers()
+	{
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+		OpenEditor();
+		m_camera.orthographicSize = 1367.5f;
+		E.sm_gravity = 9.5f;
+		PickSlot(E.GUI_BUTTON_SAVE, 0);
+		m_camera.orthographicSize = 1000;
+		E.sm_gravity = 10;
+		PickSlot(E.GUI_BUTTON_LOAD, 0);
+		Assert.Equal((1367.5f, 9.5f), (m_camera.orthographicSize, E.sm_gravity));
+	}
 }
