@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -211,6 +212,11 @@ public class EditorTests : GameTest
 		m_editor.m_levelItemPrefabs = m_prefabs.transform;
 		m_editor.m_quickResultBox = m_box.transform;
 		m_editor.m_submitToContestButton = m_contestButton.transform;
+		m_panel.m_checkboxUseGravity.eventReceiver = Button(E.GUI_BUTTON_USE_GRAVITY, m_panel.m_checkboxUseGravity.gameObject).gameObject;
+		m_panel.m_checkboxIsStatic.eventReceiver = Button(E.GUI_BUTTON_IS_STATIC, m_panel.m_checkboxIsStatic.gameObject).gameObject;
+		m_panel.m_sliderDepth.eventReceiver = m_panel.gameObject;
+		m_panel.m_levelSlots = SceneBuilder.SelectionBox("levelSlots", new[] { "save", "load" }, m_panel.gameObject, "OnSaveLevel", "");
+		m_panel.m_levelSlots.ModeSelectionFunctions[1] = "OnLoadLevel";
 	}
 
 	private void OpenEditor()
@@ -476,7 +482,7 @@ public class EditorTests : GameTest
 		Tap(-500, 0);
 		Assert.Equal(("Metal", 8.0f, 0.8f), (Labels().Item3, E.sm_depth, m_panel.m_sliderDepth.sliderValue));
 		scriptEditorPolygon polygon = Selected<scriptEditorPolygon>();
-		E.sm_depth = 2.0f;
+		m_panel.m_sliderDepth.sliderValue = 0.2f;
 		Step();
 		Assert.Equal((2.0f, 300), (polygon.m_depth, polygon.m_land.renderer.material.renderQueue));
 		Tap(500, -500);
@@ -515,8 +521,7 @@ public class EditorTests : GameTest
 		Near(new Vector3(100, -50, -1100), m_camera.transform.position);
 		Assert.Equal((1500.0f, false, true, 2), (m_camera.orthographicSize, E.sm_scrollX, E.sm_scrollY, scriptBGMManager.sm_play));
 
-		m_editor.ClearLevel(true);
-		Step();
+		Press(E.GUI_BUTTON_CLEAR);
 		Assert.DoesNotContain(All<GameObject>(), go => go.tag != "Untagged" && go.tag != "MainCamera");
 		E.sm_gravity = 10.0f;
 		m_camera.transform.position = new Vector3(0, 0, -1100);
@@ -579,7 +584,7 @@ public class EditorTests : GameTest
 			m_editor.SendMessage("OnSubmitToContestName", "Ann");
 			m_editor.SendMessage("OnSubmitToContestEMail", "");
 			m_editor.SendMessage("OnSubmitToContestLevelName", "Cave");
-			m_editor.SubmitToContest();
+			Press(E.GUI_BUTTON_SUBMIT_TO_CONTEST);
 			Assert.False(m_contestButton.activeSelf);
 			Assert.True(StepUntil(m_box.IsShowing));
 			Assert.Equal(("SUBMIT", "RESULT - SUCCESS"), (m_box.m_labelTitle.text, m_box.m_labelMessage.text));
@@ -727,9 +732,25 @@ public class EditorTests : GameTest
 
 	private void Hold(int button, int frames, float deltaTime)
 	{
-		m_editor.m_guiButtonPressed = button;
+		scriptEditorButtons pressed = Button(button);
+		pressed.SendMessage("OnPress", true);
 		Step(frames, deltaTime);
-		m_editor.Release();
+		pressed.SendMessage("OnPress", false);
+	}
+
+	private scriptEditorButtons Button(int id, GameObject go = null)
+	{
+		scriptEditorButtons button = (go ?? Make("button")).AddComponent<scriptEditorButtons>();
+		button.m_manager = m_editor.transform;
+		button.m_iD = id;
+		return button;
+	}
+
+	private void PickSlot(int button, int slot)
+	{
+		Press(button);
+		m_panel.m_levelSlots.SendMessage("OnButtonMessageSelection_0" + slot);
+		Step();
 	}
 
 	private void Load(string level)
@@ -798,7 +819,7 @@ public class EditorTests : GameTest
 		scriptBase baseObject = All<scriptBase>().Single();
 		Near(new Vector3(600, 400, 0), baseObject.transform.position);
 		Near(new Vector3(600, 450, 0), baseObject.m_building.position);
-		Assert.Equal((scriptBase.TYPE_BASE, 225.0f), (baseObject.m_type, baseObject.transform.localScale.x));
+		Assert.Equal((scriptBase.TYPE_BASE, 150.0f), (baseObject.m_type, baseObject.transform.localScale.x));
 		Press(E.GUI_BUTTON_PHYSICS);
 		Tap(600, -400);
 		scriptEditorPhysicsObject rock = scriptEditorPhysicsObject.sm_instances.Single().GetComponent<scriptEditorPhysicsObject>();
@@ -808,7 +829,7 @@ public class EditorTests : GameTest
 		Tap(-600, -400);
 		scriptDecoration decoration = All<scriptDecoration>().Single();
 		Near(new Vector3(-600, -400, 50), decoration.transform.position);
-		Assert.Equal((0, 45.0f), (decoration.m_type, decoration.m_scale));
+		Assert.Equal((0, 30.0f), (decoration.m_type, decoration.m_scale));
 
 		// A press on an object selects it instead; a press that turns into a GUI button press adds nothing.
 		Press(E.GUI_BUTTON_PHYSICS);
@@ -826,5 +847,69 @@ public class EditorTests : GameTest
 		Step(8);
 		Assert.Single(scriptEditorPhysicsObject.sm_instances);
 		Assert.Single(scriptSpawnPoint.sm_instancesPlayer);
+	}
+
+	[Fact]
+	public void CheckboxClickChangesTheSelectedObject()
+	{
+		OpenEditor();
+		Load("a3+;300;300;0;45;0;1;");
+		Tap(300, 300);
+		UICheckbox gravity = m_panel.m_checkboxUseGravity;
+		gravity.SendMessage("OnHover", true);
+		Tap(-900, -900);
+		gravity.SendMessage("OnClick");
+		Step();
+		Assert.Equal((false, false), (Selected<scriptEditorPhysicsObject>().m_useGravity, gravity.isChecked));
+	}
+
+	[Fact]
+	public void SavedLevelShowsInTheHostScreensHomeMadeListAndLoadsBack()
+	{
+		OpenEditor();
+		Load(SQUARE + "a1+;300;0;0;");
+		string level = Save();
+		Press(E.GUI_BUTTON_SAVE);
+		m_panel.m_levelSlots.SendMessage("OnSubmitSelectionName_02", "Cave");
+		m_panel.m_levelSlots.SendMessage("OnButtonMessageSelection_02");
+		scriptPlayerProfiles.InitProfiles();
+		scriptSaveGameManager.oo();
+		List<string> categories;
+		List<List<scriptLevel>> levels;
+		scriptPlayerProfiles.GetAllLevels(out categories, out levels);
+		Assert.Equal(("HOME MADE", "Cave", -3), (categories[1], levels[1].Single().m_name, levels[1].Single().m_iD));
+		Assert.Equal(level, scriptPlayerProfiles.GetLevelDataForDistribution(-3, null));
+
+		Press(E.GUI_BUTTON_SPAWN_POINT);
+		Tap(-300, 0);
+		PickSlot(E.GUI_BUTTON_LOAD, 2);
+		Assert.Equal(level, Save());
+	}
+
+	[Fact]
+	public void SpawnPointAndBaseToolsAfterABalloonAddTheirOwnKinds()
+	{
+		OpenEditor();
+		Load("a3+;600;-500;6;50;0;0;");
+		Tap(600, -500);
+		Press(E.GUI_BUTTON_SPAWN_POINT);
+		Tap(-600, 400);
+		Press(E.GUI_BUTTON_BASE);
+		Tap(0, 400);
+		Assert.Equal((0, scriptBase.TYPE_BASE), (All<scriptSpawnPoint>().Single().m_type, All<scriptBase>().Single().m_type));
+	}
+
+	[Fact]
+	public void LevelSavedAndLoadedUnderACommaCultureKeepsItsNumbers()
+	{
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+		OpenEditor();
+		m_camera.orthographicSize = 1367.5f;
+		E.sm_gravity = 9.5f;
+		PickSlot(E.GUI_BUTTON_SAVE, 0);
+		m_camera.orthographicSize = 1000;
+		E.sm_gravity = 10;
+		PickSlot(E.GUI_BUTTON_LOAD, 0);
+		Assert.Equal((1367.5f, 9.5f), (m_camera.orthographicSize, E.sm_gravity));
 	}
 }
