@@ -63,6 +63,15 @@ public abstract class GameTest : IDisposable
 		return Make(name, parent).AddComponent<T>();
 	}
 
+	// A click on a new button of the screen's buttons class T, which reports its id to the manager.
+	protected static void Click<T>(Component manager, int id) where T : MonoBehaviour
+	{
+		dynamic button = Make<T>("button");
+		button.m_manager = manager.transform;
+		button.m_iD = id;
+		button.SendMessage("OnClick");
+	}
+
 	protected static string LastLevel
 	{
 		get { return EngineHost.LoadedLevels.Count > 0 ? EngineHost.LoadedLevels[EngineHost.LoadedLevels.Count - 1] : null; }

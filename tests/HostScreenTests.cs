@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using PlayType = scriptPlayTypeSelectionButtons;
 
 public class HostScreenTests : GameTest
 {
@@ -144,21 +145,32 @@ public class HostScreenTests : GameTest
 	}
 
 	[Fact]
-	public void PlayTypeButtonsGoToTheirScreensAndStepTheMode()
+	public void ModeChosenWithNextModeGivesTheSeatsAndBotsAMatchStartsWith()
 	{
-		int[] ids = { scriptPlayTypeSelectionButtons.BUTTON_NEXT_MODE, scriptPlayTypeSelectionButtons.BUTTON_PREV_MODE, scriptPlayTypeSelectionButtons.BUTTON_PREV_MODE };
-		List<int> modes = new List<int>();
-		foreach (int id in ids.Concat(new[] { scriptPlayTypeSelectionButtons.BUTTON_BACK, scriptPlayTypeSelectionButtons.BUTTON_PLAY, scriptPlayTypeSelectionButtons.BUTTON_HOST_A_GAME, scriptPlayTypeSelectionButtons.BUTTON_LOOK_FOR_A_GAME }))
+		scriptPlayTypeSelectionManager.sm_localMode = 0;
+		UILabel label = Make<UILabel>("labelMode");
+		List<string> shown = new List<string>();
+		void Click(params int[] ids)
 		{
-			scriptPlayTypeSelectionButtons button = Make<scriptPlayTypeSelectionButtons>("button");
-			button.m_manager = Make<scriptPlayTypeSelectionManager>("PlayTypeManager").transform;
-			button.m_iD = id;
-			button.SendMessage("OnClick");
-			modes.Add(scriptPlayTypeSelectionManager.sm_mode);
-			Step();
+			foreach (int id in ids)
+			{
+				scriptPlayTypeSelectionManager manager = Make<scriptPlayTypeSelectionManager>("PlayTypeManager");
+				manager.m_labelMode = label;
+				Click<PlayType>(manager, id);
+				Step();
+				shown.Add(label.text);
+			}
 		}
-		Assert.Equal(new[] { 1, 0, 1, 1, 1, 0, 0 }, modes);
-		Assert.Equal(new[] { "sceneMainMenu", "sceneServerScreenHostAGame", "sceneServerScreenHostAGame", "sceneServerScreenLookForAGame" }, EngineHost.LoadedLevels);
+		Click(PlayType.BUTTON_PREV_MODE, PlayType.BUTTON_NEXT_MODE, PlayType.BUTTON_NEXT_MODE, PlayType.BUTTON_BACK, PlayType.BUTTON_PLAY);
+		Assert.Equal(new[] { "AI VS AI", "1 PLAYER", "1 PLAYER VS 1 AI" }, shown.Take(3));
+		scriptMatchData.sm_level = 3;
+		Make<scriptGameController>("GameController");
+		Step();
+		Assert.Equal((scriptPlayTypeSelectionManager.MODE_LOCAL_MULTIPLAYER, 2, 1), (scriptPlayTypeSelectionManager.sm_mode, scriptPlayTypeSelectionManager.sm_localPlayerCount, scriptGameController.sm_aiBotsN));
+
+		Click(PlayType.BUTTON_LOOK_FOR_A_GAME);
+		Assert.Equal(new[] { "sceneMainMenu", "sceneServerScreenHostAGame", "sceneServerScreenLookForAGame" }, EngineHost.LoadedLevels);
+		Assert.Equal((scriptPlayTypeSelectionManager.MODE_NETWORK_MULTIPLAYER, 1), (scriptPlayTypeSelectionManager.sm_mode, scriptPlayTypeSelectionManager.sm_localPlayerCount));
 	}
 
 	[Fact]
