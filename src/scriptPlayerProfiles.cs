@@ -167,9 +167,13 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public static string GetLevelDataForDistribution( int levelID, string generatorConfiguration )
 	{
-		// Built-in and bonus levels return empty data here; generator IDs regenerate from the
+		// Built-in and bonus levels return their layouts; generator IDs regenerate from the
 		// configuration string.
-		if ( levelID >= 0 )
+		if ( levelID >= 100 )
+			return scriptLevelData.BONUS_LEVEL_DATA[ levelID - 100 ];
+		if ( levelID > 0 )
+			return scriptLevelData.BUILT_IN_LEVEL_DATA[ levelID - 1 ];
+		if ( levelID == 0 )
 			return string.Empty;
 		if ( levelID <= -100 )
 			return GenerateLevel( generatorConfiguration );

@@ -271,6 +271,38 @@ public class MatchObjectTests : MatchTest
 	}
 
 	[Fact]
+	public void BuiltInLevelsLoadAClosedArenaWithASpawnPointForEachPlayerAndABase()
+	{
+		scriptSpawnPoint.sm_instancesPlayer.Clear();
+		scriptBase.sm_instances.Clear();
+		Network.InitializeServer(0, 25000, false);
+		EngineHost.SetLevelLoader(name =>
+		{
+			SceneBuilder.PolygonManager();
+			scriptLevelItemPrefabs prefabs = Controller().m_levelItemPrefabs.GetComponent<scriptLevelItemPrefabs>();
+			prefabs.m_spawnPointPrefabs = new[] { Asset<scriptSpawnPoint>("SpawnPoint") };
+			prefabs.m_baseBasePrefab = Asset<scriptBase>("Base");
+			prefabs.m_baseBaseBuildingPrefab = Asset<BoxCollider>("BaseBuilding");
+		});
+		foreach (int level in new[] { 1, 2, 3, 4, 100 })
+		{
+			scriptMatchData.sm_levelData[0] = scriptPlayerProfiles.GetLevelDataForDistribution(level, "");
+			Application.LoadLevel("sceneInGame");
+			Step(2);
+			Assert.Equal((4, 8, 1), (Ground.sm_instances.Count, scriptSpawnPoint.sm_instancesPlayer.Count, scriptBase.sm_instances.Count));
+			Bounds[] lands = Ground.sm_instances.Select(g => g.collider.bounds).ToArray();
+			foreach (Transform t in scriptSpawnPoint.sm_instancesPlayer.Concat(scriptBase.sm_instances))
+			{
+				Assert.DoesNotContain(lands, r => r.Contains(t.position));
+				foreach (Vector3 way in new[] { Vector3.up, -Vector3.up, Vector3.right, -Vector3.right })
+				{
+					Assert.Contains(Enumerable.Range(1, 100), k => lands.Any(r => r.Contains(t.position + way * 100 * k)));
+				}
+			}
+		}
+	}
+
+	[Fact]
 	public void GameControllerLoadsTheTestLevelOrTheMatchLevelOnStart()
 	{
 		Network.InitializeServer(0, 25000, false);

@@ -148,7 +148,7 @@ public class ProfileTests : GameTest
 		Assert.Equal("GENERATOR", scriptPlayerProfiles.GetCleanLevelName(scriptLevelData.GENERATOR_LEVEL_NAMES[0], true));
 		Assert.Equal("GENERATOR  /  2-4P", scriptPlayerProfiles.GetCleanLevelName(scriptLevelData.GENERATOR_LEVEL_NAMES[0], false));
 		Assert.Equal(new[] { "LEVEL 1", "BONUS", "?", "GENERATOR", "MINE" }, new[] { 1, 100, 0, -100, -4 }.Select(scriptPlayerProfiles.GetLevelNameForDistribution));
-		Assert.Equal("", scriptPlayerProfiles.GetLevelDataForDistribution(2, null));
+		Assert.Equal("", scriptPlayerProfiles.GetLevelDataForDistribution(0, null));
 		Assert.Equal("gra;5;", scriptPlayerProfiles.GetLevelDataForDistribution(-4, null));
 		Assert.Equal("gra;9;", scriptPlayerProfiles.GetLevelDataForDistribution(-50, null));
 		Assert.StartsWith("cam;", scriptPlayerProfiles.GetLevelDataForDistribution(-100, "0;2;0;0;0;0"));
