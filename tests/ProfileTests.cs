@@ -59,6 +59,36 @@ public class ProfileTests : GameTest
 		Assert.True(scriptSaveGameManager.GetStarsMultiplier() < 1.0f);
 	}
 
+	[Fact]
+	public void ProfileIsMadeRenamedAndPickedForASeatAndAnEmptyNameRefused()
+	{
+		scriptProfilesManager manager = null;
+		EngineHost.BuildScene(() =>
+		{
+			manager = Make<scriptProfilesManager>("ProfilesManager");
+			manager.m_seatSelector = Selector("seats", 4, 0);
+			manager.m_seatSelector.m_target = manager.gameObject;
+			manager.m_profileBox = SceneBuilder.SelectionBox("profileBox", new[] { "profiles" }, manager.gameObject, "SelectProfile", "ChangeProfileName");
+		});
+		Step();
+		scriptSelectionBoxNGUI box = manager.m_profileBox;
+		Assert.Equal((scriptPlayerProfiles.sm_names[0], ""), (box.GetInputValue(0), box.GetInputValue(1)));
+		box.SendMessage("OnSubmitSelectionName_01", "ALICE");
+		Assert.Equal("ALICE", scriptPlayerProfiles.sm_names[1]);
+		box.SendMessage("OnSubmitSelectionName_01", "ALICIA");
+		box.SendMessage("OnSubmitSelectionName_01", "");
+		Assert.Equal(("ALICIA", "ALICIA"), (scriptPlayerProfiles.sm_names[1], box.GetInputValue(1)));
+
+		manager.m_seatSelector.SendMessage("OnButtonNext");
+		box.SendMessage("OnButtonMessageSelection_01");
+		box.SendMessage("OnButtonMessageSelection_02");
+		Assert.Equal((0, 1), (scriptPlayerProfiles.sm_selectedPlayerProfile[0], scriptPlayerProfiles.sm_selectedPlayerProfile[1]));
+		Click<scriptProfilesButtons>(manager, scriptProfilesButtons.BUTTON_BACK);
+		Step();
+		Assert.Equal("sceneMainMenu", LastLevel);
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
+	}
+
 	private static Dictionary<string, int> CountRecords(string[] words, out List<int> objectTypes)
 	{
 		Dictionary<string, int> counts = new Dictionary<string, int>();
