@@ -161,6 +161,8 @@ public static class scriptSaveGameManager
 		sm_acceptConnectionsOnlyFromMyCountry = Sync(save, "acceptConnectionsOnlyFromMyCountry", sm_acceptConnectionsOnlyFromMyCountry);
 		sm_acceptConnectionsOnlyFromMyOS = Sync(save, "acceptConnectionsOnlyFromMyOS", sm_acceptConnectionsOnlyFromMyOS);
 		SetGFXQuality(Sync(save, "gfxQuality", sm_gfxQuality));
+		scriptBGMManager.sm_bgmVolume = Sync(save, "bgmVolume", scriptBGMManager.sm_bgmVolume);
+		scriptSFXManager.SetVolume(Sync(save, "sfxVolume", scriptSFXManager.sm_sfxVolume));
 		for (int i = 0; i < MATCH_MAKING_SLOTS; i++)
 		{
 			sm_myMatchMakingServerList[i] = Sync(save, "matchMakingAddress" + i, sm_myMatchMakingServerList[i]);

@@ -39,6 +39,44 @@ public class MenuTests : GameTest
 		Assert.Equal(scenes, EngineHost.LoadedLevels);
 	}
 
+	[Fact]
+	public void ChangedSettingsComeBackAfterARestart()
+	{
+		void Defaults()
+		{
+			scriptSaveGameManager.SetGFXQuality(scriptSaveGameManager.GFX_QUALITY_NORMAL);
+			scriptSaveGameManager.sm_showNetStatus = false;
+			scriptBGMManager.sm_bgmVolume = 0.5f;
+			scriptSFXManager.SetVolume(0.5f);
+		}
+		Defaults();
+		scriptSettingsManager settings = null;
+		EngineHost.BuildScene(() =>
+		{
+			settings = Make<scriptSettingsManager>("SettingsManager");
+			settings.m_gfxQuality = Make<TwoButtonSelectorManager>("gfxQuality");
+			settings.m_gfxQuality.m_items = new[] { "NORMAL", "LOW", "LOWEST" }.ToList();
+			settings.m_checkBoxNetStatus = Make<UICheckbox>("checkBoxNetStatus").transform;
+			settings.m_sliderMusicVolume = Make<UISlider>("sliderMusic");
+			settings.m_sliderSoundVolume = Make<UISlider>("sliderSound");
+		});
+		Step();
+		settings.m_gfxQuality.SendMessage("OnButtonNext");
+		settings.m_checkBoxNetStatus.SendMessage("OnClick");
+		settings.m_sliderMusicVolume.sliderValue = 0.2f;
+		settings.m_sliderSoundVolume.sliderValue = 0.3f;
+		Step();
+		Click<scriptSettingsButtons>(settings, scriptSettingsButtons.BUTTON_BACK);
+		Step();
+		Assert.Equal("sceneMainMenu", LastLevel);
+
+		EngineHost.Reset();
+		Defaults();
+		scriptSaveGameManager.oo();
+		Assert.Equal((scriptSaveGameManager.GFX_QUALITY_LOW, true, 0.2f, 0.3f, 0.3f), (scriptSaveGameManager.sm_gfxQuality, scriptSaveGameManager.sm_showNetStatus, scriptBGMManager.sm_bgmVolume, scriptSFXManager.sm_sfxVolume, NGUITools.soundVolume));
+		Defaults();
+	}
+
 	private static scriptQuickResultBox SendFeedback(string name, string eMail, string message)
 	{
 		scriptMainMenuManager menu = StartTests.MainMenu();

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public sealed class scriptSettingsButtons : MonoBehaviour
+{
+	public const int BUTTON_NONE = -1;
+	public const int BUTTON_BACK = 0;
+
+	public Transform m_manager;
+	public int m_iD = BUTTON_NONE;
+
+	void OnClick()
+	{
+		m_manager.GetComponent<scriptSettingsManager>().ButtonPressed(m_iD);
+	}
+}
