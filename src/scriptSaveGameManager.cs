@@ -170,7 +170,23 @@ public static class scriptSaveGameManager
 		if (!matchData)
 			return;
 
-		// The match settings the host screen keeps; its Start restores them from the backups.
+		// The match settings the host screen keeps, its chosen levels among them; its Start restores
+		// them from the backups. With them the seats' profiles.
+		for (int i = 0; i < 3; i++)
+		{
+			string p = "matchLevel" + i + ".";
+			scriptMatchData.sm_levelsBackup[i] = Sync(save, p + "id", scriptMatchData.sm_levelsBackup[i]);
+			scriptMatchData.sm_levelNamesBackup[i] = Sync(save, p + "name", scriptMatchData.sm_levelNamesBackup[i]);
+			scriptMatchData.sm_levelRotate180Backup[i] = Sync(save, p + "rotate180", scriptMatchData.sm_levelRotate180Backup[i]);
+			scriptMatchData.sm_levelGeneratorParametersBackup[i] = Sync(save, p + "generator", scriptMatchData.sm_levelGeneratorParametersBackup[i]);
+		}
+		scriptServerScreenHostAGameManager.sm_levelName1 = Sync(save, "matchLevel0.label", scriptServerScreenHostAGameManager.sm_levelName1);
+		scriptServerScreenHostAGameManager.sm_levelName2 = Sync(save, "matchLevel1.label", scriptServerScreenHostAGameManager.sm_levelName2);
+		scriptServerScreenHostAGameManager.sm_levelName3 = Sync(save, "matchLevel2.label", scriptServerScreenHostAGameManager.sm_levelName3);
+		for (int i = 0; i < scriptPlayerProfiles.sm_selectedPlayerProfile.Length; i++)
+		{
+			scriptPlayerProfiles.sm_selectedPlayerProfile[i] = Sync(save, "seat" + i + ".profile", scriptPlayerProfiles.sm_selectedPlayerProfile[i]);
+		}
 		scriptServerScreenHostAGameManager.sm_matchName = Sync(save, "matchName", scriptServerScreenHostAGameManager.sm_matchName);
 		scriptMatchData.sm_timeLimitMBackup = Sync(save, "matchTimeLimit", scriptMatchData.sm_timeLimitMBackup);
 		scriptMatchData.sm_scoreTargetBackup = Sync(save, "matchScoreTarget", scriptMatchData.sm_scoreTargetBackup);

@@ -422,7 +422,8 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		if(sm_firstRun == true)
+		// The save may have brought the chosen levels' names back; a first run without them shows none.
+		if(sm_firstRun == true && sm_levelName1 == string.Empty)
 		{
 			sm_firstRun = false;
 			string name = scriptPlayerProfiles.GetNonExistingLevel().m_name;

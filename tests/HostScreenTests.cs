@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using PlayType = scriptPlayTypeSelectionButtons;
@@ -238,6 +239,29 @@ public class HostScreenTests : GameTest
 		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
 		m_host.SendMessage("ButtonPressedLSNone");
 		Assert.Equal((0, "---"), (scriptMatchData.sm_levels[0], m_host.m_buttonLevel1.GetComponentInChildren<UILabel>().text));
+	}
+
+	[Fact]
+	public void ChosenLevelsAndSeatsProfilesComeBackAfterARestart()
+	{
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 3;
+		BuildHostScreen();
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_3);
+		m_host.SendMessage("ButtonPressedLSNextLevel");
+		m_host.SendMessage("ButtonPressedLS180");
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_BACK);
+
+		EngineHost.Reset();
+		scriptMatchData.sm_levelsBackup[2] = 0;
+		scriptMatchData.sm_levelRotate180Backup[2] = false;
+		scriptServerScreenHostAGameManager.sm_levelName3 = "";
+		typeof(scriptServerScreenHostAGameManager).GetField("sm_firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
+		scriptSaveGameManager.oo();
+		BuildHostScreen();
+		Assert.Equal("LEVEL 2", m_host.m_buttonLevel3.GetComponentInChildren<UILabel>().text);
+		Assert.Equal((2, true, 3), (scriptMatchData.sm_levels[2], scriptMatchData.sm_levelRotate180[2], scriptPlayerProfiles.sm_selectedPlayerProfile[1]));
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
 	}
 
 	[Fact]
