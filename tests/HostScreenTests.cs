@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
+using PlayType = scriptPlayTypeSelectionButtons;
 
 public class HostScreenTests : GameTest
 {
@@ -144,21 +146,32 @@ public class HostScreenTests : GameTest
 	}
 
 	[Fact]
-	public void PlayTypeButtonsGoToTheirScreensAndStepTheMode()
+	public void ModeChosenWithNextModeGivesTheSeatsAndBotsAMatchStartsWith()
 	{
-		int[] ids = { scriptPlayTypeSelectionButtons.BUTTON_NEXT_MODE, scriptPlayTypeSelectionButtons.BUTTON_PREV_MODE, scriptPlayTypeSelectionButtons.BUTTON_PREV_MODE };
-		List<int> modes = new List<int>();
-		foreach (int id in ids.Concat(new[] { scriptPlayTypeSelectionButtons.BUTTON_BACK, scriptPlayTypeSelectionButtons.BUTTON_PLAY, scriptPlayTypeSelectionButtons.BUTTON_HOST_A_GAME, scriptPlayTypeSelectionButtons.BUTTON_LOOK_FOR_A_GAME }))
+		scriptPlayTypeSelectionManager.sm_localMode = 0;
+		UILabel label = Make<UILabel>("labelMode");
+		List<string> shown = new List<string>();
+		void Click(params int[] ids)
 		{
-			scriptPlayTypeSelectionButtons button = Make<scriptPlayTypeSelectionButtons>("button");
-			button.m_manager = Make<scriptPlayTypeSelectionManager>("PlayTypeManager").transform;
-			button.m_iD = id;
-			button.SendMessage("OnClick");
-			modes.Add(scriptPlayTypeSelectionManager.sm_mode);
-			Step();
+			foreach (int id in ids)
+			{
+				scriptPlayTypeSelectionManager manager = Make<scriptPlayTypeSelectionManager>("PlayTypeManager");
+				manager.m_labelMode = label;
+				Click<PlayType>(manager, id);
+				Step();
+				shown.Add(label.text);
+			}
 		}
-		Assert.Equal(new[] { 1, 0, 1, 1, 1, 0, 0 }, modes);
-		Assert.Equal(new[] { "sceneMainMenu", "sceneServerScreenHostAGame", "sceneServerScreenHostAGame", "sceneServerScreenLookForAGame" }, EngineHost.LoadedLevels);
+		Click(PlayType.BUTTON_PREV_MODE, PlayType.BUTTON_NEXT_MODE, PlayType.BUTTON_NEXT_MODE, PlayType.BUTTON_BACK, PlayType.BUTTON_PLAY);
+		Assert.Equal(new[] { "AI VS AI", "1 PLAYER", "1 PLAYER VS 1 AI" }, shown.Take(3));
+		scriptMatchData.sm_level = 3;
+		Make<scriptGameController>("GameController");
+		Step();
+		Assert.Equal((scriptPlayTypeSelectionManager.MODE_LOCAL_MULTIPLAYER, 2, 1), (scriptPlayTypeSelectionManager.sm_mode, scriptPlayTypeSelectionManager.sm_localPlayerCount, scriptGameController.sm_aiBotsN));
+
+		Click(PlayType.BUTTON_LOOK_FOR_A_GAME);
+		Assert.Equal(new[] { "sceneMainMenu", "sceneServerScreenHostAGame", "sceneServerScreenLookForAGame" }, EngineHost.LoadedLevels);
+		Assert.Equal((scriptPlayTypeSelectionManager.MODE_NETWORK_MULTIPLAYER, 1), (scriptPlayTypeSelectionManager.sm_mode, scriptPlayTypeSelectionManager.sm_localPlayerCount));
 	}
 
 	[Fact]
@@ -226,6 +239,29 @@ public class HostScreenTests : GameTest
 		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
 		m_host.SendMessage("ButtonPressedLSNone");
 		Assert.Equal((0, "---"), (scriptMatchData.sm_levels[0], m_host.m_buttonLevel1.GetComponentInChildren<UILabel>().text));
+	}
+
+	[Fact]
+	public void ChosenLevelsAndSeatsProfilesComeBackAfterARestart()
+	{
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 3;
+		BuildHostScreen();
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_3);
+		m_host.SendMessage("ButtonPressedLSNextLevel");
+		m_host.SendMessage("ButtonPressedLS180");
+		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_BACK);
+
+		EngineHost.Reset();
+		scriptMatchData.sm_levelsBackup[2] = 0;
+		scriptMatchData.sm_levelRotate180Backup[2] = false;
+		scriptServerScreenHostAGameManager.sm_levelName3 = "";
+		typeof(scriptServerScreenHostAGameManager).GetField("sm_firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
+		scriptSaveGameManager.oo();
+		BuildHostScreen();
+		Assert.Equal("LEVEL 2", m_host.m_buttonLevel3.GetComponentInChildren<UILabel>().text);
+		Assert.Equal((2, true, 3), (scriptMatchData.sm_levels[2], scriptMatchData.sm_levelRotate180[2], scriptPlayerProfiles.sm_selectedPlayerProfile[1]));
+		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
 	}
 
 	[Fact]
