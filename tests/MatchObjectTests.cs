@@ -290,7 +290,7 @@ public class MatchObjectTests : MatchTest
 			scriptMatchData.sm_levelData[0] = scriptPlayerProfiles.GetLevelDataForDistribution(level, "");
 			Application.LoadLevel("sceneInGame");
 			Step(2);
-			Assert.Equal((4, 8, 1), (Ground.sm_instances.Count, scriptSpawnPoint.sm_instancesPlayer.Count, scriptBase.sm_instances.Count));
+			Assert.Equal((4, 8, 1, 1), (Ground.sm_instances.Count, scriptSpawnPoint.sm_instancesPlayer.Count, scriptBase.sm_instances.Count, scriptRocketShip.sm_instances.Count));
 			Bounds[] lands = Ground.sm_instances.Select(g => g.collider.bounds).ToArray();
 			foreach (Transform t in scriptSpawnPoint.sm_instancesPlayer.Concat(scriptBase.sm_instances))
 			{

@@ -101,6 +101,7 @@ public abstract class MatchTest : GameTest
 		GameObject go = new GameObject("Game Controller");
 		go.AddComponent<NetworkView>();
 		Game controller = go.AddComponent<Game>();
+		controller.m_playerInputs = new[] { go.AddComponent<scriptPlayerInput>() };
 		Transform explosion = Asset<Blast>("Explosion");
 		using (EngineHost.Assets())
 		{
