@@ -282,19 +282,18 @@ public sealed class scriptLANSniffer : MonoBehaviour
     [Obfuscar.Obfuscate]
     public static void Stop()
     {
-        // The client is let go before it is closed, so the receive that the close completes (at
-        // once, on this thread, or later) finds it gone.
-        UdpClient client = sm_objUDPClient;
-        lock (sm_lock)
+        if (sm_objUDPClient != null)
         {
-            sm_objUDPClient = null;
-            sm_mode = MODE_IDLE;
-        }
-
-        if (client != null)
-        {
+            // Let go before it is closed, so the receive the close completes finds it gone.
+            UdpClient client = sm_objUDPClient;
+            lock (sm_lock)
+            {
+                sm_objUDPClient = null;
+            }
             client.Close();
         }
+
+        sm_mode = MODE_IDLE;
     }
 
     [Obfuscar.Obfuscate]
@@ -313,10 +312,10 @@ public sealed class scriptLANSniffer : MonoBehaviour
             IPEndPoint r = new IPEndPoint(IPAddress.Any, 0);
             byte[] bReceiveData = null;
 
-            if (sm_objUDPClient != null && objResult.AsyncState == sm_objUDPClient)
+            // A receive of a client that Stop let go does nothing, and arms none on a newer one.
+            bool current = objResult.AsyncState == sm_objUDPClient;
+            if (current)
             {
-                // The client may have been closed by Stop and let go, in which case the callback
-                // does nothing.
                 bReceiveData = sm_objUDPClient.EndReceive(objResult, ref r);
             }
 
@@ -374,7 +373,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
                 sm_lstReceivedMessages.Add(m);
             }
 
-            if (sm_mode == MODE_SEARCH)
+            if (sm_mode == MODE_SEARCH && current)
                 _receive();
         }
     }
@@ -393,7 +392,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits one frame, then notifies every object before the network manager's ng is called.
+    /// Waits one frame, then notifies every object before the network manager's cC is called.
     /// </summary>
     IEnumerator OnApplicationQuit()
     {

@@ -55,7 +55,7 @@ public sealed class scriptProfilesManager : MonoBehaviour
 	{
 		if (button == scriptProfilesButtons.BUTTON_BACK)
 		{
-			scriptSaveGameManager.dh();
+			scriptSaveGameManager.dh(true);
 			Application.LoadLevel("sceneMainMenu");
 		}
 	}

@@ -1,15 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// A small box showing a title and a message; it hides itself once its time has run out, or stays
-/// when the time is negative.
+/// A small box showing a title and a message. Its callers give it a negative time: it stays.
 /// </summary>
 public sealed class scriptQuickResultBox : MonoBehaviour
 {
 	public UILabel m_labelTitle;
 	public UILabel m_labelMessage;
-
-	private float m_timeLeftS = -1.0f;
 
 	public void Show(string title, string message, float seconds)
 	{
@@ -20,25 +17,11 @@ public sealed class scriptQuickResultBox : MonoBehaviour
 
 	public void Show(float seconds)
 	{
-		m_timeLeftS = seconds;
 		scriptMisc.SetEnabled(gameObject, true);
 	}
 
 	public bool IsShowing()
 	{
 		return NGUITools.GetActive(gameObject);
-	}
-
-	void Update()
-	{
-		if (m_timeLeftS < 0.0f)
-			return;
-
-		m_timeLeftS -= Time.deltaTime;
-		if (m_timeLeftS <= 0.0f)
-		{
-			m_timeLeftS = -1.0f;
-			scriptMisc.SetEnabled(gameObject, false);
-		}
 	}
 }

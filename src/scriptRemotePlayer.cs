@@ -13,7 +13,6 @@ public sealed class scriptRemotePlayer
 	public int m_deaths;
 	public int m_suicides;
 	public int m_kills;
-	public float m_playTimeS;
 	public int m_score;
 
 	public int m_deathsAccum;
@@ -34,7 +33,6 @@ public sealed class scriptRemotePlayer
 		m_deaths = deaths;
 		m_suicides = suicides;
 		m_kills = kills;
-		m_playTimeS = playTimeS;
 		m_score = kills - suicides;
 		m_color = color;
 		m_colorColor = scriptMisc.IntToColor(color);
@@ -53,7 +51,6 @@ public sealed class scriptRemotePlayer
 		m_deaths = 0;
 		m_suicides = 0;
 		m_kills = 0;
-		m_playTimeS = 0.0f;
 		m_score = 0;
 		m_deathsAccum = 0;
 		m_suicidesAccum = 0;

@@ -14,7 +14,7 @@ public sealed class scriptSpawnPoint : MonoBehaviour
 
 	public int m_type = TYPE_PLAYER;
 
-	void Awake()
+	void OnEnable()
 	{
 		Registry().Add(transform);
 	}

@@ -708,10 +708,13 @@ public class MatchTests : MatchTest
 		Step(2);
 		UnityEngine.Input.SetKey(input.m_gamepadButtonMap["buttonSuicide"], false);
 		Assert.Empty(scriptRocketShip.sm_instances);
+		GameObject first = scriptSpawnPoint.sm_instancesPlayer[0].gameObject;
+		first.SetActive(false);
+		first.SetActive(true);
 		Step(25);
-		Assert.Empty(scriptRocketShip.sm_instances);
+		Assert.Equal((0, 2), (scriptRocketShip.sm_instances.Count, scriptSpawnPoint.sm_instancesPlayer.Count));
 		Step(10);
-		Assert.Equal(Vector3.zero, scriptRocketShip.sm_instances.Single().position);
+		Assert.Equal(new Vector3(1000, 0, 0), scriptRocketShip.sm_instances.Single().position);
 	}
 
 	[Fact]

@@ -6,6 +6,6 @@ namespace ClipperLib
 	public class ExPolygon
 	{
 		public List<IntPoint> outer;
-		public List<List<IntPoint>> holes;
+		internal List<List<IntPoint>> holes;
 	}
 }

@@ -7,7 +7,7 @@ public class UICheckbox : MonoBehaviour
 	private bool m_checked = true;
 
 	public GameObject eventReceiver;
-	public string functionName = "OnActivate";
+	internal string functionName = "OnActivate";
 
 	public bool isChecked
 	{

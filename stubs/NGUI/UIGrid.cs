@@ -6,8 +6,8 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public float cellHeight = 200f;
-	public bool sorted;
+	internal float cellHeight = 200f;
+	internal bool sorted;
 
 	public void Reposition()
 	{

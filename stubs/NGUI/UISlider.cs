@@ -6,7 +6,7 @@ public class UISlider : MonoBehaviour
 	private float m_value = 1f;
 
 	public GameObject eventReceiver;
-	public string functionName = "OnSliderChange";
+	internal string functionName = "OnSliderChange";
 
 	public float sliderValue
 	{

@@ -30,13 +30,13 @@ namespace UnityEngine
 			set { m_extents = value; }
 		}
 
-		public Vector3 min
+		internal Vector3 min
 		{
 			get { return m_center - m_extents; }
 			set { SetFromCorners(value, max); }
 		}
 
-		public Vector3 max
+		internal Vector3 max
 		{
 			get { return m_center + m_extents; }
 			set { SetFromCorners(min, value); }
@@ -60,7 +60,7 @@ namespace UnityEngine
 			return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
 		}
 
-		public void Encapsulate(Vector3 point)
+		internal void Encapsulate(Vector3 point)
 		{
 			Vector3 lo = min;
 			Vector3 hi = max;
@@ -69,20 +69,20 @@ namespace UnityEngine
 				new Vector3(Mathf.Max(hi.x, point.x), Mathf.Max(hi.y, point.y), Mathf.Max(hi.z, point.z)));
 		}
 
-		public void Encapsulate(Bounds bounds)
+		internal void Encapsulate(Bounds bounds)
 		{
 			Encapsulate(bounds.min);
 			Encapsulate(bounds.max);
 		}
 
-		public bool IntersectRay(Ray ray)
+		internal bool IntersectRay(Ray ray)
 		{
 			float distance;
 			return IntersectRay(ray, out distance);
 		}
 
 		// distance is how far along the ray it enters the box; negative when the ray starts inside.
-		public bool IntersectRay(Ray ray, out float distance)
+		internal bool IntersectRay(Ray ray, out float distance)
 		{
 			Vector3 lo = min;
 			Vector3 hi = max;

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
+		internal Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
 		internal override Bounds WorldBounds()

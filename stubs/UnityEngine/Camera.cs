@@ -13,7 +13,7 @@ namespace UnityEngine
 
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
+		internal float fieldOfView = 60f;
 		public float farClipPlane = 1000f;
 		public float depth;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);

@@ -13,7 +13,7 @@ namespace UnityEngine
 			get { return IsLive ? WorldBounds() : new Bounds(); }
 		}
 
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{

@@ -25,7 +25,7 @@ namespace UnityEngine
 		public ContactPoint[] contacts { get; set; }
 
 		// Defaults to the collider's attached rigidbody.
-		public Rigidbody rigidbody
+		internal Rigidbody rigidbody
 		{
 			get { return m_rigidbodySet ? m_rigidbody : (collider == null ? null : collider.attachedRigidbody); }
 			set
@@ -54,7 +54,7 @@ namespace UnityEngine
 			set { m_gameObject = value; }
 		}
 
-		public Transform transform
+		internal Transform transform
 		{
 			get
 			{

@@ -34,9 +34,9 @@ namespace UnityEngine
 		public Collider collider { get { return m_gameObject.collider; } }
 		public Camera camera { get { return m_gameObject.camera; } }
 		public AudioSource audio { get { return m_gameObject.audio; } }
-		public Light light { get { return m_gameObject.light; } }
+		internal Light light { get { return m_gameObject.light; } }
 		public NetworkView networkView { get { return m_gameObject.networkView; } }
-		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
+		internal ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
 
 		public T GetComponent<T>() where T : class
 		{
@@ -58,7 +58,7 @@ namespace UnityEngine
 			return m_gameObject.GetComponents(type);
 		}
 
-		public T GetComponentInChildren<T>() where T : class
+		internal T GetComponentInChildren<T>() where T : class
 		{
 			return m_gameObject.GetComponentInChildren<T>();
 		}

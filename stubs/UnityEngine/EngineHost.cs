@@ -121,7 +121,7 @@ namespace UnityEngine
 		}
 
 		// Sends a message to every active object, as the engine does for collisions, OnGUI and the like.
-		public static void SendToAll(string message, object value)
+		internal static void SendToAll(string message, object value)
 		{
 			foreach (GameObject go in sm_objects.ToArray())
 			{

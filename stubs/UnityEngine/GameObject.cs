@@ -137,12 +137,12 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponents<T>() where T : class
+		internal T[] GetComponents<T>() where T : class
 		{
 			return (T[])(object)GetComponents(typeof(T));
 		}
 
-		public Component[] GetComponents(Type type)
+		internal Component[] GetComponents(Type type)
 		{
 			List<Component> found = new List<Component>();
 			foreach (Component c in m_components)
@@ -155,7 +155,7 @@ namespace UnityEngine
 			return EngineHost.ToTypedArray<Component>(found, type);
 		}
 
-		public T GetComponentInChildren<T>() where T : class
+		internal T GetComponentInChildren<T>() where T : class
 		{
 			return m_transform.GetComponentInChildren<T>();
 		}
@@ -173,11 +173,11 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
+		internal Camera camera { get { return GetComponent<Camera>(); } }
+		internal AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		internal Light light { get { return GetComponent<Light>(); } }
 		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		internal ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public void SendMessage(string methodName)
 		{
@@ -197,17 +197,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			Messages.Send(this, methodName, value, options);
-		}
-
-		// The message goes to this object and every active child below it.
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (Transform t in m_transform.GetComponentsInChildren<Transform>(false))
-			{
-				received |= Messages.Send(t.m_gameObject, methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			}
-			Messages.CheckReceived(received, methodName, options, this);
 		}
 
 		public static GameObject Find(string name)

@@ -5,8 +5,8 @@ namespace UnityEngine
 	{
 		public const float PI = 3.14159274f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
+		internal const float Infinity = float.PositiveInfinity;
+		internal const float NegativeInfinity = float.NegativeInfinity;
 
 		public static float Sin(float f)
 		{
@@ -38,12 +38,12 @@ namespace UnityEngine
 			return System.Math.Abs(value);
 		}
 
-		public static float Min(float a, float b)
+		internal static float Min(float a, float b)
 		{
 			return a < b ? a : b;
 		}
 
-		public static int Min(int a, int b)
+		internal static int Min(int a, int b)
 		{
 			return a < b ? a : b;
 		}

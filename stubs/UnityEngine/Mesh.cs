@@ -59,7 +59,7 @@ namespace UnityEngine
 			get { return m_vertices.Length; }
 		}
 
-		public Bounds bounds
+		internal Bounds bounds
 		{
 			get { return m_bounds; }
 			set { m_bounds = value; }

@@ -13,14 +13,14 @@ namespace UnityEngine
 		// An RPC this peer sent to other peers: Mode is set for a broadcast, Target for an RPC to one player.
 		public sealed class SentRPC
 		{
-			public NetworkView View;
+			internal NetworkView View;
 			public string Method;
 			public RPCMode? Mode;
 			public NetworkPlayer? Target;
-			public NetworkPlayer Sender;
+			internal NetworkPlayer Sender;
 			public object[] Args;
 
-			public bool Buffered
+			internal bool Buffered
 			{
 				get { return Mode == RPCMode.AllBuffered || Mode == RPCMode.OthersBuffered; }
 			}

@@ -14,17 +14,17 @@ namespace UnityEngine
 			m_timestamp = timestamp;
 		}
 
-		public NetworkPlayer sender
+		internal NetworkPlayer sender
 		{
 			get { return m_sender; }
 		}
 
-		public NetworkView networkView
+		internal NetworkView networkView
 		{
 			get { return m_networkView; }
 		}
 
-		public double timestamp
+		internal double timestamp
 		{
 			get { return m_timestamp; }
 		}

@@ -32,7 +32,7 @@ namespace UnityEngine
 			set { m_viewID = value; }
 		}
 
-		public NetworkPlayer owner
+		internal NetworkPlayer owner
 		{
 			get { return m_viewID.owner; }
 		}

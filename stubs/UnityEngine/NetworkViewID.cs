@@ -30,12 +30,12 @@ namespace UnityEngine
 			get { return m_hasOwner; }
 		}
 
-		public NetworkPlayer owner
+		internal NetworkPlayer owner
 		{
 			get { return hasOwner ? new NetworkPlayer(m_owner) : Network.player; }
 		}
 
-		public bool isMine
+		internal bool isMine
 		{
 			get { return owner == Network.player; }
 		}

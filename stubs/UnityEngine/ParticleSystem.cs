@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
-		// Not played nor stopped yet: it plays, as Unity starts it with its object.
+		// Not played yet: it plays, as Unity starts it with its object.
 		[System.NonSerialized]
 		private bool? m_playing;
 
@@ -21,11 +21,6 @@ namespace UnityEngine
 		public void Play()
 		{
 			m_playing = true;
-		}
-
-		public void Stop()
-		{
-			m_playing = false;
 		}
 	}
 }

@@ -12,13 +12,13 @@ namespace UnityEngine
 			m_distance = -Vector3.Dot(m_normal, inPoint);
 		}
 
-		public Vector3 normal
+		internal Vector3 normal
 		{
 			get { return m_normal; }
 			set { m_normal = value; }
 		}
 
-		public float distance
+		internal float distance
 		{
 			get { return m_distance; }
 			set { m_distance = value; }

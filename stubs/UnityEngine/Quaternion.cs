@@ -6,10 +6,10 @@ namespace UnityEngine
 		private const double DEG_TO_RAD = System.Math.PI / 180.0;
 		private const double RAD_TO_DEG = 180.0 / System.Math.PI;
 
-		public float x;
-		public float y;
-		public float z;
-		public float w;
+		internal float x;
+		internal float y;
+		internal float z;
+		internal float w;
 
 		public Quaternion(float x, float y, float z, float w)
 		{
@@ -58,7 +58,7 @@ namespace UnityEngine
 			return Euler(euler.x, euler.y, euler.z);
 		}
 
-		public static Quaternion Inverse(Quaternion rotation)
+		internal static Quaternion Inverse(Quaternion rotation)
 		{
 			double norm = (double)rotation.x * rotation.x + (double)rotation.y * rotation.y + (double)rotation.z * rotation.z + (double)rotation.w * rotation.w;
 			if (norm < 1e-30)

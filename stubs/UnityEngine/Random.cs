@@ -30,7 +30,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static float value
+		internal static float value
 		{
 			get
 			{

@@ -25,7 +25,7 @@ namespace UnityEngine
 			set { m_direction = value.normalized; }
 		}
 
-		public Vector3 GetPoint(float distance)
+		internal Vector3 GetPoint(float distance)
 		{
 			return m_origin + m_direction * distance;
 		}

@@ -16,13 +16,13 @@ namespace UnityEngine
 			m_distance = distance;
 		}
 
-		public Vector3 point
+		internal Vector3 point
 		{
 			get { return m_point; }
 			set { m_point = value; }
 		}
 
-		public Vector3 normal
+		internal Vector3 normal
 		{
 			get { return m_normal; }
 			set { m_normal = value; }
@@ -44,7 +44,7 @@ namespace UnityEngine
 			get { return m_collider == null ? null : m_collider.transform; }
 		}
 
-		public Rigidbody rigidbody
+		internal Rigidbody rigidbody
 		{
 			get { return m_collider == null ? null : m_collider.attachedRigidbody; }
 		}

@@ -16,25 +16,25 @@ namespace UnityEngine
 			m_height = height;
 		}
 
-		public float x
+		internal float x
 		{
 			get { return m_x; }
 			set { m_x = value; }
 		}
 
-		public float y
+		internal float y
 		{
 			get { return m_y; }
 			set { m_y = value; }
 		}
 
-		public float width
+		internal float width
 		{
 			get { return m_width; }
 			set { m_width = value; }
 		}
 
-		public float height
+		internal float height
 		{
 			get { return m_height; }
 			set { m_height = value; }
@@ -76,7 +76,7 @@ namespace UnityEngine
 		}
 
 		// The minimum edges are inside, the maximum edges are not.
-		public bool Contains(Vector2 point)
+		internal bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}

@@ -35,7 +35,7 @@ namespace UnityEngine
 			set { transform.position = value; }
 		}
 
-		public Quaternion rotation
+		internal Quaternion rotation
 		{
 			get { return transform.rotation; }
 			set { transform.rotation = value; }

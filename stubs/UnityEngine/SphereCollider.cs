@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class SphereCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
+		internal Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 
 		internal override Bounds WorldBounds()

@@ -8,7 +8,7 @@ namespace UnityEngine
 		private static float sm_levelLoadTime;
 		private static int sm_frameCount;
 
-		public static float fixedDeltaTime = 0.02f;
+		internal static float fixedDeltaTime = 0.02f;
 
 		public static float time
 		{
@@ -30,7 +30,7 @@ namespace UnityEngine
 			get { return sm_time - sm_levelLoadTime; }
 		}
 
-		public static int frameCount
+		internal static int frameCount
 		{
 			get { return sm_frameCount; }
 		}

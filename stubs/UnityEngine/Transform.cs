@@ -56,7 +56,7 @@ namespace UnityEngine
 			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
 		}
 
-		public Vector3 forward
+		internal Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
 		}
@@ -66,7 +66,7 @@ namespace UnityEngine
 			get { return rotation * Vector3.up; }
 		}
 
-		public Vector3 right
+		internal Vector3 right
 		{
 			get { return rotation * Vector3.right; }
 		}
@@ -77,7 +77,7 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root
+		internal Transform root
 		{
 			get
 			{
@@ -175,13 +175,13 @@ namespace UnityEngine
 			return Find(name);
 		}
 
-		public Vector3 TransformPoint(Vector3 point)
+		internal Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, point);
 			return m_parent == null ? p : m_parent.TransformPoint(p);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 point)
+		internal Vector3 InverseTransformPoint(Vector3 point)
 		{
 			Vector3 p = m_parent == null ? point : m_parent.InverseTransformPoint(point);
 			p = Quaternion.Inverse(m_localRotation) * (p - m_localPosition);

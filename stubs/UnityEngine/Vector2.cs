@@ -17,7 +17,7 @@ namespace UnityEngine
 			get { return (float)System.Math.Sqrt((double)x * x + (double)y * y); }
 		}
 
-		public float sqrMagnitude
+		internal float sqrMagnitude
 		{
 			get { return x * x + y * y; }
 		}

@@ -33,7 +33,7 @@ namespace UnityEngine
 			get { return new Vector3(0f, 1f, 0f); }
 		}
 
-		public static Vector3 forward
+		internal static Vector3 forward
 		{
 			get { return new Vector3(0f, 0f, 1f); }
 		}
@@ -82,17 +82,12 @@ namespace UnityEngine
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 
-		public static float Distance(Vector3 a, Vector3 b)
-		{
-			return (a - b).magnitude;
-		}
-
-		public static Vector3 Scale(Vector3 a, Vector3 b)
+		internal static Vector3 Scale(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		}
 
-		public void Scale(Vector3 scale)
+		internal void Scale(Vector3 scale)
 		{
 			x *= scale.x;
 			y *= scale.y;

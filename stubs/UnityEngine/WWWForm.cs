@@ -14,7 +14,7 @@ namespace UnityEngine
 			m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
 		}
 
-		public byte[] data
+		internal byte[] data
 		{
 			get
 			{
