@@ -645,7 +645,7 @@ public class EditorTests : GameTest
 		scriptDecoration[] decorations = All<scriptDecoration>();
 		Assert.Equal(("Decoration 12", 30.0f, 150.0f, 50.0f, 50), (decorations[0].GetTypeString(), decorations[0].m_scale, decorations[0].transform.localScale.x, decorations[0].transform.position.z, decorations[0].renderer.material.renderQueue));
 		Assert.Equal(("Decoration 01", 120.0f, -50.0f, 4000), (decorations[1].GetTypeString(), decorations[1].m_scale, decorations[1].transform.position.z, decorations[1].renderer.material.renderQueue));
-		Assert.Equal((0, 11, 0), (scriptDecoration.ValidateType(-1), scriptDecoration.ValidateType(12), decorations[0].ChangeType(1)));
+		Assert.Equal((0, 11, 0, 11), (scriptDecoration.ValidateType(-1), scriptDecoration.ValidateType(12), decorations[0].ChangeType(1), decorations[0].ChangeType(-1)));
 
 		scriptBase[] bases = All<scriptBase>();
 		Assert.Equal(("Repair shop", 30.0f, 150.0f, 100.0f), (bases[0].GetTypeString(), bases[0].m_scale, bases[0].transform.localScale.x, bases[0].m_health));

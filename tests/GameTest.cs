@@ -12,6 +12,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly string m_prefsFolder;
+	private readonly string m_http = Environment.GetEnvironmentVariable("UNITY_STANDIN_HTTP");
 
 	protected GameTest()
 	{
@@ -26,6 +27,7 @@ public abstract class GameTest : IDisposable
 	{
 		Exception[] thrown = EngineHost.Exceptions.ToArray();
 		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("UNITY_STANDIN_HTTP", m_http);
 		Directory.Delete(m_prefsFolder, true);
 		Assert.Empty(thrown);
 	}

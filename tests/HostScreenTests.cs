@@ -346,7 +346,9 @@ public class HostScreenTests : GameTest
 		UILabel[] labels = m_host.m_errorBox.GetComponentsInChildren<UILabel>();
 		Assert.Equal(("Error starting server", "CreateSocketOrThreadFailure"), (labels[0].text, labels[1].text));
 		Assert.Empty(EngineHost.LoadedLevels);
-		Step((int)(scriptServerScreenLookForAGameManager.ERROR_BOX_TIME_S / 0.1f) + 1);
+		Step(48);
+		Assert.True(m_host.m_errorBox.gameObject.activeSelf);
+		Step(3);
 		Assert.False(m_host.m_errorBox.gameObject.activeSelf);
 	}
 }

@@ -68,51 +68,6 @@ public class LobbyTests : GameTest
 		}
 	}
 
-	[Fact]
-	public void LanSearchListsHostsDropsSilentOnesAndLeavesOutFullOrRefusedOnes()
-	{
-		scriptFilterWindow filter = null;
-		EngineHost.BuildScene(() =>
-		{
-			Make<scriptLANSniffer>("LANSniffer");
-			filter = Make<scriptFilterWindow>("filterWindow");
-			filter.m_checkBoxCountry = Make<UICheckbox>("checkBoxCountry").transform;
-			filter.m_checkBoxOS = Make<UICheckbox>("checkBoxOS").transform;
-			filter.m_labelCountry = SceneBuilder.Label("labelCountry", null, "ONLY MY COUNTRY ").transform;
-			filter.m_labelOS = SceneBuilder.Label("labelOS", null, "ONLY MY OS ").transform;
-			filter.gameObject.SetActive(false);
-		});
-		using (UdpClient sender = new UdpClient())
-		{
-			scriptLANSniffer.Search(scriptNetworkManager.VERSION);
-			Step();
-			Advertise(sender, "Open", 1, 4, HOST_COMMENT);
-			Assert.True(Listed("Open"));
-			HostData host = scriptLANSniffer.GetServers().Single();
-			Assert.Equal((1, 4, "127.0.0.1", 25002), (host.connectedPlayers, host.playerLimit, host.ip[0], host.port));
-			Advertise(sender, "Open", 2, 4, HOST_COMMENT);
-			Assert.True(StepUntil(() => scriptLANSniffer.GetServers().Single().connectedPlayers == 2, 2000));
-			Step(55);
-			Assert.Empty(scriptLANSniffer.GetServers());
-
-			string[] refused = { "Full", "OtherCountry", "OtherOS" };
-			int[] players = { 4, 1, 1 };
-			string[] comments = { HOST_COMMENT, "Bob (3)^SE^Y^ANDROID^N", "Bob (3)^FI^N^OUYA^N" };
-			filter.gameObject.SetActive(true);
-			Step();
-			Assert.Equal("ONLY MY OS (ANDROID)", filter.m_labelOS.GetComponent<UILabel>().text);
-			scriptMisc.WriteCheckBox(filter.m_checkBoxOS, true);
-			filter.gameObject.SetActive(false);
-			Assert.True(scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyOS);
-			for (int i = 0; i < refused.Length; i++)
-			{
-				Advertise(sender, refused[i], players[i], 4, comments[i]);
-				Assert.False(Listed(refused[i]));
-				Step(55);
-			}
-		}
-	}
-
 	private scriptServerScreenLookForAGameManager LookForAGameScreen()
 	{
 		scriptServerScreenLookForAGameManager manager = null;
@@ -149,20 +104,48 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
-	public void LookForAGameListsLanAndMatchmakingHostsAndJoinsOne()
+	public void LookForAGameListsLanHostsDropsSilentFullOrRefusedOnesAndListsMatchmakingHostsAndJoinsOne()
 	{
 		scriptServerScreenLookForAGameManager manager = LookForAGameScreen();
+		UILabel[] labels = manager.m_errorBox.GetComponentsInChildren<UILabel>(true);
 		using (UdpClient sender = new UdpClient())
 		{
 			Step();
 			Assert.Equal("LAN", manager.m_labelMode.text);
 			Advertise(sender, "Friday", 1, 4, HOST_COMMENT);
 			Assert.True(StepUntil(() => manager.m_labelGameNames.text == "Friday", 2000));
-			Assert.Equal(("Bob (3)", "1/4"), (manager.m_labelPlayerNames.text, manager.m_labelPlayerCounts.text));
+			Assert.Equal(("Bob (3)", "1/4", "127.0.0.1", 25002), (manager.m_labelPlayerNames.text, manager.m_labelPlayerCounts.text, scriptLANSniffer.GetServers()[0].ip[0], scriptLANSniffer.GetServers()[0].port));
+			Advertise(sender, "Friday", 2, 4, HOST_COMMENT);
+			Assert.True(StepUntil(() => manager.m_labelPlayerCounts.text == "2/4", 2000));
+			Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
+			Assert.Equal(("ConnectionFailed", false), (labels[1].text, Network.isClient));
+			Step(55);
+			Assert.Equal("", manager.m_labelGameNames.text);
+
+			scriptFilterWindow filter = null;
+			EngineHost.BuildScene(() =>
+			{
+				filter = Make<scriptFilterWindow>("filterWindow");
+				filter.m_checkBoxCountry = Make<UICheckbox>("checkBoxCountry").transform;
+				filter.m_checkBoxOS = Make<UICheckbox>("checkBoxOS").transform;
+				filter.m_labelCountry = SceneBuilder.Label("labelCountry", null, "ONLY MY COUNTRY ").transform;
+				filter.m_labelOS = SceneBuilder.Label("labelOS", null, "ONLY MY OS ").transform;
+			});
+			Step();
+			Assert.Equal("ONLY MY OS (ANDROID)", filter.m_labelOS.GetComponent<UILabel>().text);
+			scriptMisc.WriteCheckBox(filter.m_checkBoxOS, true);
+			filter.gameObject.SetActive(false);
+			Assert.True(scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyOS);
+			string[] refused = { "Full", "OtherCountry", "OtherOS" };
+			int[] players = { 4, 1, 1 };
+			string[] comments = { HOST_COMMENT, "Bob (3)^SE^Y^ANDROID^N", "Bob (3)^FI^N^OUYA^N" };
+			for (int i = 0; i < refused.Length; i++)
+			{
+				Advertise(sender, refused[i], players[i], 4, comments[i]);
+				Assert.False(Listed(refused[i]));
+				Step(55);
+			}
 		}
-		Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
-		UILabel[] labels = manager.m_errorBox.GetComponentsInChildren<UILabel>();
-		Assert.Equal(("ConnectionFailed", false), (labels[1].text, Network.isClient));
 
 		foreach (string name in new[] { "Online", "Packed", "Second", "Third" })
 		{

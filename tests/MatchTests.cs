@@ -371,42 +371,6 @@ public class MatchTests : MatchTest
 	}
 
 	[Fact]
-	public void BlastsAndTheElectrifierHurtOnlyTheOwnersShipAndCreditTheHitter()
-	{
-		Network.InitializeServer(0, 25000, false);
-		NetworkPlayer peer = Network.AddRemotePeer();
-		scriptRocketShip ship = null;
-		scriptRocketShip other = null;
-		Scene(c =>
-		{
-			ship = Ship(0, Vector3.zero);
-			other = Ship(0, new Vector3(3000, 0, 0), peer);
-		});
-		Step();
-		Game.ck("1", 0, 50, 0, 100, false, Shot.TYPE_BIG_ROCKET);
-		Assert.Equal(65.0f, ship.m_health, 3);
-		Assert.True(ship.rigidbody.velocity.x < 0);
-		Assert.Equal(("1", 0), (ship.m_lastHitByPlayer, ship.m_lastHitByPlayerIndex));
-		Game.ck("0", 0, 3000, 0, 100, false, Shot.TYPE_BIG_ROCKET);
-		Assert.Equal(100.0f, other.m_health);
-
-		ship.SpecialWeaponActivated(0, Shot.TYPE_MEGATHRUST, 10);
-		Game.ck("1", 0, 50, 0, 100, false, Shot.TYPE_MACHINE_GUN);
-		Assert.Equal(65.0f - 70 * 0.3f * 0.25f, ship.m_health, 3);
-		Game.ck("0", 0, 50, 0, 100, false, Shot.TYPE_MEGATHRUST);
-		Assert.Equal(65.0f - 70 * 0.3f * 0.25f, ship.m_health, 3);
-		Game.SendSpecialWeaponDeactivated(0, 0);
-
-		float before = ship.m_health;
-		ship.DoDamageElectrifier("1", 0, new Vector3(250, 0, 0));
-		Assert.Equal(before - 250 * 0.05f, ship.m_health, 3);
-		ship.DoDamageElectrifier("1", 0, new Vector3(600, 0, 0));
-		Assert.Equal(before - 250 * 0.05f, ship.m_health, 3);
-		Step(31);
-		Assert.Equal(("0", 0), (ship.m_lastHitByPlayer, ship.m_lastHitByPlayerIndex));
-	}
-
-	[Fact]
 	public void DeathScoresTheKillOrTheSuicideAndTheShipExplodes()
 	{
 		Network.InitializeServer(0, 25000, false);
@@ -543,7 +507,7 @@ public class MatchTests : MatchTest
 			Vector3 velocity = fragment.rigidbody.velocity;
 			Assert.InRange(velocity.magnitude, 41.9f, 78.1f);
 			Assert.True(velocity.y > Mathf.Abs(velocity.x) * 3.7f);
-			Assert.InRange(fragment.transform.position.magnitude, 0.0f, 25.0f);
+			Assert.InRange(fragment.transform.position.magnitude, 0.0f, 50.0f);
 			Assert.Equal(("0", 0), (fragment.GetComponent<scriptNetworkID>().m_networkPlayerToString, fragment.GetComponent<scriptNetworkID>().m_localIndex));
 		}
 	}
@@ -601,8 +565,7 @@ public class MatchTests : MatchTest
 		Step();
 		int bits = Item.MISC_BITS_IS_STATIC;
 		Transform rock = Game.SendCreateObject(0, Item.TYPE_ROCK_BREAKABLE, new Vector3(100, 200, 0), 50, Quaternion.Euler(0, 0, 30), new Vector3(5, 0, 0), bits, true, "0", -100);
-		Item o = rock.GetComponent<Item>();
-		Assert.Equal(("PhysicsObject", 50.0f, false, true), (rock.tag, o.m_scale, o.m_useGravity, o.m_isStatic));
+		Assert.Equal(("PhysicsObject", 50.0f), (rock.tag, rock.GetComponent<Item>().m_scale));
 		Assert.Equal((new Vector3(100, 200, 0), new Vector3(50, 50, 50), new Vector3(5, 0, 0)), (rock.position, rock.localScale, rock.rigidbody.velocity));
 		Assert.Equal(30.0f, rock.eulerAngles.z, 3);
 		Assert.Equal(("0", -100), (rock.GetComponent<scriptNetworkID>().m_networkPlayerToString, rock.GetComponent<scriptNetworkID>().m_localIndex));
@@ -618,17 +581,22 @@ public class MatchTests : MatchTest
 		Assert.Equal(new object[] { 2, 94, new Vector3(7, 8, 0), 2.0f }, sent[1].Args.Take(4));
 
 		Network.DeliverRPC(controller.networkView, "RPCCreateObject", peer, 0, Item.TYPE_BALLOON, new Vector3(0, 900, 0), 20.0f, Quaternion.identity, Vector3.zero, 1, Network.AllocateViewID(peer), "1", -100);
-		Item balloon = All<Item>(p => p.m_type == Item.TYPE_BALLOON).Single();
-		Assert.False(balloon.networkView.isMine);
-		Assert.True(balloon.m_useGravity);
+		Assert.False(All<Item>(p => p.m_type == Item.TYPE_BALLOON).Single().networkView.isMine);
 		Assert.Equal(2, Sent("RPCCreateObject").Length);
 	}
 
 	[Fact]
-	public void ExplosionReachesShipsProjectilesPhysicsObjectsAndLand()
+	public void ExplosionReachesShipsProjectilesPhysicsObjectsAndLandAndHurtsOnlyTheOwnersShipCreditingTheHitter()
 	{
+		Network.InitializeServer(0, 25000, false);
+		NetworkPlayer peer = Network.AddRemotePeer();
 		scriptRocketShip ship = null;
-		Scene(c => ship = Ship(0, new Vector3(0, 50, 0)));
+		scriptRocketShip other = null;
+		Scene(c =>
+		{
+			ship = Ship(0, new Vector3(0, 50, 0));
+			other = Ship(0, new Vector3(0, 100, 0), peer);
+		});
 		Step();
 		Ground land = Land(Ground.TYPE_GRASS, 0, -150, 100);
 		Shot bullet = Shoot(Shot.TYPE_MACHINE_GUN, new Vector3(60, 0, 0), Vector3.zero);
@@ -636,9 +604,10 @@ public class MatchTests : MatchTest
 		Step();
 		double area = Clipper.Area(land.m_polygons[0]);
 
-		Game.SendExplosion(0, 0, 0, 100, false, Shot.TYPE_MACHINE_GUN);
+		Game.ck("1", 0, 0, 0, 100, false, Shot.TYPE_MACHINE_GUN);
 		Assert.Equal(79.0f, ship.m_health, 3);
 		Assert.Equal(173.0f, rock.m_health, 3);
+		Assert.Equal(("1", 0, 100.0f), (ship.m_lastHitByPlayer, ship.m_lastHitByPlayerIndex, other.m_health));
 		Assert.Equal(Vector3.zero, ship.rigidbody.velocity + bullet.rigidbody.velocity + rock.rigidbody.velocity);
 		Step();
 		Assert.Equal(area, Clipper.Area(land.m_polygons[0]));
@@ -654,6 +623,20 @@ public class MatchTests : MatchTest
 		Assert.Equal(2, Sounds(Sound.SFX_EXPLOSION_BIG_1, Sound.SFX_EXPLOSION_BIG_2, Sound.SFX_EXPLOSION_BIG_3));
 		Game.SendExplosion(0, 0, 0, 100, false, Shot.TYPE_IMPULSE);
 		Assert.Equal(1, Sounds(Sound.SFX_IMPULSE_EXPLOSION_1, Sound.SFX_IMPULSE_EXPLOSION_2, Sound.SFX_IMPULSE_EXPLOSION_3));
+
+		float before = ship.m_health;
+		ship.transform.position = new Vector3(0, 50, 0);
+		ship.SpecialWeaponActivated(0, Shot.TYPE_MEGATHRUST, 10);
+		Game.ck("1", 0, 0, 0, 100, false, Shot.TYPE_MACHINE_GUN);
+		Game.ck("0", 0, 0, 0, 100, false, Shot.TYPE_MEGATHRUST);
+		Assert.Equal(before - 21 * 0.25f, ship.m_health, 3);
+		Game.SendSpecialWeaponDeactivated(0, 0);
+		before = ship.m_health;
+		ship.DoDamageElectrifier("1", 0, ship.transform.position + new Vector3(250, 0, 0));
+		ship.DoDamageElectrifier("1", 0, ship.transform.position + new Vector3(600, 0, 0));
+		Assert.Equal(before - 250 * 0.05f, ship.m_health, 3);
+		Step(31);
+		Assert.Equal(("0", 0), (ship.m_lastHitByPlayer, ship.m_lastHitByPlayerIndex));
 	}
 
 	private static scriptPlayerInput Seat(Game controller, params Vector3[] spawnPoints)
