@@ -62,6 +62,9 @@ namespace UnityEngine
 					}
 				}
 			}
+			// Each collider's body and box once, as the bodies stand after moving.
+			Rigidbody[] bodies = colliders.ConvertAll(c => c.attachedRigidbody).ToArray();
+			Bounds[] bounds = colliders.ConvertAll(c => c.WorldBounds()).ToArray();
 			Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
@@ -69,8 +72,7 @@ namespace UnityEngine
 				{
 					Collider a = colliders[i];
 					Collider b = colliders[j];
-					Rigidbody bodyA = a.attachedRigidbody;
-					if ((bodyA == null && b.attachedRigidbody == null) || bodyA == b.attachedRigidbody || sm_ignored.Contains((a, b)) || !a.IsLive || !b.IsLive || !a.Touches(b.WorldBounds()) || !b.Touches(a.WorldBounds()))
+					if ((bodies[i] == null && bodies[j] == null) || bodies[i] == bodies[j] || sm_ignored.Contains((a, b)) || !a.IsLive || !b.IsLive || !a.Touches(bounds[j]) || !b.Touches(bounds[i]))
 					{
 						continue;
 					}
