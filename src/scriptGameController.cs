@@ -37,6 +37,8 @@ public sealed class scriptGameController : MonoBehaviour
 
 	private float[] m_respawnTimersS = new float[4];
 	private bool m_levelOver = false;
+	private bool m_levelBegun = false;
+	private bool m_testLevel = false;
 
 	void Awake()
 	{
@@ -56,18 +58,42 @@ public sealed class scriptGameController : MonoBehaviour
 		scriptNetworkManager.onServerStartUp(this);
 
 		string level = null;
-		if (Application.loadedLevelName == "sceneTestLevel")
+		m_testLevel = Application.loadedLevelName == "sceneTestLevel";
+		if (m_testLevel)
 			level = sm_testLevel;
 		else if (scriptMatchData.sm_level < scriptMatchData.sm_levelData.Length)
 			level = scriptMatchData.sm_levelData[scriptMatchData.sm_level];
 
+		int seats = scriptPlayTypeSelectionManager.sm_localPlayerCount;
 		if (level != null)
+		{
 			scriptEditorController.LoadLevelFromString(level, m_levelItemPrefabs);
+			Physics.gravity = new Vector3(0.0f, -scriptEditorController.sm_gravity, 0.0f);
+			if (Network.isClient)
+				m_gameIsOn = true;
+
+			// A camera a seat, each on its part of the screen, following its ship where the level scrolls.
+			Transform[] cameras = m_levelItemPrefabs.GetComponent<scriptLevelItemPrefabs>().m_cameras;
+			int columns = seats > 2 ? 2 : 1;
+			float height = seats > 1 ? 0.5f : 1.0f;
+			for (int i = 0; i < cameras.Length; i++)
+			{
+				cameras[i].camera.enabled = i < seats;
+				cameras[i].camera.rect = new Rect((float)(i % columns) / columns, (i / columns) * height, 1.0f / columns, height);
+				scriptXYFollower follower = cameras[i].GetComponent<scriptXYFollower>();
+				follower.m_followX = scriptEditorController.sm_scrollX;
+				follower.m_followY = scriptEditorController.sm_scrollY;
+			}
+			if (seats == 2 && scriptPlayTypeSelectionManager.sm_rotateOtherScreen180)
+			{
+				cameras[1].rotation = Quaternion.Euler(0.0f, 0.0f, 180.0f);
+				Screen.orientation = ScreenOrientation.LandscapeLeft;
+			}
+		}
 
 		// The lobby dealt this device its first spawn point; the test level has none.
-		bool dealt = Application.loadedLevelName != "sceneTestLevel";
-		for (int i = 0; i < scriptPlayTypeSelectionManager.sm_localPlayerCount; i++)
-			CreateShip(i, dealt ? scriptWaitScreenManager.sm_spawnPointID + i : -1);
+		for (int i = 0; i < seats; i++)
+			CreateShip(i, m_testLevel ? -1 : scriptWaitScreenManager.sm_spawnPointID + i);
 	}
 
 	void FixedUpdate()
@@ -87,6 +113,14 @@ public sealed class scriptGameController : MonoBehaviour
 	void Update()
 	{
 		sm_timeSinceLevelLoad = Time.timeSinceLevelLoad;
+		if (m_testLevel)
+			return;
+		// After every Start of the scene, so that the level's track is chosen and the jingle goes over it.
+		if (!m_levelBegun)
+		{
+			m_levelBegun = true;
+			scriptBGMManager.Override((int)BGM.JingleMatchStart);
+		}
 		scriptMatchData.sm_timeS += Time.deltaTime;
 		scriptMatchData.sm_totalPlayTimeS += Time.deltaTime;
 		if (Network.isServer && !m_levelOver && scriptMatchData.EnforceRules())
@@ -127,6 +161,10 @@ public sealed class scriptGameController : MonoBehaviour
 			player.m_input = m_playerInputs[seat];
 		}
 		t.GetComponent<scriptRocketShip>().m_localPlayer = player;
+
+		Transform camera = m_levelItemPrefabs.GetComponent<scriptLevelItemPrefabs>().m_cameras[seat];
+		camera.GetComponent<scriptXYFollower>().m_masters = new Transform[] { t };
+		camera.GetComponent<scriptCameraLightManager>().m_myRocketShip = t;
 	}
 
 	/// <summary>
@@ -135,6 +173,7 @@ public sealed class scriptGameController : MonoBehaviour
 	[RPC]
 	private void RPCLevelOver()
 	{
+		scriptBGMManager.Override((int)BGM.JingleMatchEnd);
 		scriptMatchData.SortPlayers();
 		if (scriptMatchData.MoveToNextLevel())
 		{

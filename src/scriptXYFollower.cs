@@ -3,6 +3,8 @@ using UnityEngine;
 public sealed class scriptXYFollower : MonoBehaviour {
 	public Transform[] m_masters;
 	public float m_z = 0;
+	public bool m_followX = true;
+	public bool m_followY = true;
 
 	void Update () {
 		float xT = 0;
@@ -18,7 +20,8 @@ public sealed class scriptXYFollower : MonoBehaviour {
 			numT++;
 		}
 		if (numT > 0) {
-			transform.position = new Vector3(xT / numT, yT / numT, m_z);
+			Vector3 old = transform.position;
+			transform.position = new Vector3(m_followX ? xT / numT : old.x, m_followY ? yT / numT : old.y, m_z);
 		}
 	}
 }

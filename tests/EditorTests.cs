@@ -139,6 +139,11 @@ public class EditorTests : GameTest
 		else if (name == "sceneTestLevel")
 		{
 			Camera camera = MainCamera();
+			camera.gameObject.AddComponent<scriptCameraLightManager>();
+			scriptXYFollower follower = camera.gameObject.AddComponent<scriptXYFollower>();
+			follower.m_masters = new Transform[0];
+			follower.m_z = -1100;
+			Make<scriptTestServer>("TestServer");
 			SceneBuilder.PolygonManager();
 			scriptGameController controller = Make<scriptGameController>("GameController");
 			controller.gameObject.AddComponent<NetworkView>();
@@ -563,12 +568,16 @@ public class EditorTests : GameTest
 		Press(E.GUI_BUTTON_SPAWN_POINT);
 		Tap(-300, 0);
 		string level = Save();
+		scriptMatchData.sm_timeLimitM = 1;
+		scriptMatchData.sm_timeS = 60;
 		Press(E.GUI_BUTTON_TEST);
 		Assert.Equal(level, scriptGameController.sm_testLevel);
 		Assert.Equal("sceneLoadingScreen", LastLevel);
 		Step(4);
 		Assert.Equal("sceneTestLevel", LastLevel);
 		Step(2);
+		scriptMatchData.sm_timeLimitM = 0;
+		Assert.Equal(("sceneTestLevel", 60.0f), (LastLevel, scriptMatchData.sm_timeS));
 		Assert.Equal((1, 1), (scriptSpawnPoint.sm_instancesPlayer.Count, scriptSpawnPoint.sm_instancesNonPlayer.Count));
 		Assert.Null(All<scriptDecoration>().Single().collider);
 		Assert.Null(All<scriptBase>().Single().m_building.collider);

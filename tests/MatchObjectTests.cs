@@ -328,6 +328,6 @@ public class MatchObjectTests : MatchTest
 		Assert.Equal(3.0f, scriptEditorController.sm_gravity);
 		Assert.Empty(Ground.sm_instances);
 		Item balloon = Item.sm_instances.Single().GetComponent<Item>();
-		Assert.Equal((Item.TYPE_BALLOON, new Vector3(-600, 0, 0), true), (balloon.m_type, balloon.transform.position, balloon.m_useGravity));
+		Assert.Equal((Item.TYPE_BALLOON, -600.0f, true), (balloon.m_type, balloon.transform.position.x, balloon.m_useGravity));
 	}
 }

@@ -36,6 +36,9 @@ public abstract class MatchTest : GameTest
 		scriptPlayTypeSelectionManager.sm_aiControlled = new bool[4];
 		Sound.sm_sfxVolume = 0.5f;
 		scriptEditorController.sm_gravity = 10.0f;
+		scriptEditorController.sm_scrollX = scriptEditorController.sm_scrollY = true;
+		scriptPlayTypeSelectionManager.sm_rotateOtherScreen180 = false;
+		scriptBGMManager.sm_override = -1;
 		Physics.gravity = Vector3.zero;
 		scriptSaveGameManager.SetGFXQuality(scriptSaveGameManager.GFX_QUALITY_NORMAL);
 	}
@@ -103,6 +106,13 @@ public abstract class MatchTest : GameTest
 		Game controller = go.AddComponent<Game>();
 		controller.m_playerInputs = new[] { go.AddComponent<scriptPlayerInput>() };
 		Transform explosion = Asset<Blast>("Explosion");
+		// A camera a seat, its follower's masters an empty list as the scene saves it.
+		Transform[] cameras = Enumerable.Range(0, 4).Select(i => new GameObject("Camera" + i, typeof(Camera), typeof(scriptCameraLightManager), typeof(scriptXYFollower)).transform).ToArray();
+		foreach (Transform camera in cameras)
+		{
+			camera.GetComponent<scriptXYFollower>().m_masters = new Transform[0];
+			camera.GetComponent<scriptXYFollower>().m_z = -1100.0f;
+		}
 		using (EngineHost.Assets())
 		{
 			controller.m_rocketShipPrefab = SceneBuilder.Ship(Vector3.zero).transform;
@@ -110,7 +120,7 @@ public abstract class MatchTest : GameTest
 			prefabs.m_physicsObjectPrefabs = Enumerable.Range(0, 16).Select(t => PhysicsPrefab(t, explosion)).ToArray();
 			prefabs.m_polygonPrefab = new GameObject("Polygon").AddComponent<scriptEditorPolygon>().transform;
 			prefabs.m_polygonVertexPrefab = new GameObject("Vertex").AddComponent<scriptEditorPolygonVertex>().transform;
-			prefabs.m_cameras = new Transform[0];
+			prefabs.m_cameras = cameras;
 			controller.m_levelItemPrefabs = prefabs.transform;
 			controller.m_projectilePrefabs = Enumerable.Range(0, 22).Select(t => ProjectilePrefab(t, explosion)).ToArray();
 		}
@@ -127,10 +137,10 @@ public abstract class MatchTest : GameTest
 		return sfx;
 	}
 
-	// Starts a server unless one runs and builds the scene; ships and the like come from more.
+	// Starts a server unless this peer is connected and builds the scene; ships and the like come from more.
 	protected static Game Scene(Action<Game> more = null)
 	{
-		if (!Network.isServer)
+		if (!Network.isServer && !Network.isClient)
 		{
 			Network.InitializeServer(0, 25000, false);
 		}
@@ -701,6 +711,43 @@ public class MatchTests : MatchTest
 	}
 
 	[Fact]
+	public void SeatsCamerasShareTheScreenFollowTheirShipsWhereTheLevelScrollsAndTheLevelsGravityPullsThem()
+	{
+		scriptWaitScreenManager.sm_spawnPointID = 0;
+		scriptPlayTypeSelectionManager.sm_rotateOtherScreen180 = true;
+		Screen.orientation = ScreenOrientation.AutoRotation;
+		Game controller = null;
+		EngineHost.SetLevelLoader(name => controller = Scene(c => c.m_playerInputs = new[] { Seat(c, new Vector3(500, 0, 0), new Vector3(-500, 0, 0)), Seat(c) }));
+		foreach (int seats in new[] { 1, 2 })
+		{
+			scriptPlayTypeSelectionManager.sm_localPlayerCount = seats;
+			scriptMatchData.sm_levelData[0] = seats == 2 ? "cam;100;200;1000;scr;1;0;gra;40;" : "cam;100;200;1000;scr;0;1;gra;-20;";
+			Application.LoadLevel("sceneInGame");
+			Step(4);
+			Transform[] cameras = controller.m_levelItemPrefabs.GetComponent<scriptLevelItemPrefabs>().m_cameras;
+			Transform ship = cameras[0].GetComponent<scriptCameraLightManager>().m_myRocketShip;
+			Assert.Equal(seats == 2 ? new Vector3(500, 200, -1100) : new Vector3(100, ship.position.y, -1100), cameras[0].position);
+			Assert.Equal(seats == 2 ? -1 : 1, Math.Sign(ship.position.y));
+			Assert.Equal((1.0f / seats, seats == 2, false), (cameras[0].camera.rect.yMax, cameras[1].camera.enabled, cameras[2].camera.enabled));
+			Assert.Equal(seats == 2 ? 180.0f : 0.0f, cameras[1].eulerAngles.z, 2);
+			Assert.Equal(seats == 2 ? ScreenOrientation.LandscapeLeft : ScreenOrientation.AutoRotation, Screen.orientation);
+		}
+	}
+
+	[Fact]
+	public void ClientsNavigationEngineBuildsItsGridForAnAISeat()
+	{
+		MasterServer.AddHost(new HostData { ip = new[] { "127.0.0.1" }, port = 25000 });
+		Network.Connect("127.0.0.1", 25000);
+		scriptPlayTypeSelectionManager.sm_aiControlled[0] = true;
+		scriptMatchData.sm_levelData[0] = "aA;0;0;0;5;4;-100;-100;100;-100;100;100;-100;100;";
+		scriptNavigationEngine navigation = null;
+		Scene(c => (navigation = Make<scriptNavigationEngine>("Navigation")).m_gameController = c);
+		Step(30);
+		Assert.Equal(scriptNavigationEngine.STATE_READY, navigation.m_state);
+	}
+
+	[Fact]
 	public void BotTurnsToTheNearestShipClosesOnItAndFires()
 	{
 		Network.InitializeServer(0, 25000, false);
@@ -735,14 +782,15 @@ public class MatchTests : MatchTest
 		EngineHost.SetLevelLoader(name => { if (name == "sceneResultsScreen") SceneBuilder.Results(); });
 		for (int level = 0; level < 2; level++)
 		{
-			Game controller = Scene();
+			Game controller = Scene(c => Make<scriptBGMChanger>("Music"));
 			Step(10);
+			Assert.Equal((int)BGM.JingleMatchStart, scriptBGMManager.sm_override);
 			Network.DeliverRPC(controller.networkView, "RPCMyDeath", peer, "0", 0, "1", 0);
 			Step();
 		}
 		Assert.Equal(new[] { "sceneLoadingScreen", "sceneResultsScreen" }, EngineHost.LoadedLevels);
 		Assert.All(Sent("RPCLevelOver"), s => Assert.Equal(RPCMode.All, s.Mode));
 		Step();
-		Assert.Equal((3, 2, 2.2f), (scriptMatchData.sm_level, bob.m_killsAccum, scriptPlayerProfiles.sm_playTimeS[0]));
+		Assert.Equal((3, 2, 2.2f, (int)BGM.JingleMatchEnd), (scriptMatchData.sm_level, bob.m_killsAccum, scriptPlayerProfiles.sm_playTimeS[0], scriptBGMManager.sm_override));
 	}
 }
