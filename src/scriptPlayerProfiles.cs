@@ -51,7 +51,7 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 	public static int[] sm_currentRocketShipType = new int[ MAX_PROFILES ];
 
 	// for analytics
-	static readonly string[] GUN_NAMES_FOR_ANALYTICS = new string[]{ "MACHINE GUN", "BIG ROCKET", "RUBBER BALL", "FLAMER", "MINI-ROCKETS", "CLUSTER BOMB", "SEEKER MISSILE", "MINES", "ELECTRIFIER", "IMPULSE GUN", "WARP", "MEGATHRUST", "CLOAKING DEVICE", "HEAL" };
+	public static readonly string[] GUN_NAMES_FOR_ANALYTICS = new string[]{ "MACHINE GUN", "BIG ROCKET", "RUBBER BALL", "FLAMER", "MINI-ROCKETS", "CLUSTER BOMB", "SEEKER MISSILE", "MINES", "ELECTRIFIER", "IMPULSE GUN", "WARP", "MEGATHRUST", "CLOAKING DEVICE", "HEAL" };
 	static readonly string[] SHIP_NAMES_FOR_ANALYTICS = new string[]{ "CUTTLEFISH", "RETRO ROCKET", "SPACESHIP", "OCTOPUS" };
 
 	static scriptPlayerProfiles()

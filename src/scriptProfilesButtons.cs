@@ -4,6 +4,8 @@ public sealed class scriptProfilesButtons : MonoBehaviour
 {
 	public const int BUTTON_NONE = -1;
 	public const int BUTTON_BACK = 0;
+	public const int BUTTON_SHIP_PREVIOUS = 1;
+	public const int BUTTON_SHIP_NEXT = 2;
 
 	public Transform m_manager;
 	public int m_iD = BUTTON_NONE;

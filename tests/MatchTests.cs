@@ -26,6 +26,7 @@ public abstract class MatchTest : GameTest
 		scriptMatchData.sm_ownBulletsCollideWithEachOthers = false;
 		scriptMatchData.sm_scoreTarget = scriptMatchData.sm_timeLimitM = 0;
 		scriptSpawnPoint.sm_instancesPlayer.Clear();
+		scriptPlayerProfiles.InitProfiles();
 		scriptPlayerProfiles.ResetUsageTimes();
 		Game.sm_disabled = false;
 		Game.sm_aiBotsN = 0;
@@ -689,6 +690,33 @@ public class MatchTests : MatchTest
 		ship.m_gunOverheat1 = ship.m_gunOverheatMax1 + 1;
 		Step(5);
 		Assert.Equal(1, scriptPlayerProfiles.sm_matchGunFired[0, 1]);
+	}
+
+	[Fact]
+	public void ShipAndGunsChosenOnTheProfilesScreenAreTheSeatsInItsNextMatch()
+	{
+		scriptPlayerProfiles.sm_selectedPlayerProfile[0] = 0;
+		scriptProfilesManager profiles = SceneBuilder.Profiles();
+		Step();
+		Click<scriptProfilesButtons>(profiles, scriptProfilesButtons.BUTTON_SHIP_NEXT);
+		Click<scriptProfilesButtons>(profiles, scriptProfilesButtons.BUTTON_SHIP_NEXT);
+		profiles.m_gun1Selector.SendMessage("OnButtonNext");
+		for (int i = 0; i < 3; i++)
+		{
+			profiles.m_gun2Selector.SendMessage("OnButtonNext");
+		}
+		Assert.Equal(("CUTTLEFISH", "RUBBER BALL", "FLAMER"), (profiles.m_labelShipTitle.text, profiles.m_gun1Selector.m_label.text, profiles.m_gun2Selector.m_label.text));
+
+		EngineHost.SetLevelLoader(name => Scene(c => Seat(c, Vector3.zero).AxisShooting2 = "Fire2"));
+		Application.LoadLevel("sceneInGame");
+		Step(2);
+		UnityEngine.Input.SetAxis("Fire", 1);
+		Step();
+		UnityEngine.Input.SetAxis("Fire", 0);
+		UnityEngine.Input.SetAxis("Fire2", 1);
+		Step(3);
+		Assert.Equal(scriptRocketShip.TYPE_A, All<scriptRocketShip>(s => true).Single().m_type);
+		Assert.Equal((1, 1), (scriptPlayerProfiles.sm_matchGunFired[0, Shot.TYPE_RUBBER_BALL], scriptPlayerProfiles.sm_matchGunFired[0, Shot.TYPE_FLAMER]));
 	}
 
 	[Fact]

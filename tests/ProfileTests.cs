@@ -62,14 +62,7 @@ public class ProfileTests : GameTest
 	[Fact]
 	public void ProfileIsMadeRenamedAndPickedForASeatAndAnEmptyNameRefused()
 	{
-		scriptProfilesManager manager = null;
-		EngineHost.BuildScene(() =>
-		{
-			manager = Make<scriptProfilesManager>("ProfilesManager");
-			manager.m_seatSelector = Selector("seats", 4, 0);
-			manager.m_seatSelector.m_target = manager.gameObject;
-			manager.m_profileBox = SceneBuilder.SelectionBox("profileBox", new[] { "profiles" }, manager.gameObject, "SelectProfile", "ChangeProfileName");
-		});
+		scriptProfilesManager manager = SceneBuilder.Profiles();
 		Step();
 		scriptSelectionBoxNGUI box = manager.m_profileBox;
 		Assert.Equal((scriptPlayerProfiles.sm_names[0], ""), (box.GetInputValue(0), box.GetInputValue(1)));
@@ -82,7 +75,9 @@ public class ProfileTests : GameTest
 		manager.m_seatSelector.SendMessage("OnButtonNext");
 		box.SendMessage("OnButtonMessageSelection_01");
 		box.SendMessage("OnButtonMessageSelection_02");
+		Step();
 		Assert.Equal((0, 1), (scriptPlayerProfiles.sm_selectedPlayerProfile[0], scriptPlayerProfiles.sm_selectedPlayerProfile[1]));
+		Assert.Equal(new[] { false, true, false }, box.Slots.Take(3).Select(s => s.transform.Find("selectionBoxSelectedSprite/sprite").gameObject.activeSelf));
 		Click<scriptProfilesButtons>(manager, scriptProfilesButtons.BUTTON_BACK);
 		Step();
 		Assert.Equal("sceneMainMenu", LastLevel);

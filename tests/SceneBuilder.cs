@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -28,7 +29,7 @@ public static class SceneBuilder
 		return input;
 	}
 
-	// A selection box with ten slots of "root/name", "root/input", "button/label" and a highlight sprite.
+	// A selection box with ten slots of "root/name", "root/input", "button/label" and a highlight sprite under "selectionBoxSelectedSprite".
 	public static scriptSelectionBoxNGUI SelectionBox(string name, string[] modes, GameObject handler, string selectionFunction, string changedFunction)
 	{
 		Label("labelTitle", null);
@@ -66,10 +67,40 @@ public static class SceneBuilder
 			button.AddComponent<UIButton>();
 			button.AddComponent<UIButtonKeys>();
 			Label("label", button.transform);
-			Child("selectionBoxSelectedSprite", slot.transform).AddComponent<UISprite>();
+			Child("sprite", Child("selectionBoxSelectedSprite", slot.transform).transform).AddComponent<UISprite>();
 			selection.Slots[i] = slot;
 		}
 		return selection;
+	}
+
+	// The profiles screen: its box, the seat selector (four seats) and the gun selectors telling the manager, the ship it holds.
+	public static scriptProfilesManager Profiles()
+	{
+		scriptProfilesManager manager = null;
+		EngineHost.BuildScene(() =>
+		{
+			manager = Child("ProfilesManager", null).AddComponent<scriptProfilesManager>();
+			manager.m_seatSelector = Selector("seats", manager.gameObject);
+			manager.m_seatSelector.m_items = new List<string> { "1", "2", "3", "4" };
+			manager.m_gun1Selector = Selector("gun1", manager.gameObject);
+			manager.m_gun2Selector = Selector("gun2", manager.gameObject);
+			manager.m_profileBox = SelectionBox("profileBox", new[] { "profiles" }, manager.gameObject, "SelectProfile", "ChangeProfileName");
+			GameObject ship = Child("Ship", null);
+			ship.AddComponent<Rigidbody>();
+			manager.m_ship = ship.AddComponent<scriptRocketShip>();
+			ship.SetActive(false);
+			manager.m_labelShipTitle = Label("labelShipTitle", null);
+			manager.m_labelShipDescription = Label("labelShipDescription", null);
+		});
+		return manager;
+	}
+
+	private static TwoButtonSelectorManager Selector(string name, GameObject target)
+	{
+		TwoButtonSelectorManager selector = Child(name, null).AddComponent<TwoButtonSelectorManager>();
+		selector.m_label = Label("label", selector.transform);
+		selector.m_target = target;
+		return selector;
 	}
 
 	public static Material Mat(string name)
