@@ -607,8 +607,8 @@ public sealed class scriptEditorController : MonoBehaviour
 			}
 			else if (m_guiButtonPressed == GUI_BUTTON_FLIP_X)
 			{
-				// Flips, toggles and type changes clear the button so they run once. Pan, zoom,
-				// scale and rotate repeat every frame while the button is held.
+				// Flips, toggles and type, background and music changes clear the button so they
+				// run once. Pan, zoom, scale and rotate repeat every frame while the button is held.
 				FlipObject(m_selectedObject, -1.0f, 1.0f);
 				m_guiButtonPressed = GUI_BUTTON_NONE;
 			}
@@ -632,6 +632,7 @@ public sealed class scriptEditorController : MonoBehaviour
 				{
 					sm_backgroundID = BACKGROUND_NAMES.Length - 1;
 				}
+				m_guiButtonPressed = GUI_BUTTON_NONE;
 			}
 			else if (m_guiButtonPressed == GUI_BUTTON_BACKGROUND_NEXT)
 			{
@@ -640,6 +641,7 @@ public sealed class scriptEditorController : MonoBehaviour
 				{
 					sm_backgroundID = 0;
 				}
+				m_guiButtonPressed = GUI_BUTTON_NONE;
 			}
 			else if (m_guiButtonPressed == GUI_BUTTON_BGM_PREV)
 			{
@@ -649,6 +651,7 @@ public sealed class scriptEditorController : MonoBehaviour
 					sm_bgmID = BGM_NAMES.Length - 1;
 				}
 				scriptBGMManager.Play(sm_bgmID);
+				m_guiButtonPressed = GUI_BUTTON_NONE;
 			}
 			else if (m_guiButtonPressed == GUI_BUTTON_BGM_NEXT)
 			{
@@ -658,6 +661,7 @@ public sealed class scriptEditorController : MonoBehaviour
 					sm_bgmID = 0;
 				}
 				scriptBGMManager.Play(sm_bgmID);
+				m_guiButtonPressed = GUI_BUTTON_NONE;
 			}
 			else if (m_guiButtonPressed == GUI_BUTTON_USE_GRAVITY)
 			{

@@ -64,8 +64,11 @@ public sealed class scriptEditorNGUI : MonoBehaviour
 
 	public void OnLoadLevel(string[] vals)
 	{
+		string level = scriptPlayerProfiles.sm_levels[int.Parse(vals[0])];
+		if (string.IsNullOrEmpty(level))
+			return;
 		m_editorController.ClearLevel(true);
-		scriptEditorController.LoadLevelFromString(scriptPlayerProfiles.sm_levels[int.Parse(vals[0])], m_editorController.m_levelItemPrefabs);
+		scriptEditorController.LoadLevelFromString(level, m_editorController.m_levelItemPrefabs);
 	}
 
 	public void UpdateSelectedObject(Transform selected, string noteText, string noteTitle)

@@ -462,7 +462,7 @@ public class EditorTests : GameTest
 
 		Press(E.GUI_BUTTON_BACKGROUND_PREV);
 		Assert.Equal(3, E.sm_backgroundID);
-		Press(E.GUI_BUTTON_BACKGROUND_NEXT);
+		Hold(E.GUI_BUTTON_BACKGROUND_NEXT, 3, 0.1f);
 		Press(E.GUI_BUTTON_BACKGROUND_NEXT);
 		Assert.Equal(1, E.sm_backgroundID);
 		Press(E.GUI_BUTTON_BGM_PREV);
@@ -892,6 +892,8 @@ public class EditorTests : GameTest
 		Press(E.GUI_BUTTON_SPAWN_POINT);
 		Tap(-300, 0);
 		PickSlot(E.GUI_BUTTON_LOAD, 2);
+		Assert.Equal(level, Save());
+		PickSlot(E.GUI_BUTTON_LOAD, 8);
 		Assert.Equal(level, Save());
 	}
 
