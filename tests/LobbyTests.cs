@@ -228,12 +228,12 @@ public class LobbyTests : GameTest
 		Network.SentRPC matchData = Network.SentRPCs.Single(r => r.Method == "RPCMatchData");
 		Assert.Equal(alice, matchData.Target);
 		Assert.Equal("gra;5;", Encoding.ASCII.GetString((byte[])matchData.Args[2]));
-		Network.DeliverRPC(m_lobby.networkView, "RPCJoinedGame", alice, "ALICE", "SE", alice.ToString(), 0, 2, 1, 7, 30.0f, 0xFF0000);
+		Network.DeliverRPC(m_lobby.networkView, "RPCJoinedGame", "ALICE", "SE", alice.ToString(), 0, 2, 1, 7, 30.0f, 0xFF0000);
 		Step();
 		Assert.Equal("[FFFFFF]ME[-]\n[FF0000]ALICE[-]", Text(m_lobby.m_labelPlayers));
 		Assert.Equal("0\n6", Text(m_lobby.m_labelTotalScores));
 		NetworkPlayer bob = Network.AddRemotePeer();
-		Network.DeliverRPC(m_lobby.networkView, "RPCJoinedGame", bob, "BOB", "FI", bob.ToString(), 0, 0, 0, 0, 0.0f, 0x00FF00);
+		Network.DeliverRPC(m_lobby.networkView, "RPCJoinedGame", "BOB", "FI", bob.ToString(), 0, 0, 0, 0, 0.0f, 0x00FF00);
 		Network.RemoveRemotePeer(bob);
 		Step();
 		Assert.Equal("[FFFFFF]ME[-]\n[FF0000]ALICE[-]", Text(m_lobby.m_labelPlayers));
@@ -246,7 +246,7 @@ public class LobbyTests : GameTest
 		Assert.Equal(15, rows.Length);
 		Assert.Equal(("<[FFFFFF]ME[-]>", "line 8"), (rows[13], rows[14]));
 		Assert.Equal(18, Network.SentRPCs.Count(r => r.Method == "RPCChatLine" && r.Mode == RPCMode.Others));
-		Network.DeliverRPC(m_lobby.networkView, "RPCChatLine", alice, "hi all");
+		Network.DeliverRPC(m_lobby.networkView, "RPCChatLine", "hi all");
 		Assert.EndsWith("line 8\nhi all", Text(m_lobby.m_labelChatText));
 
 		m_lobby.ButtonPressed(scriptWaitScreenButtons.BUTTON_PLAY);
@@ -269,15 +269,14 @@ public class LobbyTests : GameTest
 		BuildLobby();
 		Assert.Equal("???", Text(m_lobby.m_labelMatchInfoName));
 		Assert.False(m_lobby.m_buttonPlay.gameObject.activeSelf);
-		NetworkPlayer server = Network.connections[0];
 		byte[] level = Encoding.ASCII.GetBytes("gra;7;");
-		Network.DeliverRPC(m_lobby.networkView, "RPCMatchData", server, 1, "LEVEL 1", level, false, -100, "GEN", level, true, 0, "---", new byte[] { 0 }, false, "Friday", 0, 6, true, false, true, 5);
+		Network.DeliverRPC(m_lobby.networkView, "RPCMatchData", 1, "LEVEL 1", level, false, -100, "GEN", level, true, 0, "---", new byte[] { 0 }, false, "Friday", 0, 6, true, false, true, 5);
 		Assert.Equal(("Friday", "OFF", "5min", "2"), (Text(m_lobby.m_labelMatchInfoName), Text(m_lobby.m_labelMatchInfoScoreTarget), Text(m_lobby.m_labelMatchInfoTimeLimit), Text(m_lobby.m_labelMatchInfoLevels)));
 		Assert.Equal(("gra;7;", "", true), (scriptMatchData.sm_levelData[1], scriptMatchData.sm_levelData[2], scriptMatchData.sm_levelRotate180[1]));
-		Network.DeliverRPC(m_lobby.networkView, "RPCSendNameAndID", server);
+		Network.DeliverRPC(m_lobby.networkView, "RPCSendNameAndID");
 		Assert.Contains(Network.SentRPCs, r => r.Method == "RPCJoinedGame" && (string)r.Args[0] == "ME");
 
-		Network.DeliverRPC(m_lobby.networkView, "RPCStartGame", server, 2);
+		Network.DeliverRPC(m_lobby.networkView, "RPCStartGame", 2);
 		Step();
 		Assert.Equal((2, "sceneLoadingScreen"), (scriptWaitScreenManager.sm_spawnPointID, LastLevel));
 
@@ -297,7 +296,8 @@ public class LobbyTests : GameTest
 		scriptMisc.WriteCheckBox(m_lobby.m_checkBoxAIHost.transform, true);
 		Step();
 		Assert.Contains("MATCH AUTO HOSTING IS ON,", Text(m_lobby.m_labelChatText));
-		Network.DeliverRPC(m_lobby.networkView, "RPCChatLine", Network.AddRemotePeer(), "GOGO");
+		Network.AddRemotePeer();
+		Network.DeliverRPC(m_lobby.networkView, "RPCChatLine", "GOGO");
 		Assert.Contains("Ok, let's begin!", Text(m_lobby.m_labelChatText));
 		Step(100);
 		Assert.Contains("Match will begin in", Text(m_lobby.m_labelChatText));

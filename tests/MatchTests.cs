@@ -425,7 +425,7 @@ public class MatchTests : MatchTest
 		Step();
 		controller.m_projectilePrefabs[Shot.TYPE_FLAMER].GetComponent<Shot>().m_lifeTimeS = 1.0f;
 		Shot flame = Shoot(Shot.TYPE_FLAMER, Vector3.zero, Vector3.zero);
-		Network.DeliverRPC(controller.networkView, "RPCCreateObject", peer, 2, Shot.TYPE_FLAMER, new Vector3(500, 0, 0), 1.0f, Quaternion.identity, Vector3.zero, 0, Network.AllocateViewID(peer), "1", 0);
+		Network.DeliverRPC(controller.networkView, "RPCCreateObject", 2, Shot.TYPE_FLAMER, new Vector3(500, 0, 0), 1.0f, Quaternion.identity, Vector3.zero, 0, Network.AllocateViewID(peer), "1", 0);
 		Shot copy = All<Shot>(b => !b.networkView.isMine).Single();
 		Step();
 		Assert.Equal(0.6f, flame.transform.localScale.x, 3);
@@ -591,7 +591,7 @@ public class MatchTests : MatchTest
 		Assert.Equal(NetworkViewID.unassigned, sent[1].Args[7]);
 		Assert.Equal(new object[] { 2, 94, new Vector3(7, 8, 0), 2.0f }, sent[1].Args.Take(4));
 
-		Network.DeliverRPC(controller.networkView, "RPCCreateObject", peer, 0, Item.TYPE_BALLOON, new Vector3(0, 900, 0), 20.0f, Quaternion.identity, Vector3.zero, 1, Network.AllocateViewID(peer), "1", -100);
+		Network.DeliverRPC(controller.networkView, "RPCCreateObject", 0, Item.TYPE_BALLOON, new Vector3(0, 900, 0), 20.0f, Quaternion.identity, Vector3.zero, 1, Network.AllocateViewID(peer), "1", -100);
 		Assert.False(All<Item>(p => p.m_type == Item.TYPE_BALLOON).Single().networkView.isMine);
 		Assert.Equal(2, Sent("RPCCreateObject").Length);
 	}
@@ -676,7 +676,7 @@ public class MatchTests : MatchTest
 		scriptRocketShip ship = All<scriptRocketShip>(s => true).Single();
 		Assert.Equal((new Vector3(500, 0, 0), scriptRocketShip.TYPE_C, 0), (ship.transform.position, ship.m_type, ship.m_localPlayer.m_localPlayerIndex));
 		Assert.Equal(new object[] { scriptNetworkID.TYPE_ROCKETSHIP, scriptRocketShip.TYPE_C }, Sent("RPCCreateObject").Single().Args.Take(2));
-		Network.DeliverRPC(controller.networkView, "RPCCreateObject", peer, 1, scriptRocketShip.TYPE_A, Vector3.zero, 1.0f, Quaternion.identity, Vector3.zero, 0, Network.AllocateViewID(peer), "1", 0);
+		Network.DeliverRPC(controller.networkView, "RPCCreateObject", 1, scriptRocketShip.TYPE_A, Vector3.zero, 1.0f, Quaternion.identity, Vector3.zero, 0, Network.AllocateViewID(peer), "1", 0);
 		Assert.Null(All<scriptRocketShip>(s => s.m_type == scriptRocketShip.TYPE_A).Single().GetComponent<scriptPlayer>());
 
 		UnityEngine.Input.SetAxis("Thrust", 1);
@@ -798,8 +798,7 @@ public class MatchTests : MatchTest
 	public void ReachedScoreTargetMovesToTheNextLevelThenEndsTheMatchOnEveryPeerAndCreditsThePlayTime()
 	{
 		Network.InitializeServer(0, 25000, false);
-		NetworkPlayer peer = Network.AddRemotePeer();
-		scriptPlayerProfiles.InitProfiles();
+		Network.AddRemotePeer();
 		scriptMatchData.sm_levels = new[] { 1, 1, 0 };
 		scriptMatchData.sm_scoreTarget = 1;
 		scriptMatchData.sm_totalPlayTimeS = 0;
@@ -813,7 +812,7 @@ public class MatchTests : MatchTest
 			Game controller = Scene(c => Make<scriptBGMChanger>("Music"));
 			Step(10);
 			Assert.Equal((int)BGM.JingleMatchStart, scriptBGMManager.sm_override);
-			Network.DeliverRPC(controller.networkView, "RPCMyDeath", peer, "0", 0, "1", 0);
+			Network.DeliverRPC(controller.networkView, "RPCMyDeath", "0", 0, "1", 0);
 			Step();
 		}
 		Assert.Equal(new[] { "sceneLoadingScreen", "sceneResultsScreen" }, EngineHost.LoadedLevels);

@@ -7,7 +7,6 @@ public class UICheckbox : MonoBehaviour
 	private bool m_checked = true;
 
 	public GameObject eventReceiver;
-	internal string functionName = "OnActivate";
 
 	public bool isChecked
 	{
@@ -19,7 +18,7 @@ public class UICheckbox : MonoBehaviour
 				m_checked = value;
 				if (eventReceiver != null)
 				{
-					eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
+					eventReceiver.SendMessage("OnActivate", value, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

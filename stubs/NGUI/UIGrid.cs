@@ -1,13 +1,10 @@
-// Stand-in for NGUI's UIGrid: Reposition lays the children out in a column of cells, sorted by name when asked; z is kept.
-using System;
+// Stand-in for NGUI's UIGrid: Reposition lays the children out in a column of cells; z is kept.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
 	internal float cellHeight = 200f;
-	internal bool sorted;
 
 	public void Reposition()
 	{
@@ -15,10 +12,6 @@ public class UIGrid : MonoBehaviour
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			children.Add(transform.GetChild(i));
-		}
-		if (sorted)
-		{
-			children = children.OrderBy(t => t.name, StringComparer.Ordinal).ToList();
 		}
 		for (int i = 0; i < children.Count; i++)
 		{

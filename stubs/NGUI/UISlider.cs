@@ -6,7 +6,6 @@ public class UISlider : MonoBehaviour
 	private float m_value = 1f;
 
 	public GameObject eventReceiver;
-	internal string functionName = "OnSliderChange";
 
 	public float sliderValue
 	{
@@ -19,7 +18,7 @@ public class UISlider : MonoBehaviour
 				m_value = clamped;
 				if (eventReceiver != null)
 				{
-					eventReceiver.SendMessage(functionName, clamped, SendMessageOptions.DontRequireReceiver);
+					eventReceiver.SendMessage("OnSliderChange", clamped, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

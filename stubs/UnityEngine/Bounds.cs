@@ -69,18 +69,6 @@ namespace UnityEngine
 				new Vector3(Mathf.Max(hi.x, point.x), Mathf.Max(hi.y, point.y), Mathf.Max(hi.z, point.z)));
 		}
 
-		internal void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.min);
-			Encapsulate(bounds.max);
-		}
-
-		internal bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
 		// distance is how far along the ray it enters the box; negative when the ray starts inside.
 		internal bool IntersectRay(Ray ray, out float distance)
 		{

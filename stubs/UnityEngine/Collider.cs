@@ -58,7 +58,7 @@ namespace UnityEngine
 			float distance;
 			bool hits = b.IntersectRay(ray, out distance) && distance <= maxDistance && (distance >= 0.0f || radius > 0.0f);
 			distance = Mathf.Max(distance, 0.0f);
-			hit = new RaycastHit(this, ray.GetPoint(distance), -ray.direction, distance);
+			hit = new RaycastHit(this, distance);
 			return hits;
 		}
 

@@ -34,9 +34,7 @@ namespace UnityEngine
 		public Collider collider { get { return m_gameObject.collider; } }
 		public Camera camera { get { return m_gameObject.camera; } }
 		public AudioSource audio { get { return m_gameObject.audio; } }
-		internal Light light { get { return m_gameObject.light; } }
 		public NetworkView networkView { get { return m_gameObject.networkView; } }
-		internal ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
 
 		public T GetComponent<T>() where T : class
 		{

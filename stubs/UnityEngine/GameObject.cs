@@ -175,9 +175,7 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		internal Camera camera { get { return GetComponent<Camera>(); } }
 		internal AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		internal Light light { get { return GetComponent<Light>(); } }
 		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
-		internal ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public void SendMessage(string methodName)
 		{

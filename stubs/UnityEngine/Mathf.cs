@@ -6,7 +6,6 @@ namespace UnityEngine
 		public const float PI = 3.14159274f;
 		public const float Rad2Deg = 180f / PI;
 		internal const float Infinity = float.PositiveInfinity;
-		internal const float NegativeInfinity = float.NegativeInfinity;
 
 		public static float Sin(float f)
 		{

@@ -48,7 +48,7 @@ namespace UnityEngine
 				if (distance >= 0.0f && distance <= maxDistance && Overlaps(t, new Bounds(point, Vector3.one * (2.0f * radius))))
 				{
 					maxDistance = distance;
-					hit = new RaycastHit(this, point, -ray.direction, distance);
+					hit = new RaycastHit(this, distance);
 					found = true;
 				}
 			}

@@ -115,7 +115,7 @@ namespace UnityEngine
 		}
 
 		// Joins a game the master server lists at that address and port as the first client; the server, with that
-		// address and port, is then this peer's one connection.
+		// port, is then this peer's one connection.
 		private static NetworkConnectionError Connect(string[] IPs, int remotePort)
 		{
 			if (IsConnected)
@@ -133,7 +133,7 @@ namespace UnityEngine
 			}
 			sm_isClient = true;
 			sm_playerIndex = FIRST_CLIENT_INDEX;
-			sm_connections.Add(new NetworkPlayer(SERVER_INDEX, IPs[0], remotePort));
+			sm_connections.Add(new NetworkPlayer(SERVER_INDEX, remotePort));
 			EngineHost.SendToAll("OnConnectedToServer", null);
 			return NetworkConnectionError.NoError;
 		}
@@ -260,9 +260,9 @@ namespace UnityEngine
 		}
 
 		// Host side: an RPC from a remote peer runs here.
-		public static void DeliverRPC(NetworkView view, string method, NetworkPlayer sender, params object[] args)
+		public static void DeliverRPC(NetworkView view, string method, params object[] args)
 		{
-			view.RunRPC(method, sender, args ?? new object[0]);
+			view.RunRPC(method, args ?? new object[0]);
 		}
 
 		internal static void Record(NetworkView view, string method, RPCMode? mode, NetworkPlayer? target, object[] args)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.NetworkPlayer: a peer of the game, known by its index ("0" is the server); a joined server
-// keeps its address and port.
+// Stand-in for UnityEngine.NetworkPlayer: a peer of the game, known by its index ("0" is the server), on this machine;
+// a joined server keeps its port.
 namespace UnityEngine
 {
 	public struct NetworkPlayer
@@ -7,20 +7,17 @@ namespace UnityEngine
 		private const string LOCAL_ADDRESS = "127.0.0.1";
 
 		internal int m_index;
-		private string m_ipAddress;
 		private int m_port;
 
-		internal NetworkPlayer(int index, string ipAddress = null, int port = 0)
+		internal NetworkPlayer(int index, int port = 0)
 		{
 			m_index = index;
-			m_ipAddress = ipAddress;
 			m_port = port;
 		}
 
-		// This machine's, unless the peer is a server this peer joined at another address.
 		public string ipAddress
 		{
-			get { return m_ipAddress ?? LOCAL_ADDRESS; }
+			get { return LOCAL_ADDRESS; }
 		}
 
 		public int port

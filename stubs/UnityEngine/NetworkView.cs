@@ -32,11 +32,6 @@ namespace UnityEngine
 			set { m_viewID = value; }
 		}
 
-		internal NetworkPlayer owner
-		{
-			get { return m_viewID.owner; }
-		}
-
 		public bool isMine
 		{
 			get { return m_viewID.isMine; }
@@ -74,7 +69,7 @@ namespace UnityEngine
 			}
 			if (local)
 			{
-				RunRPC(name, Network.player, args);
+				RunRPC(name, args);
 			}
 		}
 
@@ -88,7 +83,7 @@ namespace UnityEngine
 			}
 			if (target == Network.player)
 			{
-				RunRPC(name, target, args);
+				RunRPC(name, args);
 			}
 			else
 			{
@@ -96,7 +91,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal void RunRPC(string name, NetworkPlayer sender, object[] args)
+		internal void RunRPC(string name, object[] args)
 		{
 			bool found = false;
 			foreach (Component c in gameObject.m_components.ToArray())
@@ -108,7 +103,7 @@ namespace UnityEngine
 					continue;
 				}
 				found = true;
-				object[] values = Arguments(m, args, new NetworkMessageInfo(sender, this, Time.time));
+				object[] values = Arguments(m, args);
 				if (values == null)
 				{
 					Debug.LogError("Sending RPC '" + name + "' failed: the arguments do not match the parameters of " + m.DeclaringType.Name + "." + name + ".");
@@ -140,12 +135,11 @@ namespace UnityEngine
 			});
 		}
 
-		// The values to call m with: args converted to its parameter types, and the message info if it takes one last.
-		private static object[] Arguments(MethodInfo m, object[] args, NetworkMessageInfo info)
+		// The values to call m with: args converted to its parameter types.
+		private static object[] Arguments(MethodInfo m, object[] args)
 		{
 			ParameterInfo[] ps = m.GetParameters();
-			bool withInfo = ps.Length == args.Length + 1 && ps[ps.Length - 1].ParameterType == typeof(NetworkMessageInfo);
-			if (ps.Length != args.Length && !withInfo)
+			if (ps.Length != args.Length)
 			{
 				return null;
 			}
@@ -170,10 +164,6 @@ namespace UnityEngine
 					}
 				}
 				values[i] = arg;
-			}
-			if (withInfo)
-			{
-				values[ps.Length - 1] = info;
 			}
 			return values;
 		}

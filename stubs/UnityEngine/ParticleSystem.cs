@@ -1,12 +1,9 @@
-// Stand-in for UnityEngine.ParticleSystem: keeps its settings and whether it plays; no particles.
+// Stand-in for UnityEngine.ParticleSystem: keeps its settings; it plays from the start, as Unity starts it with its
+// object, and nothing stops it; no particles.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
-		// Not played yet: it plays, as Unity starts it with its object.
-		[System.NonSerialized]
-		private bool? m_playing;
-
 		public bool enableEmission = true;
 		public Color startColor = Color.white;
 		public float startSize = 1f;
@@ -15,12 +12,12 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return m_playing ?? true; }
+			get { return true; }
 		}
 
+		// It plays already.
 		public void Play()
 		{
-			m_playing = true;
 		}
 	}
 }

@@ -12,18 +12,6 @@ namespace UnityEngine
 			m_distance = -Vector3.Dot(m_normal, inPoint);
 		}
 
-		internal Vector3 normal
-		{
-			get { return m_normal; }
-			set { m_normal = value; }
-		}
-
-		internal float distance
-		{
-			get { return m_distance; }
-			set { m_distance = value; }
-		}
-
 		// True when the ray meets the plane ahead of its origin. A parallel ray gives false with enter 0;
 		// a plane behind the ray gives false with enter negative.
 		public bool Raycast(Ray ray, out float enter)

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		// value takes one of 2^24 + 1 evenly spaced steps from 0 to 1, both ends included.
+		// A float range takes one of 2^24 + 1 evenly spaced steps from min to max, both ends included.
 		private const int VALUE_STEPS = 1 << 24;
 
 		private static readonly object sm_lock = new object();
@@ -26,17 +26,6 @@ namespace UnityEngine
 				{
 					sm_seed = value;
 					sm_random = new System.Random(value);
-				}
-			}
-		}
-
-		internal static float value
-		{
-			get
-			{
-				lock (sm_lock)
-				{
-					return NextValue();
 				}
 			}
 		}

@@ -1,31 +1,15 @@
-// Stand-in for UnityEngine.RaycastHit: where a ray or sphere cast met a collider.
+// Stand-in for UnityEngine.RaycastHit: the collider a ray or sphere cast met, and how far along the cast.
 namespace UnityEngine
 {
 	public struct RaycastHit
 	{
-		private Vector3 m_point;
-		private Vector3 m_normal;
 		private float m_distance;
 		private Collider m_collider;
 
-		internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+		internal RaycastHit(Collider collider, float distance)
 		{
 			m_collider = collider;
-			m_point = point;
-			m_normal = normal;
 			m_distance = distance;
-		}
-
-		internal Vector3 point
-		{
-			get { return m_point; }
-			set { m_point = value; }
-		}
-
-		internal Vector3 normal
-		{
-			get { return m_normal; }
-			set { m_normal = value; }
 		}
 
 		public float distance
@@ -42,11 +26,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return m_collider == null ? null : m_collider.transform; }
-		}
-
-		internal Rigidbody rigidbody
-		{
-			get { return m_collider == null ? null : m_collider.attachedRigidbody; }
 		}
 	}
 }

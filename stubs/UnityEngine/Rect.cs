@@ -74,11 +74,5 @@ namespace UnityEngine
 			get { return m_y + m_height; }
 			set { m_height = value - m_y; }
 		}
-
-		// The minimum edges are inside, the maximum edges are not.
-		internal bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
 	}
 }

@@ -35,12 +35,6 @@ namespace UnityEngine
 			set { transform.position = value; }
 		}
 
-		internal Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
-		}
-
 		public void AddForce(Vector3 force)
 		{
 			AddForce(force, ForceMode.Force);

@@ -3,14 +3,13 @@ namespace UnityEngine
 {
 	public class SphereCollider : Collider
 	{
-		internal Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 
 		internal override Bounds WorldBounds()
 		{
 			Vector3 s = transform.lossyScale;
 			float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-			return new Bounds(transform.TransformPoint(center), Vector3.one * (2.0f * r));
+			return new Bounds(transform.position, Vector3.one * (2.0f * r));
 		}
 	}
 }

@@ -66,11 +66,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.up; }
 		}
 
-		internal Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
 		public Transform parent
 		{
 			get { return m_parent; }

@@ -17,11 +17,6 @@ namespace UnityEngine
 			get { return (float)System.Math.Sqrt((double)x * x + (double)y * y); }
 		}
 
-		internal float sqrMagnitude
-		{
-			get { return x * x + y * y; }
-		}
-
 		// Unsigned angle in degrees, 0..180; a zero vector gives 90.
 		public static Vector2 zero
 		{

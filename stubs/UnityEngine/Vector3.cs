@@ -87,13 +87,6 @@ namespace UnityEngine
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		}
 
-		internal void Scale(Vector3 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-			z *= scale.z;
-		}
-
 		// Mirrors inDirection on the plane whose normal is inNormal (expected to be unit length).
 		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
 		{
