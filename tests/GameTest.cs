@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -7,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of every test: a fresh stand-in world, an English culture and a PlayerPrefs folder of its own.
+/// Base of every test: a fresh stand-in world and a PlayerPrefs folder of its own.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -16,7 +15,6 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
 		m_prefsFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(m_prefsFolder);
 		Environment.SetEnvironmentVariable("UNITY_STANDIN_PREFS", m_prefsFolder);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using PlayType = scriptPlayTypeSelectionButtons;
@@ -137,14 +136,6 @@ public class HostScreenTests : GameTest
 		Step();
 	}
 
-	private static void Click(Transform manager, int id)
-	{
-		scriptServerScreenHostAGameButtons button = Make<scriptServerScreenHostAGameButtons>("button" + id);
-		button.m_manager = manager;
-		button.m_iD = id;
-		button.SendMessage("OnClick");
-	}
-
 	[Fact]
 	public void ModeChosenWithNextModeGivesTheSeatsAndBotsAMatchStartsWith()
 	{
@@ -198,7 +189,7 @@ public class HostScreenTests : GameTest
 		Assert.Equal("Saturday", scriptServerScreenHostAGameManager.sm_matchName);
 
 		scriptServerScreenHostAGameManager.SetRecursiveLabels(m_host.m_labelMatchName, "Sunday");
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_BACK);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_BACK);
 		Step();
 		Assert.Equal("scenePlayTypeSelection", LastLevel);
 		scriptMatchData.sm_maxPlayersBackup = 0;
@@ -211,7 +202,7 @@ public class HostScreenTests : GameTest
 	public void LevelWindowBrowsesUsesAndGeneratesLevels()
 	{
 		BuildHostScreen();
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
 		Assert.True(m_host.m_levelSelectionWindow.gameObject.activeSelf);
 		Assert.Equal("ButtonLevel-USE", UICamera.selectedObject.name);
 		Assert.Equal(("LEVEL 1", "1 of 4", "BUILT-IN", "01"), (m_host.m_levelSelectionLevelName.GetComponent<UILabel>().text, m_host.m_levelSelectionLevelNumber.GetComponent<UILabel>().text, m_host.m_levelSelectionCategoryName.GetComponent<UILabel>().text, m_host.m_levelSelectionLevelIcon.GetComponent<UISprite>().spriteName));
@@ -223,7 +214,7 @@ public class HostScreenTests : GameTest
 		Step();
 		Assert.True(m_host.m_buttonPlay.gameObject.activeSelf);
 
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_2);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_2);
 		m_host.SendMessage("ButtonPressedLSPrevCategory");
 		Assert.Equal(("BONUS", "100"), (m_host.m_levelSelectionCategoryName.GetComponent<UILabel>().text, m_host.m_levelSelectionLevelIcon.GetComponent<UISprite>().spriteName));
 		m_host.SendMessage("ButtonPressedLSPrevCategory");
@@ -236,7 +227,7 @@ public class HostScreenTests : GameTest
 		Assert.Equal((-100, "ALIEN WORLD / M", "1;2;0;0;0;0"), (scriptMatchData.sm_levels[1], scriptMatchData.sm_levelNames[1], scriptMatchData.sm_levelGeneratorParameters[1]));
 		Assert.False(m_host.m_generatorSettingsWindow.gameObject.activeSelf);
 
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
 		m_host.SendMessage("ButtonPressedLSNone");
 		Assert.Equal((0, "---"), (scriptMatchData.sm_levels[0], m_host.m_buttonLevel1.GetComponentInChildren<UILabel>().text));
 	}
@@ -246,16 +237,15 @@ public class HostScreenTests : GameTest
 	{
 		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 3;
 		BuildHostScreen();
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_3);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_3);
 		m_host.SendMessage("ButtonPressedLSNextLevel");
 		m_host.SendMessage("ButtonPressedLS180");
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_BACK);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_BACK);
 
 		EngineHost.Reset();
 		scriptMatchData.sm_levelsBackup[2] = 0;
 		scriptMatchData.sm_levelRotate180Backup[2] = false;
 		scriptServerScreenHostAGameManager.sm_levelName3 = "";
-		typeof(scriptServerScreenHostAGameManager).GetField("sm_firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
 		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
 		scriptSaveGameManager.oo();
 		BuildHostScreen();
@@ -299,7 +289,7 @@ public class HostScreenTests : GameTest
 		scriptMatchData.sm_levelsBackup[0] = -100;
 		scriptMatchData.sm_levelGeneratorParametersBackup[0] = "0;2;0;0;0;0";
 		BuildHostScreen();
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_HOST);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_HOST);
 		Assert.True(StepUntil(() => LastLevel != null));
 		Assert.Equal("sceneWaitScreen", LastLevel);
 		Assert.True(Network.isServer);
@@ -323,7 +313,7 @@ public class HostScreenTests : GameTest
 		BuildHostScreen();
 		Assert.Equal("START", m_host.m_labelHostButtonLabel.GetComponent<UILabel>().text);
 		Assert.Equal("LOCAL MULTIPLAYER", m_host.m_labelHostAGame.GetComponent<UILabel>().text);
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_HOST);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_HOST);
 		Assert.True(StepUntil(() => LastLevel != null));
 		Assert.Equal("sceneLoadingScreen", LastLevel);
 		Assert.Equal("sceneInGame", scriptLoadingScreenManager.sm_loadNextSceneName);
@@ -341,7 +331,7 @@ public class HostScreenTests : GameTest
 	{
 		BuildHostScreen();
 		Network.InitializeServer(0, 25000, false);
-		Click(m_host.transform, scriptServerScreenHostAGameButtons.BUTTON_HOST);
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_HOST);
 		Assert.True(StepUntil(() => m_host.m_errorBox.gameObject.activeSelf));
 		UILabel[] labels = m_host.m_errorBox.GetComponentsInChildren<UILabel>();
 		Assert.Equal(("Error starting server", "CreateSocketOrThreadFailure"), (labels[0].text, labels[1].text));

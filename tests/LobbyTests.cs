@@ -95,14 +95,6 @@ public class LobbyTests : GameTest
 		return manager;
 	}
 
-	private static void Press(scriptServerScreenLookForAGameManager manager, int id)
-	{
-		scriptServerScreenLookForAGameButtons button = Make<scriptServerScreenLookForAGameButtons>("button");
-		button.m_manager = manager.transform;
-		button.m_iD = id;
-		button.SendMessage("OnClick");
-	}
-
 	[Fact]
 	public void LookForAGameListsLanHostsDropsSilentFullOrRefusedOnesAndListsMatchmakingHostsAndJoinsOne()
 	{
@@ -117,7 +109,7 @@ public class LobbyTests : GameTest
 			Assert.Equal(("Bob (3)", "1/4", "127.0.0.1", 25002), (manager.m_labelPlayerNames.text, manager.m_labelPlayerCounts.text, scriptLANSniffer.GetServers()[0].ip[0], scriptLANSniffer.GetServers()[0].port));
 			Advertise(sender, "Friday", 2, 4, HOST_COMMENT);
 			Assert.True(StepUntil(() => manager.m_labelPlayerCounts.text == "2/4", 2000));
-			Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
+			Click<scriptServerScreenLookForAGameButtons>(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
 			Assert.Equal(("ConnectionFailed", false), (labels[1].text, Network.isClient));
 			Step(55);
 			Assert.Equal("", manager.m_labelGameNames.text);
@@ -151,7 +143,7 @@ public class LobbyTests : GameTest
 		{
 			MasterServer.AddHost(new HostData { gameType = scriptNetworkManager.VERSION, gameName = name, comment = "Ann (9)^FI^N^ANDROID^N", connectedPlayers = name == "Packed" ? 8 : 2, playerLimit = 8, ip = new[] { "127.0.0.1" }, port = 25000 + name[0] });
 		}
-		Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_NEXT_MODE);
+		Click<scriptServerScreenLookForAGameButtons>(manager, scriptServerScreenLookForAGameButtons.BUTTON_NEXT_MODE);
 		Step();
 		Assert.Equal(("MATCHMAKING SERVER", "Online\nSecond\nThird", "Ann (9)\nAnn (9)\nAnn (9)", "2/8\n2/8\n2/8"), (manager.m_labelMode.text, manager.m_labelGameNames.text, manager.m_labelPlayerNames.text, manager.m_labelPlayerCounts.text));
 		manager.m_list.m_grid.GetChild(1).SendMessage("OnClick");
@@ -160,13 +152,13 @@ public class LobbyTests : GameTest
 		Assert.Equal(scriptLANSniffer.MODE_IDLE, scriptLANSniffer.sm_mode);
 
 		Network.InitializeServer(0, 25000, false);
-		Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
+		Click<scriptServerScreenLookForAGameButtons>(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
 		Assert.Equal("AlreadyConnectedToServer", labels[1].text);
 		Step(51);
 		Assert.False(manager.m_errorBox.gameObject.activeSelf);
 
 		Network.Disconnect();
-		Press(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
+		Click<scriptServerScreenLookForAGameButtons>(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
 		Step();
 		Assert.Equal(25000 + (int)'S', Network.connections[0].port);
 		Assert.Equal("sceneWaitScreen", LastLevel);

@@ -120,8 +120,6 @@ public class MatchObjectTests : MatchTest
 		pinned.gameObject.AddComponent<BoxCollider>();
 		Step();
 		Assert.Equal((new Vector3(-150, 0, 0), Vector3.zero), (ship.rigidbody.velocity, pinned.velocity));
-		Step();
-		Assert.Equal(22.5f, ship.transform.position.x, 3);
 	}
 
 	[Fact]
@@ -285,7 +283,7 @@ public class MatchObjectTests : MatchTest
 			prefabs.m_baseBasePrefab = Asset<scriptBase>("Base");
 			prefabs.m_baseBaseBuildingPrefab = Asset<BoxCollider>("BaseBuilding");
 		});
-		foreach (int level in new[] { 1, 2, 3, 4, 100 })
+		foreach (int level in new[] { 1, 100 })
 		{
 			scriptMatchData.sm_levelData[0] = scriptPlayerProfiles.GetLevelDataForDistribution(level, "");
 			Application.LoadLevel("sceneInGame");

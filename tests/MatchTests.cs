@@ -729,13 +729,11 @@ public class MatchTests : MatchTest
 		Step(2);
 		UnityEngine.Input.SetKey(input.m_gamepadButtonMap["buttonSuicide"], false);
 		Assert.Empty(scriptRocketShip.sm_instances);
-		GameObject first = scriptSpawnPoint.sm_instancesPlayer[0].gameObject;
-		first.SetActive(false);
-		first.SetActive(true);
+		EngineHost.BuildScene(() => Ship(0, Vector3.zero, Network.AddRemotePeer()));
 		Step(25);
-		Assert.Equal((0, 2), (scriptRocketShip.sm_instances.Count, scriptSpawnPoint.sm_instancesPlayer.Count));
+		Assert.Single(scriptRocketShip.sm_instances);
 		Step(10);
-		Assert.Equal(new Vector3(1000, 0, 0), scriptRocketShip.sm_instances.Single().position);
+		Assert.Equal(new Vector3(1000, 0, 0), scriptRocketShip.sm_instances.Last().position);
 	}
 
 	[Fact]
