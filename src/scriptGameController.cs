@@ -39,6 +39,8 @@ public sealed class scriptGameController : MonoBehaviour
 	private bool m_levelOver = false;
 	private bool m_levelBegun = false;
 	private bool m_testLevel = false;
+	// True while a level used turned by 180° loads, so that the physics objects it sends are turned.
+	private bool m_loadingTurned = false;
 
 	void Awake()
 	{
@@ -67,7 +69,11 @@ public sealed class scriptGameController : MonoBehaviour
 		int seats = scriptPlayTypeSelectionManager.sm_localPlayerCount;
 		if (level != null)
 		{
+			m_loadingTurned = !m_testLevel && scriptMatchData.sm_levelRotate180[scriptMatchData.sm_level];
 			scriptEditorController.LoadLevelFromString(level, m_levelItemPrefabs);
+			if (m_loadingTurned)
+				TurnLevel180();
+			m_loadingTurned = false;
 			Physics.gravity = new Vector3(0.0f, -scriptEditorController.sm_gravity, 0.0f);
 			if (Network.isClient)
 				m_gameIsOn = true;
@@ -127,6 +133,39 @@ public sealed class scriptGameController : MonoBehaviour
 		{
 			m_levelOver = true;
 			networkView.RPC("RPCLevelOver", RPCMode.All);
+		}
+	}
+
+	/// <summary>
+	/// The level just loaded turned by 180° about the origin: each of its objects at the opposite point
+	/// and turned by its own turning, and the cameras' point with them.
+	/// </summary>
+	private void TurnLevel180()
+	{
+		foreach (Transform camera in m_levelItemPrefabs.GetComponent<scriptLevelItemPrefabs>().m_cameras)
+			camera.position = new Vector3(-camera.position.x, -camera.position.y, camera.position.z);
+		foreach (scriptEditorPolygon polygon in (scriptEditorPolygon[])FindObjectsOfType(typeof(scriptEditorPolygon)))
+		{
+			polygon.transform.position = -polygon.transform.position;
+			polygon.UpdateChanges();
+			polygon.Rotate(180.0f);
+		}
+		foreach (scriptDecoration decoration in (scriptDecoration[])FindObjectsOfType(typeof(scriptDecoration)))
+		{
+			decoration.transform.position = -decoration.transform.position;
+			decoration.Rotate(180.0f);
+		}
+		foreach (scriptSpawnPoint point in (scriptSpawnPoint[])FindObjectsOfType(typeof(scriptSpawnPoint)))
+			point.transform.position = -point.transform.position;
+		foreach (scriptBase pad in (scriptBase[])FindObjectsOfType(typeof(scriptBase)))
+		{
+			foreach (Transform t in new[] { pad.transform, pad.m_building })
+			{
+				if (t == null)
+					continue;
+				t.position = -t.position;
+				t.Rotate(0.0f, 0.0f, 180.0f);
+			}
 		}
 	}
 
@@ -215,6 +254,12 @@ public sealed class scriptGameController : MonoBehaviour
 	public static Transform SendCreateObject(int kind, int subType, Vector3 position, float scale, Quaternion rotation, Vector3 velocity, int miscBits, bool allocateViewID, string ownerPlayerID, int ownerLocalIndex)
 	{
 		NetworkViewID viewID = allocateViewID ? Network.AllocateViewID() : NetworkViewID.unassigned;
+		if (sm_this.m_loadingTurned)
+		{
+			// A physics object of a level used turned, turned as its own turning would, on every peer.
+			position = -position;
+			rotation = Quaternion.Euler(0.0f, 0.0f, scriptEditorPhysicsObject.CAN_ROTATE[subType] ? 180.0f : 0.0f) * rotation;
+		}
 		sm_this.networkView.RPC("RPCCreateObject", RPCMode.Others, kind, subType, position, scale, rotation, velocity, miscBits, viewID, ownerPlayerID, ownerLocalIndex);
 		return sm_this.RPCCreateObject(kind, subType, position, scale, rotation, velocity, miscBits, viewID, ownerPlayerID, ownerLocalIndex);
 	}

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using PlayType = scriptPlayTypeSelectionButtons;
 
-public class HostScreenTests : GameTest
+public class HostScreenTests : MatchTest
 {
 	private scriptServerScreenHostAGameManager m_host;
 	private Receiver m_handler;
@@ -324,6 +324,27 @@ public class HostScreenTests : GameTest
 		Assert.Equal(2, scriptMatchData.sm_level);
 		scriptPlayTypeSelectionManager.sm_localPlayerCount = 1;
 		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
+	}
+
+	[Fact]
+	public void LevelUsedTurnedPlaysTurnedByHalfACircle()
+	{
+		scriptPlayTypeSelectionManager.sm_mode = scriptPlayTypeSelectionManager.MODE_LOCAL_MULTIPLAYER;
+		scriptWaitScreenManager.sm_spawnPointID = 0;
+		BuildHostScreen();
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1);
+		m_host.SendMessage("ButtonPressedLS180");
+		Click<scriptServerScreenHostAGameButtons>(m_host, scriptServerScreenHostAGameButtons.BUTTON_HOST);
+		Assert.True(StepUntil(() => LastLevel != null));
+		EngineHost.SetLevelLoader(name => LevelScene());
+		Application.LoadLevel("sceneInGame");
+		Step(2);
+		// LEVEL 1's first spawn point (-1750, -900), its base (0, -1192) with its building (145, -1162) and the floor's first corner (-2200, -1400).
+		Assert.True((scriptRocketShip.sm_instances.Single().position - new Vector3(1750, 900, 0)).magnitude < 1);
+		Transform pad = scriptBase.sm_instances.Single();
+		Assert.Equal((new Vector3(0, 1192, 0), 180.0f, new Vector3(-145, 1162, 0)), (pad.position, pad.eulerAngles.z, pad.GetComponent<scriptBase>().m_building.position));
+		scriptEditorPolygon floor = Object.FindObjectsOfType<scriptEditorPolygon>().Single(p => p.transform.position.y > 0);
+		Assert.True((floor.m_vertices[0].position - new Vector3(2200, 1400, 0)).magnitude < 0.01f);
 	}
 
 	[Fact]

@@ -272,17 +272,8 @@ public class MatchObjectTests : MatchTest
 	[Fact]
 	public void BuiltInLevelsLoadAClosedArenaWithASpawnPointForEachPlayerAndABase()
 	{
-		scriptSpawnPoint.sm_instancesPlayer.Clear();
-		scriptBase.sm_instances.Clear();
 		Network.InitializeServer(0, 25000, false);
-		EngineHost.SetLevelLoader(name =>
-		{
-			SceneBuilder.PolygonManager();
-			scriptLevelItemPrefabs prefabs = Controller().m_levelItemPrefabs.GetComponent<scriptLevelItemPrefabs>();
-			prefabs.m_spawnPointPrefabs = new[] { Asset<scriptSpawnPoint>("SpawnPoint") };
-			prefabs.m_baseBasePrefab = Asset<scriptBase>("Base");
-			prefabs.m_baseBaseBuildingPrefab = Asset<BoxCollider>("BaseBuilding");
-		});
+		EngineHost.SetLevelLoader(name => LevelScene());
 		foreach (int level in new[] { 1, 100 })
 		{
 			scriptMatchData.sm_levelData[0] = scriptPlayerProfiles.GetLevelDataForDistribution(level, "");
@@ -305,14 +296,12 @@ public class MatchObjectTests : MatchTest
 	public void GameControllerLoadsTheTestLevelOrTheMatchLevelOnStart()
 	{
 		Network.InitializeServer(0, 25000, false);
+		Network.AddRemotePeer();
 		Game.sm_testLevel = "gra -7 aA 0 0 0 5 4 -100 -100 100 -100 100 100 -100 100 a3+ 600 0 1 100 0 2";
 		scriptMatchData.sm_level = 1;
-		scriptMatchData.sm_levelData[1] = "gra 3 a3+ -600 0 6 20 0 1";
-		EngineHost.SetLevelLoader(name =>
-		{
-			SceneBuilder.PolygonManager();
-			Controller();
-		});
+		scriptMatchData.sm_levelData[1] = "gra 3 cam 100 200 1000 a3+ -600 0 6 20 0 1 a4 50 60 0 5 40 30 1 1";
+		scriptMatchData.sm_levelRotate180[1] = true;
+		EngineHost.SetLevelLoader(name => LevelScene());
 		Application.LoadLevel("sceneTestLevel");
 		Step(3);
 		Assert.Equal(-7.0f, scriptEditorController.sm_gravity);
@@ -326,6 +315,10 @@ public class MatchObjectTests : MatchTest
 		Assert.Equal(3.0f, scriptEditorController.sm_gravity);
 		Assert.Empty(Ground.sm_instances);
 		Item balloon = Item.sm_instances.Single().GetComponent<Item>();
-		Assert.Equal((Item.TYPE_BALLOON, -600.0f, true), (balloon.m_type, balloon.transform.position.x, balloon.m_useGravity));
+		Assert.Equal((Item.TYPE_BALLOON, 600.0f, 600.0f, true), (balloon.m_type, balloon.transform.position.x, ((Vector3)Sent("RPCCreateObject").Last().Args[2]).x, balloon.m_useGravity));
+		Transform decoration = scriptDecoration.sm_instances.Single();
+		Assert.Equal((new Vector3(-100, -200, -1100), new Vector3(-50, -60, 50)), (GameObject.Find("Camera0").transform.position, decoration.position));
+		Assert.Equal(210.0f, decoration.eulerAngles.z, 2);
+		Assert.Equal(180.0f, balloon.transform.eulerAngles.z, 2);
 	}
 }

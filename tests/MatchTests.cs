@@ -23,9 +23,12 @@ public abstract class MatchTest : GameTest
 		scriptMatchData.sm_playerList.Clear();
 		scriptMatchData.sm_level = 0;
 		scriptMatchData.sm_levelData = new string[3];
+		scriptMatchData.sm_levelRotate180 = new bool[3];
 		scriptMatchData.sm_ownBulletsCollideWithEachOthers = false;
 		scriptMatchData.sm_scoreTarget = scriptMatchData.sm_timeLimitM = 0;
 		scriptSpawnPoint.sm_instancesPlayer.Clear();
+		scriptBase.sm_instances.Clear();
+		scriptDecoration.sm_instances.Clear();
 		scriptPlayerProfiles.InitProfiles();
 		scriptPlayerProfiles.ResetUsageTimes();
 		Game.sm_disabled = false;
@@ -126,6 +129,22 @@ public abstract class MatchTest : GameTest
 			controller.m_projectilePrefabs = Enumerable.Range(0, 22).Select(t => ProjectilePrefab(t, explosion)).ToArray();
 		}
 		return controller;
+	}
+
+	// The match scene with the prefabs of a level's spawn points, base and decoration.
+	protected static void LevelScene()
+	{
+		SceneBuilder.PolygonManager();
+		scriptLevelItemPrefabs prefabs = Controller().m_levelItemPrefabs.GetComponent<scriptLevelItemPrefabs>();
+		prefabs.m_spawnPointPrefabs = new[] { Asset<scriptSpawnPoint>("SpawnPoint") };
+		prefabs.m_baseBasePrefab = Asset<scriptBase>("Base");
+		prefabs.m_baseBaseBuildingPrefab = Asset<BoxCollider>("BaseBuilding");
+		using (EngineHost.Assets())
+		{
+			GameObject decoration = new GameObject("Decoration", typeof(MeshFilter), typeof(MeshRenderer), typeof(scriptDecoration));
+			decoration.renderer.material = new Material();
+			prefabs.m_decorationPrefabs = new[] { decoration.transform };
+		}
 	}
 
 	protected static Sound Sfx()
