@@ -107,6 +107,7 @@ public class LobbyTests : GameTest
 			Advertise(sender, "Friday", 1, 4, HOST_COMMENT);
 			Assert.True(StepUntil(() => manager.m_labelGameNames.text == "Friday", 2000));
 			Assert.Equal(("Bob (3)", "1/4", "127.0.0.1", 25002), (manager.m_labelPlayerNames.text, manager.m_labelPlayerCounts.text, scriptLANSniffer.GetServers()[0].ip[0], scriptLANSniffer.GetServers()[0].port));
+			Step();
 			Advertise(sender, "Friday", 2, 4, HOST_COMMENT);
 			Assert.True(StepUntil(() => manager.m_labelPlayerCounts.text == "2/4", 2000));
 			Click<scriptServerScreenLookForAGameButtons>(manager, scriptServerScreenLookForAGameButtons.BUTTON_JOIN);
