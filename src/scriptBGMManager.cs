@@ -84,10 +84,12 @@ public sealed class scriptBGMManager : MonoBehaviour {
         //prioritize override over play
         if ( sm_override >= 0 ) {
             // An override plays once, without looping. The requested track, or else the current
-            // one, is kept to resume afterwards.
-            sm_backup = sm_playing;
-            if ( sm_play >= 0 ) {
-                sm_backup = sm_play;
+            // one, is kept to resume afterwards; while a one-shot plays, the track kept before it stays.
+            if ( audio.loop || sm_play != sm_playing ) {
+                sm_backup = sm_playing;
+                if ( sm_play >= 0 ) {
+                    sm_backup = sm_play;
+                }
             }
             sm_play = sm_override;
             sm_override = -1;
@@ -95,8 +97,11 @@ public sealed class scriptBGMManager : MonoBehaviour {
         }
 
         // At zero volume the track is stopped but remembered in sm_play, so raising the volume
-        // starts it again.
+        // starts it again; an override is dropped and the track it would interrupt stays requested.
         if ( sm_bgmVolume <= 0 ) {
+            if ( oneshot ) {
+                sm_play = sm_backup;
+            }
             if ( sm_playing >= 0 ) { //save BGM to resume on unmute
                 sm_play = sm_playing;
                 sm_playing = -1;

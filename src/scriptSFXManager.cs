@@ -454,7 +454,7 @@ public sealed class scriptSFXManager : MonoBehaviour
 		{
 			// Non-looping sources destroy themselves when the clip ends; looping ones stay until
 			// the caller destroys the returned source or its parent.
-			Destroy(gO, clipToPlay.length);
+			Destroy(gO, clipToPlay.length / pitch);
 		}
 		
 		return aS;

@@ -154,6 +154,7 @@ public class MenuTests : GameTest
 			music = Make("BGMManager").AddComponent<AudioSource>().gameObject.AddComponent<scriptBGMManager>();
 			music.m_bgmMenu = new AudioClip("menu", 60.0f);
 			music.m_jingleMatchStart = new AudioClip("start", 1.0f);
+			music.m_jingleMatchEnd = new AudioClip("end", 1.0f);
 			Make<scriptBGMChanger>("changer").m_bgm = (int)BGM.Menu;
 		});
 		Step();
@@ -163,8 +164,18 @@ public class MenuTests : GameTest
 		scriptBGMManager.Override((int)BGM.JingleMatchStart);
 		Step();
 		Assert.Equal(("start", false), (music.audio.clip.name, music.audio.loop));
-		Step(16);
-		Assert.Equal("menu", music.audio.clip.name);
+		scriptBGMManager.Override((int)BGM.JingleMatchEnd);
+		Step();
+		Assert.Equal(("end", false), (music.audio.clip.name, music.audio.loop));
+		Step(20);
+		Assert.Equal(("menu", true), (music.audio.clip.name, music.audio.loop));
+		scriptBGMManager.sm_bgmVolume = 0.0f;
+		Step();
+		scriptBGMManager.Override((int)BGM.JingleMatchStart);
+		Step();
+		scriptBGMManager.sm_bgmVolume = 0.5f;
+		Step();
+		Assert.Equal(("menu", true), (music.audio.clip.name, music.audio.loop));
 
 		music.SendMessage("OnApplicationFocus", false);
 		Assert.False(music.audio.isPlaying);
