@@ -15,7 +15,7 @@ public class scriptAStar : MonoBehaviour
 	public const int MAX_PATH_LENGTH = 2048;
 	public static readonly float[] SQRT_TABLE = new float[] { 0.0f, 1.0f, 1.4142135f };
 
-	public int m_state = STATE_IDLE;
+	public volatile int m_state = STATE_IDLE;
 	public float[] m_pathX = new float[MAX_PATH_LENGTH];
 	public float[] m_pathY = new float[MAX_PATH_LENGTH];
 	public scriptNavigationEngine m_sNE = null;

@@ -331,23 +331,23 @@ public sealed class scriptBackgroundManager : MonoBehaviour
                     Vector3 p = plate.localPosition;
 
                     // Plates are children of the camera, so localPosition is the offset from it; a
-                    // plate past 6000 units jumps 12000 (six plate widths) to the other side,
+                    // plate past 7000 units jumps 14000 (seven plate widths) to the other side,
                     // keeping the grid wrapped around the view.
-                    if (p.x < -6000)
+                    if (p.x < -7000)
                     {
-                        p.x += 12000;
+                        p.x += 14000;
                     }
-                    if (p.y < -6000)
+                    if (p.y < -7000)
                     {
-                        p.y += 12000;
+                        p.y += 14000;
                     }
-                    if (p.x > 6000)
+                    if (p.x > 7000)
                     {
-                        p.x -= 12000;
+                        p.x -= 14000;
                     }
-                    if (p.y > 6000)
+                    if (p.y > 7000)
                     {
-                        p.y -= 12000;
+                        p.y -= 14000;
                     }
                     plate.localPosition = p;
                 }

@@ -263,6 +263,10 @@ public sealed class scriptBullet : MonoBehaviour
 
             UpdateMovement(deltaTime, true);
         }
+        else
+        {
+            UpdateMovement(deltaTime, false);
+        }
     }
 
     [Obfuscar.Obfuscate]

@@ -823,10 +823,10 @@ public class scriptLevelGenerator {
 			while (true) {
 				
 				// Random picks that hit a used place retry; after 64 misses the level is flagged
-				// bad. Next(0, 0) returns 0 when no spawn place exists.
+				// bad. With no spawn place at all, every pick misses.
 				r = m_random.Next(0, sp);
 				
-				if (sx[r] >= 0) {
+				if (sp > 0 && sx[r] >= 0) {
 					// yes, this is a good place
 					
 					float px = (sx[r] - dX2) * size;

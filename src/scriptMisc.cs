@@ -100,8 +100,8 @@ public sealed partial class scriptMisc : MonoBehaviour
     {
         UISprite sprite = spriteT.GetComponent<UISprite>();
 
-        // Divides by max, not by (max - min): with min 2, max 10 and v 7 the alpha is 0.5.
-        v = (v - min) / max;
+        // With min 2, max 10 and v 6 the alpha is 0.5.
+        v = (v - min) / (max - min);
 
         // Values near zero or below turn the sprite off rather than drawing it at zero alpha.
         if (v < 1e-05f)

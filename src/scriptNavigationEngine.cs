@@ -268,6 +268,10 @@ public class scriptNavigationEngine : MonoBehaviour
 				{
 					block = true;
 				}
+				else if(type == 11)
+				{
+					nearPhysObj = true;
+				}
 			}
 			else if(goTag == "Bullet")
 			{

@@ -1372,9 +1372,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 			if (num3 > 0f || scriptLand.COLLISION_DAMAGE_ALWAYS[type])
 			{
 				// Example: speed 60 against a threshold of 20 gives 40 * 0.02 * multiplier * 0.5,
-				// which is 0.4 times the multiplier. Types that always deal damage can still give
-				// a negative result below the threshold.
-				float num4 = num3 * num2 * scriptLand.COLLISION_DAMAGE_MULTIPLIERS[type] * 0.5f;
+				// which is 0.4 times the multiplier. Below the threshold the damage is zero.
+				float num4 = Mathf.Max(num3, 0f) * num2 * scriptLand.COLLISION_DAMAGE_MULTIPLIERS[type] * 0.5f;
 				m_health -= num4;
 			}
 			m_playSFXCollision = true;

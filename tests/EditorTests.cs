@@ -702,6 +702,12 @@ public class EditorTests : GameTest
 		System.Func<string, int> count = name => camera.GetComponentsInChildren<Transform>().Count(t => t.name == name + "(Clone)");
 		Assert.Equal((49, 5), (count("Plate"), count("Star1")));
 		Assert.Equal(m_background.m_material1, camera.GetChild(0).renderer.sharedMaterial);
+		camera.position = new Vector3(1000, 0, camera.position.z);
+		m_background.m_reposition = true;
+		Step();
+		camera.position += new Vector3(100, 0, 0);
+		Step();
+		Assert.Equal(7, camera.GetComponentsInChildren<Transform>().Where(t => t.name == "Plate(Clone)").Select(t => t.position.x).Distinct().Count());
 		scriptSaveGameManager.SetGFXQuality(scriptSaveGameManager.GFX_QUALITY_LOW);
 		scriptBackgroundManager.RecreateStars();
 		Step();
