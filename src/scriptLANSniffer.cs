@@ -252,9 +252,13 @@ public sealed class scriptLANSniffer : MonoBehaviour
     {
         if (sm_objUDPClient != null)
         {
-            sm_objUDPClient.Close();
-
-            sm_objUDPClient = null;
+            // Let go before it is closed, as Stop does.
+            UdpClient client = sm_objUDPClient;
+            lock (sm_lock)
+            {
+                sm_objUDPClient = null;
+            }
+            client.Close();
         }
 
         sm_mode = MODE_IDLE;
@@ -316,7 +320,14 @@ public sealed class scriptLANSniffer : MonoBehaviour
             bool current = objResult.AsyncState == sm_objUDPClient;
             if (current)
             {
-                bReceiveData = sm_objUDPClient.EndReceive(objResult, ref r);
+                // A socket error loses this message only; the next receive is armed below.
+                try
+                {
+                    bReceiveData = sm_objUDPClient.EndReceive(objResult, ref r);
+                }
+                catch (SocketException)
+                {
+                }
             }
 
             if (bReceiveData != null && bReceiveData.Length > 0)

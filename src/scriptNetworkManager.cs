@@ -147,8 +147,8 @@ public sealed class scriptNetworkManager : MonoBehaviour
 	{
 		yield return www;
 
-		// check for errors
-		if(www.error == null)
+		// check for errors; a reply without the '!' after the country is one too
+		if(www.error == null && www.text.IndexOf('!') >= 0)
 		{
 			string[] blocks = www.text.Split('!');
 			sm_versionCC = blocks[0];

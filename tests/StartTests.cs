@@ -76,6 +76,11 @@ public class StartTests : GameTest
 		Assert.Equal(2, scriptNetworkManager.sm_systemMatchMakingServers.Count);
 		Assert.Equal("ip - 10.5.6.7:23466, natIp - 10.5.6.8:50005", scriptNetworkManager.sm_systemMatchMakingServers[1].ToString());
 		Assert.Equal("America", scriptNetworkManager.sm_systemMatchMakingServers[1].m_screenName);
+		File.WriteAllText(reply, "Not Found");
+		scriptNetworkManager.sm_mmRequestGot = false;
+		scriptNetworkManager.sm_this.StartCoroutine((IEnumerator)waitVersion.Invoke(null, new object[] { new WWW("file://" + reply) }));
+		Assert.True(StepUntil(() => scriptNetworkManager.sm_mmRequestGot));
+		Assert.Equal(("FI", 2), (scriptNetworkManager.sm_versionCC, scriptNetworkManager.sm_systemMatchMakingServers.Count));
 		Step();
 		Assert.Equal("10.1.2.3", MasterServer.ipAddress);
 		Assert.Equal(50005, Network.natFacilitatorPort);
