@@ -122,11 +122,12 @@ public sealed class scriptAddSelectionColorToButtons : MonoBehaviour {
             return;
         }
 
+        // Each widget goes back to its button's resting colour.
         foreach(UILabel lbl in m_labels) {
-            lbl.color = LabelPressedColor;
+            lbl.color = NGUITools.FindInParents<UIButton>( lbl.gameObject ).defaultColor;
         }
         foreach(UISlicedSprite spr in m_sprites) {
-            spr.color = BgPressedColor;
+            spr.color = NGUITools.FindInParents<UIButton>( spr.gameObject ).defaultColor;
         }
 
 

@@ -41,6 +41,8 @@ public class scriptAssignGamepadButtons : MonoBehaviour {
 
     void FindButtons() {
         m_allKeys.Clear();
+        m_skip.Clear();
+        m_skip.AddRange( m_skipThese );
         UIButtonKeys[] keys = GameObject.FindSceneObjectsOfType( typeof(UIButtonKeys) ) as UIButtonKeys[];
         m_allKeys.AddRange( keys );
     }

@@ -825,7 +825,7 @@ public sealed class scriptEditorController : MonoBehaviour
 				if (mouseDown)
 				{
 					//lock onto some item, then move to select, rather than creating new on top of it
-					Transform t = GetObjectUnderMouse(m_addObjectType != ADD_POLYGON_VERTEX);
+					Transform t = GetObjectUnderMouse(m_adding != ADD_POLYGON_VERTEX);
 					if (t != null)
 					{
 						SelectObject(t);
@@ -880,7 +880,7 @@ public sealed class scriptEditorController : MonoBehaviour
 			}
 		}
 
-		if (Input.GetKey(KeyCode.Delete))
+		if (Input.GetKeyDown(KeyCode.Delete))
 		{
 			DeleteObjectAtMousePosition();
 		}

@@ -204,12 +204,15 @@ public sealed class scriptSelectionBoxNGUI : MonoBehaviour
             input.collider.enabled = isActive && TextInputEnabledInMode[m_selectedMode];
 
             // Small UI optimization
-            m_buttonKeys[i].selectOnLeft = input.collider.enabled ? m_inputKeys[i] : null;
+            if (m_buttonKeys[i] != null)
+            {
+                m_buttonKeys[i].selectOnLeft = input.collider.enabled ? m_inputKeys[i] : null;
+            }
 
             UISlicedSprite sprite = m_bgSpriteInputs[i];
             sprite.enabled = isActive && TextInputEnabledInMode[m_selectedMode];
 
-            label.color = isActive ? m_originalTextInputLabelColor : InputDisabledColor;
+            m_nameLabels[i].color = isActive && TextInputEnabledInMode[m_selectedMode] ? m_originalTextInputLabelColor : InputDisabledColor;
         }
         // Refresh
         UpdateSelectedSprites(m_currentSelection);
@@ -347,13 +350,16 @@ public sealed class scriptSelectionBoxNGUI : MonoBehaviour
         string functionName = ModeSelectionFunctions[m_selectedMode];
         string msg = slot.ToString();
         string inputValue = m_nameInputs[slot].text;
-        // This only logs; execution continues to SendMessage even when the handler is null.
+        // Without a handler or function this only logs; the highlight and closing still follow.
         if (inputHandler == null || string.IsNullOrEmpty(functionName) || string.IsNullOrEmpty(msg))
         {
             Debug.LogError(string.Format("scriptSelectionBoxNGUI.DoSelection - error, handler==null=>{0}, func:\"{1}\", val=\"{2}\"",
                 inputHandler == null, functionName, msg));
         }
-        inputHandler.SendMessage(functionName, new string[] { msg, inputValue }, SendMessageOptions.RequireReceiver);
+        else
+        {
+            inputHandler.SendMessage(functionName, new string[] { msg, inputValue }, SendMessageOptions.RequireReceiver);
+        }
 
         // Keeps a single highlighted slot across every selection box in the scene.
         if (DeselectAllOtherInScene)
@@ -422,6 +428,7 @@ public sealed class scriptSelectionBoxNGUI : MonoBehaviour
         {
             Debug.LogError(string.Format("scriptSelectionBoxNGUI.UpdateSelectionName - error, handler==null=>{0}, func:{1}, vals[0]=\"{2}\", vals[1]=\"{3}\"",
                 inputHandler == null, functionName, vals[0], vals[1]));
+            return;
         }
         inputHandler.SendMessage(functionName, vals, SendMessageOptions.RequireReceiver);
     }

@@ -29,6 +29,7 @@ public class scriptSplashManager : MonoBehaviour {
 	void Update () {
 		if (m_skipSplash) {
 			Application.LoadLevel("sceneMainMenu");
+			return;
 		}
 
 		//Update display timer

@@ -26,7 +26,7 @@ public sealed class scriptTextInputHelper : MonoBehaviour {
 		}
 		//If deselected
 		else if(m_gettingInput && !m_input.selected) {
-			Handler.SendMessage (HandlerFunction, ResetIfNotAccepted ? m_nameBeforeEditing : m_input.text, SendMessageOptions.DontRequireReceiver);
+			if (Handler != null) Handler.SendMessage (HandlerFunction, ResetIfNotAccepted ? m_nameBeforeEditing : m_input.text, SendMessageOptions.DontRequireReceiver);
 			m_gettingInput = false;
 		}
 		//If just selected

@@ -293,6 +293,12 @@ public class EditorTests : GameTest
 		Near(new Vector3(-300, 700, 0), bases[2].transform.position);
 		Tap(-300, -700);
 		Assert.Equal(("SELECT MODE", bases[1].transform), (Labels().Item1, m_editor.m_selectedObject));
+
+		Load("a3+;500;0;0;45;0;1;a3+;500;0;0;45;0;1;");
+		Input.SetMousePosition(At(500, 0));
+		Input.SetKey(KeyCode.Delete, true);
+		Step(3);
+		Assert.Single(scriptEditorPhysicsObject.sm_instances);
 	}
 
 	[Fact]

@@ -71,6 +71,7 @@ public class WidgetTests : GameTest
 		{
 			handler = Make<Receiver>("handler");
 			box = SceneBuilder.SelectionBox("boxPersonal", new[] { "lan", "match_making" }, handler.gameObject, "Received", "Received");
+			Object.DestroyImmediate(box.Slots[9].transform.Find("button").GetComponent<UIButtonKeys>());
 		});
 		box.OnMessageOpenInMode("nope");
 		Assert.Contains("Error: scriptSelectionBoxNGUI.OnMessageOpenInMode - tried to switch to invalid mode: nope", Debug.Logged);
