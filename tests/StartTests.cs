@@ -68,18 +68,20 @@ public class StartTests : GameTest
 	{
 		BuildStartScene();
 		string reply = Path.Combine(m_prefsFolder, "reply.txt");
-		File.WriteAllText(reply, "FI!Europe:10.1.2.3:23466:10.1.2.4:50005,broken:1,America:10.5.6.7:23466:10.5.6.8:50005");
 		MethodInfo waitVersion = typeof(scriptNetworkManager).GetMethod("WaitVersion", BindingFlags.NonPublic | BindingFlags.Static, new[] { typeof(WWW) });
-		scriptNetworkManager.sm_this.StartCoroutine((IEnumerator)waitVersion.Invoke(null, new object[] { new WWW("file://" + reply) }));
-		Assert.True(StepUntil(() => scriptNetworkManager.sm_mmRequestGot));
+		System.Action<string> answer = text =>
+		{
+			File.WriteAllText(reply, text);
+			scriptNetworkManager.sm_mmRequestGot = false;
+			scriptNetworkManager.sm_this.StartCoroutine((IEnumerator)waitVersion.Invoke(null, new object[] { new WWW("file://" + reply) }));
+			Assert.True(StepUntil(() => scriptNetworkManager.sm_mmRequestGot));
+		};
+		answer("FI!Europe:10.1.2.3:23466:10.1.2.4:50005,broken:1,America:10.5.6.7:23466:10.5.6.8:50005");
 		Assert.Equal("FI", scriptNetworkManager.sm_versionCC);
 		Assert.Equal(2, scriptNetworkManager.sm_systemMatchMakingServers.Count);
 		Assert.Equal("ip - 10.5.6.7:23466, natIp - 10.5.6.8:50005", scriptNetworkManager.sm_systemMatchMakingServers[1].ToString());
 		Assert.Equal("America", scriptNetworkManager.sm_systemMatchMakingServers[1].m_screenName);
-		File.WriteAllText(reply, "Not Found");
-		scriptNetworkManager.sm_mmRequestGot = false;
-		scriptNetworkManager.sm_this.StartCoroutine((IEnumerator)waitVersion.Invoke(null, new object[] { new WWW("file://" + reply) }));
-		Assert.True(StepUntil(() => scriptNetworkManager.sm_mmRequestGot));
+		answer("Not Found");
 		Assert.Equal(("FI", 2), (scriptNetworkManager.sm_versionCC, scriptNetworkManager.sm_systemMatchMakingServers.Count));
 		Step();
 		Assert.Equal("10.1.2.3", MasterServer.ipAddress);
