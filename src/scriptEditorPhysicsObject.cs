@@ -720,7 +720,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 	}
 	
 	[Obfuscar.Obfuscate]
-	public void ci(string senderID, float pX, float pY, float radius, float impulseMultiplier) {
+	public void DoImpulseDamageInRadius(string senderID, float pX, float pY, float radius, float impulseMultiplier) {
 		float mass = 1;
 		if(rigidbody != null) {
 			mass = rigidbody.mass;
@@ -733,7 +733,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 	}
 	
 	[Obfuscar.Obfuscate]
-	public void mm(string senderID, float pX, float pY, float radius, float damageMultiplier) {
+	public void DoDamageInRadius(string senderID, float pX, float pY, float radius, float damageMultiplier) {
 		float msgDmg;
 		if(scriptMisc.cr(pX, pY, radius, gameObject, out msgDmg)) {
 			msgDmg *= damageMultiplier;

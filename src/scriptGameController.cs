@@ -370,9 +370,9 @@ public sealed class scriptGameController : MonoBehaviour
 		foreach (Transform t in scriptEditorPhysicsObject.sm_instances.ToArray())
 		{
 			scriptEditorPhysicsObject physicsObject = t.GetComponent<scriptEditorPhysicsObject>();
-			physicsObject.mm(senderID, x, y, radius, damageMultiplier);
+			physicsObject.DoDamageInRadius(senderID, x, y, radius, damageMultiplier);
 			if (impulse)
-				physicsObject.ci(senderID, x, y, radius, IMPULSE_MULTIPLIER);
+				physicsObject.DoImpulseDamageInRadius(senderID, x, y, radius, IMPULSE_MULTIPLIER);
 		}
 
 		if (scriptMisc.IntToBool(destroyLand))
