@@ -248,11 +248,11 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		if(m_explosionPrefab != null) {
 			Transform explosion = (Transform) Instantiate(m_explosionPrefab, transform.position, Quaternion.identity);
 			Destroy(explosion.gameObject, 5);
-			int damageType = 18;
+			int damageType = scriptBullet.TYPE_EXPLODING_BARREL;
 			if(m_type == TYPE_GAS_TANK) {
-				damageType = 19;
+				damageType = scriptBullet.TYPE_GAS_TANK;
 			} else if(m_type == TYPE_MINE) {
-				damageType = 7;
+				damageType = scriptBullet.TYPE_MINE;
 			}
 			// The blast radius follows the scale: a barrel at scale 100 with the default
 			// multiplier of 2 reaches 200.
@@ -428,7 +428,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				continue;
 			}
 			scriptRocketShip sRocket = tRocket.GetComponent<scriptRocketShip>();
-			if(sRocket.GetSpecialWeaponSlot(TYPE_FIREBALL_EMITTER) >= 0) {
+			if(sRocket.GetSpecialWeaponSlot(scriptBullet.TYPE_WARP) >= 0) {
 				continue;
 			}
 			// The UFO is pushed away from ships closer than 400 and from other physics objects
@@ -550,7 +550,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				continue;
 			}
 			scriptRocketShip sRocket = tRocket.GetComponent<scriptRocketShip>();
-			if(sRocket.GetSpecialWeaponSlot(TYPE_FIREBALL_EMITTER) >= 0) {
+			if(sRocket.GetSpecialWeaponSlot(scriptBullet.TYPE_WARP) >= 0) {
 				continue;
 			}
 			Vector2 diff2 = new Vector2(diff.x, diff.y);
@@ -703,13 +703,13 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				return;
 			}
 		}
-		// Any contact except water land or a bullet of type 9 sets a mine's health to -1, so it
+		// Any contact except water land or an impulse bullet sets a mine's health to -1, so it
 		// dies on the next server step.
 		if(m_type == TYPE_MINE) {
 			bool dieFromThis = true;
 			if(tag == "Bullet") {
 				scriptBullet bullet = gO.GetComponent<scriptBullet>();
-				if(bullet.m_type == 9) {
+				if(bullet.m_type == scriptBullet.TYPE_IMPULSE) {
 					dieFromThis = false;
 				}
 			}
