@@ -319,7 +319,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		float dmMaxSpeed = m_maxSpeed;
 		// Water is land type 6. It lowers the speed cap to 65%, and the running cap eases toward
 		// the new value instead of jumping to it.
-		if(m_insideLand == 6) {
+		if(m_insideLand == scriptLand.TYPE_WATER) {
 			dmMaxSpeed *= 0.65f;
 		}
 		m_runningMaxSpeed = scriptRocketShip.DampenValue(m_runningMaxSpeed, dmMaxSpeed, deltaTime);
@@ -330,7 +330,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 			}
 		}
 		if(m_insideLandOld != m_insideLand) {
-			if(m_insideLandOld == 6 || m_insideLand == 6) {
+			if(m_insideLandOld == scriptLand.TYPE_WATER || m_insideLand == scriptLand.TYPE_WATER) {
 				scriptSFXManager.PlayWaterSplash(rigidbody.velocity.magnitude, transform.position, 1, 1);
 			}
 		}
@@ -475,7 +475,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				}
 				if(ch.tag == "Land") {
 					scriptLand sLand = ch.GetComponent<scriptLand>();
-					if(sLand.m_type == 6) {
+					if(sLand.m_type == scriptLand.TYPE_WATER) {
 						continue;
 					}
 				} else if(ch.tag == "Player") {
@@ -698,8 +698,8 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		string tag = gO.tag;
 		if(tag == "Land") {
 			scriptLand sLand = gO.GetComponent<scriptLand>();
-			if(sLand.m_type == 6) {
-				m_insideLand = 6;
+			if(sLand.m_type == scriptLand.TYPE_WATER) {
+				m_insideLand = scriptLand.TYPE_WATER;
 				return;
 			}
 		}
