@@ -269,7 +269,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				Transform sp = scriptSpawnPoint.GetRandomSpawnPointNonPlayer(1);
 				if(sp != null) {
 					int newType = TYPE_UFO;
-					scriptGameController.SendCreateObject(0, newType, sp.position, SCALE_MAX[newType], Quaternion.identity, Vector3.zero, 0, ALLOCATE_VIEW_ID[newType], Network.player.ToString(), -100);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, newType, sp.position, SCALE_MAX[newType], Quaternion.identity, Vector3.zero, 0, ALLOCATE_VIEW_ID[newType], Network.player.ToString(), -100);
 				}
 			}
 		}
@@ -402,13 +402,13 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 					transform.position += new Vector3(0, 0, 10000f);
 					float rotation = Random.Range(0f, 359f);
 					Vector3 dist = pos + new Vector3(-distFromCenter, delta, 0);
-					scriptGameController.SendCreateObject(0, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
 					rotation = Random.Range(0f, 359f);
 					dist = pos + new Vector3(distFromCenter, delta, 0);
-					scriptGameController.SendCreateObject(0, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
 					rotation = Random.Range(0f, 359f);
 					dist = pos + new Vector3(0, -2*delta, 0);
-					scriptGameController.SendCreateObject(0, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
 				}
 			}
 		}
@@ -505,7 +505,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 					if(ballVel.magnitude < vel) {
 						ballVel = diff*vel;
 					}
-					scriptGameController.SendCreateObject(2, 93, ballPos, 1, Quaternion.identity, ballVel, 0, true, Network.player.ToString(), -100);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_BULLET, 93, ballPos, 1, Quaternion.identity, ballVel, 0, true, Network.player.ToString(), -100);
 				}
 			}
 		} else {
@@ -608,9 +608,9 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 						aimVel += rigidbody.velocity;
 					}
 					if(m_type == TYPE_TURRET_GUN) {
-						scriptGameController.SendCreateObject(2, 93, aimPos, 1, turret.rotation, aimVel, 0, true, Network.player.ToString(), -100);
+						scriptGameController.SendCreateObject(scriptNetworkID.TYPE_BULLET, 93, aimPos, 1, turret.rotation, aimVel, 0, true, Network.player.ToString(), -100);
 					} else if(m_type == TYPE_TURRET_ROCKET) {
-						scriptGameController.SendCreateObject(2, 94, aimPos, 1, turret.rotation, aimVel, 0, true, Network.player.ToString(), -100);
+						scriptGameController.SendCreateObject(scriptNetworkID.TYPE_BULLET, 94, aimPos, 1, turret.rotation, aimVel, 0, true, Network.player.ToString(), -100);
 					}
 				}
 			} else {
