@@ -1748,7 +1748,7 @@ public sealed class scriptEditorController : MonoBehaviour
 
 				if (Network.isServer)
 				{
-					scriptGameController.SendCreateObject(0, subType, position, scale, quat, Vector3.zero, miscBits, scriptEditorPhysicsObject.ALLOCATE_VIEW_ID[subType], Network.player.ToString(), -100);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, subType, position, scale, quat, Vector3.zero, miscBits, scriptEditorPhysicsObject.ALLOCATE_VIEW_ID[subType], Network.player.ToString(), -100);
 				}
 				else if (!Network.isClient)
 				{
