@@ -316,17 +316,17 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 			return;
 		}
 		float deltaTime = Time.deltaTime;
-		float dmMaxSpeed = m_maxSpeed;
+		float targetMaxSpeed = m_maxSpeed;
 		// Water is land type 6. It lowers the speed cap to 65%, and the running cap eases toward
 		// the new value instead of jumping to it.
 		if(m_insideLand == scriptLand.TYPE_WATER) {
-			dmMaxSpeed *= 0.65f;
+			targetMaxSpeed *= 0.65f;
 		}
-		m_runningMaxSpeed = scriptRocketShip.DampenValue(m_runningMaxSpeed, dmMaxSpeed, deltaTime);
+		m_runningMaxSpeed = scriptRocketShip.DampenValue(m_runningMaxSpeed, targetMaxSpeed, deltaTime);
 		if(rigidbody != null) {
 			if(rigidbody.velocity.sqrMagnitude > m_runningMaxSpeed*m_runningMaxSpeed && !rigidbody.isKinematic) {
-				Vector3 diff = rigidbody.velocity.normalized;
-				rigidbody.velocity = diff*m_runningMaxSpeed;
+				Vector3 direction = rigidbody.velocity.normalized;
+				rigidbody.velocity = direction*m_runningMaxSpeed;
 			}
 		}
 		if(m_insideLandOld != m_insideLand) {
@@ -401,14 +401,14 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 					// three new pieces in the frames before the destroy takes effect.
 					transform.position += new Vector3(0, 0, 10000f);
 					float rotation = Random.Range(0f, 359f);
-					Vector3 dist = pos + new Vector3(-distFromCenter, delta, 0);
-					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
+					Vector3 piecePos = pos + new Vector3(-distFromCenter, delta, 0);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, piecePos, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
 					rotation = Random.Range(0f, 359f);
-					dist = pos + new Vector3(distFromCenter, delta, 0);
-					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
+					piecePos = pos + new Vector3(distFromCenter, delta, 0);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, piecePos, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
 					rotation = Random.Range(0f, 359f);
-					dist = pos + new Vector3(0, -2*delta, 0);
-					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, dist, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
+					piecePos = pos + new Vector3(0, -2*delta, 0);
+					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_PHYSICS_OBJECT, m_type, piecePos, diameter, Quaternion.Euler(0, 0, rotation), vel, GetMiscBits(), ALLOCATE_VIEW_ID[m_type], Network.player.ToString(), -100);
 				}
 			}
 		}
@@ -459,26 +459,26 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		for(int i = 0; i < 4; i++) {
 			realDistance = Random.Range(200f, 300f);
 			float y = Mathf.Sin(start)*realDistance;
-			float z = Mathf.Cos(start)*realDistance;
+			float x = Mathf.Cos(start)*realDistance;
 			start += Mathf.PI*0.5f;
-			Vector3 dest = new Vector3(z, y, 0) + ourPosition;
-			Vector3 startPos = new Vector3(z, y, 100) + ourPosition;
-			Vector3 endPos = new Vector3(z, y, -100) + ourPosition;
-			Vector3 sub = startPos - endPos;
+			Vector3 dest = new Vector3(x, y, 0) + ourPosition;
+			Vector3 startPos = new Vector3(x, y, 100) + ourPosition;
+			Vector3 endPos = new Vector3(x, y, -100) + ourPosition;
+			Vector3 ray = startPos - endPos;
 			// Each ray is cast through z from -100 to 100 at a probe point. Any hit that is not
 			// itself, water land or a player pushes the UFO away and resets its fire timer.
-			RaycastHit[] hits = Physics.RaycastAll(endPos, sub.normalized, sub.magnitude);
+			RaycastHit[] hits = Physics.RaycastAll(endPos, ray.normalized, ray.magnitude);
 			foreach(RaycastHit h in hits) {
-				GameObject ch = h.transform.gameObject;
-				if(ch == gameObject) {
+				GameObject hitObject = h.transform.gameObject;
+				if(hitObject == gameObject) {
 					continue;
 				}
-				if(ch.tag == "Land") {
-					scriptLand sLand = ch.GetComponent<scriptLand>();
+				if(hitObject.tag == "Land") {
+					scriptLand sLand = hitObject.GetComponent<scriptLand>();
 					if(sLand.m_type == scriptLand.TYPE_WATER) {
 						continue;
 					}
-				} else if(ch.tag == "Player") {
+				} else if(hitObject.tag == "Player") {
 					continue;
 				}
 				newVelocity -= (dest - ourPosition).normalized*3;
@@ -498,12 +498,12 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 					m_fireTimer -= TIMER;
 					Vector3 diff = (closestRocket.position - ourPosition).normalized;
 					Vector3 ballPos = ourPosition + diff*80;
-					float vel = 500;
-					Vector3 ballVel = diff*vel + rigidbody.velocity;
+					float ballSpeed = 500;
+					Vector3 ballVel = diff*ballSpeed + rigidbody.velocity;
 					// Keeps the shot at least 500 fast even when the UFO is moving away from its
 					// target.
-					if(ballVel.magnitude < vel) {
-						ballVel = diff*vel;
+					if(ballVel.magnitude < ballSpeed) {
+						ballVel = diff*ballSpeed;
 					}
 					scriptGameController.SendCreateObject(scriptNetworkID.TYPE_BULLET, 93, ballPos, 1, Quaternion.identity, ballVel, 0, true, Network.player.ToString(), -100);
 				}
@@ -734,10 +734,10 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 	
 	[Obfuscar.Obfuscate]
 	public void DoDamageInRadius(string senderID, float pX, float pY, float radius, float damageMultiplier) {
-		float msgDmg;
-		if(scriptMisc.cr(pX, pY, radius, gameObject, out msgDmg)) {
-			msgDmg *= damageMultiplier;
-			m_health -= msgDmg;
+		float damage;
+		if(scriptMisc.cr(pX, pY, radius, gameObject, out damage)) {
+			damage *= damageMultiplier;
+			m_health -= damage;
 		}
 	}
 }
