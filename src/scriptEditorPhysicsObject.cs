@@ -217,15 +217,13 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		}
 		m_dead = true;
 		if(m_effect != null) {
-			GameObject goDestroy = m_effect.gameObject;
-			Destroy(goDestroy);
+			Destroy(m_effect.gameObject);
 			m_effect = null;
 		}
 		if(m_subPieces != null) {
 			for(int i = 0; i < m_subPieces.Length; i++) {
 				if(m_subPieces[i] != null) {
-					GameObject goDestroy = m_subPieces[i].gameObject;
-					Destroy(goDestroy);
+					Destroy(m_subPieces[i].gameObject);
 					m_subPieces[i] = null;
 				}
 			}
@@ -441,10 +439,9 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 				closestDistSqr = diff.sqrMagnitude;
 			}
 		}
-		rockets = sm_instances;
 		float realDistance = Random.Range(250f, 350f);
 		realDistance *= realDistance;
-		foreach(Transform t in rockets) {
+		foreach(Transform t in sm_instances) {
 			if(t == transform) {
 				continue;
 			}
