@@ -15,7 +15,7 @@ public sealed class scriptEditorPolygon : MonoBehaviour {
 	/// <summary>
 	/// Index into TYPE_STRINGS, kept in 0..10 by ChangeType.
 	/// </summary>
-	public int m_type = 2; // Border stone
+	public int m_type = scriptLand.TYPE_BORDER_STONE;
 
 	public static readonly string [] TYPE_STRINGS = new string[] {
 		"Grass" ,
@@ -53,9 +53,9 @@ public sealed class scriptEditorPolygon : MonoBehaviour {
 		m_type += direction;
 
 		if ( m_type < 0 ) {
-			m_type = 10;
+			m_type = scriptLand.TYPE_BACKGROUND_MASK;
 		}
-		if ( m_type > 10 ) {
+		if ( m_type > scriptLand.TYPE_BACKGROUND_MASK ) {
 			m_type = 0;
 		}
 		
