@@ -213,40 +213,40 @@ public sealed class scriptEditorPolygon : MonoBehaviour {
 		}
 
 		// Check where to insert? If the vertice is the last object in the list, it has to be inserted inbetween first and last ...
-		bool ok = false;
+		bool adjacent = false;
 		int index = index1;
 		// Neighbours in the list: the new vertex goes after index1.
 		if ( index1 == index2 - 1 ) {
-			ok = true;
+			adjacent = true;
 		}
 		// First and last are neighbours on the closed outline, so the new vertex is appended after
 		// the last one; e.g. with 5 vertices, indices 0 and 4 give index 4.
 		if ( index1 == 0 && index2 == m_vertices.Count - 1 ) {
-			ok = true;
+			adjacent = true;
 			index = m_vertices.Count - 1;
 		}
 
 		// Vertices that are not adjacent, or not in the list (IndexOf gives -1), create nothing.
-		if ( ok ) {
+		if ( adjacent ) {
 
 			scriptEditorPolygonVertex v = v1.GetComponent<scriptEditorPolygonVertex>();
 			Transform newVertexT = v.CreateVertexBetween( v2, prefabsT );
 
 			// create new list
-			List<Transform> list2 = new List<Transform>();
+			List<Transform> newVertices = new List<Transform>();
 			for( int i=0, ii=m_vertices.Count; i<ii; i++ ) {
-				list2.Add( m_vertices[i] );
+				newVertices.Add( m_vertices[i] );
 				if ( i == index ) {
-					list2.Add( newVertexT );
+					newVertices.Add( newVertexT );
 				}
 			}
 
-			m_vertices = list2;
+			m_vertices = newVertices;
 
 			// Use this to make sure that new added vertices exist in the creation
 			RecreateMesh();
 
-		} // is it ok
+		} // adjacent
 
 	} // CreateNewVertex()
 
