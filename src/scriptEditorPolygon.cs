@@ -83,7 +83,7 @@ public sealed class scriptEditorPolygon : MonoBehaviour {
 
 		// We always want to move the land with the polygon
 		if ( m_land != null ) {
-			m_land.transform.position = transform.position;
+			m_land.position = transform.position;
 		}
 
 		// Did the depth change
@@ -288,7 +288,7 @@ public sealed class scriptEditorPolygon : MonoBehaviour {
 		scriptPolygonManager polygonManager = m_polygonManager.GetComponent<scriptPolygonManager>();
 
 		// Instantiate new mesh on top of me
-		m_land = polygonManager.CreateLand( gameObject.transform );
+		m_land = polygonManager.CreateLand( transform );
 
 		// Snap pivot to middle
 		RepositionPivot();
