@@ -885,14 +885,14 @@ public sealed class scriptEditorController : MonoBehaviour
 			DeleteObjectAtMousePosition();
 		}
 
-		Vector3 camPos = m_camera.transform.position;
-		m_light.transform.position = new Vector3(camPos.x, camPos.y, m_light.transform.position.z);
+		Vector3 camPos = m_camera.position;
+		m_light.position = new Vector3(camPos.x, camPos.y, m_light.position.z);
 
-		Vector3 posBG = m_cameraBackground.transform.position;
+		Vector3 posBG = m_cameraBackground.position;
 		// The background follows the camera at 0.3 of its position, which gives a parallax effect.
 		posBG.x = camPos.x * 0.3f;
 		posBG.y = camPos.y * 0.3f;
-		m_cameraBackground.transform.position = posBG;
+		m_cameraBackground.position = posBG;
 
 		if (Input.touchCount == 2)
 		{
@@ -978,7 +978,7 @@ public sealed class scriptEditorController : MonoBehaviour
 				polygon.RecreateMesh();
 			}
 
-			if (m_selectedObject == t.transform)
+			if (m_selectedObject == t)
 			{
 				SelectObject(null);
 			}
