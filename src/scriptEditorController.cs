@@ -1093,28 +1093,28 @@ public sealed class scriptEditorController : MonoBehaviour
 	[Obfuscate]
 	private void ScaleObject(Transform objT, float direction)
 	{
-		float dir = 1.0f + direction;
+		float factor = 1.0f + direction;
 
 		GameObject gO = objT.gameObject;
 		if (gO.tag == "Polygon")
 		{
 			scriptEditorPolygon polygon = gO.GetComponent<scriptEditorPolygon>();
-			polygon.Scale(dir);
+			polygon.Scale(factor);
 		}
 		else if (gO.tag == "PhysicsObject")
 		{
 			scriptEditorPhysicsObject physicsObject = gO.GetComponent<scriptEditorPhysicsObject>();
-			physicsObject.Scale(dir);
+			physicsObject.Scale(factor);
 		}
 		else if (gO.tag == "Base")
 		{
 			scriptBase baseObject = gO.GetComponent<scriptBase>();
-			baseObject.Scale(dir);
+			baseObject.Scale(factor);
 		}
 		else if (gO.tag == "Decoration")
 		{
 			scriptDecoration decoration = gO.GetComponent<scriptDecoration>();
-			decoration.Scale(dir);
+			decoration.Scale(factor);
 		}
 	}
 
