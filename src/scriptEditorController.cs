@@ -714,7 +714,7 @@ public sealed class scriptEditorController : MonoBehaviour
 					if (t != null && m_selectedObject != null && t != m_selectedObject && t.gameObject.tag == "PolygonVertex" && m_selectedObject.gameObject.tag == "PolygonVertex" && sm_addVertices)
 					{
 						scriptEditorPolygonVertex polygonVertexNew = t.GetComponent<scriptEditorPolygonVertex>();
-						scriptEditorPolygonVertex polygonVertexLast = (m_selectedObject.GetComponent<scriptEditorPolygonVertex>());
+						scriptEditorPolygonVertex polygonVertexLast = m_selectedObject.GetComponent<scriptEditorPolygonVertex>();
 
 						if (polygonVertexNew.m_polygon == polygonVertexLast.m_polygon)
 						{
@@ -971,7 +971,7 @@ public sealed class scriptEditorController : MonoBehaviour
 			}
 			else if (tag == "PolygonVertex")
 			{
-				scriptEditorPolygonVertex polygonVertex = (t.GetComponent<scriptEditorPolygonVertex>());
+				scriptEditorPolygonVertex polygonVertex = t.GetComponent<scriptEditorPolygonVertex>();
 				Transform polygonT = polygonVertex.m_polygon;
 				scriptEditorPolygon polygon = polygonT.GetComponent<scriptEditorPolygon>();
 				polygon.RemoveVertex(t);
@@ -1019,7 +1019,7 @@ public sealed class scriptEditorController : MonoBehaviour
 		}
 		else if (tag == "PolygonVertex")
 		{
-			scriptEditorPolygonVertex polygonVertex = (t.GetComponent<scriptEditorPolygonVertex>());
+			scriptEditorPolygonVertex polygonVertex = t.GetComponent<scriptEditorPolygonVertex>();
 			Transform polygonT = polygonVertex.m_polygon;
 			scriptEditorPolygon polygon = polygonT.GetComponent<scriptEditorPolygon>();
 			polygon.SetVerticesVisibility(selected);
