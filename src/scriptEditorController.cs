@@ -1381,7 +1381,7 @@ public sealed class scriptEditorController : MonoBehaviour
 	{
 		Transform t = null;
 
-		float x, y, z, size, rotVal;
+		float x, y, orthographicSize, size, rotVal;
 		bool useGravity, isStatic;
 		int subType;
 		// Every coordinate and size is multiplied by this factor. At 1.0 the values are used
@@ -1397,7 +1397,7 @@ public sealed class scriptEditorController : MonoBehaviour
 
 			x = float.Parse(words[i++], CultureInfo.InvariantCulture);
 			y = float.Parse(words[i++], CultureInfo.InvariantCulture);
-			z = float.Parse(words[i++], CultureInfo.InvariantCulture);
+			orthographicSize = float.Parse(words[i++], CultureInfo.InvariantCulture);
 
 			scriptLevelItemPrefabs prefabsCamera = prefabsT.GetComponent<scriptLevelItemPrefabs>();
 			foreach (Transform cam in prefabsCamera.m_cameras)
@@ -1405,7 +1405,7 @@ public sealed class scriptEditorController : MonoBehaviour
 				// Camera z is fixed at -1100 whatever was saved. The third value is the
 				// orthographic size, not a z position.
 				cam.position = new Vector3(x, y, -1100.0f);
-				cam.camera.orthographicSize = z;
+				cam.camera.orthographicSize = orthographicSize;
 			}
 
 			break;
