@@ -225,13 +225,13 @@ public sealed class scriptLand : MonoBehaviour
                     {
                         // The first remaining piece reuses this object; any further pieces become
                         // new objects with the same depth.
-                        polygonManager.dd(gameObject, polygon, m_type);
+                        polygonManager.RebuildLand(gameObject, polygon, m_type);
 
                         UpdateDepth();
                     }
                     else
                     {
-                        t = polygonManager.ns(polygon, transform.position, m_type);
+                        t = polygonManager.NewLand(polygon, transform.position, m_type);
 
                         scriptLand polygonScript = t.GetComponent<scriptLand>();
 
@@ -265,7 +265,7 @@ public sealed class scriptLand : MonoBehaviour
 
                     if (results.Count > 0)
                     {
-                        Transform newChunk = polygonManager.ns(results[0].outer, transform.position, m_type);
+                        Transform newChunk = polygonManager.NewLand(results[0].outer, transform.position, m_type);
                         scriptLand level = newChunk.GetComponent<scriptLand>();
 
                         AddRubble(x, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(level.m_aabb) + (Vector3)(newChunk.position), Clipper.Area(results[0].outer));

@@ -39,7 +39,7 @@ public sealed class scriptPolygonManager : MonoBehaviour
 		{
 			Clipper.ReversePolygon(outline);
 		}
-		Transform landT = ns(outline, polygonT.position, polygon.m_type);
+		Transform landT = NewLand(outline, polygonT.position, polygon.m_type);
 		polygon.CopyPropertiesToLand(landT);
 		return landT;
 	}
@@ -48,7 +48,7 @@ public sealed class scriptPolygonManager : MonoBehaviour
 	/// Rebuilds an existing land from a new outline, which becomes its own outline list.
 	/// </summary>
 	[Obfuscar.Obfuscate]
-	public void dd(GameObject land, List<IntPoint> outline, int type)
+	public void RebuildLand(GameObject land, List<IntPoint> outline, int type)
 	{
 		Vector3[] vertices = new Vector3[outline.Count];
 		Vector2[] uvs = new Vector2[outline.Count];
@@ -97,7 +97,7 @@ public sealed class scriptPolygonManager : MonoBehaviour
 	/// A new land at position from an outline.
 	/// </summary>
 	[Obfuscar.Obfuscate]
-	public Transform ns(List<IntPoint> outline, Vector3 position, int type)
+	public Transform NewLand(List<IntPoint> outline, Vector3 position, int type)
 	{
 		GameObject land = new GameObject("Land");
 		land.tag = "Land";
@@ -107,7 +107,7 @@ public sealed class scriptPolygonManager : MonoBehaviour
 		land.AddComponent<MeshCollider>();
 		scriptLand script = land.AddComponent<scriptLand>();
 		script.m_prefabRubble = m_prefabRubble;
-		dd(land, outline, type);
+		RebuildLand(land, outline, type);
 		return land.transform;
 	}
 

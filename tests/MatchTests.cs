@@ -199,7 +199,7 @@ public abstract class MatchTest : GameTest
 	{
 		long h = halfHeight > 0 ? halfHeight : halfWidth;
 		List<IntPoint> outline = new List<IntPoint> { new IntPoint(-halfWidth, -h), new IntPoint(halfWidth, -h), new IntPoint(halfWidth, h), new IntPoint(-halfWidth, h) };
-		return GameObject.Find("Polygon Manager").GetComponent<scriptPolygonManager>().ns(outline, new Vector3(x, y, 0), type).GetComponent<Ground>();
+		return GameObject.Find("Polygon Manager").GetComponent<scriptPolygonManager>().NewLand(outline, new Vector3(x, y, 0), type).GetComponent<Ground>();
 	}
 
 	protected static Item Create(int type, Vector3 position, float scale, int miscBits = 0, float rotation = 0.0f)
