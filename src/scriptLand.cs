@@ -188,13 +188,13 @@ public sealed class scriptLand : MonoBehaviour
 
             clipper.Execute(ClipType.ctDifference, results);
 
-            float x = scriptSaveGameManager.GetAddRubbleMultiplier();
+            float rubbleMultiplier = scriptSaveGameManager.GetAddRubbleMultiplier();
 
             // An empty difference means the explosion swallowed the whole piece, so all of its
             // area turns into rubble.
             if (results.Count <= 0)
             {
-                AddRubble(x, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(m_aabb) + (Vector3)transform.position, Clipper.Area(m_polygons[0]));
+                AddRubble(rubbleMultiplier, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(m_aabb) + (Vector3)transform.position, Clipper.Area(m_polygons[0]));
 
                 Destroy(gameObject);
             }
@@ -254,7 +254,7 @@ public sealed class scriptLand : MonoBehaviour
 
                 // The removed area is rebuilt as a temporary chunk only to get its center and area
                 // for rubble, then destroyed.
-                if (x > 0f)
+                if (rubbleMultiplier > 0f)
                 {
                     clipper = new Clipper();
                     
@@ -266,9 +266,9 @@ public sealed class scriptLand : MonoBehaviour
                     if (results.Count > 0)
                     {
                         Transform newChunk = polygonManager.NewLand(results[0].outer, transform.position, m_type);
-                        scriptLand level = newChunk.GetComponent<scriptLand>();
+                        scriptLand chunkLand = newChunk.GetComponent<scriptLand>();
 
-                        AddRubble(x, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(level.m_aabb) + (Vector3)(newChunk.position), Clipper.Area(results[0].outer));
+                        AddRubble(rubbleMultiplier, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(chunkLand.m_aabb) + (Vector3)(newChunk.position), Clipper.Area(results[0].outer));
 
                         Destroy(newChunk.gameObject);
                     }
