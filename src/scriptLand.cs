@@ -194,7 +194,7 @@ public sealed class scriptLand : MonoBehaviour
             // area turns into rubble.
             if (results.Count <= 0)
             {
-                AddRubble(rubbleMultiplier, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(m_aabb) + (Vector3)transform.position, Clipper.Area(m_polygons[0]));
+                AddRubble(rubbleMultiplier, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(m_aabb) + transform.position, Clipper.Area(m_polygons[0]));
 
                 Destroy(gameObject);
             }
@@ -268,7 +268,7 @@ public sealed class scriptLand : MonoBehaviour
                         Transform newChunk = polygonManager.NewLand(results[0].outer, transform.position, m_type);
                         scriptLand chunkLand = newChunk.GetComponent<scriptLand>();
 
-                        AddRubble(rubbleMultiplier, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(chunkLand.m_aabb) + (Vector3)(newChunk.position), Clipper.Area(results[0].outer));
+                        AddRubble(rubbleMultiplier, (Vector3)m_explosionPosition + transform.position, CalculateAABBCenter(chunkLand.m_aabb) + newChunk.position, Clipper.Area(results[0].outer));
 
                         Destroy(newChunk.gameObject);
                     }
@@ -290,7 +290,7 @@ public sealed class scriptLand : MonoBehaviour
     public void AddRubble(float rubbleMultiplier, Vector3 explosionPos, Vector3 pieceCenter, double area)
     {
         // With a multiplier of 1, an area of 10000 gives 5 pieces; small areas give none.
-        int rubbleCount = (int)((area * (double)rubbleMultiplier) / 2000.0);
+        int rubbleCount = (int)((area * rubbleMultiplier) / 2000.0);
 
         for (int i = 0; i < rubbleCount; i++)
         {
@@ -324,7 +324,7 @@ public sealed class scriptLand : MonoBehaviour
     {
         // A zero multiplier, as used for border stone, water and lava, makes the type immune to
         // explosions.
-        radius *= scriptLand.EXPLOSION_RADIUS_MULTIPLIERS[m_type];
+        radius *= EXPLOSION_RADIUS_MULTIPLIERS[m_type];
 
         if (radius <= 0.01f)
             return false;
