@@ -105,7 +105,7 @@ public class scriptNavigationEngine : MonoBehaviour
 		{
 			scriptEditorPhysicsObject peg = t.GetComponent<scriptEditorPhysicsObject>();
 
-			if(peg.m_type != 11)
+			if(peg.m_type != scriptEditorPhysicsObject.TYPE_GRAVITY_FIELD)
 			{
 				continue;
 			}
@@ -247,7 +247,7 @@ public class scriptNavigationEngine : MonoBehaviour
 			{
 				scriptLand land = go.GetComponent<scriptLand>();
 
-				if(land.m_type != 6)
+				if(land.m_type != scriptLand.TYPE_WATER)
 				{
 					block = true;
 				}
@@ -262,13 +262,13 @@ public class scriptNavigationEngine : MonoBehaviour
 					continue;
 				}
 
-				if(	(type == 9)
+				if(	(type == scriptEditorPhysicsObject.TYPE_STAR)
 					||
-					(type == 12))
+					(type == scriptEditorPhysicsObject.TYPE_MINE))
 				{
 					block = true;
 				}
-				else if(type == 11)
+				else if(type == scriptEditorPhysicsObject.TYPE_GRAVITY_FIELD)
 				{
 					nearPhysObj = true;
 				}
@@ -281,7 +281,7 @@ public class scriptNavigationEngine : MonoBehaviour
 					continue;
 				}
 
-				if(bullet.m_type == 7)
+				if(bullet.m_type == scriptBullet.TYPE_MINE)
 				{
 					block = true;
 				}
