@@ -22,8 +22,8 @@ public class scriptNavigationEngine : MonoBehaviour
 
 
 	public int								m_state = STATE_INIT_0;
-	private int								m_counter1 = 0;
-	private int								m_counter2 = 0;
+	private int								m_cellY = 0;
+	private int								m_cellX = 0;
 
 	public scriptGameController m_gameController = null;
 	public bool[]							m_map = null;
@@ -103,15 +103,15 @@ public class scriptNavigationEngine : MonoBehaviour
 
 		foreach(Transform t in instances)
 		{
-			scriptEditorPhysicsObject peg = t.GetComponent<scriptEditorPhysicsObject>();
+			scriptEditorPhysicsObject physicsObject = t.GetComponent<scriptEditorPhysicsObject>();
 
-			if(peg.m_type != scriptEditorPhysicsObject.TYPE_GRAVITY_FIELD)
+			if(physicsObject.m_type != scriptEditorPhysicsObject.TYPE_GRAVITY_FIELD)
 			{
 				continue;
 			}
 
 			Vector3 pos = t.position;
-			float radius = peg.m_scale*13.0f;
+			float radius = physicsObject.m_scale*13.0f;
 			float x = pos.x;
 			float y = pos.y;
 			float minX = x - radius;
@@ -222,17 +222,17 @@ public class scriptNavigationEngine : MonoBehaviour
 			return;		// Out of bounds
 		}
 
-		float diameter = CELL_RADIUS;
-		float diameter2 = diameter*2.0f;
-		float px = m_mapMinX + cX*diameter2 + diameter;
-		float py = m_mapMinY + cY*diameter2 + diameter;
+		float radius = CELL_RADIUS;
+		float diameter = radius*2.0f;
+		float px = m_mapMinX + cX*diameter + radius;
+		float py = m_mapMinY + cY*diameter + radius;
 
 		bool block = false;
 		bool nearPhysObj = false;
 
 		RaycastHit[] rcHit = Physics.SphereCastAll(
 			new Vector3(px, py, -1000.0f), 
-			diameter, 
+			radius, 
 			new Vector3(0.0f, 0.0f, 1.0f));
 
 		int i;
@@ -254,10 +254,10 @@ public class scriptNavigationEngine : MonoBehaviour
 			}
 			else if(goTag == "PhysicsObject")
 			{
-				scriptEditorPhysicsObject peg = go.GetComponent<scriptEditorPhysicsObject>();
-				int type = peg.m_type;
+				scriptEditorPhysicsObject physicsObject = go.GetComponent<scriptEditorPhysicsObject>();
+				int type = physicsObject.m_type;
 
-				if(peg.m_dead)
+				if(physicsObject.m_dead)
 				{
 					continue;
 				}
@@ -310,13 +310,13 @@ public class scriptNavigationEngine : MonoBehaviour
 		int stepLimit = CELLS_PER_ITERATION;
 		int steps = 0;
 
-		while(m_counter1 < m_mapNY)
+		while(m_cellY < m_mapNY)
 		{
-			while(m_counter2 < m_mapNX)
+			while(m_cellX < m_mapNX)
 			{
-				markCell(m_counter2, m_counter1);
+				markCell(m_cellX, m_cellY);
 
-				m_counter2++;
+				m_cellX++;
 				steps++;
 
 				if(steps >= stepLimit)
@@ -325,12 +325,12 @@ public class scriptNavigationEngine : MonoBehaviour
 				}
 			}
 
-			m_counter1++;
-			m_counter2 = 0;
+			m_cellY++;
+			m_cellX = 0;
 		}
 
-		m_counter1 = 0;
-		m_counter2 = 0;
+		m_cellY = 0;
+		m_cellX = 0;
 		m_state++;
 	}
 
@@ -404,14 +404,14 @@ public class scriptNavigationEngine : MonoBehaviour
 			return;
 		}
 
-		float xOffset = CELL_RADIUS * 2.0f;
-		float xDiameter = xOffset * 2.0f;
+		float cellSize = CELL_RADIUS * 2.0f;
+		float margin = cellSize * 2.0f;
 
-		minX -= xDiameter;
-		minY -= xDiameter;
+		minX -= margin;
+		minY -= margin;
 
-		maxX += xDiameter;
-		maxY += xDiameter;
+		maxX += margin;
+		maxY += margin;
 
 		m_mapMinX = minX;
 		m_mapMinY = minY;
@@ -420,11 +420,11 @@ public class scriptNavigationEngine : MonoBehaviour
 		m_mapDX = maxX - minX;
 		m_mapDY = maxY - minY;
 
-		m_mapNX = (int)(m_mapDX/xOffset);
-		m_mapNY = (int)(m_mapDY/xOffset);
+		m_mapNX = (int)(m_mapDX/cellSize);
+		m_mapNY = (int)(m_mapDY/cellSize);
 
-		m_mapDX = m_mapNX * xOffset;
-		m_mapDY = m_mapNY * xOffset;
+		m_mapDX = m_mapNX * cellSize;
+		m_mapDY = m_mapNY * cellSize;
 
 		m_mapMaxX = m_mapMinX + m_mapDX;
 		m_mapMaxY = m_mapMinY + m_mapDY;
