@@ -43,7 +43,7 @@ public class scriptAStar : MonoBehaviour
 			return false;
 		m_state = STATE_SEARCHING;
 
-		if (m_sNE.m_state != 3 || m_sNE.m_map == null)
+		if (m_sNE.m_state != scriptNavigationEngine.STATE_READY || m_sNE.m_map == null)
 		{
 			// No path needed.
 			m_pathX[0] = eX;
@@ -244,7 +244,7 @@ public class scriptAStar : MonoBehaviour
 		float mapMinX = m_sNE.m_mapMinX;
 		float mapMinY = m_sNE.m_mapMinY;
 
-		float halfNodeSizeSpacing = 80.0f;
+		float halfNodeSizeSpacing = scriptNavigationEngine.CELL_RADIUS;
 		float nodeSizeSpacing = halfNodeSizeSpacing * 2.0f;
 
 		int i = 0;
