@@ -73,13 +73,13 @@ public class scriptAStar : MonoBehaviour
 		m_endY = eY;
 
 		// Shrink to map index.
-		float inverseNodeYSize = 0.00625f;
+		float inverseNodeSize = 0.00625f;
 
-		m_sX = (int)((sX - m_sNE.m_mapMinX) * inverseNodeYSize);
-		m_sY = (int)((sY - m_sNE.m_mapMinY) * inverseNodeYSize);
+		m_sX = (int)((sX - m_sNE.m_mapMinX) * inverseNodeSize);
+		m_sY = (int)((sY - m_sNE.m_mapMinY) * inverseNodeSize);
 
-		m_eX = (int)((eX - m_sNE.m_mapMinX) * inverseNodeYSize);
-		m_eY = (int)((eY - m_sNE.m_mapMinY) * inverseNodeYSize);
+		m_eX = (int)((eX - m_sNE.m_mapMinX) * inverseNodeSize);
+		m_eY = (int)((eY - m_sNE.m_mapMinY) * inverseNodeSize);
 
 		m_searchThread = new Thread(FindPathAStar);
 		m_searchThread.Start();
@@ -113,11 +113,10 @@ public class scriptAStar : MonoBehaviour
 			for (int i = 0; i < mapNT; i++)
 				mapNodes[i] = new scriptMapNode();
 		}
-		scriptMapNode[] m_nodes = mapNodes;
 
 		if (m_openSet == null)
 			m_openSet = new scriptMinHeap();
-		scriptMinHeap m_open = m_openSet;
+		scriptMinHeap openSet = m_openSet;
 
 		int i0 = 0;
 		for (int iY = 0; iY < mNY; iY++)
@@ -133,25 +132,25 @@ public class scriptAStar : MonoBehaviour
 				node.m_cameFrom = null;
 			}
 		}
-		m_open.Reset();
+		openSet.Reset();
 
 		// Set start node into open set.
 
 		int eXsX = eX - sX;
 		int eYsY = eY - sY;
 
-		scriptMapNode current = m_nodes[sY * mNX + sX];
+		scriptMapNode current = mapNodes[sY * mNX + sX];
 
 		current.m_g = 0;
 		current.m_f = current.m_g + (eXsX * eXsX + eYsY * eYsY);
 
 		current.m_inOpen = true;
-		m_open.Add(current);
+		openSet.Add(current);
 
 		int coarseCounter = 0;
 
 		// While the open set is not empty...
-		while (!m_open.IsEmpty())
+		while (!openSet.IsEmpty())
 		{
 			coarseCounter++;
 			// The clock is checked every 100 expansions. After more than 2 seconds the result is a
@@ -169,7 +168,7 @@ public class scriptAStar : MonoBehaviour
 				coarseCounter = 0;
 			}
 
-			scriptMapNode best = m_open.ExtractFirst();
+			scriptMapNode best = openSet.ExtractFirst();
 			best.m_inOpen = false;
 
 			// If done...
@@ -203,7 +202,7 @@ public class scriptAStar : MonoBehaviour
 					if (m_sNE.m_map[neighbor])
 						continue;
 
-					scriptMapNode neighborNode = m_nodes[neighbor];
+					scriptMapNode neighborNode = mapNodes[neighbor];
 					// SQRT_TABLE is indexed by dX²+dY² (1 or 2), giving step costs 1 or 1.4142135,
 					// plus the entry cost of the neighbor cell.
 					float g = best.m_g + SQRT_TABLE[dX * dX + dY * dY] + m_sNE.m_expense[neighbor];
@@ -222,14 +221,14 @@ public class scriptAStar : MonoBehaviour
 						if (!neighborNode.m_inOpen)
 						{
 							neighborNode.m_inOpen = true;
-							m_open.Add(neighborNode);
+							openSet.Add(neighborNode);
 						}
 					}
 
 				} // for (dX)
 			} // for (dY)
 
-		} // while (!m_open.IsEmpty ())
+		} // while (!openSet.IsEmpty ())
 
 		// No route found.
 
