@@ -169,8 +169,8 @@ public sealed class scriptBase : MonoBehaviour
             {
                 // sqrMagnitude is the squared speed, so a threshold of 10 lets through speeds
                 // below about 3.16.
-                float rocketShipVelocity = go.rigidbody.velocity.sqrMagnitude;
-                if (rocketShipVelocity < m_landingSpeedThreshold)
+                float rocketShipSpeedSqr = go.rigidbody.velocity.sqrMagnitude;
+                if (rocketShipSpeedSqr < m_landingSpeedThreshold)
                 {
                     rocketShip.m_landingTimer += Time.deltaTime;
                     // Landing needs the ship slow for m_landingTimeLimit seconds in a row; any
