@@ -133,11 +133,11 @@ public sealed class scriptBase : MonoBehaviour
         // Only two types exist, so stepping past either end wraps to the other one.
         if (m_type < 0)
         {
-            m_type = 1;
+            m_type = TYPE_REPAIR_SHOP;
         }
-        if (m_type > 1)
+        if (m_type > TYPE_REPAIR_SHOP)
         {
-            m_type = 0;
+            m_type = TYPE_BASE;
         }
 
         return m_type;
