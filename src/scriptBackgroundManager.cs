@@ -487,8 +487,8 @@ public sealed class scriptBackgroundManager : MonoBehaviour
         // cloud parents
         for (int i = 0; i < m_plates.Count; i++)
         {
-            Transform parent = m_plates[i];
-            parent.renderer.material = material;
+            Transform plate = m_plates[i];
+            plate.renderer.material = material;
         }
 
     }
