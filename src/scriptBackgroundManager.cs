@@ -316,7 +316,6 @@ public sealed class scriptBackgroundManager : MonoBehaviour
 
         // background scroll
         {
-            Vector3 cameraPosition = m_camera.position;
             int pI = 0;
             for (int y = -3; y < 4; y++)
             {
