@@ -170,7 +170,7 @@ public class scriptLevelGenerator {
 		m_levelDataForm = new int[dX * dY];
 		m_levelMask = new int[dX * dY];
 		
-		int levelDefaultBlockType = 2; // 2 = stone
+		int levelDefaultBlockType = scriptLand.TYPE_BORDER_STONE;
 		
 		
 		for (int i = 0; i < dX * dY; i++) {
@@ -539,10 +539,10 @@ public class scriptLevelGenerator {
 		
 		
 		
-		// Canyon theme fills the bottom four rows with sand blocks and resets their form and mask.
-		if (theme == 2) {
-			// canyon theme - add sand
-			int newDataType2 = 9; // block_sp_06 - sand
+		// Dark cave theme fills the bottom four rows with lava blocks and resets their form and mask.
+		if (theme == scriptGeneratorSettings.THEME_DARK_CAVE) {
+			// dark cave theme - add lava
+			int newDataType2 = scriptLand.TYPE_LAVA;
 			for (int y = dY - 1; y > dY - 5; y--) {
 				int i = y * dX;
 				
@@ -597,25 +597,25 @@ public class scriptLevelGenerator {
 		int t = 0;
 		
 		// Each theme sets the tileset index t, gravity c and music b written to the header.
-		if (m_theme == 0) {
+		if (m_theme == scriptGeneratorSettings.THEME_ALIEN_WORLD) {
 			t = 0;
 			c = 40;
 			b = 3;
 		}
 		
-		if (m_theme == 2) {
+		if (m_theme == scriptGeneratorSettings.THEME_DARK_CAVE) {
 			t = 1;
 			c = 60;
 			b = 2;
 		}
 		
-		if (m_theme == 1) {
+		if (m_theme == scriptGeneratorSettings.THEME_DEEP_SPACE) {
 			t = 2;
 			c = 15;
 			b = 0;
 		}
 		
-		if (m_theme == 3) {
+		if (m_theme == scriptGeneratorSettings.THEME_TOY_LAND) {
 			t = 3;
 			c = 40;
 			b = 1;
@@ -650,10 +650,10 @@ public class scriptLevelGenerator {
 		
 		// Theme 3 swaps the default stone type for 7, so spawn detection below uses the swapped
 		// type.
-		int DEFAULT_LEVEL_DATA_TYPE = 2;
-		if (m_theme == 3) {
+		int DEFAULT_LEVEL_DATA_TYPE = scriptLand.TYPE_BORDER_STONE;
+		if (m_theme == scriptGeneratorSettings.THEME_TOY_LAND) {
 			int c2 = dX * dY;
-			int v = 7;
+			int v = scriptLand.TYPE_RUBBER;
 			for (int n = 0; n < c2; n++) {
 				if (levelDataType[n] == DEFAULT_LEVEL_DATA_TYPE) {
 					levelDataType[n] = v;
@@ -688,7 +688,7 @@ public class scriptLevelGenerator {
 					
 					// Plain blocks are merged with up to 5 more matching cells to the right into
 					// one polygon, e.g. 3 matches give 4 + 2*2 = 8 vertices.
-					if (bForm == 0) {
+					if (bForm == FORM_BLOCK) {
 						
 						// find out how many neighbours to the right are same
 						
@@ -795,7 +795,7 @@ public class scriptLevelGenerator {
 				
 				// A spawn place is a dug cell resting on a plain default-type block. It is set to
 				// -1 so a cell is used only once.
-				if (levelData[idx] == 0 && levelData[k] == 1 && levelDataType[k] == DEFAULT_LEVEL_DATA_TYPE && levelDataForm[k] == 0) {
+				if (levelData[idx] == 0 && levelData[k] == 1 && levelDataType[k] == DEFAULT_LEVEL_DATA_TYPE && levelDataForm[k] == FORM_BLOCK) {
 					
 					levelData[idx] = -1; // mark as spawn point already
 					sx[sp] = e;
@@ -804,7 +804,7 @@ public class scriptLevelGenerator {
 					
 				} else 
 					
-				if (levelMask[idx] == 1 && levelDataForm[k] == 0) {
+				if (levelMask[idx] == 1 && levelDataForm[k] == FORM_BLOCK) {
 					ax[an] = e;
 					ay[an] = j;
 					an++;
@@ -856,13 +856,13 @@ public class scriptLevelGenerator {
 		
 		
 		if (m_gunTurrets > 0) {
-			d += AddPhysicsObjects(m_gunTurrets, 13, sx, sy, sp);
+			d += AddPhysicsObjects(m_gunTurrets, scriptEditorPhysicsObject.TYPE_TURRET_GUN, sx, sy, sp);
 		}
 		if (m_rocketTurrets > 0) {
-			d += AddPhysicsObjects(m_rocketTurrets, 14, sx, sy, sp);
+			d += AddPhysicsObjects(m_rocketTurrets, scriptEditorPhysicsObject.TYPE_TURRET_ROCKET, sx, sy, sp);
 		}
 		if (m_ufos > 0) {
-			d += AddPhysicsObjects(m_ufos, 15, ax, ay, an, 2);
+			d += AddPhysicsObjects(m_ufos, scriptEditorPhysicsObject.TYPE_UFO, ax, ay, an, 2);
 		}
 		
 		
@@ -909,7 +909,7 @@ public class scriptLevelGenerator {
 					
 					// Turrets sit on the floor cell below, so they are shifted down by half a
 					// block.
-					if (type == 13 || type == 14) {
+					if (type == scriptEditorPhysicsObject.TYPE_TURRET_GUN || type == scriptEditorPhysicsObject.TYPE_TURRET_ROCKET) {
 						// mg turrets and rocket turrets are inverted
 						py = py - mXY;
 					}
