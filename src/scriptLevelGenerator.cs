@@ -591,38 +591,38 @@ public class scriptLevelGenerator {
 	[Obfuscar.Obfuscate]
 	public string GetLevelAsString() {
 		
-		int b = 0; // bgm
-		int c = 0; // gravity
+		int bgmID = 0;
+		int gravity = 0;
 		
-		int t = 0;
+		int backgroundID = 0;
 		
-		// Each theme sets the tileset index t, gravity c and music b written to the header.
+		// Each theme sets the background, gravity and music written to the header.
 		if (m_theme == scriptGeneratorSettings.THEME_ALIEN_WORLD) {
-			t = 0;
-			c = 40;
-			b = 3;
+			backgroundID = 0;
+			gravity = 40;
+			bgmID = 3;
 		}
 		
 		if (m_theme == scriptGeneratorSettings.THEME_DARK_CAVE) {
-			t = 1;
-			c = 60;
-			b = 2;
+			backgroundID = 1;
+			gravity = 60;
+			bgmID = 2;
 		}
 		
 		if (m_theme == scriptGeneratorSettings.THEME_DEEP_SPACE) {
-			t = 2;
-			c = 15;
-			b = 0;
+			backgroundID = 2;
+			gravity = 15;
+			bgmID = 0;
 		}
 		
 		if (m_theme == scriptGeneratorSettings.THEME_TOY_LAND) {
-			t = 3;
-			c = 40;
-			b = 1;
+			backgroundID = 3;
+			gravity = 40;
+			bgmID = 1;
 		}
 		
 		
-		string d = "cam;0.000;0.000;1600.000;scr;1;1;gra;" + c + ";bim;" + t + ";bgm; " + b + ";";
+		string d = "cam;0.000;0.000;1600.000;scr;1;1;gra;" + gravity + ";bim;" + backgroundID + ";bgm; " + bgmID + ";";
 		
 
 		// Each cell is 350 units wide; the half-size plus one overlaps neighbouring blocks by one
