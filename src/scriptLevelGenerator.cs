@@ -201,8 +201,8 @@ public class scriptLevelGenerator {
 		
 		int reactivateCounter = 0;
 		
-		bool l = true;
-		while (l) {
+		bool mining = true;
+		while (mining) {
 			
 			
 			int activeCount = 0;
@@ -229,7 +229,7 @@ public class scriptLevelGenerator {
 				}
 				
 				if (m_mined > minedEnough) {
-					l = false;
+					mining = false;
 					break;
 				}
 				
@@ -650,16 +650,16 @@ public class scriptLevelGenerator {
 		
 		// Theme 3 swaps the default stone type for 7, so spawn detection below uses the swapped
 		// type.
-		int DEFAULT_LEVEL_DATA_TYPE = scriptLand.TYPE_BORDER_STONE;
+		int defaultLevelDataType = scriptLand.TYPE_BORDER_STONE;
 		if (m_theme == scriptGeneratorSettings.THEME_TOY_LAND) {
 			int c2 = dX * dY;
 			int v = scriptLand.TYPE_RUBBER;
 			for (int n = 0; n < c2; n++) {
-				if (levelDataType[n] == DEFAULT_LEVEL_DATA_TYPE) {
+				if (levelDataType[n] == defaultLevelDataType) {
 					levelDataType[n] = v;
 				}
 			}
-			DEFAULT_LEVEL_DATA_TYPE = v;
+			defaultLevelDataType = v;
 		}
 		
 		int i = 0;
@@ -795,7 +795,7 @@ public class scriptLevelGenerator {
 				
 				// A spawn place is a dug cell resting on a plain default-type block. It is set to
 				// -1 so a cell is used only once.
-				if (levelData[idx] == 0 && levelData[k] == 1 && levelDataType[k] == DEFAULT_LEVEL_DATA_TYPE && levelDataForm[k] == FORM_BLOCK) {
+				if (levelData[idx] == 0 && levelData[k] == 1 && levelDataType[k] == defaultLevelDataType && levelDataForm[k] == FORM_BLOCK) {
 					
 					levelData[idx] = -1; // mark as spawn point already
 					sx[sp] = e;
