@@ -340,9 +340,9 @@ public class scriptLevelGenerator {
 		for (int y = 0; y < dY; y++) {
 			hasBlocksY[y] = 1; // default is true
 			
-			int level = y * m_dX;
+			int index = y * m_dX;
 			for (int x = 0; x < dX; x++) {
-				if (newArray[level++] == 0) {
+				if (newArray[index++] == 0) {
 					hasBlocksY[y] = 0;
 					break;
 				}
@@ -359,9 +359,9 @@ public class scriptLevelGenerator {
 			{
 				
 				// remove all blocks from this line
-				int level = y * dX;
+				int index = y * dX;
 				for (int x = 0; x < dX; x++) {
-					newArray[level++] = -1;
+					newArray[index++] = -1;
 				}
 				
 			} else {
@@ -379,9 +379,9 @@ public class scriptLevelGenerator {
 			{
 				
 				// remove all blocks from this line
-				int level = y * dX;
+				int index = y * dX;
 				for (int x = 0; x < dX; x++) {
-					newArray[level++] = -1;
+					newArray[index++] = -1;
 				}
 				
 			} else {
@@ -395,13 +395,13 @@ public class scriptLevelGenerator {
 		for (int x = 0; x < dX; x++) {
 			hasBlocksX[x] = 1; // default is true
 			
-			int level = x;
+			int index = x;
 			for (int y = 0; y < dY; y++) {
-				if (newArray[level] == 0) {
+				if (newArray[index] == 0) {
 					hasBlocksX[x] = 0;
 					break;
 				}
-				level += dX;
+				index += dX;
 			}
 		}
 		
@@ -415,10 +415,10 @@ public class scriptLevelGenerator {
 			{
 				
 				// remove all blocks from this line
-				int level = x;
+				int index = x;
 				for (int y = 0; y < dY; y++) {
-					newArray[level] = -1;
-					level += dX;
+					newArray[index] = -1;
+					index += dX;
 				}
 				
 			} else {
@@ -436,10 +436,10 @@ public class scriptLevelGenerator {
 			{
 				
 				// remove all blocks from this line
-				int level = x;
+				int index = x;
 				for (int y = 0; y < dY; y++) {
-					newArray[level] = -1;
-					level += dX;
+					newArray[index] = -1;
+					index += dX;
 				}
 				
 			} else {
