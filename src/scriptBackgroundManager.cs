@@ -34,7 +34,7 @@ public sealed class scriptBackgroundManager : MonoBehaviour
     private bool m_dying;
     private int m_starsCountInit = 0;
     [NonSerialized]
-    private float m_marginal = 200;
+    private float m_margin = 200;
     private List<Transform> m_plates = new List<Transform>();
     private List<Transform> m_stars = new List<Transform>();
     [NonSerialized]
@@ -191,10 +191,10 @@ public sealed class scriptBackgroundManager : MonoBehaviour
         float width = 0;
         float height = 0;
         GetStarRectangle(out width, out height);
-        // The star field is the visible rectangle at the far clip plane, extended by m_marginal
+        // The star field is the visible rectangle at the far clip plane, extended by m_margin
         // (200) on every side so stars wrap out of sight.
-        width = width * 0.5f + m_marginal;
-        height = height * 0.5f + m_marginal;
+        width = width * 0.5f + m_margin;
+        height = height * 0.5f + m_margin;
 
         for (int i = 0; i < m_stars.Count; i++)
         {
@@ -235,8 +235,8 @@ public sealed class scriptBackgroundManager : MonoBehaviour
         float width = 0;
         float height = 0;
         GetStarRectangle(out width, out height);
-        width = width * 0.5f + m_marginal;
-        height = height * 0.5f + m_marginal;
+        width = width * 0.5f + m_margin;
+        height = height * 0.5f + m_margin;
 
         Transform prefab = GetStarPrefab();
 
@@ -361,15 +361,15 @@ public sealed class scriptBackgroundManager : MonoBehaviour
             width *= 0.5f;
             height *= 0.5f;
 
-            float minX = -width - m_marginal;
-            float maxX = width + m_marginal;
-            float minY = -height - m_marginal;
-            float maxY = height + m_marginal;
+            float minX = -width - m_margin;
+            float maxX = width + m_margin;
+            float minY = -height - m_margin;
+            float maxY = height + m_margin;
 
             // A star leaving one side reappears on the other by moving the full rectangle width
             // plus both margins, so the star density stays even.
-            Vector3 deltaX = new Vector3(width * 2 + m_marginal * 2, 0, 0);
-            Vector3 deltaY = new Vector3(0, height * 2 + m_marginal * 2, 0);
+            Vector3 deltaX = new Vector3(width * 2 + m_margin * 2, 0, 0);
+            Vector3 deltaY = new Vector3(0, height * 2 + m_margin * 2, 0);
 
             Vector3 cameraPosition = m_camera.position;
 
