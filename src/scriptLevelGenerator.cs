@@ -162,7 +162,7 @@ public class scriptLevelGenerator {
 		m_caveSizePct = caveSizePct;
 		
 		// Target number of dug cells, e.g. 64 x 48 with caveSizePct 0.4 gives 1228.
-		int minedEnough = (int)((float)dX * (float)dY * caveSizePct);
+		int minedEnough = (int)((float)dX * dY * caveSizePct);
 		
 		m_random = new System.Random();
 		m_levelData = new int[dX * dY];
@@ -182,7 +182,7 @@ public class scriptLevelGenerator {
 		}
 		
 		// One miner per 16 cells, e.g. 64 x 48 allows 192 miners.
-		int minersMax = (int)(((float)dX * (float)dY) / ((float)16));
+		int minersMax = (int)(((float)dX * dY) / 16);
 		m_miners = new Miner[minersMax];
 		
 		m_minersN = 1;
@@ -569,8 +569,8 @@ public class scriptLevelGenerator {
 	}
 	[Obfuscar.Obfuscate]
 	public float GetMinedPercentage() {
-		float minedCount = (float)GetMinedCount();
-		float c = minedCount / (float)(m_dX * m_dY);
+		float minedCount = GetMinedCount();
+		float c = minedCount / (m_dX * m_dY);
 		
 		return c;
 	}
