@@ -133,11 +133,11 @@ public sealed class scriptBase : MonoBehaviour
         // Only two types exist, so stepping past either end wraps to the other one.
         if (m_type < 0)
         {
-            m_type = 1;
+            m_type = TYPE_REPAIR_SHOP;
         }
-        if (m_type > 1)
+        if (m_type > TYPE_REPAIR_SHOP)
         {
-            m_type = 0;
+            m_type = TYPE_BASE;
         }
 
         return m_type;
@@ -169,8 +169,8 @@ public sealed class scriptBase : MonoBehaviour
             {
                 // sqrMagnitude is the squared speed, so a threshold of 10 lets through speeds
                 // below about 3.16.
-                float rocketShipVelocity = go.rigidbody.velocity.sqrMagnitude;
-                if (rocketShipVelocity < m_landingSpeedThreshold)
+                float rocketShipSpeedSqr = go.rigidbody.velocity.sqrMagnitude;
+                if (rocketShipSpeedSqr < m_landingSpeedThreshold)
                 {
                     rocketShip.m_landingTimer += Time.deltaTime;
                     // Landing needs the ship slow for m_landingTimeLimit seconds in a row; any

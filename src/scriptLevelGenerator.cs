@@ -162,7 +162,7 @@ public class scriptLevelGenerator {
 		m_caveSizePct = caveSizePct;
 		
 		// Target number of dug cells, e.g. 64 x 48 with caveSizePct 0.4 gives 1228.
-		int minedEnough = (int)((float)dX * (float)dY * caveSizePct);
+		int minedEnough = (int)((float)dX * dY * caveSizePct);
 		
 		m_random = new System.Random();
 		m_levelData = new int[dX * dY];
@@ -170,7 +170,7 @@ public class scriptLevelGenerator {
 		m_levelDataForm = new int[dX * dY];
 		m_levelMask = new int[dX * dY];
 		
-		int levelDefaultBlockType = 2; // 2 = stone
+		int levelDefaultBlockType = scriptLand.TYPE_BORDER_STONE;
 		
 		
 		for (int i = 0; i < dX * dY; i++) {
@@ -182,7 +182,7 @@ public class scriptLevelGenerator {
 		}
 		
 		// One miner per 16 cells, e.g. 64 x 48 allows 192 miners.
-		int minersMax = (int)(((float)dX * (float)dY) / ((float)16));
+		int minersMax = (int)(((float)dX * dY) / 16);
 		m_miners = new Miner[minersMax];
 		
 		m_minersN = 1;
@@ -201,8 +201,8 @@ public class scriptLevelGenerator {
 		
 		int reactivateCounter = 0;
 		
-		bool l = true;
-		while (l) {
+		bool mining = true;
+		while (mining) {
 			
 			
 			int activeCount = 0;
@@ -229,7 +229,7 @@ public class scriptLevelGenerator {
 				}
 				
 				if (m_mined > minedEnough) {
-					l = false;
+					mining = false;
 					break;
 				}
 				
@@ -340,9 +340,9 @@ public class scriptLevelGenerator {
 		for (int y = 0; y < dY; y++) {
 			hasBlocksY[y] = 1; // default is true
 			
-			int level = y * m_dX;
+			int index = y * m_dX;
 			for (int x = 0; x < dX; x++) {
-				if (newArray[level++] == 0) {
+				if (newArray[index++] == 0) {
 					hasBlocksY[y] = 0;
 					break;
 				}
@@ -359,9 +359,9 @@ public class scriptLevelGenerator {
 			{
 				
 				// remove all blocks from this line
-				int level = y * dX;
+				int index = y * dX;
 				for (int x = 0; x < dX; x++) {
-					newArray[level++] = -1;
+					newArray[index++] = -1;
 				}
 				
 			} else {
@@ -379,9 +379,9 @@ public class scriptLevelGenerator {
 			{
 				
 				// remove all blocks from this line
-				int level = y * dX;
+				int index = y * dX;
 				for (int x = 0; x < dX; x++) {
-					newArray[level++] = -1;
+					newArray[index++] = -1;
 				}
 				
 			} else {
@@ -395,13 +395,13 @@ public class scriptLevelGenerator {
 		for (int x = 0; x < dX; x++) {
 			hasBlocksX[x] = 1; // default is true
 			
-			int level = x;
+			int index = x;
 			for (int y = 0; y < dY; y++) {
-				if (newArray[level] == 0) {
+				if (newArray[index] == 0) {
 					hasBlocksX[x] = 0;
 					break;
 				}
-				level += dX;
+				index += dX;
 			}
 		}
 		
@@ -415,10 +415,10 @@ public class scriptLevelGenerator {
 			{
 				
 				// remove all blocks from this line
-				int level = x;
+				int index = x;
 				for (int y = 0; y < dY; y++) {
-					newArray[level] = -1;
-					level += dX;
+					newArray[index] = -1;
+					index += dX;
 				}
 				
 			} else {
@@ -436,10 +436,10 @@ public class scriptLevelGenerator {
 			{
 				
 				// remove all blocks from this line
-				int level = x;
+				int index = x;
 				for (int y = 0; y < dY; y++) {
-					newArray[level] = -1;
-					level += dX;
+					newArray[index] = -1;
+					index += dX;
 				}
 				
 			} else {
@@ -539,10 +539,10 @@ public class scriptLevelGenerator {
 		
 		
 		
-		// Canyon theme fills the bottom four rows with sand blocks and resets their form and mask.
-		if (theme == 2) {
-			// canyon theme - add sand
-			int newDataType2 = 9; // block_sp_06 - sand
+		// Dark cave theme fills the bottom four rows with lava blocks and resets their form and mask.
+		if (theme == scriptGeneratorSettings.THEME_DARK_CAVE) {
+			// dark cave theme - add lava
+			int newDataType2 = scriptLand.TYPE_LAVA;
 			for (int y = dY - 1; y > dY - 5; y--) {
 				int i = y * dX;
 				
@@ -569,8 +569,8 @@ public class scriptLevelGenerator {
 	}
 	[Obfuscar.Obfuscate]
 	public float GetMinedPercentage() {
-		float minedCount = (float)GetMinedCount();
-		float c = minedCount / (float)(m_dX * m_dY);
+		float minedCount = GetMinedCount();
+		float c = minedCount / (m_dX * m_dY);
 		
 		return c;
 	}
@@ -591,38 +591,38 @@ public class scriptLevelGenerator {
 	[Obfuscar.Obfuscate]
 	public string GetLevelAsString() {
 		
-		int b = 0; // bgm
-		int c = 0; // gravity
+		int bgmID = 0;
+		int gravity = 0;
 		
-		int t = 0;
+		int backgroundID = 0;
 		
-		// Each theme sets the tileset index t, gravity c and music b written to the header.
-		if (m_theme == 0) {
-			t = 0;
-			c = 40;
-			b = 3;
+		// Each theme sets the background, gravity and music written to the header.
+		if (m_theme == scriptGeneratorSettings.THEME_ALIEN_WORLD) {
+			backgroundID = 0;
+			gravity = 40;
+			bgmID = 3;
 		}
 		
-		if (m_theme == 2) {
-			t = 1;
-			c = 60;
-			b = 2;
+		if (m_theme == scriptGeneratorSettings.THEME_DARK_CAVE) {
+			backgroundID = 1;
+			gravity = 60;
+			bgmID = 2;
 		}
 		
-		if (m_theme == 1) {
-			t = 2;
-			c = 15;
-			b = 0;
+		if (m_theme == scriptGeneratorSettings.THEME_DEEP_SPACE) {
+			backgroundID = 2;
+			gravity = 15;
+			bgmID = 0;
 		}
 		
-		if (m_theme == 3) {
-			t = 3;
-			c = 40;
-			b = 1;
+		if (m_theme == scriptGeneratorSettings.THEME_TOY_LAND) {
+			backgroundID = 3;
+			gravity = 40;
+			bgmID = 1;
 		}
 		
 		
-		string d = "cam;0.000;0.000;1600.000;scr;1;1;gra;" + c + ";bim;" + t + ";bgm; " + b + ";";
+		string d = "cam;0.000;0.000;1600.000;scr;1;1;gra;" + gravity + ";bim;" + backgroundID + ";bgm; " + bgmID + ";";
 		
 
 		// Each cell is 350 units wide; the half-size plus one overlaps neighbouring blocks by one
@@ -650,16 +650,16 @@ public class scriptLevelGenerator {
 		
 		// Theme 3 swaps the default stone type for 7, so spawn detection below uses the swapped
 		// type.
-		int DEFAULT_LEVEL_DATA_TYPE = 2;
-		if (m_theme == 3) {
+		int defaultLevelDataType = scriptLand.TYPE_BORDER_STONE;
+		if (m_theme == scriptGeneratorSettings.THEME_TOY_LAND) {
 			int c2 = dX * dY;
-			int v = 7;
+			int v = scriptLand.TYPE_RUBBER;
 			for (int n = 0; n < c2; n++) {
-				if (levelDataType[n] == DEFAULT_LEVEL_DATA_TYPE) {
+				if (levelDataType[n] == defaultLevelDataType) {
 					levelDataType[n] = v;
 				}
 			}
-			DEFAULT_LEVEL_DATA_TYPE = v;
+			defaultLevelDataType = v;
 		}
 		
 		int i = 0;
@@ -688,7 +688,7 @@ public class scriptLevelGenerator {
 					
 					// Plain blocks are merged with up to 5 more matching cells to the right into
 					// one polygon, e.g. 3 matches give 4 + 2*2 = 8 vertices.
-					if (bForm == 0) {
+					if (bForm == FORM_BLOCK) {
 						
 						// find out how many neighbours to the right are same
 						
@@ -795,7 +795,7 @@ public class scriptLevelGenerator {
 				
 				// A spawn place is a dug cell resting on a plain default-type block. It is set to
 				// -1 so a cell is used only once.
-				if (levelData[idx] == 0 && levelData[k] == 1 && levelDataType[k] == DEFAULT_LEVEL_DATA_TYPE && levelDataForm[k] == 0) {
+				if (levelData[idx] == 0 && levelData[k] == 1 && levelDataType[k] == defaultLevelDataType && levelDataForm[k] == FORM_BLOCK) {
 					
 					levelData[idx] = -1; // mark as spawn point already
 					sx[sp] = e;
@@ -804,7 +804,7 @@ public class scriptLevelGenerator {
 					
 				} else 
 					
-				if (levelMask[idx] == 1 && levelDataForm[k] == 0) {
+				if (levelMask[idx] == 1 && levelDataForm[k] == FORM_BLOCK) {
 					ax[an] = e;
 					ay[an] = j;
 					an++;
@@ -856,13 +856,13 @@ public class scriptLevelGenerator {
 		
 		
 		if (m_gunTurrets > 0) {
-			d += AddPhysicsObjects(m_gunTurrets, 13, sx, sy, sp);
+			d += AddPhysicsObjects(m_gunTurrets, scriptEditorPhysicsObject.TYPE_TURRET_GUN, sx, sy, sp);
 		}
 		if (m_rocketTurrets > 0) {
-			d += AddPhysicsObjects(m_rocketTurrets, 14, sx, sy, sp);
+			d += AddPhysicsObjects(m_rocketTurrets, scriptEditorPhysicsObject.TYPE_TURRET_ROCKET, sx, sy, sp);
 		}
 		if (m_ufos > 0) {
-			d += AddPhysicsObjects(m_ufos, 15, ax, ay, an, 2);
+			d += AddPhysicsObjects(m_ufos, scriptEditorPhysicsObject.TYPE_UFO, ax, ay, an, 2);
 		}
 		
 		
@@ -909,7 +909,7 @@ public class scriptLevelGenerator {
 					
 					// Turrets sit on the floor cell below, so they are shifted down by half a
 					// block.
-					if (type == 13 || type == 14) {
+					if (type == scriptEditorPhysicsObject.TYPE_TURRET_GUN || type == scriptEditorPhysicsObject.TYPE_TURRET_ROCKET) {
 						// mg turrets and rocket turrets are inverted
 						py = py - mXY;
 					}
