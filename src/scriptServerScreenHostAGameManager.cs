@@ -712,8 +712,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 			{
 				sm_aiHostPassthrough = false;
 				scriptWaitScreenManager.sm_aiControlledHost = true;
-				// 1 is the Host case in ButtonPressed.
-				ButtonPressed(1);
+				ButtonPressed(scriptServerScreenHostAGameButtons.BUTTON_HOST);
 			}
 		}
 	}
@@ -821,23 +820,23 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 
 		switch(button)
 		{
-		case 0: //Back
+		case scriptServerScreenHostAGameButtons.BUTTON_BACK:
 			sm_aiHostPassthrough = false;
 			scriptMatchData.BackupMatchData();
 			SaveMatchData();
 
 			Application.LoadLevel("scenePlayTypeSelection");
 			break;
-		case 2: //Level 1
+		case scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1:
 			OpenLevelSelection(0);
 			break;
-		case 3: //Level 2
+		case scriptServerScreenHostAGameButtons.BUTTON_LEVEL_2:
 			OpenLevelSelection(1);
 			break;
-		case 4: //Level 3
+		case scriptServerScreenHostAGameButtons.BUTTON_LEVEL_3:
 			OpenLevelSelection(2);
 			break;
-		case 1: //Host
+		case scriptServerScreenHostAGameButtons.BUTTON_HOST:
 			scriptWaitScreenManager.sm_goBack = scriptWaitScreenManager.GO_BACK_TO_HOST_A_GAME;
 			scriptWaitScreenManager.sm_mode = scriptWaitScreenManager.MODE_SERVER;
 
