@@ -863,17 +863,17 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 		{
 			int profileID = scriptPlayTypeSelectionManager.GetProfileIndexForLocalPlayer(localPlayerID);
 			string name = scriptPlayerProfiles.GetPlayerName(profileID);
-			string debugPlayer = Network.player.ToString();
+			string playerID = Network.player.ToString();
 
-			int damages = 0;
-			int skinID = 0;
+			int deaths = 0;
+			int suicides = 0;
 			int kills = 0;
-			float accuracy = 0.0f;
-			int playerClass = 0;
-			scriptPlayerProfiles.GetPlayerDSKPC(profileID, out damages, out skinID, out kills, out accuracy, out playerClass);
+			float playTimeS = 0.0f;
+			int color = 0;
+			scriptPlayerProfiles.GetPlayerDSKPC(profileID, out deaths, out suicides, out kills, out playTimeS, out color);
 			
-			scriptMatchData.AddRemotePlayer(name, scriptNetworkManager.sm_versionCC, debugPlayer, localPlayerID,
-			                                damages, skinID, kills, accuracy, playerClass);
+			scriptMatchData.AddRemotePlayer(name, scriptNetworkManager.sm_versionCC, playerID, localPlayerID,
+			                                deaths, suicides, kills, playTimeS, color);
 		}
 	}
 
