@@ -156,9 +156,8 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 
 	public void OnMessageDoChangeName(string input)
 	{
-		bool cs = string.IsNullOrEmpty(input);
 		// An empty or null name is ignored, so the stored match name is never cleared this way.
-		if(cs != true)
+		if(!string.IsNullOrEmpty(input))
 		{
 			sm_matchName = input;
 			m_matchNameInput.text = input;
@@ -571,8 +570,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 				RegisterLocalPlayersWithDetails();
 
 				//Go straight to the game, with the local players added
-				NetworkPlayer debugplayer = Network.player;
-				scriptMatchData.sm_networkPlayerToString = debugplayer.ToString();
+				scriptMatchData.sm_networkPlayerToString = Network.player.ToString();
 
 				// Must run before the in-game scene loads; see the warning.
 				scriptMatchData.ClearRemotePlayersStatistics();//WARNING: This is important so that the ref count of descriptions of level are not off
