@@ -449,9 +449,9 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 		scriptMisc.WriteCheckBox(m_matchOwnBullets, scriptMatchData.sm_ownBulletsCollideWithEachOthers);
 		// The minimum and maximum must match those passed to UpdateSlider, or each frame would
 		// rewrite the value on a different scale.
-		WriteSlider(m_matchTimeLimit, scriptMatchData.sm_timeLimitM*1.0f, 0, 20);
-		WriteSlider(m_matchScoreTarget, scriptMatchData.sm_scoreTarget*1.0f, 0, 20);
-		WriteSlider(m_matchMaxPlayers, scriptMatchData.sm_maxPlayers*1.0f, 2, 8);
+		WriteSlider(m_matchTimeLimit, scriptMatchData.sm_timeLimitM, 0, 20);
+		WriteSlider(m_matchScoreTarget, scriptMatchData.sm_scoreTarget, 0, 20);
+		WriteSlider(m_matchMaxPlayers, scriptMatchData.sm_maxPlayers, 2, 8);
 
 		//Location Selection
 		TwoButtonSelectorManager locationSelection = m_locationSelector.gameObject.GetComponent<TwoButtonSelectorManager>();
