@@ -545,7 +545,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 			if(scriptLevelGenerator.sm_running == true)
 			{
 				scriptQuickResultBox quickResult = m_quickResultBox.GetComponent<scriptQuickResultBox>();
-				if(quickResult.IsShowing() != true)
+				if(!quickResult.IsShowing())
 				{
 					quickResult.Show(-1.0f);
 				}
