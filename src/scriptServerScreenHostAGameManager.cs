@@ -498,8 +498,8 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 	private void UpdateRotate180(Transform buttonT, bool rotate180)
 	{
 		// The rotate marker is a child sprite that is shown only when the slot is rotated.
-		GameObject g = scriptMisc.FindChildRecursive(buttonT.gameObject, "Sprite-Rotate180-Root", true);
-		NGUITools.SetActive(g, rotate180);
+		GameObject marker = scriptMisc.FindChildRecursive(buttonT.gameObject, "Sprite-Rotate180-Root", true);
+		NGUITools.SetActive(marker, rotate180);
 	}
 
 	void TwoButtonSelectorManagerSelectionChanged(int mode)
@@ -752,8 +752,8 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 
 		// The small offset stops float error from truncating a step down, e.g. 0.4 times 20 coming
 		// out as 7.999 and giving 7 instead of 8.
-		float ff = sliderN.sliderValue + 0.001f;
-		int value = min + (int)(ff*(max-min));
+		float fraction = sliderN.sliderValue + 0.001f;
+		int value = min + (int)(fraction*(max-min));
 		
 		UILabel labelN = labelT.GetComponent<UILabel>();
 		string value_text = value + footer;
