@@ -89,7 +89,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 	private int m_levelSelectionRealLevelID = 0;
 
 	/// <summary>
-	/// Starts at -1, which GetValidMatchLevelCount presumably never returns, so the first Update
+	/// Starts at -1, which GetValidMatchLevelCount never returns, so the first Update
 	/// always refreshes the Play button.
 	/// </summary>
 	private int m_validLevelsNOld = -1;
