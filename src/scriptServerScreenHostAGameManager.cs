@@ -597,7 +597,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 				if(error != NetworkConnectionError.NoError)
 				{
 					// The returned duration drives the error-box countdown further down in Update.
-					m_errorBoxTimerS = scriptServerScreenLookForAGameManager.dj(error, "Error starting server", m_errorBox);
+					m_errorBoxTimerS = scriptServerScreenLookForAGameManager.ShowErrorBox(error, "Error starting server", m_errorBox);
 				}
 				else
 				{

@@ -127,7 +127,7 @@ public sealed class scriptServerScreenLookForAGameManager : MonoBehaviour
 				NetworkConnectionError error = Network.Connect(m_hosts[m_selectedHost]);
 				if (error != NetworkConnectionError.NoError)
 				{
-					m_errorBoxTimerS = dj(error, "Error joining game", m_errorBox);
+					m_errorBoxTimerS = ShowErrorBox(error, "Error joining game", m_errorBox);
 					return;
 				}
 				scriptWaitScreenManager.sm_mode = scriptWaitScreenManager.MODE_CLIENT;
@@ -142,7 +142,7 @@ public sealed class scriptServerScreenLookForAGameManager : MonoBehaviour
 	/// long it stays.
 	/// </summary>
 	[Obfuscar.Obfuscate]
-	public static float dj(NetworkConnectionError error, string title, Transform errorBox)
+	public static float ShowErrorBox(NetworkConnectionError error, string title, Transform errorBox)
 	{
 		scriptMisc.SetEnabled(errorBox.gameObject, true);
 		UILabel[] labels = errorBox.GetComponentsInChildren<UILabel>();
