@@ -380,15 +380,15 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
     [Obfuscar.Obfuscate]
     public void CallRPCWithMyDetails(string rpcFunctionName) {
         int profileID1 = scriptPlayTypeSelectionManager.sm_profileID1;
-        string nameTmp = scriptPlayerProfiles.GetPlayerName(profileID1);
-        string network = Network.player.ToString();
+        string name = scriptPlayerProfiles.GetPlayerName(profileID1);
+        string playerID = Network.player.ToString();
 
-        int l = 0;
-        int d = 0, s = 0, k = 0;
-        float t = 0f;
-        int c = 0;
-        scriptPlayerProfiles.GetPlayerDSKPC(profileID1, out d, out s, out k, out t, out c);
-        networkView.RPC(rpcFunctionName, RPCMode.All, nameTmp, scriptNetworkManager.sm_versionCC, network, l, d, s, k, t, c);
+        int localIndex = 0;
+        int deaths = 0, suicides = 0, kills = 0;
+        float playTimeS = 0f;
+        int color = 0;
+        scriptPlayerProfiles.GetPlayerDSKPC(profileID1, out deaths, out suicides, out kills, out playTimeS, out color);
+        networkView.RPC(rpcFunctionName, RPCMode.All, name, scriptNetworkManager.sm_versionCC, playerID, localIndex, deaths, suicides, kills, playTimeS, color);
     }
 
     void OnPlayerDisconnected(NetworkPlayer player) {
