@@ -230,10 +230,10 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
             //Start when the match is full or chat contains GOGO 
             if (count >= scriptMatchData.sm_maxPlayers || m_aiStartMatch) {
                 float aiStartTimerSBef = sm_aiStartTimerS;
-                int aiLast2String = (int)(sm_aiStartTimerS / 5f);
+                int fiveSecondStepBefore = (int)(sm_aiStartTimerS / 5f);
                 sm_aiStartTimerS -= dt;
-                int aiLast2 = (int)(sm_aiStartTimerS / 5f);
-                if (aiLast2 != aiLast2String) {
+                int fiveSecondStep = (int)(sm_aiStartTimerS / 5f);
+                if (fiveSecondStep != fiveSecondStepBefore) {
                     int secondsLeft = (int)aiStartTimerSBef;
                     OnMessageNewChatLine("Match will begin in " + secondsLeft + "s");
                 }
