@@ -139,28 +139,28 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
 	    }
 
         //Update network info
-        UILabel t = m_labelNetworkInfo.GetComponent<UILabel>();
-        string tempS = string.Empty;
+        UILabel label = m_labelNetworkInfo.GetComponent<UILabel>();
+        string text = string.Empty;
         if (scriptSaveGameManager.sm_showNetStatus) {
-            tempS = "NETWORK: " + scriptNetworkManager.sm_testMessage;
+            text = "NETWORK: " + scriptNetworkManager.sm_testMessage;
         }
-        if (t.text != tempS) {
-            t.text = tempS;
+        if (label.text != text) {
+            label.text = text;
         }
 
         //Update my IP
-        t = m_labelMyIP.GetComponent<UILabel>();
-        tempS = string.Empty;
+        label = m_labelMyIP.GetComponent<UILabel>();
+        text = string.Empty;
         if (scriptSaveGameManager.sm_showNetStatus) {
             if (sm_mode == MODE_CLIENT) {
-                tempS = "MY IP = " + Network.player.externalIP;
+                text = "MY IP = " + Network.player.externalIP;
             }
             else {
-                tempS = "MY IP = " + Network.player.externalIP + ":" + scriptNetworkManager.SERVER_PORT;
+                text = "MY IP = " + Network.player.externalIP + ":" + scriptNetworkManager.SERVER_PORT;
             }
         }
-        if (t.text != tempS) {
-            t.text = tempS;
+        if (label.text != text) {
+            label.text = text;
         }
 
         //Get players list and total scores
@@ -169,24 +169,24 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
         System.Collections.Generic.List<scriptRemotePlayer> players = scriptMatchData.GetPlayerList();
         
         //Update labels
-        tempS = string.Empty;
-        string tempS2 = string.Empty;
+        text = string.Empty;
+        string scoresText = string.Empty;
         int count = 0;
         foreach (scriptRemotePlayer p in players) {
             if (count > 0) {
-                tempS += "\n";
-                tempS2 += "\n";
+                text += "\n";
+                scoresText += "\n";
             }
-            tempS += p.GetColorCodedName();
-            tempS2 += string.Empty + p.m_score;
+            text += p.GetColorCodedName();
+            scoresText += string.Empty + p.m_score;
             count++;
         }
 
-        if (playerLabel.text != tempS) {
-            playerLabel.text = tempS;
+        if (playerLabel.text != text) {
+            playerLabel.text = text;
         }
-        if (scoreLabel.text != tempS2) {
-            scoreLabel.text = tempS2;
+        if (scoreLabel.text != scoresText) {
+            scoreLabel.text = scoresText;
         }
 
         //Update LAN search status so this host can be found by others
