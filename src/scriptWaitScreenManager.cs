@@ -114,18 +114,18 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
     [Obfuscar.Obfuscate]
     private void UpdateShownMatchInfo() {
         scriptMisc.SetLabelText(m_labelMatchInfoName, scriptMatchData.sm_matchName);
-        string tmpStr = null;
+        string text = null;
         if (scriptMatchData.sm_scoreTarget <= 0)
-            tmpStr = "OFF";
+            text = "OFF";
         else
-            tmpStr = scriptMatchData.sm_scoreTarget + string.Empty;
-        scriptMisc.SetLabelText(m_labelMatchInfoScoreTarget, tmpStr);
-        tmpStr = null;
+            text = scriptMatchData.sm_scoreTarget + string.Empty;
+        scriptMisc.SetLabelText(m_labelMatchInfoScoreTarget, text);
+        text = null;
         if (scriptMatchData.sm_timeLimitM <= 0)
-            tmpStr = "OFF";
+            text = "OFF";
         else
-            tmpStr = scriptMatchData.sm_timeLimitM + "min";
-        scriptMisc.SetLabelText(m_labelMatchInfoTimeLimit, tmpStr);
+            text = scriptMatchData.sm_timeLimitM + "min";
+        scriptMisc.SetLabelText(m_labelMatchInfoTimeLimit, text);
         scriptMisc.SetLabelText(m_labelMatchInfoLevels, scriptMatchData.GetLevelCount() + string.Empty);
     }
 
@@ -329,15 +329,15 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
     */
 
     private void OnMessageNewChatLine(string text) {
-        string text2 = "<" + m_myNameColorCoded + ">";
+        string nameTag = "<" + m_myNameColorCoded + ">";
 
         //Clear the input
         UIInput input = m_inputChat.GetComponent<UIInput>();
         input.text = string.Empty;
 
         //Echo self by adding lines to screen
-        AddLine(text2);
-        SendChatLineToOthers(text2);
+        AddLine(nameTag);
+        SendChatLineToOthers(nameTag);
         AddLine(text);
         SendChatLineToOthers(text);
     }
@@ -426,11 +426,11 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
 
     [Obfuscar.Obfuscate]
     private byte[] GetLevelDataAsByteArray(int levelID) {
-        byte[] retTmp = System.Text.Encoding.ASCII.GetBytes(scriptMatchData.sm_levelData[levelID]);
-        if (retTmp == null || retTmp.Length <= 0) {
+        byte[] levelData = System.Text.Encoding.ASCII.GetBytes(scriptMatchData.sm_levelData[levelID]);
+        if (levelData == null || levelData.Length <= 0) {
             return new byte[1] { 0 };
         }
-        return retTmp;
+        return levelData;
     }
 
     [Obfuscar.Obfuscate]
