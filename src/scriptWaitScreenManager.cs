@@ -285,9 +285,9 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
 
                     //Shuffle the spawn points
                     int count = Network.connections.Length + 1;
-                    int[] sp = new int[count];
+                    int[] spawnPoints = new int[count];
                     for (int spi = 0; spi < count; spi++) {
-                        sp[spi] = spi;
+                        spawnPoints[spi] = spi;
                     }
                     for (int mi = 0; mi < 256; mi++) {
                         int a, b;
@@ -295,16 +295,16 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
                         if (a > count - 1) a = count - 1;
                         b = Random.Range(0, count);
                         if (b > count - 1) b = count - 1;
-                        int tmp = sp[a];
-                        sp[a] = sp[b];
-                        sp[b] = tmp;
+                        int tmp = spawnPoints[a];
+                        spawnPoints[a] = spawnPoints[b];
+                        spawnPoints[b] = tmp;
                     }
-                    sm_spawnPointID = sp[0];
+                    sm_spawnPointID = spawnPoints[0];
 
                     //All tell other players to start the game                            
                     int i = 1;
                     foreach (NetworkPlayer player in Network.connections) {
-                        networkView.RPC("RPCStartGame", player, sp[i]);
+                        networkView.RPC("RPCStartGame", player, spawnPoints[i]);
                         i++;
                     }
 			    }
