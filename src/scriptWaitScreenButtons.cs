@@ -9,10 +9,10 @@ public sealed class scriptWaitScreenButtons : MonoBehaviour {
 	public const int BUTTON_PLAY = 1;
 
 	void OnClick() {
-        scriptWaitScreenManager aMan = m_manager.GetComponent<scriptWaitScreenManager>();
+        scriptWaitScreenManager manager = m_manager.GetComponent<scriptWaitScreenManager>();
 		if(m_iD == BUTTON_BACK)
-            aMan.ButtonPressed(m_iD);
+            manager.ButtonPressed(m_iD);
 	    if (m_iD == BUTTON_PLAY)
-            aMan.ButtonPressed(m_iD);
+            manager.ButtonPressed(m_iD);
 	}
 }
