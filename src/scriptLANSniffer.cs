@@ -108,12 +108,12 @@ public sealed class scriptLANSniffer : MonoBehaviour
                 }
 
                 {
-                    bool foundNoAdditions = false;
+                    bool noneExpired = false;
 
                     // Removes one expired entry per pass and restarts the foreach, because
                     // removing while enumerating would throw. It stops once a pass reaches the
                     // last entry without removing anything.
-                    while (!foundNoAdditions && sm_lstServers.Count > 0)
+                    while (!noneExpired && sm_lstServers.Count > 0)
                     {
                         foreach (ReceivedMessage t in sm_lstServers)
                         {
@@ -126,7 +126,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
 
                             if (sm_lstServers[sm_lstServers.Count - 1].Equals(t))
                             {
-                                foundNoAdditions = true;
+                                noneExpired = true;
                             }
                         }
                     }
