@@ -313,7 +313,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
     {
         lock (sm_lock)
         {
-            IPEndPoint r = new IPEndPoint(IPAddress.Any, 0);
+            IPEndPoint sender = new IPEndPoint(IPAddress.Any, 0);
             byte[] bReceiveData = null;
 
             // A receive of a client that Stop let go does nothing, and arms none on a newer one.
@@ -323,7 +323,7 @@ public sealed class scriptLANSniffer : MonoBehaviour
                 // A socket error loses this message only; the next receive is armed below.
                 try
                 {
-                    bReceiveData = sm_objUDPClient.EndReceive(objResult, ref r);
+                    bReceiveData = sm_objUDPClient.EndReceive(objResult, ref sender);
                 }
                 catch (SocketException)
                 {
@@ -339,14 +339,14 @@ public sealed class scriptLANSniffer : MonoBehaviour
                 // The message is stamped with the main-thread time from the last Update, because
                 // Time.time cannot be read from this thread.
                 m.m_time = sm_time;
-                m.m_ip = r.Address.ToString();
+                m.m_ip = sender.Address.ToString();
 
-                string[] msgs = rMsg.Split(';');
-                int count = msgs.Length;
+                string[] fields = rMsg.Split(';');
+                int count = fields.Length;
 
                 // Only packets whose first field matches the searched game type are marked ready;
                 // missing later fields keep their defaults.
-                if (count > 0 && msgs[0] == sm_gameTypeName)
+                if (count > 0 && fields[0] == sm_gameTypeName)
                 {
                     m.m_isReady = true;
                 }
@@ -357,27 +357,27 @@ public sealed class scriptLANSniffer : MonoBehaviour
 
                 if (count > 1)
                 {
-                    m.m_gameName = msgs[1];
+                    m.m_gameName = fields[1];
                 }
                 if (count > 2)
                 {
                     // A non-numeric count, limit or port makes the message unready, so Update
                     // ignores it.
-                    if (!int.TryParse(msgs[2], out m.m_connectedPlayers))
+                    if (!int.TryParse(fields[2], out m.m_connectedPlayers))
                         m.m_isReady = false;
                 }
                 if (count > 3)
                 {
-                    if (!int.TryParse(msgs[3], out m.m_playerLimit))
+                    if (!int.TryParse(fields[3], out m.m_playerLimit))
                         m.m_isReady = false;
                 }
                 if (count > 4)
                 {
-                    m.m_comment = msgs[4];
+                    m.m_comment = fields[4];
                 }
                 if (count > 5)
                 {
-                    if (!int.TryParse(msgs[5], out m.m_serverPort))
+                    if (!int.TryParse(fields[5], out m.m_serverPort))
                         m.m_isReady = false;
                 }
 
