@@ -554,9 +554,9 @@ public sealed class scriptNetworkManager : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public static List<HostData> getHostDataList()
 	{
-		List<HostData> resultHDL = new List<HostData>();
-		HostData[] hda = MasterServer.PollHostList();
-		foreach (var element in hda)
+		List<HostData> result = new List<HostData>();
+		HostData[] polledHosts = MasterServer.PollHostList();
+		foreach (var element in polledHosts)
 		{
 			if(element.connectedPlayers >= element.playerLimit)
 			{
@@ -574,9 +574,9 @@ public sealed class scriptNetworkManager : MonoBehaviour
 			{
 				continue;
 			}
-			resultHDL.Add(element);
+			result.Add(element);
 		}
-		return resultHDL;
+		return result;
 	}
 
 	/////////////////////////////////////////////////////////////////
@@ -584,14 +584,14 @@ public sealed class scriptNetworkManager : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public static bool getHostData(out HostData hostData, int iD)
 	{
-		HostData[] hda = MasterServer.PollHostList();
-		if((hda == null) || (hda.Length <= 0) || (iD >= hda.Length))
+		HostData[] polledHosts = MasterServer.PollHostList();
+		if((polledHosts == null) || (polledHosts.Length <= 0) || (iD >= polledHosts.Length))
 		{
 			hostData = new HostData();
 			return false;
 		}
 
-		hostData = hda[iD];
+		hostData = polledHosts[iD];
 
 		return true;
 	}
