@@ -32,7 +32,7 @@ public sealed class scriptNetworkManager : MonoBehaviour
 	private static bool sm_probingPublicIP = false;
 	private static bool sm_serverUsesMasterServer = false;
 	private static bool sm_doneTesting = false;
-	private static float sm_timer = 0.0f;
+	private static float sm_probeEndTime = 0.0f;
 	private static bool sm_useNat = false;
 	public static string sm_testMessage = "Undetermined NAT capabilities";
 	
@@ -310,9 +310,9 @@ public sealed class scriptNetworkManager : MonoBehaviour
 					scriptMisc.DebugLog("Testing if firewall can be circumvented", true);
 					sm_connectionTestResult = Network.TestConnectionNAT();
 					sm_probingPublicIP = true;
-					sm_timer = Time.time + 10;
+					sm_probeEndTime = Time.time + 10;
 				}
-				else if(Time.time > sm_timer)
+				else if(Time.time > sm_probeEndTime)
 				{
 					sm_probingPublicIP = false;		// reset
 					sm_useNat = true;
