@@ -32,7 +32,7 @@ public sealed class scriptNetworkManager : MonoBehaviour
 	private static bool sm_probingPublicIP = false;
 	private static bool sm_serverUsesMasterServer = false;
 	private static bool sm_doneTesting = false;
-	private static float sm_timer = 0.0f;
+	private static float sm_probeEndTime = 0.0f;
 	private static bool sm_useNat = false;
 	public static string sm_testMessage = "Undetermined NAT capabilities";
 	
@@ -310,9 +310,9 @@ public sealed class scriptNetworkManager : MonoBehaviour
 					scriptMisc.DebugLog("Testing if firewall can be circumvented", true);
 					sm_connectionTestResult = Network.TestConnectionNAT();
 					sm_probingPublicIP = true;
-					sm_timer = Time.time + 10;
+					sm_probeEndTime = Time.time + 10;
 				}
-				else if(Time.time > sm_timer)
+				else if(Time.time > sm_probeEndTime)
 				{
 					sm_probingPublicIP = false;		// reset
 					sm_useNat = true;
@@ -554,9 +554,9 @@ public sealed class scriptNetworkManager : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public static List<HostData> getHostDataList()
 	{
-		List<HostData> resultHDL = new List<HostData>();
-		HostData[] hda = MasterServer.PollHostList();
-		foreach (var element in hda)
+		List<HostData> result = new List<HostData>();
+		HostData[] polledHosts = MasterServer.PollHostList();
+		foreach (var element in polledHosts)
 		{
 			if(element.connectedPlayers >= element.playerLimit)
 			{
@@ -574,9 +574,9 @@ public sealed class scriptNetworkManager : MonoBehaviour
 			{
 				continue;
 			}
-			resultHDL.Add(element);
+			result.Add(element);
 		}
-		return resultHDL;
+		return result;
 	}
 
 	/////////////////////////////////////////////////////////////////
@@ -584,14 +584,14 @@ public sealed class scriptNetworkManager : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public static bool getHostData(out HostData hostData, int iD)
 	{
-		HostData[] hda = MasterServer.PollHostList();
-		if((hda == null) || (hda.Length <= 0) || (iD >= hda.Length))
+		HostData[] polledHosts = MasterServer.PollHostList();
+		if((polledHosts == null) || (polledHosts.Length <= 0) || (iD >= polledHosts.Length))
 		{
 			hostData = new HostData();
 			return false;
 		}
 
-		hostData = hda[iD];
+		hostData = polledHosts[iD];
 
 		return true;
 	}

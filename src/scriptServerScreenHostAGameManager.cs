@@ -89,7 +89,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 	private int m_levelSelectionRealLevelID = 0;
 
 	/// <summary>
-	/// Starts at -1, which GetValidMatchLevelCount presumably never returns, so the first Update
+	/// Starts at -1, which GetValidMatchLevelCount never returns, so the first Update
 	/// always refreshes the Play button.
 	/// </summary>
 	private int m_validLevelsNOld = -1;
@@ -156,9 +156,8 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 
 	public void OnMessageDoChangeName(string input)
 	{
-		bool cs = string.IsNullOrEmpty(input);
 		// An empty or null name is ignored, so the stored match name is never cleared this way.
-		if(cs != true)
+		if(!string.IsNullOrEmpty(input))
 		{
 			sm_matchName = input;
 			m_matchNameInput.text = input;
@@ -450,9 +449,9 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 		scriptMisc.WriteCheckBox(m_matchOwnBullets, scriptMatchData.sm_ownBulletsCollideWithEachOthers);
 		// The minimum and maximum must match those passed to UpdateSlider, or each frame would
 		// rewrite the value on a different scale.
-		WriteSlider(m_matchTimeLimit, scriptMatchData.sm_timeLimitM*1.0f, 0, 20);
-		WriteSlider(m_matchScoreTarget, scriptMatchData.sm_scoreTarget*1.0f, 0, 20);
-		WriteSlider(m_matchMaxPlayers, scriptMatchData.sm_maxPlayers*1.0f, 2, 8);
+		WriteSlider(m_matchTimeLimit, scriptMatchData.sm_timeLimitM, 0, 20);
+		WriteSlider(m_matchScoreTarget, scriptMatchData.sm_scoreTarget, 0, 20);
+		WriteSlider(m_matchMaxPlayers, scriptMatchData.sm_maxPlayers, 2, 8);
 
 		//Location Selection
 		TwoButtonSelectorManager locationSelection = m_locationSelector.gameObject.GetComponent<TwoButtonSelectorManager>();
@@ -499,8 +498,8 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 	private void UpdateRotate180(Transform buttonT, bool rotate180)
 	{
 		// The rotate marker is a child sprite that is shown only when the slot is rotated.
-		GameObject g = scriptMisc.FindChildRecursive(buttonT.gameObject, "Sprite-Rotate180-Root", true);
-		NGUITools.SetActive(g, rotate180);
+		GameObject marker = scriptMisc.FindChildRecursive(buttonT.gameObject, "Sprite-Rotate180-Root", true);
+		NGUITools.SetActive(marker, rotate180);
 	}
 
 	void TwoButtonSelectorManagerSelectionChanged(int mode)
@@ -546,7 +545,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 			if(scriptLevelGenerator.sm_running == true)
 			{
 				scriptQuickResultBox quickResult = m_quickResultBox.GetComponent<scriptQuickResultBox>();
-				if(quickResult.IsShowing() != true)
+				if(!quickResult.IsShowing())
 				{
 					quickResult.Show(-1.0f);
 				}
@@ -571,8 +570,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 				RegisterLocalPlayersWithDetails();
 
 				//Go straight to the game, with the local players added
-				NetworkPlayer debugplayer = Network.player;
-				scriptMatchData.sm_networkPlayerToString = debugplayer.ToString();
+				scriptMatchData.sm_networkPlayerToString = Network.player.ToString();
 
 				// Must run before the in-game scene loads; see the warning.
 				scriptMatchData.ClearRemotePlayersStatistics();//WARNING: This is important so that the ref count of descriptions of level are not off
@@ -599,7 +597,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 				if(error != NetworkConnectionError.NoError)
 				{
 					// The returned duration drives the error-box countdown further down in Update.
-					m_errorBoxTimerS = scriptServerScreenLookForAGameManager.dj(error, "Error starting server", m_errorBox);
+					m_errorBoxTimerS = scriptServerScreenLookForAGameManager.ShowErrorBox(error, "Error starting server", m_errorBox);
 				}
 				else
 				{
@@ -712,8 +710,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 			{
 				sm_aiHostPassthrough = false;
 				scriptWaitScreenManager.sm_aiControlledHost = true;
-				// 1 is the Host case in ButtonPressed.
-				ButtonPressed(1);
+				ButtonPressed(scriptServerScreenHostAGameButtons.BUTTON_HOST);
 			}
 		}
 	}
@@ -755,8 +752,8 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 
 		// The small offset stops float error from truncating a step down, e.g. 0.4 times 20 coming
 		// out as 7.999 and giving 7 instead of 8.
-		float ff = sliderN.sliderValue + 0.001f;
-		int value = min + (int)(ff*(max-min));
+		float fraction = sliderN.sliderValue + 0.001f;
+		int value = min + (int)(fraction*(max-min));
 		
 		UILabel labelN = labelT.GetComponent<UILabel>();
 		string value_text = value + footer;
@@ -821,23 +818,23 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 
 		switch(button)
 		{
-		case 0: //Back
+		case scriptServerScreenHostAGameButtons.BUTTON_BACK:
 			sm_aiHostPassthrough = false;
 			scriptMatchData.BackupMatchData();
 			SaveMatchData();
 
 			Application.LoadLevel("scenePlayTypeSelection");
 			break;
-		case 2: //Level 1
+		case scriptServerScreenHostAGameButtons.BUTTON_LEVEL_1:
 			OpenLevelSelection(0);
 			break;
-		case 3: //Level 2
+		case scriptServerScreenHostAGameButtons.BUTTON_LEVEL_2:
 			OpenLevelSelection(1);
 			break;
-		case 4: //Level 3
+		case scriptServerScreenHostAGameButtons.BUTTON_LEVEL_3:
 			OpenLevelSelection(2);
 			break;
-		case 1: //Host
+		case scriptServerScreenHostAGameButtons.BUTTON_HOST:
 			scriptWaitScreenManager.sm_goBack = scriptWaitScreenManager.GO_BACK_TO_HOST_A_GAME;
 			scriptWaitScreenManager.sm_mode = scriptWaitScreenManager.MODE_SERVER;
 
@@ -864,17 +861,17 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 		{
 			int profileID = scriptPlayTypeSelectionManager.GetProfileIndexForLocalPlayer(localPlayerID);
 			string name = scriptPlayerProfiles.GetPlayerName(profileID);
-			string debugPlayer = Network.player.ToString();
+			string playerID = Network.player.ToString();
 
-			int damages = 0;
-			int skinID = 0;
+			int deaths = 0;
+			int suicides = 0;
 			int kills = 0;
-			float accuracy = 0.0f;
-			int playerClass = 0;
-			scriptPlayerProfiles.GetPlayerDSKPC(profileID, out damages, out skinID, out kills, out accuracy, out playerClass);
+			float playTimeS = 0.0f;
+			int color = 0;
+			scriptPlayerProfiles.GetPlayerDSKPC(profileID, out deaths, out suicides, out kills, out playTimeS, out color);
 			
-			scriptMatchData.AddRemotePlayer(name, scriptNetworkManager.sm_versionCC, debugPlayer, localPlayerID,
-			                                damages, skinID, kills, accuracy, playerClass);
+			scriptMatchData.AddRemotePlayer(name, scriptNetworkManager.sm_versionCC, playerID, localPlayerID,
+			                                deaths, suicides, kills, playTimeS, color);
 		}
 	}
 

@@ -114,18 +114,18 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
     [Obfuscar.Obfuscate]
     private void UpdateShownMatchInfo() {
         scriptMisc.SetLabelText(m_labelMatchInfoName, scriptMatchData.sm_matchName);
-        string tmpStr = null;
+        string text = null;
         if (scriptMatchData.sm_scoreTarget <= 0)
-            tmpStr = "OFF";
+            text = "OFF";
         else
-            tmpStr = scriptMatchData.sm_scoreTarget + string.Empty;
-        scriptMisc.SetLabelText(m_labelMatchInfoScoreTarget, tmpStr);
-        tmpStr = null;
+            text = scriptMatchData.sm_scoreTarget + string.Empty;
+        scriptMisc.SetLabelText(m_labelMatchInfoScoreTarget, text);
+        text = null;
         if (scriptMatchData.sm_timeLimitM <= 0)
-            tmpStr = "OFF";
+            text = "OFF";
         else
-            tmpStr = scriptMatchData.sm_timeLimitM + "min";
-        scriptMisc.SetLabelText(m_labelMatchInfoTimeLimit, tmpStr);
+            text = scriptMatchData.sm_timeLimitM + "min";
+        scriptMisc.SetLabelText(m_labelMatchInfoTimeLimit, text);
         scriptMisc.SetLabelText(m_labelMatchInfoLevels, scriptMatchData.GetLevelCount() + string.Empty);
     }
 
@@ -139,28 +139,28 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
 	    }
 
         //Update network info
-        UILabel t = m_labelNetworkInfo.GetComponent<UILabel>();
-        string tempS = string.Empty;
+        UILabel label = m_labelNetworkInfo.GetComponent<UILabel>();
+        string text = string.Empty;
         if (scriptSaveGameManager.sm_showNetStatus) {
-            tempS = "NETWORK: " + scriptNetworkManager.sm_testMessage;
+            text = "NETWORK: " + scriptNetworkManager.sm_testMessage;
         }
-        if (t.text != tempS) {
-            t.text = tempS;
+        if (label.text != text) {
+            label.text = text;
         }
 
         //Update my IP
-        t = m_labelMyIP.GetComponent<UILabel>();
-        tempS = string.Empty;
+        label = m_labelMyIP.GetComponent<UILabel>();
+        text = string.Empty;
         if (scriptSaveGameManager.sm_showNetStatus) {
             if (sm_mode == MODE_CLIENT) {
-                tempS = "MY IP = " + Network.player.externalIP;
+                text = "MY IP = " + Network.player.externalIP;
             }
             else {
-                tempS = "MY IP = " + Network.player.externalIP + ":" + scriptNetworkManager.SERVER_PORT;
+                text = "MY IP = " + Network.player.externalIP + ":" + scriptNetworkManager.SERVER_PORT;
             }
         }
-        if (t.text != tempS) {
-            t.text = tempS;
+        if (label.text != text) {
+            label.text = text;
         }
 
         //Get players list and total scores
@@ -169,24 +169,24 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
         System.Collections.Generic.List<scriptRemotePlayer> players = scriptMatchData.GetPlayerList();
         
         //Update labels
-        tempS = string.Empty;
-        string tempS2 = string.Empty;
+        text = string.Empty;
+        string scoresText = string.Empty;
         int count = 0;
         foreach (scriptRemotePlayer p in players) {
             if (count > 0) {
-                tempS += "\n";
-                tempS2 += "\n";
+                text += "\n";
+                scoresText += "\n";
             }
-            tempS += p.GetColorCodedName();
-            tempS2 += string.Empty + p.m_score;
+            text += p.GetColorCodedName();
+            scoresText += string.Empty + p.m_score;
             count++;
         }
 
-        if (playerLabel.text != tempS) {
-            playerLabel.text = tempS;
+        if (playerLabel.text != text) {
+            playerLabel.text = text;
         }
-        if (scoreLabel.text != tempS2) {
-            scoreLabel.text = tempS2;
+        if (scoreLabel.text != scoresText) {
+            scoreLabel.text = scoresText;
         }
 
         //Update LAN search status so this host can be found by others
@@ -230,10 +230,10 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
             //Start when the match is full or chat contains GOGO 
             if (count >= scriptMatchData.sm_maxPlayers || m_aiStartMatch) {
                 float aiStartTimerSBef = sm_aiStartTimerS;
-                int aiLast2String = (int)(sm_aiStartTimerS / 5f);
+                int fiveSecondStepBefore = (int)(sm_aiStartTimerS / 5f);
                 sm_aiStartTimerS -= dt;
-                int aiLast2 = (int)(sm_aiStartTimerS / 5f);
-                if (aiLast2 != aiLast2String) {
+                int fiveSecondStep = (int)(sm_aiStartTimerS / 5f);
+                if (fiveSecondStep != fiveSecondStepBefore) {
                     int secondsLeft = (int)aiStartTimerSBef;
                     OnMessageNewChatLine("Match will begin in " + secondsLeft + "s");
                 }
@@ -285,9 +285,9 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
 
                     //Shuffle the spawn points
                     int count = Network.connections.Length + 1;
-                    int[] sp = new int[count];
+                    int[] spawnPoints = new int[count];
                     for (int spi = 0; spi < count; spi++) {
-                        sp[spi] = spi;
+                        spawnPoints[spi] = spi;
                     }
                     for (int mi = 0; mi < 256; mi++) {
                         int a, b;
@@ -295,16 +295,16 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
                         if (a > count - 1) a = count - 1;
                         b = Random.Range(0, count);
                         if (b > count - 1) b = count - 1;
-                        int tmp = sp[a];
-                        sp[a] = sp[b];
-                        sp[b] = tmp;
+                        int tmp = spawnPoints[a];
+                        spawnPoints[a] = spawnPoints[b];
+                        spawnPoints[b] = tmp;
                     }
-                    sm_spawnPointID = sp[0];
+                    sm_spawnPointID = spawnPoints[0];
 
                     //All tell other players to start the game                            
                     int i = 1;
                     foreach (NetworkPlayer player in Network.connections) {
-                        networkView.RPC("RPCStartGame", player, sp[i]);
+                        networkView.RPC("RPCStartGame", player, spawnPoints[i]);
                         i++;
                     }
 			    }
@@ -329,15 +329,15 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
     */
 
     private void OnMessageNewChatLine(string text) {
-        string text2 = "<" + m_myNameColorCoded + ">";
+        string nameTag = "<" + m_myNameColorCoded + ">";
 
         //Clear the input
         UIInput input = m_inputChat.GetComponent<UIInput>();
         input.text = string.Empty;
 
         //Echo self by adding lines to screen
-        AddLine(text2);
-        SendChatLineToOthers(text2);
+        AddLine(nameTag);
+        SendChatLineToOthers(nameTag);
         AddLine(text);
         SendChatLineToOthers(text);
     }
@@ -380,15 +380,15 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
     [Obfuscar.Obfuscate]
     public void CallRPCWithMyDetails(string rpcFunctionName) {
         int profileID1 = scriptPlayTypeSelectionManager.sm_profileID1;
-        string nameTmp = scriptPlayerProfiles.GetPlayerName(profileID1);
-        string network = Network.player.ToString();
+        string name = scriptPlayerProfiles.GetPlayerName(profileID1);
+        string playerID = Network.player.ToString();
 
-        int l = 0;
-        int d = 0, s = 0, k = 0;
-        float t = 0f;
-        int c = 0;
-        scriptPlayerProfiles.GetPlayerDSKPC(profileID1, out d, out s, out k, out t, out c);
-        networkView.RPC(rpcFunctionName, RPCMode.All, nameTmp, scriptNetworkManager.sm_versionCC, network, l, d, s, k, t, c);
+        int localIndex = 0;
+        int deaths = 0, suicides = 0, kills = 0;
+        float playTimeS = 0f;
+        int color = 0;
+        scriptPlayerProfiles.GetPlayerDSKPC(profileID1, out deaths, out suicides, out kills, out playTimeS, out color);
+        networkView.RPC(rpcFunctionName, RPCMode.All, name, scriptNetworkManager.sm_versionCC, playerID, localIndex, deaths, suicides, kills, playTimeS, color);
     }
 
     void OnPlayerDisconnected(NetworkPlayer player) {
@@ -426,11 +426,11 @@ public sealed class scriptWaitScreenManager : MonoBehaviour {
 
     [Obfuscar.Obfuscate]
     private byte[] GetLevelDataAsByteArray(int levelID) {
-        byte[] retTmp = System.Text.Encoding.ASCII.GetBytes(scriptMatchData.sm_levelData[levelID]);
-        if (retTmp == null || retTmp.Length <= 0) {
+        byte[] levelData = System.Text.Encoding.ASCII.GetBytes(scriptMatchData.sm_levelData[levelID]);
+        if (levelData == null || levelData.Length <= 0) {
             return new byte[1] { 0 };
         }
-        return retTmp;
+        return levelData;
     }
 
     [Obfuscar.Obfuscate]
