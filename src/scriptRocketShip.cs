@@ -162,13 +162,13 @@ public sealed class scriptRocketShip : MonoBehaviour
 	public int UpdateType(int direction)
 	{
 		// This is the highest index reachable by cycling, not TYPES_MAX - 1.
-		int num = 2;
+		int lastType = 2;
 		m_type += direction;
 		if (m_type < 0)
 		{
-			m_type = num;
+			m_type = lastType;
 		}
-		if (m_type > num)
+		if (m_type > lastType)
 		{
 			m_type = 0;
 		}
@@ -276,16 +276,16 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		// Example for type 2: 500 * 190 * 0.01 = 950. Special 11 raises it to 2375, and water then
 		// multiplies by 0.65 (2375 becomes about 1544).
-		float num = 500f * (float)MODIFIER_SPEED_MAX[m_type] * 0.01f;
+		float speedMax = 500f * (float)MODIFIER_SPEED_MAX[m_type] * 0.01f;
 		if (GetSpecialWeaponSlot(11) >= 0)
 		{
-			num *= 2.5f;
+			speedMax *= 2.5f;
 		}
 		if (m_insideLand == 6)
 		{
-			num *= 0.65f;
+			speedMax *= 0.65f;
 		}
-		return num;
+		return speedMax;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -319,8 +319,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 			m_remotePlayer.m_lastKilledByWithColor = null;
 			m_remotePlayer.m_labelVisibility = true;
 		}
-		GameObject @object = GetVisualizationGameObject();
-		m_materialsDefault = @object.GetComponent<Renderer>().materials;
+		GameObject visualizationGameObject = GetVisualizationGameObject();
+		m_materialsDefault = visualizationGameObject.GetComponent<Renderer>().materials;
 		UpdateMaterialColorFromRemotePlayerColor(all: false);
 		m_oldPosition = GetComponent<Rigidbody>().position;
 		// -1 in m_specialActivated marks an empty slot. Many checks rely on that value.
@@ -454,11 +454,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 		}
 		visualizationGameObject.GetComponent<Renderer>().material = visualizationGameObject.GetComponent<Renderer>().materials[0];
-		Transform transform = visualizationGameObject.transform;
-		Vector3 vector = transform.localRotation.eulerAngles;
-		vector.y = 0f;
+		Transform visualization = visualizationGameObject.transform;
+		Vector3 angles = visualization.localRotation.eulerAngles;
+		angles.y = 0f;
 		// The y spin added by thrust is reset so the camouflaged model faces straight ahead.
-		transform.localRotation = Quaternion.Euler(vector);
+		visualization.localRotation = Quaternion.Euler(angles);
 		UpdateMaterialColorFromRemotePlayerColor(all: false);
 	}
 
@@ -517,14 +517,14 @@ public sealed class scriptRocketShip : MonoBehaviour
 		GameObject visualizationGameObject = GetVisualizationGameObject();
 		Color colorColor = m_remotePlayer.m_colorColor;
 		Material[] materials = visualizationGameObject.GetComponent<Renderer>().materials;
-		int num = materials.Length;
+		int count = materials.Length;
 		// Unless all is set, only the first material is tinted. The original alpha is kept so
 		// transparent materials stay transparent.
-		if (!all && num > 1)
+		if (!all && count > 1)
 		{
-			num = 1;
+			count = 1;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			Material material = materials[i];
 			material.color = new Color(colorColor.r, colorColor.g, colorColor.b, material.color.a);
@@ -543,11 +543,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		// The emitter plays from the start with emission off. Emission is later switched on and
 		// off, so the system never needs to restart.
-		Transform transform = (Transform)UnityEngine.Object.Instantiate(prefabT, new Vector3(0f, 0f, 1f), Quaternion.identity);
-		ParticleSystem component = transform.GetComponent<ParticleSystem>();
-		component.Play();
-		component.enableEmission = false;
-		return transform;
+		Transform instance = (Transform)UnityEngine.Object.Instantiate(prefabT, new Vector3(0f, 0f, 1f), Quaternion.identity);
+		ParticleSystem emitter = instance.GetComponent<ParticleSystem>();
+		emitter.Play();
+		emitter.enableEmission = false;
+		return instance;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -557,8 +557,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return null;
 		}
-		ParticleSystem component = pST.GetComponent<ParticleSystem>();
-		component.enableEmission = false;
+		ParticleSystem emitter = pST.GetComponent<ParticleSystem>();
+		emitter.enableEmission = false;
 		// The one-second delay lets particles already emitted fade out before the object goes.
 		UnityEngine.Object.Destroy(pST.gameObject, 1f);
 		return null;
@@ -638,47 +638,46 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		m_oldVelocity = GetComponent<Rigidbody>().velocity;
 		bool isMine = GetComponent<NetworkView>().isMine;
-		// flag means special 10 is active, and flag2 means special 12 is active.
-		bool flag = GetSpecialWeaponSlot(10) >= 0;
-		bool flag2 = GetSpecialWeaponSlot(12) >= 0;
-		NetworkRigidbody component = GetComponent<NetworkRigidbody>();
-		int num = 0;
+		bool warp = GetSpecialWeaponSlot(10) >= 0;
+		bool camouflage = GetSpecialWeaponSlot(12) >= 0;
+		NetworkRigidbody networkRigidbody = GetComponent<NetworkRigidbody>();
+		int flags = 0;
 		if (!isMine)
 		{
-			num = component.m_flags;
+			flags = networkRigidbody.m_flags;
 		}
 		// Fuel state comes from the local value on the owner and from flag bit 16 on remote
 		// copies.
-		bool flag3 = true;
+		bool hasFuel = true;
 		if (isMine)
 		{
-			flag3 = (m_fuel > 0f);
+			hasFuel = (m_fuel > 0f);
 		}
-		else if ((num & 0x10) != 0)
+		else if ((flags & 0x10) != 0)
 		{
-			flag3 = false;
+			hasFuel = false;
 		}
-		bool flag4 = m_thrustParticlesTimer > 0f;
-		if ((num & 1) != 0)
+		bool thrusting = m_thrustParticlesTimer > 0f;
+		if ((flags & 1) != 0)
 		{
-			flag4 = true;
+			thrusting = true;
 		}
 		// Other players see no thrust while special 10 is active on this ship.
-		if (flag && !isMine)
+		if (warp && !isMine)
 		{
-			flag4 = false;
+			thrusting = false;
 		}
-		if (flag4)
+		if (thrusting)
 		{
 			// The thrusting model spins on y at 200°/s, except while special 12 is active.
-			if (!flag2)
+			if (!camouflage)
 			{
-				Transform transform = GetVisualizationGameObject().transform;
-				Vector3 vector = transform.localRotation.eulerAngles;
-				vector.y += deltaTime * 200f;
-				transform.localRotation = Quaternion.Euler(vector);
+				Transform visualization = GetVisualizationGameObject().transform;
+				Vector3 angles = visualization.localRotation.eulerAngles;
+				angles.y += deltaTime * 200f;
+				visualization.localRotation = Quaternion.Euler(angles);
 			}
-			num |= 1;
+			flags |= 1;
 			if (m_sfxThrust == null)
 			{
 				m_sfxThrust = scriptSFXManager.Play(36, base.transform, loop: true);
@@ -687,7 +686,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			{
 				m_sfxThrustNoFuel = scriptSFXManager.Play(38, base.transform, loop: true);
 			}
-			if (!flag3)
+			if (!hasFuel)
 			{
 				if (m_sfxThrustNoFuel != null && !m_sfxThrustNoFuel.isPlaying)
 				{
@@ -729,75 +728,75 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			AttachParticleToTransform(m_particleSystemThrustNoFuel, base.transform);
 		}
-		Transform transform2 = m_particleSystemThrust;
-		if (!flag3)
+		Transform thrustParticles = m_particleSystemThrust;
+		if (!hasFuel)
 		{
-			transform2 = m_particleSystemThrustNoFuel;
+			thrustParticles = m_particleSystemThrustNoFuel;
 			DisableParticleEmission(m_particleSystemThrust);
 		}
 		else
 		{
 			DisableParticleEmission(m_particleSystemThrustNoFuel);
 		}
-		if (transform2 != null)
+		if (thrustParticles != null)
 		{
-			ParticleSystem component2 = transform2.GetComponent<ParticleSystem>();
+			ParticleSystem emitter = thrustParticles.GetComponent<ParticleSystem>();
 			if (isMine)
 			{
 				if (m_thrustParticlesTimer > 0f)
 				{
 					m_thrustParticlesTimer -= deltaTime;
-					component2.enableEmission = true;
+					emitter.enableEmission = true;
 				}
 				else
 				{
-					component2.enableEmission = false;
+					emitter.enableEmission = false;
 				}
 			}
-			else if ((num & 1) != 0 && !flag)
+			else if ((flags & 1) != 0 && !warp)
 			{
-				component2.enableEmission = true;
+				emitter.enableEmission = true;
 			}
 			else
 			{
-				component2.enableEmission = false;
+				emitter.enableEmission = false;
 			}
 			// Under special 10 the particles are black and are hidden entirely in local
 			// multiplayer. Under special 12 they are nearly transparent for everyone except the
 			// owner, in online play.
-			if (flag)
+			if (warp)
 			{
-				component2.startColor = new Color(0f, 0f, 0f, 1f);
+				emitter.startColor = new Color(0f, 0f, 0f, 1f);
 				if (scriptPlayTypeSelectionManager.sm_mode == scriptPlayTypeSelectionManager.MODE_LOCAL_MULTIPLAYER)
 				{
-					component2.enableEmission = false;
+					emitter.enableEmission = false;
 				}
 			}
-			else if (flag2)
+			else if (camouflage)
 			{
 				if (scriptPlayTypeSelectionManager.sm_mode == scriptPlayTypeSelectionManager.MODE_LOCAL_MULTIPLAYER)
 				{
-					component2.startColor = new Color(1f, 1f, 1f, 0.05f);
+					emitter.startColor = new Color(1f, 1f, 1f, 0.05f);
 				}
 				else if (isMine)
 				{
-					component2.startColor = new Color(1f, 1f, 1f, 0.3f);
+					emitter.startColor = new Color(1f, 1f, 1f, 0.3f);
 				}
 				else
 				{
-					component2.startColor = new Color(1f, 1f, 1f, 0.05f);
+					emitter.startColor = new Color(1f, 1f, 1f, 0.05f);
 				}
 			}
 			else
 			{
-				component2.startColor = new Color(1f, 1f, 1f, 1f);
+				emitter.startColor = new Color(1f, 1f, 1f, 1f);
 			}
 		}
 		// Healing sound plays while landed, while special 13 is active, or when a remote owner
 		// reports bit 2.
-		if (m_landed || GetSpecialWeaponSlot(13) >= 0 || (num & 2) != 0)
+		if (m_landed || GetSpecialWeaponSlot(13) >= 0 || (flags & 2) != 0)
 		{
-			num |= 2;
+			flags |= 2;
 			if (m_sfxHeal == null)
 			{
 				m_sfxHeal = scriptSFXManager.Play(0, base.transform, loop: true);
@@ -816,20 +815,20 @@ public sealed class scriptRocketShip : MonoBehaviour
 			// Gun mode 0 maps to the machine-gun sound and mode 3 to the flamer sound.
 			if (m_gunButtonDown1 == 0 || m_gunButtonDown2 == 0)
 			{
-				num |= 8;
+				flags |= 8;
 			}
 			if (m_gunButtonDown1 == 3 || m_gunButtonDown2 == 3)
 			{
-				num |= 4;
+				flags |= 4;
 			}
 			if (m_fuel <= 0f)
 			{
-				num |= 16;
+				flags |= 16;
 			}
 			// Only the owner writes the flags, and the remote branches above read them.
-			component.m_flags = num;
+			networkRigidbody.m_flags = flags;
 		}
-		if ((num & 8) != 0)
+		if ((flags & 8) != 0)
 		{
 			if (m_sfxMachineGun == null)
 			{
@@ -844,7 +843,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			m_sfxMachineGun.Stop();
 		}
-		if ((num & 4) != 0)
+		if ((flags & 4) != 0)
 		{
 			if (m_sfxFlamer == null)
 			{
@@ -900,16 +899,16 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	private void AttachParticleToTransform(Transform follower, Transform target)
 	{
-		float num = MULTIPLIER_PS_DISTANCE[m_type];
-		float num2 = (target.rotation.eulerAngles.z + 180f) / 180f * (float)Math.PI;
+		float distance = MULTIPLIER_PS_DISTANCE[m_type];
+		float angle = (target.rotation.eulerAngles.z + 180f) / 180f * (float)Math.PI;
 		// The result of Sin/Cos is scaled by 180/π (about 57.3) and then by the per-type distance.
 		// For type 1 that puts the emitter about 28.6 units behind the ship, measured from its z
 		// rotation plus 180°.
-		follower.position = target.GetComponent<Rigidbody>().position + new Vector3(0f - Mathf.Sin(num2) * 180f / (float)Math.PI, Mathf.Cos(num2) * 180f / (float)Math.PI, 0f) * num;
-		num2 = (target.rotation.eulerAngles.z - 90f) / 180f * (float)Math.PI;
+		follower.position = target.GetComponent<Rigidbody>().position + new Vector3(0f - Mathf.Sin(angle) * 180f / (float)Math.PI, Mathf.Cos(angle) * 180f / (float)Math.PI, 0f) * distance;
+		angle = (target.rotation.eulerAngles.z - 90f) / 180f * (float)Math.PI;
 		// The Sin/Cos pair is used as Euler angles here, not as a direction, and is scaled from
 		// radians to degrees the same way as the position.
-		follower.rotation = Quaternion.Euler(new Vector3(0f - Mathf.Sin(num2) * 180f / (float)Math.PI, Mathf.Cos(num2) * 180f / (float)Math.PI, 0f));
+		follower.rotation = Quaternion.Euler(new Vector3(0f - Mathf.Sin(angle) * 180f / (float)Math.PI, Mathf.Cos(angle) * 180f / (float)Math.PI, 0f));
 	}
 
 	[Obfuscar.Obfuscate]
@@ -917,10 +916,10 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		if (!(pST == null))
 		{
-			ParticleSystem component = pST.GetComponent<ParticleSystem>();
-			if (component.isPlaying)
+			ParticleSystem emitter = pST.GetComponent<ParticleSystem>();
+			if (emitter.isPlaying)
 			{
-				component.enableEmission = false;
+				emitter.enableEmission = false;
 			}
 		}
 	}
@@ -969,7 +968,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// This counts down without limit. Only its sign is checked before a collision sound.
 		m_playSFXCollisionSkipperS -= deltaTime;
-		bool flag = GetSpecialWeaponSlot(11) >= 0;
+		bool megathrust = GetSpecialWeaponSlot(11) >= 0;
 		float speedMax = GetSpeedMax();
 		// The ship does not jump straight to the new limit. It moves toward it by 500 per second,
 		// so going from 950 to 2375 takes about 2.85 s.
@@ -1022,7 +1021,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 			// A collision while special 11 is active ends that special and spawns an object at the
 			// contact point. The networked object is destroyed again right away.
-			if (flag)
+			if (megathrust)
 			{
 				for (int j = 0; j < 2; j++)
 				{
@@ -1034,8 +1033,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 					string playerID;
 					int playerLocalID;
 					scriptNetworkID.GetNetworkID(base.transform, out playerID, out playerLocalID);
-					Transform transform = scriptGameController.SendCreateObject(2, 11, m_collisionPosition, 1f, Quaternion.identity, Vector3.zero, 0, true, playerID, playerLocalID);
-					Network.Destroy(transform.gameObject);
+					Transform bullet = scriptGameController.SendCreateObject(2, 11, m_collisionPosition, 1f, Quaternion.identity, Vector3.zero, 0, true, playerID, playerLocalID);
+					Network.Destroy(bullet.gameObject);
 				}
 			}
 		}
@@ -1054,28 +1053,28 @@ public sealed class scriptRocketShip : MonoBehaviour
 				m_gunButtonDown2 = -1;
 			}
 			// m_landedBase has to be set by whatever advanced the landing timer.
-			scriptBase component = m_landedBase.GetComponent<scriptBase>();
+			scriptBase landedBase = m_landedBase.GetComponent<scriptBase>();
 			// Health and fuel both refill at the base's single rate and are capped at their
 			// maximums.
-			m_health += component.m_refuelHealthSpeed * deltaTime;
+			m_health += landedBase.m_refuelHealthSpeed * deltaTime;
 			if (m_health > m_healthMax)
 			{
 				m_health = m_healthMax;
 			}
-			m_fuel += component.m_refuelHealthSpeed * deltaTime;
+			m_fuel += landedBase.m_refuelHealthSpeed * deltaTime;
 			if (m_fuel > m_fuelMax)
 			{
 				m_fuel = m_fuelMax;
 			}
 			float z = base.transform.eulerAngles.z;
-			float num = deltaTime * 200f;
+			float turn = deltaTime * 200f;
 			// The landed ship turns at 200°/s toward 0° under normal gravity, or toward 180° when
 			// gravity is negative, so it ends up upright for that gravity.
 			if (scriptEditorController.sm_gravity >= 0f)
 			{
 				if (z < 180f)
 				{
-					z -= num;
+					z -= turn;
 					if (z < 0f)
 					{
 						z = 0f;
@@ -1083,7 +1082,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 				}
 				else
 				{
-					z += num;
+					z += turn;
 					if (z >= 360f)
 					{
 						z = 0f;
@@ -1092,7 +1091,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 			else if (z < 180f)
 			{
-				z += num;
+				z += turn;
 				if (z > 180f)
 				{
 					z = 180f;
@@ -1100,7 +1099,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 			else
 			{
-				z -= num;
+				z -= turn;
 				if (z < 180f)
 				{
 					z = 180f;
@@ -1190,26 +1189,26 @@ public sealed class scriptRocketShip : MonoBehaviour
 		// The ray runs along z from -100 to 100 through the ship's x/y. It finds any solid land
 		// the ship has moved into during this step, catching tunnelling that the collision
 		// callbacks missed.
-		Vector3 position2 = base.rigidbody.position;
-		position2.z = 100f;
-		Vector3 position3 = base.rigidbody.position;
-		position3.z = -100f;
-		Vector3 vector = position2 - position3;
+		Vector3 rayEnd = base.rigidbody.position;
+		rayEnd.z = 100f;
+		Vector3 rayStart = base.rigidbody.position;
+		rayStart.z = -100f;
+		Vector3 direction = rayEnd - rayStart;
 		// While special 10 is active the ship can pass through land, so this check is skipped.
 		if (GetSpecialWeaponSlot(10) < 0)
 		{
-			RaycastHit[] array = Physics.RaycastAll(position3, vector.normalized, vector.magnitude);
-			foreach (RaycastHit raycastHit in array)
+			RaycastHit[] hits = Physics.RaycastAll(rayStart, direction.normalized, direction.magnitude);
+			foreach (RaycastHit hit in hits)
 			{
-				GameObject gameObject = raycastHit.transform.gameObject;
+				GameObject hitObject = hit.transform.gameObject;
 				// Land of type 6 can be flown through and does not push the ship back.
-				if (gameObject.tag == "Land" && gameObject.GetComponent<scriptLand>().m_type != 6)
+				if (hitObject.tag == "Land" && hitObject.GetComponent<scriptLand>().m_type != 6)
 				{
 					// The ship goes back to the last position that was clear, and its velocity
 					// flips and drops to 30%. For example, (100, 0) becomes (-30, 0).
 					base.rigidbody.position = m_oldPosition;
 					base.rigidbody.velocity = -base.rigidbody.velocity * 0.3f;
-					OnCollisionUpdate(gameObject, base.transform.position, base.rigidbody.velocity);
+					OnCollisionUpdate(hitObject, base.transform.position, base.rigidbody.velocity);
 					break;
 				}
 			}
@@ -1270,23 +1269,23 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return;
 		}
-		float num = 0.1f * scriptBullet.BULLET_DAMAGE_MULTIPLIER[8];
+		float damageFactor = 0.1f * scriptBullet.BULLET_DAMAGE_MULTIPLIER[8];
 		if (GetSpecialWeaponSlot(11) >= 0)
 		{
-			num *= 0.25f;
+			damageFactor *= 0.25f;
 		}
 		Vector3 position = base.gameObject.GetComponent<Rigidbody>().position;
-		float num2 = position.x - senderPos.x;
-		float num3 = position.y - senderPos.y;
-		float num4 = num2 * num2 + num3 * num3;
+		float dx = position.x - senderPos.x;
+		float dy = position.y - senderPos.y;
+		float distanceSq = dx * dx + dy * dy;
 		// Damage falls off linearly with distance. A ship halfway out takes half of the range
 		// value times the multiplier.
-		if (num4 <= scriptBullet.ELECTRIFIER_RANGE * scriptBullet.ELECTRIFIER_RANGE)
+		if (distanceSq <= scriptBullet.ELECTRIFIER_RANGE * scriptBullet.ELECTRIFIER_RANGE)
 		{
-			float f = Mathf.Sqrt(num4);
-			float num5 = (scriptBullet.ELECTRIFIER_RANGE - f) * num;
+			float distance = Mathf.Sqrt(distanceSq);
+			float damage = (scriptBullet.ELECTRIFIER_RANGE - distance) * damageFactor;
 			LastHittedByUpdate(senderID, senderLocalID);
-			m_health -= num5;
+			m_health -= damage;
 		}
 	}
 
@@ -1297,13 +1296,13 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return;
 		}
-		float num = 1f;
+		float mass = 1f;
 		if (base.rigidbody != null)
 		{
-			num = base.rigidbody.mass;
+			mass = base.rigidbody.mass;
 		}
 		// The impulse scales with mass, so heavier ships get the same change in speed.
-		scriptMisc.cr(base.transform, radius * impulseMultiplier * num, new Vector3(pX, pY, 0f), radius);
+		scriptMisc.cr(base.transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
 		LastHittedByUpdate(senderID, senderLocalID);
 	}
 
@@ -1349,35 +1348,35 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = GetSpecialWeaponSlot(11) >= 0;
-		float num = relativeVelocity.magnitude;
+		bool megathrust = GetSpecialWeaponSlot(11) >= 0;
+		float speed = relativeVelocity.magnitude;
 		// Collision damage factor. Under special 11 the factor is zero, so ramming does no harm.
-		float num2 = 0.02f;
-		if (flag)
+		float damageFactor = 0.02f;
+		if (megathrust)
 		{
-			num2 = 0f;
+			damageFactor = 0f;
 		}
 		if (tag == "Land")
 		{
-			scriptLand component = gO.GetComponent<scriptLand>();
-			if (component.m_type == 6)
+			scriptLand land = gO.GetComponent<scriptLand>();
+			if (land.m_type == 6)
 			{
 				// Type-6 land is only recorded for the water speed penalty and splash, and is
 				// never treated as a collision.
 				m_insideLand = 6;
 				return;
 			}
-			int type = component.m_type;
-			float num3 = num - scriptLand.COLLISION_SPEED_DAMAGE_THRESHOLD[type];
-			if (num3 > 0f || scriptLand.COLLISION_DAMAGE_ALWAYS[type])
+			int type = land.m_type;
+			float overSpeed = speed - scriptLand.COLLISION_SPEED_DAMAGE_THRESHOLD[type];
+			if (overSpeed > 0f || scriptLand.COLLISION_DAMAGE_ALWAYS[type])
 			{
 				// Example: speed 60 against a threshold of 20 gives 40 * 0.02 * multiplier * 0.5,
 				// which is 0.4 times the multiplier. Below the threshold the damage is zero.
-				float num4 = Mathf.Max(num3, 0f) * num2 * scriptLand.COLLISION_DAMAGE_MULTIPLIERS[type] * 0.5f;
-				m_health -= num4;
+				float damage = Mathf.Max(overSpeed, 0f) * damageFactor * scriptLand.COLLISION_DAMAGE_MULTIPLIERS[type] * 0.5f;
+				m_health -= damage;
 			}
 			m_playSFXCollision = true;
-			m_playSFXCollisionType = component.m_type;
+			m_playSFXCollisionType = land.m_type;
 		}
 		else
 		{
@@ -1397,27 +1396,27 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 			if (tag == "PhysicsObject")
 			{
-				scriptEditorPhysicsObject component2 = gO.GetComponent<scriptEditorPhysicsObject>();
-				int type2 = component2.m_type;
-				float num5 = scriptEditorPhysicsObject.COLLISION_DAMAGE_MULTIPLIERS[type2];
+				scriptEditorPhysicsObject physicsObject = gO.GetComponent<scriptEditorPhysicsObject>();
+				int physicsObjectType = physicsObject.m_type;
+				float damageMultiplier = scriptEditorPhysicsObject.COLLISION_DAMAGE_MULTIPLIERS[physicsObjectType];
 				// Objects with almost no damage multiplier cause no damage, no sound and no
 				// collision flag.
-				if (num5 < 0.001f)
+				if (damageMultiplier < 0.001f)
 				{
 					return;
 				}
-				num2 *= num5;
-				if (type2 == 9)
+				damageFactor *= damageMultiplier;
+				if (physicsObjectType == 9)
 				{
 					// Touching a type-9 object kills the ship outright.
 					m_health = -100f;
 				}
 				else
 				{
-					if (num > component2.m_collisionSpeedDamageThreshold)
+					if (speed > physicsObject.m_collisionSpeedDamageThreshold)
 					{
-						float num6 = (num - component2.m_collisionSpeedDamageThreshold) * num2 * 0.5f;
-						m_health -= num6;
+						float damage = (speed - physicsObject.m_collisionSpeedDamageThreshold) * damageFactor * 0.5f;
+						m_health -= damage;
 					}
 					m_playSFXCollision = true;
 					m_playSFXCollisionType = -1;
@@ -1426,7 +1425,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// Under special 11, bullets and heal areas do not count as collisions, so they cannot
 		// trigger its end.
-		if ((tag == "Bullet" || tag == "Heal") && flag)
+		if ((tag == "Bullet" || tag == "Heal") && megathrust)
 		{
 			return;
 		}
@@ -1450,8 +1449,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 		NetworkView networkView = NetworkView.Find(viewID);
 		if (!(networkView == null))
 		{
-			scriptRocketShip component = networkView.gameObject.GetComponent<scriptRocketShip>();
-			component.m_explosionWhenDies = false;
+			scriptRocketShip ship = networkView.gameObject.GetComponent<scriptRocketShip>();
+			ship.m_explosionWhenDies = false;
 		}
 	}
 }
