@@ -233,7 +233,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_specialActivated[i] != -1)
 			{
-				scriptGameController.SendSpecialWeaponDeactivated(i, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+				scriptGameController.SendSpecialWeaponDeactivated(i, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			}
 		}
 	}
@@ -574,7 +574,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public void ClearWeaponVisualization(int gunID)
 	{
-		if (!(m_specialWeaponVisualizations[gunID] == null))
+		if (m_specialWeaponVisualizations[gunID] != null)
 		{
 			UnityEngine.Object.Destroy(m_specialWeaponVisualizations[gunID].gameObject);
 			m_specialWeaponVisualizations[gunID] = null;
@@ -609,7 +609,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 					{
 						if (m_specialActivated[i] == 12)
 						{
-							scriptGameController.SendSpecialWeaponDeactivated(i, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+							scriptGameController.SendSpecialWeaponDeactivated(i, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 						}
 					}
 				}
@@ -914,7 +914,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public void DisableParticleEmission(Transform pST)
 	{
-		if (!(pST == null))
+		if (pST != null)
 		{
 			ParticleSystem emitter = pST.GetComponent<ParticleSystem>();
 			if (emitter.isPlaying)
@@ -963,7 +963,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			if (m_lastHitTimer <= 0f)
 			{
 				m_lastHitByPlayer = Network.player.ToString();
-				m_lastHitByPlayerIndex = ((!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+				m_lastHitByPlayerIndex = m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex;
 			}
 		}
 		// This counts down without limit. Only its sign is checked before a collision sound.
@@ -983,7 +983,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			m_specialTimeLeft[i] -= deltaTime;
 			if (m_specialTimeLeft[i] <= 0f)
 			{
-				scriptGameController.SendSpecialWeaponDeactivated(i, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+				scriptGameController.SendSpecialWeaponDeactivated(i, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			}
 		}
 		if (m_gunsLockedTimer > 0f)
@@ -1005,7 +1005,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			if (m_playSFXCollision)
 			{
 				m_playSFXCollision = false;
-				if (!(m_playSFXCollisionSkipperS > 0f))
+				if (m_playSFXCollisionSkipperS <= 0f)
 				{
 					if (m_playSFXCollisionType == 7)
 					{
@@ -1029,7 +1029,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 					{
 						continue;
 					}
-					scriptGameController.SendSpecialWeaponDeactivated(j, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+					scriptGameController.SendSpecialWeaponDeactivated(j, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 					string playerID;
 					int playerLocalID;
 					scriptNetworkID.GetNetworkID(base.transform, out playerID, out playerLocalID);
@@ -1161,14 +1161,14 @@ public sealed class scriptRocketShip : MonoBehaviour
 		if (m_health <= 0f && GetComponent<NetworkView>().isMine)
 		{
 			Vector3 position = base.gameObject.GetComponent<Rigidbody>().position;
-			scriptGameController.SendMyDeath(m_lastHitByPlayer, m_lastHitByPlayerIndex, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+			scriptGameController.SendMyDeath(m_lastHitByPlayer, m_lastHitByPlayerIndex, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			if (m_suicidePressed)
 			{
-				scriptGameController.SendExplosion((!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius * 2f, true, 16);
+				scriptGameController.SendExplosion(m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius * 2f, true, 16);
 			}
 			else
 			{
-				scriptGameController.SendExplosion((!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius, true, 15);
+				scriptGameController.SendExplosion(m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius, true, 15);
 			}
 			m_dead = true;
 		}
@@ -1222,7 +1222,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			if (!(m_specialWeaponVisualizations[i] == null))
+			if (m_specialWeaponVisualizations[i] != null)
 			{
 				m_specialWeaponVisualizations[i].position = base.transform.position;
 			}
@@ -1244,7 +1244,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			return;
 		}
 		// The owner's own type-11 blast never damages the ship.
-		if (senderID == Network.player.ToString() && ((!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex) == senderLocalID && bulletType == 11)
+		if (senderID == Network.player.ToString() && (m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex) == senderLocalID && bulletType == 11)
 		{
 			return;
 		}
@@ -1447,7 +1447,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	private void RPCVanishWithoutExplosion(NetworkViewID viewID)
 	{
 		NetworkView networkView = NetworkView.Find(viewID);
-		if (!(networkView == null))
+		if (networkView != null)
 		{
 			scriptRocketShip ship = networkView.gameObject.GetComponent<scriptRocketShip>();
 			ship.m_explosionWhenDies = false;
