@@ -299,7 +299,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 
 	private void Awake()
 	{
-		sm_instances.Add(base.transform);
+		sm_instances.Add(transform);
 	}
 
 	/// <summary>
@@ -310,7 +310,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		string playerID;
 		int playerLocalID;
-		scriptNetworkID.GetNetworkID(base.transform, out playerID, out playerLocalID);
+		scriptNetworkID.GetNetworkID(transform, out playerID, out playerLocalID);
 		m_lastHitByPlayer = playerID;
 		m_lastHitByPlayerIndex = playerLocalID;
 		m_remotePlayer = scriptMatchData.GetPlayerWithID(playerID, playerLocalID);
@@ -358,7 +358,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	private void OnDisable()
 	{
 		CreateExplosions();
-		sm_instances.Remove(base.transform);
+		sm_instances.Remove(transform);
 	}
 
 	[Obfuscar.Obfuscate]
@@ -378,15 +378,15 @@ public sealed class scriptRocketShip : MonoBehaviour
 			{
 				// The suicide explosion goes at z +10 and the normal ones at z -10. The suicide
 				// one adds to the normal explosion and does not replace it.
-				UnityEngine.Object.Instantiate(m_explosionPrefabSuicide, base.rigidbody.position + new Vector3(0f, 0f, 10f), Quaternion.identity);
+				Instantiate(m_explosionPrefabSuicide, rigidbody.position + new Vector3(0f, 0f, 10f), Quaternion.identity);
 			}
 			if (GetComponent<NetworkView>().isMine)
 			{
-				UnityEngine.Object.Instantiate(m_explosionPrefabPlayer, base.rigidbody.position + new Vector3(0f, 0f, -10f), Quaternion.identity);
+				Instantiate(m_explosionPrefabPlayer, rigidbody.position + new Vector3(0f, 0f, -10f), Quaternion.identity);
 			}
 			else
 			{
-				UnityEngine.Object.Instantiate(m_explosionPrefabEnemy, base.rigidbody.position + new Vector3(0f, 0f, -10f), Quaternion.identity);
+				Instantiate(m_explosionPrefabEnemy, rigidbody.position + new Vector3(0f, 0f, -10f), Quaternion.identity);
 			}
 		}
 		ClearWeaponVisualization(0);
@@ -535,7 +535,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public GameObject GetVisualizationGameObject()
 	{
-		return base.transform.FindChild("Visualization").gameObject;
+		return transform.FindChild("Visualization").gameObject;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -543,7 +543,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		// The emitter plays from the start with emission off. Emission is later switched on and
 		// off, so the system never needs to restart.
-		Transform instance = (Transform)UnityEngine.Object.Instantiate(prefabT, new Vector3(0f, 0f, 1f), Quaternion.identity);
+		Transform instance = (Transform)Instantiate(prefabT, new Vector3(0f, 0f, 1f), Quaternion.identity);
 		ParticleSystem emitter = instance.GetComponent<ParticleSystem>();
 		emitter.Play();
 		emitter.enableEmission = false;
@@ -560,7 +560,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		ParticleSystem emitter = pST.GetComponent<ParticleSystem>();
 		emitter.enableEmission = false;
 		// The one-second delay lets particles already emitted fade out before the object goes.
-		UnityEngine.Object.Destroy(pST.gameObject, 1f);
+		Destroy(pST.gameObject, 1f);
 		return null;
 	}
 
@@ -576,7 +576,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		if (m_specialWeaponVisualizations[gunID] != null)
 		{
-			UnityEngine.Object.Destroy(m_specialWeaponVisualizations[gunID].gameObject);
+			Destroy(m_specialWeaponVisualizations[gunID].gameObject);
 			m_specialWeaponVisualizations[gunID] = null;
 		}
 	}
@@ -622,7 +622,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// Example: thrust power 11 (type 1) at full throttle for a 0.02 s step adds 22 units of
 		// speed.
-		base.rigidbody.velocity += forward * m_thrustPower * thrustMultiplier * deltaTime * 100f;
+		rigidbody.velocity += forward * m_thrustPower * thrustMultiplier * deltaTime * 100f;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -680,11 +680,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 			flags |= 1;
 			if (m_sfxThrust == null)
 			{
-				m_sfxThrust = scriptSFXManager.Play(36, base.transform, loop: true);
+				m_sfxThrust = scriptSFXManager.Play(36, transform, loop: true);
 			}
 			if (m_sfxThrustNoFuel == null)
 			{
-				m_sfxThrustNoFuel = scriptSFXManager.Play(38, base.transform, loop: true);
+				m_sfxThrustNoFuel = scriptSFXManager.Play(38, transform, loop: true);
 			}
 			if (!hasFuel)
 			{
@@ -722,11 +722,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		if (m_particleSystemThrust != null)
 		{
-			AttachParticleToTransform(m_particleSystemThrust, base.transform);
+			AttachParticleToTransform(m_particleSystemThrust, transform);
 		}
 		if (m_particleSystemThrustNoFuel != null)
 		{
-			AttachParticleToTransform(m_particleSystemThrustNoFuel, base.transform);
+			AttachParticleToTransform(m_particleSystemThrustNoFuel, transform);
 		}
 		Transform thrustParticles = m_particleSystemThrust;
 		if (!hasFuel)
@@ -799,7 +799,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			flags |= 2;
 			if (m_sfxHeal == null)
 			{
-				m_sfxHeal = scriptSFXManager.Play(0, base.transform, loop: true);
+				m_sfxHeal = scriptSFXManager.Play(0, transform, loop: true);
 			}
 			if (m_sfxHeal != null && !m_sfxHeal.isPlaying)
 			{
@@ -832,7 +832,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_sfxMachineGun == null)
 			{
-				m_sfxMachineGun = scriptSFXManager.Play(8, base.transform, loop: true);
+				m_sfxMachineGun = scriptSFXManager.Play(8, transform, loop: true);
 			}
 			if (m_sfxMachineGun != null && !m_sfxMachineGun.isPlaying)
 			{
@@ -847,7 +847,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_sfxFlamer == null)
 			{
-				m_sfxFlamer = scriptSFXManager.Play(6, base.transform, loop: true);
+				m_sfxFlamer = scriptSFXManager.Play(6, transform, loop: true);
 			}
 			if (m_sfxFlamer != null && !m_sfxFlamer.isPlaying)
 			{
@@ -868,7 +868,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_sfxWarningHealthLow == null)
 			{
-				m_sfxWarningHealthLow = scriptSFXManager.Play(51, base.transform, loop: true);
+				m_sfxWarningHealthLow = scriptSFXManager.Play(51, transform, loop: true);
 			}
 			if (m_sfxWarningHealthLow != null && !m_sfxWarningHealthLow.isPlaying)
 			{
@@ -883,7 +883,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_sfxWarningFuelLow == null)
 			{
-				m_sfxWarningFuelLow = scriptSFXManager.Play(52, base.transform, loop: true);
+				m_sfxWarningFuelLow = scriptSFXManager.Play(52, transform, loop: true);
 			}
 			if (m_sfxWarningFuelLow != null && !m_sfxWarningFuelLow.isPlaying)
 			{
@@ -1009,11 +1009,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 				{
 					if (m_playSFXCollisionType == 7)
 					{
-						scriptSFXManager.PlayBounce(m_oldVelocity.magnitude, base.transform.position);
+						scriptSFXManager.PlayBounce(m_oldVelocity.magnitude, transform.position);
 					}
 					else
 					{
-						scriptSFXManager.PlayCollision(m_oldVelocity.magnitude, base.transform.position);
+						scriptSFXManager.PlayCollision(m_oldVelocity.magnitude, transform.position);
 					}
 					// Collision sounds repeat at most once every 0.2 s.
 					m_playSFXCollisionSkipperS = 0.2f;
@@ -1032,7 +1032,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 					scriptGameController.SendSpecialWeaponDeactivated(j, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 					string playerID;
 					int playerLocalID;
-					scriptNetworkID.GetNetworkID(base.transform, out playerID, out playerLocalID);
+					scriptNetworkID.GetNetworkID(transform, out playerID, out playerLocalID);
 					Transform bullet = scriptGameController.SendCreateObject(2, 11, m_collisionPosition, 1f, Quaternion.identity, Vector3.zero, 0, true, playerID, playerLocalID);
 					Network.Destroy(bullet.gameObject);
 				}
@@ -1047,7 +1047,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			if (!m_landed)
 			{
 				m_landed = true;
-				scriptSFXManager.Play(37, base.transform, loop: false);
+				scriptSFXManager.Play(37, transform, loop: false);
 				ProcessSpecialWeapons();
 				m_gunButtonDown1 = -1;
 				m_gunButtonDown2 = -1;
@@ -1066,7 +1066,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			{
 				m_fuel = m_fuelMax;
 			}
-			float z = base.transform.eulerAngles.z;
+			float z = transform.eulerAngles.z;
 			float turn = deltaTime * 200f;
 			// The landed ship turns at 200°/s toward 0° under normal gravity, or toward 180° when
 			// gravity is negative, so it ends up upright for that gravity.
@@ -1105,14 +1105,14 @@ public sealed class scriptRocketShip : MonoBehaviour
 					z = 180f;
 				}
 			}
-			base.transform.eulerAngles = new Vector3(base.transform.eulerAngles.x, base.transform.eulerAngles.y, z);
+			transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, z);
 		}
 		else
 		{
 			m_landed = false;
 		}
 		// Any speed above √10 (about 3.2) cancels the landing.
-		if (base.rigidbody.velocity.sqrMagnitude > 10f)
+		if (rigidbody.velocity.sqrMagnitude > 10f)
 		{
 			LeaveLanding();
 		}
@@ -1160,7 +1160,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		// radius and type 16 instead of 15.
 		if (m_health <= 0f && GetComponent<NetworkView>().isMine)
 		{
-			Vector3 position = base.gameObject.GetComponent<Rigidbody>().position;
+			Vector3 position = gameObject.GetComponent<Rigidbody>().position;
 			scriptGameController.SendMyDeath(m_lastHitByPlayer, m_lastHitByPlayerIndex, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			if (m_suicidePressed)
 			{
@@ -1174,13 +1174,13 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		else
 		{
-			base.rigidbody.AddForce(0f, 0f, 0f);
+			rigidbody.AddForce(0f, 0f, 0f);
 		}
 		// A splash plays only when the ship moves into or out of land type 6, judged against last
 		// step's value.
 		if (m_insideLandOld != m_insideLand && (m_insideLandOld == 6 || m_insideLand == 6))
 		{
-			scriptSFXManager.PlayWaterSplash(base.rigidbody.velocity.magnitude, base.transform.position);
+			scriptSFXManager.PlayWaterSplash(rigidbody.velocity.magnitude, transform.position);
 		}
 		m_insideLandOld = m_insideLand;
 		// The value is reset every step and only set again by OnCollisionUpdate while the ship
@@ -1189,9 +1189,9 @@ public sealed class scriptRocketShip : MonoBehaviour
 		// The ray runs along z from -100 to 100 through the ship's x/y. It finds any solid land
 		// the ship has moved into during this step, catching tunnelling that the collision
 		// callbacks missed.
-		Vector3 rayEnd = base.rigidbody.position;
+		Vector3 rayEnd = rigidbody.position;
 		rayEnd.z = 100f;
-		Vector3 rayStart = base.rigidbody.position;
+		Vector3 rayStart = rigidbody.position;
 		rayStart.z = -100f;
 		Vector3 direction = rayEnd - rayStart;
 		// While special 10 is active the ship can pass through land, so this check is skipped.
@@ -1206,16 +1206,16 @@ public sealed class scriptRocketShip : MonoBehaviour
 				{
 					// The ship goes back to the last position that was clear, and its velocity
 					// flips and drops to 30%. For example, (100, 0) becomes (-30, 0).
-					base.rigidbody.position = m_oldPosition;
-					base.rigidbody.velocity = -base.rigidbody.velocity * 0.3f;
-					OnCollisionUpdate(hitObject, base.transform.position, base.rigidbody.velocity);
+					rigidbody.position = m_oldPosition;
+					rigidbody.velocity = -rigidbody.velocity * 0.3f;
+					OnCollisionUpdate(hitObject, transform.position, rigidbody.velocity);
 					break;
 				}
 			}
 		}
 		// This must run after the land check so the position restored next time is one that was
 		// clear.
-		m_oldPosition = base.rigidbody.position;
+		m_oldPosition = rigidbody.position;
 	}
 
 	private void LateUpdate()
@@ -1224,7 +1224,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_specialWeaponVisualizations[i] != null)
 			{
-				m_specialWeaponVisualizations[i].position = base.transform.position;
+				m_specialWeaponVisualizations[i].position = transform.position;
 			}
 		}
 	}
@@ -1254,7 +1254,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			damageMultiplier *= 0.25f;
 		}
 		float damage = 0f;
-		if (scriptMisc.cr(pX, pY, radius, base.gameObject, out damage))
+		if (scriptMisc.cr(pX, pY, radius, gameObject, out damage))
 		{
 			damage *= damageMultiplier;
 			LastHittedByUpdate(senderID, senderLocalID);
@@ -1274,7 +1274,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			damageFactor *= 0.25f;
 		}
-		Vector3 position = base.gameObject.GetComponent<Rigidbody>().position;
+		Vector3 position = gameObject.GetComponent<Rigidbody>().position;
 		float dx = position.x - senderPos.x;
 		float dy = position.y - senderPos.y;
 		float distanceSq = dx * dx + dy * dy;
@@ -1297,12 +1297,12 @@ public sealed class scriptRocketShip : MonoBehaviour
 			return;
 		}
 		float mass = 1f;
-		if (base.rigidbody != null)
+		if (rigidbody != null)
 		{
-			mass = base.rigidbody.mass;
+			mass = rigidbody.mass;
 		}
 		// The impulse scales with mass, so heavier ships get the same change in speed.
-		scriptMisc.cr(base.transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
+		scriptMisc.cr(transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
 		LastHittedByUpdate(senderID, senderLocalID);
 	}
 
@@ -1314,7 +1314,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		else
 		{
-			OnCollisionUpdate(other.gameObject, other.transform.position, base.rigidbody.velocity);
+			OnCollisionUpdate(other.gameObject, other.transform.position, rigidbody.velocity);
 		}
 	}
 
@@ -1326,7 +1326,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		else
 		{
-			OnCollisionUpdate(other.gameObject, other.transform.position, base.rigidbody.velocity);
+			OnCollisionUpdate(other.gameObject, other.transform.position, rigidbody.velocity);
 		}
 	}
 
