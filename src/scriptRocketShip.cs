@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -256,19 +255,19 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		// Each modifier is a percentage of a base value. For type 0, health is 100 * 115 * 0.01 =
 		// 115 and fuel is 30 * 300 * 0.01 = 90.
-		m_healthMax = 100f * (float)MODIFIER_HEALTH_MAX[m_type] * 0.01f;
+		m_healthMax = 100f * MODIFIER_HEALTH_MAX[m_type] * 0.01f;
 		if (scriptNetworkManager.sm_versionCC == "CN" || Application.systemLanguage == SystemLanguage.Chinese || CultureInfo.CurrentCulture.ThreeLetterISOLanguageName == "zho" || CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "zh")
 		{
 			m_healthMax *= 0.75f;
 		}
-		m_fuelMax = 30f * (float)MODIFIER_FUEL_MAX[m_type] * 0.01f;
-		m_size = 1f * (float)MODIFIER_SIZE[m_type] * 0.01f;
-		m_thrustPower = 10f * (float)MODIFIER_THRUST_POWER[m_type] * 0.01f;
-		m_turnSpeed = 3f * (float)MODIFIER_TURN_SPEED[m_type] * 0.01f;
+		m_fuelMax = 30f * MODIFIER_FUEL_MAX[m_type] * 0.01f;
+		m_size = 1f * MODIFIER_SIZE[m_type] * 0.01f;
+		m_thrustPower = 10f * MODIFIER_THRUST_POWER[m_type] * 0.01f;
+		m_turnSpeed = 3f * MODIFIER_TURN_SPEED[m_type] * 0.01f;
 		// Explosion radius and mass scale with ship size. Type 0 gets radius 72 and mass 7.2.
-		m_explosionRadius = 60f * (float)MODIFIER_SIZE[m_type] * 0.01f;
+		m_explosionRadius = 60f * MODIFIER_SIZE[m_type] * 0.01f;
 		m_speedMax = GetSpeedMax();
-		GetComponent<Rigidbody>().mass = 6f * (float)MODIFIER_SIZE[m_type] * 0.01f;
+		GetComponent<Rigidbody>().mass = 6f * MODIFIER_SIZE[m_type] * 0.01f;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -276,7 +275,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		// Example for type 2: 500 * 190 * 0.01 = 950. Special 11 raises it to 2375, and water then
 		// multiplies by 0.65 (2375 becomes about 1544).
-		float speedMax = 500f * (float)MODIFIER_SPEED_MAX[m_type] * 0.01f;
+		float speedMax = 500f * MODIFIER_SPEED_MAX[m_type] * 0.01f;
 		if (GetSpecialWeaponSlot(11) >= 0)
 		{
 			speedMax *= 2.5f;
@@ -900,15 +899,15 @@ public sealed class scriptRocketShip : MonoBehaviour
 	private void AttachParticleToTransform(Transform follower, Transform target)
 	{
 		float distance = MULTIPLIER_PS_DISTANCE[m_type];
-		float angle = (target.rotation.eulerAngles.z + 180f) / 180f * (float)Math.PI;
+		float angle = (target.rotation.eulerAngles.z + 180f) / 180f * Mathf.PI;
 		// The result of Sin/Cos is scaled by 180/π (about 57.3) and then by the per-type distance.
 		// For type 1 that puts the emitter about 28.6 units behind the ship, measured from its z
 		// rotation plus 180°.
-		follower.position = target.GetComponent<Rigidbody>().position + new Vector3(0f - Mathf.Sin(angle) * 180f / (float)Math.PI, Mathf.Cos(angle) * 180f / (float)Math.PI, 0f) * distance;
-		angle = (target.rotation.eulerAngles.z - 90f) / 180f * (float)Math.PI;
+		follower.position = target.GetComponent<Rigidbody>().position + new Vector3(0f - Mathf.Sin(angle) * 180f / Mathf.PI, Mathf.Cos(angle) * 180f / Mathf.PI, 0f) * distance;
+		angle = (target.rotation.eulerAngles.z - 90f) / 180f * Mathf.PI;
 		// The Sin/Cos pair is used as Euler angles here, not as a direction, and is scaled from
 		// radians to degrees the same way as the position.
-		follower.rotation = Quaternion.Euler(new Vector3(0f - Mathf.Sin(angle) * 180f / (float)Math.PI, Mathf.Cos(angle) * 180f / (float)Math.PI, 0f));
+		follower.rotation = Quaternion.Euler(new Vector3(0f - Mathf.Sin(angle) * 180f / Mathf.PI, Mathf.Cos(angle) * 180f / Mathf.PI, 0f));
 	}
 
 	[Obfuscar.Obfuscate]
