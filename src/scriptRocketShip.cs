@@ -184,7 +184,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// Special 10 cannot share the ship with another special, so the other slot is cleared
 		// first.
-		if (gunType == 10)
+		if (gunType == scriptBullet.TYPE_WARP)
 		{
 			if (gunID == 0)
 			{
@@ -220,7 +220,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public void SpecialWeaponDeactivated(int gunID)
 	{
-		m_specialActivated[gunID] = -1;
+		m_specialActivated[gunID] = scriptBullet.TYPE_NONE;
 		m_specialTimeLeft[gunID] = 0f;
 		ClearWeaponVisualization(gunID);
 	}
@@ -230,7 +230,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			if (m_specialActivated[i] != -1)
+			if (m_specialActivated[i] != scriptBullet.TYPE_NONE)
 			{
 				scriptGameController.SendSpecialWeaponDeactivated(i, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			}
@@ -276,7 +276,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		// Example for type 2: 500 * 190 * 0.01 = 950. Special 11 raises it to 2375, and water then
 		// multiplies by 0.65 (2375 becomes about 1544).
 		float speedMax = 500f * MODIFIER_SPEED_MAX[m_type] * 0.01f;
-		if (GetSpecialWeaponSlot(11) >= 0)
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0)
 		{
 			speedMax *= 2.5f;
 		}
@@ -327,7 +327,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			m_specialWeaponVisualizations[i] = null;
 			m_specialTimeLeft[i] = 0f;
-			m_specialActivated[i] = -1;
+			m_specialActivated[i] = scriptBullet.TYPE_NONE;
 		}
 		m_particleSystemThrust = InstantiateParticle(m_prefabParticleSystemThrust);
 		m_particleSystemThrustNoFuel = InstantiateParticle(m_prefabParticleSystemThrustNoFuel);
@@ -587,7 +587,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		m_landed = false;
 		m_landingTimer = 0f;
 		// Special 12 doubles fuel burn.
-		if (GetSpecialWeaponSlot(12) >= 0)
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_CAMOUFLAGE) >= 0)
 		{
 			fuelBurnMultiplier *= 2f;
 		}
@@ -602,11 +602,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 			{
 				m_fuel = 0f;
 				// Running dry ends special 12 in every slot that holds it.
-				if (GetSpecialWeaponSlot(12) >= 0)
+				if (GetSpecialWeaponSlot(scriptBullet.TYPE_CAMOUFLAGE) >= 0)
 				{
 					for (int i = 0; i < 2; i++)
 					{
-						if (m_specialActivated[i] == 12)
+						if (m_specialActivated[i] == scriptBullet.TYPE_CAMOUFLAGE)
 						{
 							scriptGameController.SendSpecialWeaponDeactivated(i, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 						}
@@ -637,8 +637,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		m_oldVelocity = GetComponent<Rigidbody>().velocity;
 		bool isMine = GetComponent<NetworkView>().isMine;
-		bool warp = GetSpecialWeaponSlot(10) >= 0;
-		bool camouflage = GetSpecialWeaponSlot(12) >= 0;
+		bool warp = GetSpecialWeaponSlot(scriptBullet.TYPE_WARP) >= 0;
+		bool camouflage = GetSpecialWeaponSlot(scriptBullet.TYPE_CAMOUFLAGE) >= 0;
 		NetworkRigidbody networkRigidbody = GetComponent<NetworkRigidbody>();
 		int flags = 0;
 		if (!isMine)
@@ -793,7 +793,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// Healing sound plays while landed, while special 13 is active, or when a remote owner
 		// reports bit 2.
-		if (m_landed || GetSpecialWeaponSlot(13) >= 0 || (flags & 2) != 0)
+		if (m_landed || GetSpecialWeaponSlot(scriptBullet.TYPE_HEAL) >= 0 || (flags & 2) != 0)
 		{
 			flags |= 2;
 			if (m_sfxHeal == null)
@@ -812,11 +812,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 		if (isMine)
 		{
 			// Gun mode 0 maps to the machine-gun sound and mode 3 to the flamer sound.
-			if (m_gunButtonDown1 == 0 || m_gunButtonDown2 == 0)
+			if (m_gunButtonDown1 == scriptBullet.TYPE_MACHINE_GUN || m_gunButtonDown2 == scriptBullet.TYPE_MACHINE_GUN)
 			{
 				flags |= 8;
 			}
-			if (m_gunButtonDown1 == 3 || m_gunButtonDown2 == 3)
+			if (m_gunButtonDown1 == scriptBullet.TYPE_FLAMER || m_gunButtonDown2 == scriptBullet.TYPE_FLAMER)
 			{
 				flags |= 4;
 			}
@@ -967,7 +967,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// This counts down without limit. Only its sign is checked before a collision sound.
 		m_playSFXCollisionSkipperS -= deltaTime;
-		bool megathrust = GetSpecialWeaponSlot(11) >= 0;
+		bool megathrust = GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0;
 		float speedMax = GetSpeedMax();
 		// The ship does not jump straight to the new limit. It moves toward it by 500 per second,
 		// so going from 950 to 2375 takes about 2.85 s.
@@ -1024,7 +1024,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			{
 				for (int j = 0; j < 2; j++)
 				{
-					if (m_specialActivated[j] != 11)
+					if (m_specialActivated[j] != scriptBullet.TYPE_MEGATHRUST)
 					{
 						continue;
 					}
@@ -1032,7 +1032,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 					string playerID;
 					int playerLocalID;
 					scriptNetworkID.GetNetworkID(transform, out playerID, out playerLocalID);
-					Transform bullet = scriptGameController.SendCreateObject(2, 11, m_collisionPosition, 1f, Quaternion.identity, Vector3.zero, 0, true, playerID, playerLocalID);
+					Transform bullet = scriptGameController.SendCreateObject(scriptNetworkID.TYPE_BULLET, scriptBullet.TYPE_MEGATHRUST, m_collisionPosition, 1f, Quaternion.identity, Vector3.zero, 0, true, playerID, playerLocalID);
 					Network.Destroy(bullet.gameObject);
 				}
 			}
@@ -1048,8 +1048,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 				m_landed = true;
 				scriptSFXManager.Play(37, transform, loop: false);
 				ProcessSpecialWeapons();
-				m_gunButtonDown1 = -1;
-				m_gunButtonDown2 = -1;
+				m_gunButtonDown1 = scriptBullet.TYPE_NONE;
+				m_gunButtonDown2 = scriptBullet.TYPE_NONE;
 			}
 			// m_landedBase has to be set by whatever advanced the landing timer.
 			scriptBase landedBase = m_landedBase.GetComponent<scriptBase>();
@@ -1136,21 +1136,21 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// Specials 10 and 11 keep guns above their overheat limit, which locks them. Special 10
 		// locks both guns and special 11 locks only the gun in its own slot.
-		if (m_specialActivated[0] == 10)
+		if (m_specialActivated[0] == scriptBullet.TYPE_WARP)
 		{
 			m_gunOverheat1 = m_gunOverheatMax1 + 1f;
 			m_gunOverheat2 = m_gunOverheatMax2 + 1f;
 		}
-		if (m_specialActivated[1] == 10)
+		if (m_specialActivated[1] == scriptBullet.TYPE_WARP)
 		{
 			m_gunOverheat1 = m_gunOverheatMax1 + 1f;
 			m_gunOverheat2 = m_gunOverheatMax2 + 1f;
 		}
-		if (m_specialActivated[0] == 11)
+		if (m_specialActivated[0] == scriptBullet.TYPE_MEGATHRUST)
 		{
 			m_gunOverheat1 = m_gunOverheatMax1 + 1f;
 		}
-		if (m_specialActivated[1] == 11)
+		if (m_specialActivated[1] == scriptBullet.TYPE_MEGATHRUST)
 		{
 			m_gunOverheat2 = m_gunOverheatMax2 + 1f;
 		}
@@ -1163,11 +1163,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 			scriptGameController.SendMyDeath(m_lastHitByPlayer, m_lastHitByPlayerIndex, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			if (m_suicidePressed)
 			{
-				scriptGameController.SendExplosion(m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius * 2f, true, 16);
+				scriptGameController.SendExplosion(m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius * 2f, true, scriptBullet.TYPE_ROCKETSHIP_SUICIDE);
 			}
 			else
 			{
-				scriptGameController.SendExplosion(m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius, true, 15);
+				scriptGameController.SendExplosion(m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius, true, scriptBullet.TYPE_ROCKETSHIP_DEATH);
 			}
 			m_dead = true;
 		}
@@ -1194,7 +1194,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		rayStart.z = -100f;
 		Vector3 direction = rayEnd - rayStart;
 		// While special 10 is active the ship can pass through land, so this check is skipped.
-		if (GetSpecialWeaponSlot(10) < 0)
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_WARP) < 0)
 		{
 			RaycastHit[] hits = Physics.RaycastAll(rayStart, direction.normalized, direction.magnitude);
 			foreach (RaycastHit hit in hits)
@@ -1243,12 +1243,12 @@ public sealed class scriptRocketShip : MonoBehaviour
 			return;
 		}
 		// The owner's own type-11 blast never damages the ship.
-		if (senderID == Network.player.ToString() && (m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex) == senderLocalID && bulletType == 11)
+		if (senderID == Network.player.ToString() && (m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex) == senderLocalID && bulletType == scriptBullet.TYPE_MEGATHRUST)
 		{
 			return;
 		}
 		// Special 11 cuts incoming damage to 25%.
-		if (GetSpecialWeaponSlot(11) >= 0)
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0)
 		{
 			damageMultiplier *= 0.25f;
 		}
@@ -1268,8 +1268,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return;
 		}
-		float damageFactor = 0.1f * scriptBullet.BULLET_DAMAGE_MULTIPLIER[8];
-		if (GetSpecialWeaponSlot(11) >= 0)
+		float damageFactor = 0.1f * scriptBullet.BULLET_DAMAGE_MULTIPLIER[scriptBullet.TYPE_ELECTRIFIER];
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0)
 		{
 			damageFactor *= 0.25f;
 		}
@@ -1347,7 +1347,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return;
 		}
-		bool megathrust = GetSpecialWeaponSlot(11) >= 0;
+		bool megathrust = GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0;
 		float speed = relativeVelocity.magnitude;
 		// Collision damage factor. Under special 11 the factor is zero, so ramming does no harm.
 		float damageFactor = 0.02f;
