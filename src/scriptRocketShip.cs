@@ -280,7 +280,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			speedMax *= 2.5f;
 		}
-		if (m_insideLand == 6)
+		if (m_insideLand == scriptLand.TYPE_WATER)
 		{
 			speedMax *= 0.65f;
 		}
@@ -1006,7 +1006,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 				m_playSFXCollision = false;
 				if (m_playSFXCollisionSkipperS <= 0f)
 				{
-					if (m_playSFXCollisionType == 7)
+					if (m_playSFXCollisionType == scriptLand.TYPE_RUBBER)
 					{
 						scriptSFXManager.PlayBounce(m_oldVelocity.magnitude, transform.position);
 					}
@@ -1177,14 +1177,14 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// A splash plays only when the ship moves into or out of land type 6, judged against last
 		// step's value.
-		if (m_insideLandOld != m_insideLand && (m_insideLandOld == 6 || m_insideLand == 6))
+		if (m_insideLandOld != m_insideLand && (m_insideLandOld == scriptLand.TYPE_WATER || m_insideLand == scriptLand.TYPE_WATER))
 		{
 			scriptSFXManager.PlayWaterSplash(rigidbody.velocity.magnitude, transform.position);
 		}
 		m_insideLandOld = m_insideLand;
 		// The value is reset every step and only set again by OnCollisionUpdate while the ship
 		// still touches type-6 land. So it holds for one step after the contact ends.
-		m_insideLand = -1;
+		m_insideLand = scriptLand.TYPE_NONE;
 		// The ray runs along z from -100 to 100 through the ship's x/y. It finds any solid land
 		// the ship has moved into during this step, catching tunnelling that the collision
 		// callbacks missed.
@@ -1201,7 +1201,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			{
 				GameObject hitObject = hit.transform.gameObject;
 				// Land of type 6 can be flown through and does not push the ship back.
-				if (hitObject.tag == "Land" && hitObject.GetComponent<scriptLand>().m_type != 6)
+				if (hitObject.tag == "Land" && hitObject.GetComponent<scriptLand>().m_type != scriptLand.TYPE_WATER)
 				{
 					// The ship goes back to the last position that was clear, and its velocity
 					// flips and drops to 30%. For example, (100, 0) becomes (-30, 0).
@@ -1358,11 +1358,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 		if (tag == "Land")
 		{
 			scriptLand land = gO.GetComponent<scriptLand>();
-			if (land.m_type == 6)
+			if (land.m_type == scriptLand.TYPE_WATER)
 			{
 				// Type-6 land is only recorded for the water speed penalty and splash, and is
 				// never treated as a collision.
-				m_insideLand = 6;
+				m_insideLand = scriptLand.TYPE_WATER;
 				return;
 			}
 			int type = land.m_type;
@@ -1405,7 +1405,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 					return;
 				}
 				damageFactor *= damageMultiplier;
-				if (physicsObjectType == 9)
+				if (physicsObjectType == scriptEditorPhysicsObject.TYPE_STAR)
 				{
 					// Touching a type-9 object kills the ship outright.
 					m_health = -100f;
@@ -1418,7 +1418,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 						m_health -= damage;
 					}
 					m_playSFXCollision = true;
-					m_playSFXCollisionType = -1;
+					m_playSFXCollisionType = scriptLand.TYPE_NONE;
 				}
 			}
 		}
