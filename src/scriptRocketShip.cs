@@ -679,11 +679,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 			flags |= 1;
 			if (m_sfxThrust == null)
 			{
-				m_sfxThrust = scriptSFXManager.Play(36, transform, loop: true);
+				m_sfxThrust = scriptSFXManager.Play(scriptSFXManager.SFX_THRUST, transform, loop: true);
 			}
 			if (m_sfxThrustNoFuel == null)
 			{
-				m_sfxThrustNoFuel = scriptSFXManager.Play(38, transform, loop: true);
+				m_sfxThrustNoFuel = scriptSFXManager.Play(scriptSFXManager.SFX_THRUST_NO_FUEL, transform, loop: true);
 			}
 			if (!hasFuel)
 			{
@@ -798,7 +798,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			flags |= 2;
 			if (m_sfxHeal == null)
 			{
-				m_sfxHeal = scriptSFXManager.Play(0, transform, loop: true);
+				m_sfxHeal = scriptSFXManager.Play(scriptSFXManager.SFX_HEAL, transform, loop: true);
 			}
 			if (m_sfxHeal != null && !m_sfxHeal.isPlaying)
 			{
@@ -831,7 +831,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_sfxMachineGun == null)
 			{
-				m_sfxMachineGun = scriptSFXManager.Play(8, transform, loop: true);
+				m_sfxMachineGun = scriptSFXManager.Play(scriptSFXManager.SFX_FIRE_MACHINE_GUN, transform, loop: true);
 			}
 			if (m_sfxMachineGun != null && !m_sfxMachineGun.isPlaying)
 			{
@@ -846,7 +846,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_sfxFlamer == null)
 			{
-				m_sfxFlamer = scriptSFXManager.Play(6, transform, loop: true);
+				m_sfxFlamer = scriptSFXManager.Play(scriptSFXManager.SFX_FIRE_FLAMER, transform, loop: true);
 			}
 			if (m_sfxFlamer != null && !m_sfxFlamer.isPlaying)
 			{
@@ -867,7 +867,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_sfxWarningHealthLow == null)
 			{
-				m_sfxWarningHealthLow = scriptSFXManager.Play(51, transform, loop: true);
+				m_sfxWarningHealthLow = scriptSFXManager.Play(scriptSFXManager.SFX_WARNING_HEALTH_LOW, transform, loop: true);
 			}
 			if (m_sfxWarningHealthLow != null && !m_sfxWarningHealthLow.isPlaying)
 			{
@@ -882,7 +882,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			if (m_sfxWarningFuelLow == null)
 			{
-				m_sfxWarningFuelLow = scriptSFXManager.Play(52, transform, loop: true);
+				m_sfxWarningFuelLow = scriptSFXManager.Play(scriptSFXManager.SFX_WARNING_FUEL_LOW, transform, loop: true);
 			}
 			if (m_sfxWarningFuelLow != null && !m_sfxWarningFuelLow.isPlaying)
 			{
@@ -1046,7 +1046,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			if (!m_landed)
 			{
 				m_landed = true;
-				scriptSFXManager.Play(37, transform, loop: false);
+				scriptSFXManager.Play(scriptSFXManager.SFX_DOCK, transform, loop: false);
 				ProcessSpecialWeapons();
 				m_gunButtonDown1 = scriptBullet.TYPE_NONE;
 				m_gunButtonDown2 = scriptBullet.TYPE_NONE;
