@@ -282,7 +282,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		if (m_insideLand == scriptLand.TYPE_WATER)
 		{
-			speedMax *= 0.65f;
+			speedMax *= SPEED_IN_WATER_MULTIPLIER;
 		}
 		return speedMax;
 	}
@@ -863,7 +863,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			return;
 		}
 		// Below 20%: for example, under 23 health on a 115-health ship.
-		if (m_health / m_healthMax < 0.2f)
+		if (m_health / m_healthMax < WARNING_PCT_HEALTH)
 		{
 			if (m_sfxWarningHealthLow == null)
 			{
@@ -878,7 +878,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			m_sfxWarningHealthLow.Stop();
 		}
-		if (m_fuel / m_fuelMax < 0.2f)
+		if (m_fuel / m_fuelMax < WARNING_PCT_FUEL)
 		{
 			if (m_sfxWarningFuelLow == null)
 			{
@@ -1015,7 +1015,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 						scriptSFXManager.PlayCollision(m_oldVelocity.magnitude, transform.position);
 					}
 					// Collision sounds repeat at most once every 0.2 s.
-					m_playSFXCollisionSkipperS = 0.2f;
+					m_playSFXCollisionSkipperS = SFX_SKIP_TIME;
 				}
 			}
 			// A collision while special 11 is active ends that special and spawns an object at the
