@@ -182,7 +182,7 @@ public sealed class scriptBullet : MonoBehaviour
     /// with mass 1 when there is no rigidbody.
     /// </summary>
     [Obfuscar.Obfuscate]
-    public void Die(string senderID, int senderLocalID, float pX, float pY, float radius, float impulseMultiplier)
+    public void DoImpulseDamageInRadius(string senderID, int senderLocalID, float pX, float pY, float radius, float impulseMultiplier)
     {
         if (!networkView.isMine)
         {

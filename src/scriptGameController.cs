@@ -363,7 +363,7 @@ public sealed class scriptGameController : MonoBehaviour
 		{
 			foreach (scriptBullet bullet in (scriptBullet[])FindObjectsOfType(typeof(scriptBullet)))
 			{
-				bullet.Die(senderID, senderLocalID, x, y, radius, IMPULSE_MULTIPLIER);
+				bullet.DoImpulseDamageInRadius(senderID, senderLocalID, x, y, radius, IMPULSE_MULTIPLIER);
 			}
 		}
 
