@@ -697,7 +697,7 @@ public sealed class scriptBullet : MonoBehaviour
         else if (tag == "PhysicsObject")
         {
             scriptEditorPhysicsObject physObject = go.GetComponent<scriptEditorPhysicsObject>();
-            if (physObject.m_type == scriptBullet.TYPE_MEGATHRUST)
+            if (physObject.m_type == scriptEditorPhysicsObject.TYPE_GRAVITY_FIELD)
             {
                 return;
             }
