@@ -171,7 +171,7 @@ public sealed class scriptBullet : MonoBehaviour
                     // Each fragment spreads up to ±15 degrees and 0.7–1.3 times the base speed,
                     // e.g. base 100 gives 70–130.
                     Vector3 vel = Quaternion.Euler(0.0f, 0.0f, rot) * velocity * Random.Range(0.7f, 1.3f);
-                    scriptGameController.SendCreateObject(2, 91, pos, 1f, Quaternion.identity, vel, 0, true, owner, localID);
+                    scriptGameController.SendCreateObject(scriptNetworkID.TYPE_BULLET, 91, pos, 1f, Quaternion.identity, vel, 0, true, owner, localID);
                 }
             }
         }
@@ -397,9 +397,9 @@ public sealed class scriptBullet : MonoBehaviour
     {
         float maxSpeed = m_maxSpeed;
         // Water slows down
-        if (m_insideLand == 6)
+        if (m_insideLand == scriptLand.TYPE_WATER)
         {
-            maxSpeed *= 0.65f;
+            maxSpeed *= scriptRocketShip.SPEED_IN_WATER_MULTIPLIER;
         }
         // Speed cap eases towards its target instead of jumping, so entering or leaving water
         // changes speed smoothly.
@@ -427,7 +427,7 @@ public sealed class scriptBullet : MonoBehaviour
         Vector3 direction = rocketShipPos - rayShipOriginPos;
 
         // Reset each step; it stays -1 unless a water land piece is still under the bullet.
-        m_insideLand = -1;
+        m_insideLand = scriptLand.TYPE_NONE;
 
         // Check against all Land types
         RaycastHit[] hits = Physics.RaycastAll(rayShipOriginPos, direction.normalized, direction.magnitude);
@@ -445,9 +445,9 @@ public sealed class scriptBullet : MonoBehaviour
             {
                 scriptLand land = go.GetComponent<scriptLand>();
                 // Water
-                if (land.m_type == 6)
+                if (land.m_type == scriptLand.TYPE_WATER)
                 {
-                    m_insideLand = 6;
+                    m_insideLand = scriptLand.TYPE_WATER;
 
                     // Destroy certain bullet types if in water
                     if (m_type == TYPE_FIREBALL || m_type == TYPE_FLAMER)
@@ -505,7 +505,7 @@ public sealed class scriptBullet : MonoBehaviour
     private void InsideFixedUpdate(float deltaTime)
     {
         // Turn to closest target
-        float zrot = m_transform.rotation.eulerAngles.z / 180.0f * 3.1415927f;
+        float zrot = m_transform.rotation.eulerAngles.z / 180.0f * Mathf.PI;
         // Unit forward vector from the z rotation; rotation 0 points up along +y.
         Vector3 pos = new Vector3(-Mathf.Sin(zrot), Mathf.Cos(zrot), 0.0f);
 
@@ -588,7 +588,7 @@ public sealed class scriptBullet : MonoBehaviour
         HandleCollision(other.gameObject);
     }
 
-    private int m_insideLand = -1;
+    private int m_insideLand = scriptLand.TYPE_NONE;
 
     void OnCollisionStay(Collision collision)
     {
@@ -706,13 +706,13 @@ public sealed class scriptBullet : MonoBehaviour
         {
             scriptLand land = go.GetComponent<scriptLand>();
             // Water
-            if (land.m_type == 6)
+            if (land.m_type == scriptLand.TYPE_WATER)
             {
-                m_insideLand = 6;
+                m_insideLand = scriptLand.TYPE_WATER;
                 return;
             }
             // Bounce
-            else if (land.m_type == 5)
+            else if (land.m_type == scriptLand.TYPE_REFLECTOR)
             {
                 m_reflect = true;
                 return;
