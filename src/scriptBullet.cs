@@ -163,8 +163,8 @@ public sealed class scriptBullet : MonoBehaviour
 
                 // Random.Range with ints excludes the upper bound, so this yields 4 or 5
                 // fragments.
-                int random = Random.Range(4, 6);
-                for (int i = 0; i < random; ++i)
+                int fragmentCount = Random.Range(4, 6);
+                for (int i = 0; i < fragmentCount; ++i)
                 {
                     Vector3 pos = new Vector3(position.x + Random.Range(-10.0f, 10.0f), position.y + Random.Range(-10.0f, 10.0f), position.z);
                     float rot = Random.Range(-1.0f, 1.0f) * 15.0f;
@@ -258,7 +258,7 @@ public sealed class scriptBullet : MonoBehaviour
             // For seeker missile
             if (m_type == TYPE_SEEKER_MISSILE)
             {
-                InsideFixedUpdate(deltaTime);
+                UpdateSeekerMissile(deltaTime);
             }
 
             UpdateMovement(deltaTime, true);
@@ -420,17 +420,17 @@ public sealed class scriptBullet : MonoBehaviour
 
         // A ray from z -100 to z 100 through the bullet finds every land piece under it, whatever
         // the depth of each layer.
-        Vector3 rocketShipPos = rigidbody.position;
-        rocketShipPos.z = 100.0f;
-        Vector3 rayShipOriginPos = rigidbody.position;
-        rayShipOriginPos.z = -100.0f;
-        Vector3 direction = rocketShipPos - rayShipOriginPos;
+        Vector3 rayEnd = rigidbody.position;
+        rayEnd.z = 100.0f;
+        Vector3 rayStart = rigidbody.position;
+        rayStart.z = -100.0f;
+        Vector3 direction = rayEnd - rayStart;
 
         // Reset each step; it stays -1 unless a water land piece is still under the bullet.
         m_insideLand = scriptLand.TYPE_NONE;
 
         // Check against all Land types
-        RaycastHit[] hits = Physics.RaycastAll(rayShipOriginPos, direction.normalized, direction.magnitude);
+        RaycastHit[] hits = Physics.RaycastAll(rayStart, direction.normalized, direction.magnitude);
         foreach (RaycastHit hit in hits)
         {
             GameObject go = hit.transform.gameObject;
@@ -502,15 +502,15 @@ public sealed class scriptBullet : MonoBehaviour
     }
 
     [Obfuscar.Obfuscate]
-    private void InsideFixedUpdate(float deltaTime)
+    private void UpdateSeekerMissile(float deltaTime)
     {
         // Turn to closest target
         float zrot = m_transform.rotation.eulerAngles.z / 180.0f * Mathf.PI;
         // Unit forward vector from the z rotation; rotation 0 points up along +y.
-        Vector3 pos = new Vector3(-Mathf.Sin(zrot), Mathf.Cos(zrot), 0.0f);
+        Vector3 forward = new Vector3(-Mathf.Sin(zrot), Mathf.Cos(zrot), 0.0f);
 
         // Find closest enemy
-        Vector2 pos2d = new Vector2(pos.x, pos.y);
+        Vector2 forward2d = new Vector2(forward.x, forward.y);
         Transform closest = null;
         float minAngle = 999.0f;
         bool clockWise = true;
@@ -538,15 +538,15 @@ public sealed class scriptBullet : MonoBehaviour
                 continue;
             }
 
-            Vector2 pos2d2 = new Vector2(direction.x, direction.y);
-            float angle = scriptMisc.GetShortestAngle(pos2d, pos2d2);
+            Vector2 direction2d = new Vector2(direction.x, direction.y);
+            float angle = scriptMisc.GetShortestAngle(forward2d, direction2d);
             if (angle < minAngle)
             {
                 closest = enemy;
                 minAngle = angle;
 
                 // Plus turn right, Minus turn left
-                if (Vector3.Cross(pos, direction).z < 0)
+                if (Vector3.Cross(forward, direction).z < 0)
                 {
                     clockWise = true;
                 }
@@ -572,7 +572,7 @@ public sealed class scriptBullet : MonoBehaviour
         }
 
         // Add velocity in the direction we're looking
-        rigidbody.velocity += pos * 40.0f * deltaTime * 50.0f;
+        rigidbody.velocity += forward * 40.0f * deltaTime * 50.0f;
     }
     private float m_turnSpeed = 250.0f;
     private float m_skipReflectTimer;
