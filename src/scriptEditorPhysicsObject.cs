@@ -256,7 +256,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 			}
 			// The blast radius follows the scale: a barrel at scale 100 with the default
 			// multiplier of 2 reaches 200.
-			scriptGameController.ck("-1", -1, transform.position.x, transform.position.y, m_scale*m_explosionRadiusMultiplier, m_destroyLand, damageType);
+			scriptGameController.SendExplosion("-1", -1, transform.position.x, transform.position.y, m_scale*m_explosionRadiusMultiplier, m_destroyLand, damageType);
 		}
 		if(m_type == TYPE_BALLOON) {
 			scriptSFXManager.PlayBalloonPop(transform.position, 1, 1);

@@ -331,7 +331,7 @@ public sealed class scriptGameController : MonoBehaviour
 
 	public static void SendExplosion(int senderLocalID, float x, float y, float radius, bool destroyLand, int type)
 	{
-		ck(Network.player.ToString(), senderLocalID, x, y, radius, destroyLand, type);
+		SendExplosion(Network.player.ToString(), senderLocalID, x, y, radius, destroyLand, type);
 	}
 
 	/// <summary>
@@ -339,7 +339,7 @@ public sealed class scriptGameController : MonoBehaviour
 	/// the land when destroyLand is set.
 	/// </summary>
 	[Obfuscar.Obfuscate]
-	public static void ck(string senderID, int senderLocalID, float x, float y, float radius, bool destroyLand, int type)
+	public static void SendExplosion(string senderID, int senderLocalID, float x, float y, float radius, bool destroyLand, int type)
 	{
 		sm_this.networkView.RPC("RPCExplosion", RPCMode.All, senderID, senderLocalID, x, y, radius, scriptMisc.BoolToInt(destroyLand), type);
 	}

@@ -77,7 +77,7 @@ public class MatchObjectTests : MatchTest
 		Physics.gravity = new Vector3(0, -9.81f, 0);
 		Step();
 		Assert.Equal(9.81f * 1.1f * 0.1f, balloon.rigidbody.velocity.y, 3);
-		Game.ck("1", 0, -2000, 0, 100, false, Shot.TYPE_BIG_ROCKET);
+		Game.SendExplosion("1", 0, -2000, 0, 100, false, Shot.TYPE_BIG_ROCKET);
 		Step();
 		Assert.True(balloon == null);
 		Assert.Equal(1, Sounds(Sound.SFX_BALLOON_POP_1, Sound.SFX_BALLOON_POP_2, Sound.SFX_BALLOON_POP_3));
@@ -91,7 +91,7 @@ public class MatchObjectTests : MatchTest
 		Assert.Equal(95.0f, ship.m_health, 0);
 		Assert.Equal(new object[] { "-1", -1, 0.0f, -2950.0f, 40.0f, 0, Shot.TYPE_MINE }, Sent("RPCExplosion").Last().Args);
 
-		Game.ck("1", 0, 2000, 0, 1000, false, Shot.TYPE_ROCKETSHIP_SUICIDE);
+		Game.SendExplosion("1", 0, 2000, 0, 1000, false, Shot.TYPE_ROCKETSHIP_SUICIDE);
 		Step();
 		Assert.True(rock == null);
 		Item[] pieces = All<Item>(p => p.m_type == Item.TYPE_ROCK_BREAKABLE);
@@ -102,7 +102,7 @@ public class MatchObjectTests : MatchTest
 			Assert.Equal(59.16f / 1.732f * 2, (piece.transform.position - new Vector3(2000, 0, 0)).magnitude, 0);
 		}
 		Step();
-		Game.ck("1", 0, pieces[0].transform.position.x, pieces[0].transform.position.y, 50, false, Shot.TYPE_ROCKETSHIP_SUICIDE);
+		Game.SendExplosion("1", 0, pieces[0].transform.position.x, pieces[0].transform.position.y, 50, false, Shot.TYPE_ROCKETSHIP_SUICIDE);
 		Step();
 		Assert.Equal(2, All<Item>(p => p.m_type == Item.TYPE_ROCK_BREAKABLE).Length);
 	}

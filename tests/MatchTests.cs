@@ -412,7 +412,7 @@ public class MatchTests : MatchTest
 		scriptRocketShip ship = null;
 		Scene(c => ship = Ship(0, Vector3.zero));
 		Step();
-		Game.ck("1", 0, 0, 0, 200, false, Shot.TYPE_ROCKETSHIP_SUICIDE);
+		Game.SendExplosion("1", 0, 0, 0, 200, false, Shot.TYPE_ROCKETSHIP_SUICIDE);
 		Step();
 		Assert.True(ship == null);
 		Assert.Empty(scriptRocketShip.sm_instances);
@@ -424,7 +424,7 @@ public class MatchTests : MatchTest
 
 		EngineHost.BuildScene(() => ship = Ship(0, new Vector3(500, 0, 0)));
 		Step();
-		Game.ck("1", 0, 1350, 0, 100, false, Shot.TYPE_BIG_ROCKET);
+		Game.SendExplosion("1", 0, 1350, 0, 100, false, Shot.TYPE_BIG_ROCKET);
 		ship.m_suicidePressed = true;
 		ship.m_health = 0;
 		Step();
@@ -634,7 +634,7 @@ public class MatchTests : MatchTest
 		Step();
 		double area = Clipper.Area(land.m_polygons[0]);
 
-		Game.ck("1", 0, 0, 0, 100, false, Shot.TYPE_MACHINE_GUN);
+		Game.SendExplosion("1", 0, 0, 0, 100, false, Shot.TYPE_MACHINE_GUN);
 		Assert.Equal(79.0f, ship.m_health, 3);
 		Assert.Equal(173.0f, rock.m_health, 3);
 		Assert.Equal(("1", 0, 100.0f), (ship.m_lastHitByPlayer, ship.m_lastHitByPlayerIndex, other.m_health));
@@ -657,8 +657,8 @@ public class MatchTests : MatchTest
 		float before = ship.m_health;
 		ship.transform.position = new Vector3(0, 50, 0);
 		ship.SpecialWeaponActivated(0, Shot.TYPE_MEGATHRUST, 10);
-		Game.ck("1", 0, 0, 0, 100, false, Shot.TYPE_MACHINE_GUN);
-		Game.ck("0", 0, 0, 0, 100, false, Shot.TYPE_MEGATHRUST);
+		Game.SendExplosion("1", 0, 0, 0, 100, false, Shot.TYPE_MACHINE_GUN);
+		Game.SendExplosion("0", 0, 0, 0, 100, false, Shot.TYPE_MEGATHRUST);
 		Assert.Equal(before - 21 * 0.25f, ship.m_health, 3);
 		Game.SendSpecialWeaponDeactivated(0, 0);
 		before = ship.m_health;
