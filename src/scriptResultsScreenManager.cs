@@ -183,8 +183,8 @@ public sealed class scriptResultsScreenManager : MonoBehaviour
     UILabel uiLabelPlayers = m_labelPlayers.GetComponent<UILabel>();
     uiLabelPlayers.text = playerText;
 
-    UILabel uiLabelTotal = m_labelKills.GetComponent<UILabel>();
-    uiLabelTotal.text = killsText;
+    UILabel uiLabelKills = m_labelKills.GetComponent<UILabel>();
+    uiLabelKills.text = killsText;
 
     UILabel uiLabelSuicides = m_labelSuicides.GetComponent<UILabel>();
     uiLabelSuicides.text = suicidesText;
@@ -261,12 +261,12 @@ public sealed class scriptResultsScreenManager : MonoBehaviour
     if( scriptWaitScreenManager.sm_aiControlledHost &&
         Network.isServer )
     {
-      float r = m_aiHostTimerS;
+      float previousTimerS = m_aiHostTimerS;
       m_aiHostTimerS += Time.deltaTime;
 
       // Comparing the value from before this frame with the value after it fires the goodbye lines
       // on exactly one frame, at the 2 second mark, whatever the frame rate.
-      if( ( r < 2.0f ) && ( m_aiHostTimerS >= 2.0f ) )
+      if( ( previousTimerS < 2.0f ) && ( m_aiHostTimerS >= 2.0f ) )
       {
         OnMessageNewChatLine( "Thanks for playing!" );
         OnMessageNewChatLine( "See you again." );
