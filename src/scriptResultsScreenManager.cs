@@ -277,7 +277,7 @@ public sealed class scriptResultsScreenManager : MonoBehaviour
       if( m_aiHostTimerS > 4.0f )
       {
         scriptServerScreenHostAGameManager.sm_aiHostPassthrough = true;
-        ButtonPressed( 0 );
+        ButtonPressed( scriptResultsScreenButtons.BUTTON_BACK );
       }
     }
   }
@@ -286,7 +286,7 @@ public sealed class scriptResultsScreenManager : MonoBehaviour
   {
     switch( button )
     {
-      case 0:
+      case scriptResultsScreenButtons.BUTTON_BACK:
       {
         scriptNetworkManager.disconnectFromMMServer();
 
