@@ -59,7 +59,7 @@ public class scriptPlayerInput : MonoBehaviour
 			return false;
 		if ( !m_axes.ContainsKey( axis ) )
 		{
-			Debug.LogWarning( string.Format( "scriptPlayerControlButtons.GetPositiveActivation - no axis \"{0}\" for: {1}", axis, this.gameObject.name ) );
+			Debug.LogWarning( string.Format( "scriptPlayerInput.GetPositiveActivation - no axis \"{0}\" for: {1}", axis, this.gameObject.name ) );
 			return false;
 		}
 		AxisValues axisValues = m_axes[ axis ];
@@ -83,7 +83,7 @@ public class scriptPlayerInput : MonoBehaviour
 			return false;
 		if ( !m_axes.ContainsKey( axis ) )
 		{
-			Debug.LogWarning( string.Format( "scriptPlayerControlButtons.GetNegativeActivation - no axis \"{0}\" for: {1}", axis, this.gameObject.name ) );
+			Debug.LogWarning( string.Format( "scriptPlayerInput.GetNegativeActivation - no axis \"{0}\" for: {1}", axis, this.gameObject.name ) );
 			return false;
 		}
 		AxisValues axisValues = m_axes[ axis ];
@@ -103,12 +103,12 @@ public class scriptPlayerInput : MonoBehaviour
 	{
 		if ( string.IsNullOrEmpty( axis ) )
 		{
-			Debug.LogWarning( string.Format( "scriptPlayerControlButtons.AddInputAxisMapping - some mapping missing for: {0}!", this.gameObject.name ) );
+			Debug.LogWarning( string.Format( "scriptPlayerInput.AddInputAxisMapping - some mapping missing for: {0}!", this.gameObject.name ) );
 			return;
 		}
 		if ( m_axes.ContainsKey( axis ) )
 		{
-			Debug.LogWarning( string.Format( "scriptPlayerControlButtons.AddInputAxisMapping - NOTE! Mapping for {0} already defined for: {1}! Skipping ...", axis, this.gameObject.name ) );
+			Debug.LogWarning( string.Format( "scriptPlayerInput.AddInputAxisMapping - NOTE! Mapping for {0} already defined for: {1}! Skipping ...", axis, this.gameObject.name ) );
 			return;
 		}
 		AxisValues axisValues = new AxisValues { name = axis, negativeActivationLimit = negativeLimit, positiveActivationLimit = positiveLimit };
