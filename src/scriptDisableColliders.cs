@@ -94,7 +94,7 @@ public sealed class scriptDisableColliders : MonoBehaviour
         m_reInitialize = false;
     }
 
-    private void SetCollisionState(bool flag)
+    private void SetCollisionState(bool enable)
     {
         // Account for objects that are suddenly destroyed
         foreach (var collider in m_colliders)
@@ -102,7 +102,7 @@ public sealed class scriptDisableColliders : MonoBehaviour
             // Unity null check catches colliders destroyed since the list was built.
             if (collider != null)
             {
-                collider.enabled = flag;
+                collider.enabled = enable;
             }
         }
     }
