@@ -19,19 +19,19 @@ public sealed class scriptExplosionPolygon : MonoBehaviour {
 		sm_explosionCircleVerticeCount = 16; // For less ugly networking
 		int count = sm_explosionCircleVerticeCount;
 
-		float rotationRad = ( Mathf.PI * 2.0f ) / count;
-		float rotationRad2 = 0.0f;
+		float stepRad = ( Mathf.PI * 2.0f ) / count;
+		float angleRad = 0.0f;
 
 		Vector2 [] circleVertices = new Vector2[count];
 		for ( int i=0; i<count; i++ ) {
 			
 			// Sin for x and Cos for y starts the first vertex at the top (0, 1000).
-			float x = Mathf.Sin( rotationRad2 ) * 1000.0f;
-			float y = Mathf.Cos( rotationRad2 ) * 1000.0f;
+			float x = Mathf.Sin( angleRad ) * 1000.0f;
+			float y = Mathf.Cos( angleRad ) * 1000.0f;
 
 			circleVertices[ i ] = new Vector2( x, y );
 
-			rotationRad2 += rotationRad;
+			angleRad += stepRad;
 		}
 
 		sm_explosionPolygons = scriptPolygonManager.ConvertToClipperPolygons( circleVertices, new Vector2( 0.0f, 0.0f ) );
