@@ -7,21 +7,21 @@ public sealed class scriptXYFollower : MonoBehaviour {
 	public bool m_followY = true;
 
 	void Update () {
-		float xT = 0;
-		float yT = 0;
-		int numT = 0;
+		float sumX = 0;
+		float sumY = 0;
+		int count = 0;
 		for (int i=0; i<m_masters.Length; i++) {
 			Transform master = m_masters[i];
 			if(master == null) continue;
 			if(!master.gameObject.active) continue;
 			Vector3 pos = master.position;
-			xT += pos.x;
-			yT += pos.y;
-			numT++;
+			sumX += pos.x;
+			sumY += pos.y;
+			count++;
 		}
-		if (numT > 0) {
+		if (count > 0) {
 			Vector3 old = transform.position;
-			transform.position = new Vector3(m_followX ? xT / numT : old.x, m_followY ? yT / numT : old.y, m_z);
+			transform.position = new Vector3(m_followX ? sumX / count : old.x, m_followY ? sumY / count : old.y, m_z);
 		}
 	}
 }
