@@ -39,10 +39,10 @@ public sealed class scriptGravityField : MonoBehaviour
 		if( rb != null )
 		{
 			Vector3 forceDir = transform.position - gO.transform.position;
-			SphereCollider c = GetComponent<SphereCollider>();
+			SphereCollider sphere = GetComponent<SphereCollider>();
 			// Distance as a fraction of the world-space radius; this assumes uniform scale because
 			// only x is used. At half the radius mul is 0.5, so the pull is half strength.
-			float mul = forceDir.magnitude / transform.lossyScale.x / c.radius;
+			float mul = forceDir.magnitude / transform.lossyScale.x / sphere.radius;
 			
 			if( mul > 1f )
 				mul = 1f;
