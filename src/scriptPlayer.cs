@@ -66,8 +66,8 @@ public sealed class scriptPlayer : MonoBehaviour
 		int gun2 = scriptPlayerProfiles.sm_currentGun2[profile];
 		bool held1 = m_ship.m_gunButtonDown1 == gun1;
 		bool held2 = m_ship.m_gunButtonDown2 == gun2;
-		m_ship.m_gunButtonDown1 = fire1 ? gun1 : -1;
-		m_ship.m_gunButtonDown2 = fire2 ? gun2 : -1;
+		m_ship.m_gunButtonDown1 = fire1 ? gun1 : scriptBullet.TYPE_NONE;
+		m_ship.m_gunButtonDown2 = fire2 ? gun2 : scriptBullet.TYPE_NONE;
 		if (fire1)
 			Fire(0, gun1, held1, profile);
 		if (fire2)
