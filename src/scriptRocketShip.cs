@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -162,13 +161,13 @@ public sealed class scriptRocketShip : MonoBehaviour
 	public int UpdateType(int direction)
 	{
 		// This is the highest index reachable by cycling, not TYPES_MAX - 1.
-		int num = 2;
+		int lastType = 2;
 		m_type += direction;
 		if (m_type < 0)
 		{
-			m_type = num;
+			m_type = lastType;
 		}
-		if (m_type > num)
+		if (m_type > lastType)
 		{
 			m_type = 0;
 		}
@@ -185,7 +184,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// Special 10 cannot share the ship with another special, so the other slot is cleared
 		// first.
-		if (gunType == 10)
+		if (gunType == scriptBullet.TYPE_WARP)
 		{
 			if (gunID == 0)
 			{
@@ -221,7 +220,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public void SpecialWeaponDeactivated(int gunID)
 	{
-		m_specialActivated[gunID] = -1;
+		m_specialActivated[gunID] = scriptBullet.TYPE_NONE;
 		m_specialTimeLeft[gunID] = 0f;
 		ClearWeaponVisualization(gunID);
 	}
@@ -231,9 +230,9 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			if (m_specialActivated[i] != -1)
+			if (m_specialActivated[i] != scriptBullet.TYPE_NONE)
 			{
-				scriptGameController.SendSpecialWeaponDeactivated(i, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+				scriptGameController.SendSpecialWeaponDeactivated(i, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			}
 		}
 	}
@@ -256,19 +255,19 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		// Each modifier is a percentage of a base value. For type 0, health is 100 * 115 * 0.01 =
 		// 115 and fuel is 30 * 300 * 0.01 = 90.
-		m_healthMax = 100f * (float)MODIFIER_HEALTH_MAX[m_type] * 0.01f;
+		m_healthMax = 100f * MODIFIER_HEALTH_MAX[m_type] * 0.01f;
 		if (scriptNetworkManager.sm_versionCC == "CN" || Application.systemLanguage == SystemLanguage.Chinese || CultureInfo.CurrentCulture.ThreeLetterISOLanguageName == "zho" || CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "zh")
 		{
 			m_healthMax *= 0.75f;
 		}
-		m_fuelMax = 30f * (float)MODIFIER_FUEL_MAX[m_type] * 0.01f;
-		m_size = 1f * (float)MODIFIER_SIZE[m_type] * 0.01f;
-		m_thrustPower = 10f * (float)MODIFIER_THRUST_POWER[m_type] * 0.01f;
-		m_turnSpeed = 3f * (float)MODIFIER_TURN_SPEED[m_type] * 0.01f;
+		m_fuelMax = 30f * MODIFIER_FUEL_MAX[m_type] * 0.01f;
+		m_size = 1f * MODIFIER_SIZE[m_type] * 0.01f;
+		m_thrustPower = 10f * MODIFIER_THRUST_POWER[m_type] * 0.01f;
+		m_turnSpeed = 3f * MODIFIER_TURN_SPEED[m_type] * 0.01f;
 		// Explosion radius and mass scale with ship size. Type 0 gets radius 72 and mass 7.2.
-		m_explosionRadius = 60f * (float)MODIFIER_SIZE[m_type] * 0.01f;
+		m_explosionRadius = 60f * MODIFIER_SIZE[m_type] * 0.01f;
 		m_speedMax = GetSpeedMax();
-		GetComponent<Rigidbody>().mass = 6f * (float)MODIFIER_SIZE[m_type] * 0.01f;
+		GetComponent<Rigidbody>().mass = 6f * MODIFIER_SIZE[m_type] * 0.01f;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -276,16 +275,16 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		// Example for type 2: 500 * 190 * 0.01 = 950. Special 11 raises it to 2375, and water then
 		// multiplies by 0.65 (2375 becomes about 1544).
-		float num = 500f * (float)MODIFIER_SPEED_MAX[m_type] * 0.01f;
-		if (GetSpecialWeaponSlot(11) >= 0)
+		float speedMax = 500f * MODIFIER_SPEED_MAX[m_type] * 0.01f;
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0)
 		{
-			num *= 2.5f;
+			speedMax *= 2.5f;
 		}
-		if (m_insideLand == 6)
+		if (m_insideLand == scriptLand.TYPE_WATER)
 		{
-			num *= 0.65f;
+			speedMax *= SPEED_IN_WATER_MULTIPLIER;
 		}
-		return num;
+		return speedMax;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -299,7 +298,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 
 	private void Awake()
 	{
-		sm_instances.Add(base.transform);
+		sm_instances.Add(transform);
 	}
 
 	/// <summary>
@@ -310,7 +309,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		string playerID;
 		int playerLocalID;
-		scriptNetworkID.GetNetworkID(base.transform, out playerID, out playerLocalID);
+		scriptNetworkID.GetNetworkID(transform, out playerID, out playerLocalID);
 		m_lastHitByPlayer = playerID;
 		m_lastHitByPlayerIndex = playerLocalID;
 		m_remotePlayer = scriptMatchData.GetPlayerWithID(playerID, playerLocalID);
@@ -319,8 +318,8 @@ public sealed class scriptRocketShip : MonoBehaviour
 			m_remotePlayer.m_lastKilledByWithColor = null;
 			m_remotePlayer.m_labelVisibility = true;
 		}
-		GameObject @object = GetVisualizationGameObject();
-		m_materialsDefault = @object.GetComponent<Renderer>().materials;
+		GameObject visualizationGameObject = GetVisualizationGameObject();
+		m_materialsDefault = visualizationGameObject.GetComponent<Renderer>().materials;
 		UpdateMaterialColorFromRemotePlayerColor(all: false);
 		m_oldPosition = GetComponent<Rigidbody>().position;
 		// -1 in m_specialActivated marks an empty slot. Many checks rely on that value.
@@ -328,7 +327,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			m_specialWeaponVisualizations[i] = null;
 			m_specialTimeLeft[i] = 0f;
-			m_specialActivated[i] = -1;
+			m_specialActivated[i] = scriptBullet.TYPE_NONE;
 		}
 		m_particleSystemThrust = InstantiateParticle(m_prefabParticleSystemThrust);
 		m_particleSystemThrustNoFuel = InstantiateParticle(m_prefabParticleSystemThrustNoFuel);
@@ -358,7 +357,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	private void OnDisable()
 	{
 		CreateExplosions();
-		sm_instances.Remove(base.transform);
+		sm_instances.Remove(transform);
 	}
 
 	[Obfuscar.Obfuscate]
@@ -378,15 +377,15 @@ public sealed class scriptRocketShip : MonoBehaviour
 			{
 				// The suicide explosion goes at z +10 and the normal ones at z -10. The suicide
 				// one adds to the normal explosion and does not replace it.
-				UnityEngine.Object.Instantiate(m_explosionPrefabSuicide, base.rigidbody.position + new Vector3(0f, 0f, 10f), Quaternion.identity);
+				Instantiate(m_explosionPrefabSuicide, rigidbody.position + new Vector3(0f, 0f, 10f), Quaternion.identity);
 			}
 			if (GetComponent<NetworkView>().isMine)
 			{
-				UnityEngine.Object.Instantiate(m_explosionPrefabPlayer, base.rigidbody.position + new Vector3(0f, 0f, -10f), Quaternion.identity);
+				Instantiate(m_explosionPrefabPlayer, rigidbody.position + new Vector3(0f, 0f, -10f), Quaternion.identity);
 			}
 			else
 			{
-				UnityEngine.Object.Instantiate(m_explosionPrefabEnemy, base.rigidbody.position + new Vector3(0f, 0f, -10f), Quaternion.identity);
+				Instantiate(m_explosionPrefabEnemy, rigidbody.position + new Vector3(0f, 0f, -10f), Quaternion.identity);
 			}
 		}
 		ClearWeaponVisualization(0);
@@ -454,11 +453,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 		}
 		visualizationGameObject.GetComponent<Renderer>().material = visualizationGameObject.GetComponent<Renderer>().materials[0];
-		Transform transform = visualizationGameObject.transform;
-		Vector3 vector = transform.localRotation.eulerAngles;
-		vector.y = 0f;
+		Transform visualization = visualizationGameObject.transform;
+		Vector3 angles = visualization.localRotation.eulerAngles;
+		angles.y = 0f;
 		// The y spin added by thrust is reset so the camouflaged model faces straight ahead.
-		transform.localRotation = Quaternion.Euler(vector);
+		visualization.localRotation = Quaternion.Euler(angles);
 		UpdateMaterialColorFromRemotePlayerColor(all: false);
 	}
 
@@ -517,14 +516,14 @@ public sealed class scriptRocketShip : MonoBehaviour
 		GameObject visualizationGameObject = GetVisualizationGameObject();
 		Color colorColor = m_remotePlayer.m_colorColor;
 		Material[] materials = visualizationGameObject.GetComponent<Renderer>().materials;
-		int num = materials.Length;
+		int count = materials.Length;
 		// Unless all is set, only the first material is tinted. The original alpha is kept so
 		// transparent materials stay transparent.
-		if (!all && num > 1)
+		if (!all && count > 1)
 		{
-			num = 1;
+			count = 1;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			Material material = materials[i];
 			material.color = new Color(colorColor.r, colorColor.g, colorColor.b, material.color.a);
@@ -535,7 +534,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public GameObject GetVisualizationGameObject()
 	{
-		return base.transform.FindChild("Visualization").gameObject;
+		return transform.FindChild("Visualization").gameObject;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -543,11 +542,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		// The emitter plays from the start with emission off. Emission is later switched on and
 		// off, so the system never needs to restart.
-		Transform transform = (Transform)UnityEngine.Object.Instantiate(prefabT, new Vector3(0f, 0f, 1f), Quaternion.identity);
-		ParticleSystem component = transform.GetComponent<ParticleSystem>();
-		component.Play();
-		component.enableEmission = false;
-		return transform;
+		Transform instance = (Transform)Instantiate(prefabT, new Vector3(0f, 0f, 1f), Quaternion.identity);
+		ParticleSystem emitter = instance.GetComponent<ParticleSystem>();
+		emitter.Play();
+		emitter.enableEmission = false;
+		return instance;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -557,10 +556,10 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return null;
 		}
-		ParticleSystem component = pST.GetComponent<ParticleSystem>();
-		component.enableEmission = false;
+		ParticleSystem emitter = pST.GetComponent<ParticleSystem>();
+		emitter.enableEmission = false;
 		// The one-second delay lets particles already emitted fade out before the object goes.
-		UnityEngine.Object.Destroy(pST.gameObject, 1f);
+		Destroy(pST.gameObject, 1f);
 		return null;
 	}
 
@@ -574,9 +573,9 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public void ClearWeaponVisualization(int gunID)
 	{
-		if (!(m_specialWeaponVisualizations[gunID] == null))
+		if (m_specialWeaponVisualizations[gunID] != null)
 		{
-			UnityEngine.Object.Destroy(m_specialWeaponVisualizations[gunID].gameObject);
+			Destroy(m_specialWeaponVisualizations[gunID].gameObject);
 			m_specialWeaponVisualizations[gunID] = null;
 		}
 	}
@@ -588,7 +587,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		m_landed = false;
 		m_landingTimer = 0f;
 		// Special 12 doubles fuel burn.
-		if (GetSpecialWeaponSlot(12) >= 0)
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_CAMOUFLAGE) >= 0)
 		{
 			fuelBurnMultiplier *= 2f;
 		}
@@ -603,13 +602,13 @@ public sealed class scriptRocketShip : MonoBehaviour
 			{
 				m_fuel = 0f;
 				// Running dry ends special 12 in every slot that holds it.
-				if (GetSpecialWeaponSlot(12) >= 0)
+				if (GetSpecialWeaponSlot(scriptBullet.TYPE_CAMOUFLAGE) >= 0)
 				{
 					for (int i = 0; i < 2; i++)
 					{
-						if (m_specialActivated[i] == 12)
+						if (m_specialActivated[i] == scriptBullet.TYPE_CAMOUFLAGE)
 						{
-							scriptGameController.SendSpecialWeaponDeactivated(i, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+							scriptGameController.SendSpecialWeaponDeactivated(i, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 						}
 					}
 				}
@@ -622,7 +621,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// Example: thrust power 11 (type 1) at full throttle for a 0.02 s step adds 22 units of
 		// speed.
-		base.rigidbody.velocity += forward * m_thrustPower * thrustMultiplier * deltaTime * 100f;
+		rigidbody.velocity += forward * m_thrustPower * thrustMultiplier * deltaTime * 100f;
 	}
 
 	[Obfuscar.Obfuscate]
@@ -638,56 +637,55 @@ public sealed class scriptRocketShip : MonoBehaviour
 	{
 		m_oldVelocity = GetComponent<Rigidbody>().velocity;
 		bool isMine = GetComponent<NetworkView>().isMine;
-		// flag means special 10 is active, and flag2 means special 12 is active.
-		bool flag = GetSpecialWeaponSlot(10) >= 0;
-		bool flag2 = GetSpecialWeaponSlot(12) >= 0;
-		NetworkRigidbody component = GetComponent<NetworkRigidbody>();
-		int num = 0;
+		bool warp = GetSpecialWeaponSlot(scriptBullet.TYPE_WARP) >= 0;
+		bool camouflage = GetSpecialWeaponSlot(scriptBullet.TYPE_CAMOUFLAGE) >= 0;
+		NetworkRigidbody networkRigidbody = GetComponent<NetworkRigidbody>();
+		int flags = 0;
 		if (!isMine)
 		{
-			num = component.m_flags;
+			flags = networkRigidbody.m_flags;
 		}
 		// Fuel state comes from the local value on the owner and from flag bit 16 on remote
 		// copies.
-		bool flag3 = true;
+		bool hasFuel = true;
 		if (isMine)
 		{
-			flag3 = (m_fuel > 0f);
+			hasFuel = (m_fuel > 0f);
 		}
-		else if ((num & 0x10) != 0)
+		else if ((flags & 0x10) != 0)
 		{
-			flag3 = false;
+			hasFuel = false;
 		}
-		bool flag4 = m_thrustParticlesTimer > 0f;
-		if ((num & 1) != 0)
+		bool thrusting = m_thrustParticlesTimer > 0f;
+		if ((flags & 1) != 0)
 		{
-			flag4 = true;
+			thrusting = true;
 		}
 		// Other players see no thrust while special 10 is active on this ship.
-		if (flag && !isMine)
+		if (warp && !isMine)
 		{
-			flag4 = false;
+			thrusting = false;
 		}
-		if (flag4)
+		if (thrusting)
 		{
 			// The thrusting model spins on y at 200°/s, except while special 12 is active.
-			if (!flag2)
+			if (!camouflage)
 			{
-				Transform transform = GetVisualizationGameObject().transform;
-				Vector3 vector = transform.localRotation.eulerAngles;
-				vector.y += deltaTime * 200f;
-				transform.localRotation = Quaternion.Euler(vector);
+				Transform visualization = GetVisualizationGameObject().transform;
+				Vector3 angles = visualization.localRotation.eulerAngles;
+				angles.y += deltaTime * 200f;
+				visualization.localRotation = Quaternion.Euler(angles);
 			}
-			num |= 1;
+			flags |= 1;
 			if (m_sfxThrust == null)
 			{
-				m_sfxThrust = scriptSFXManager.Play(36, base.transform, loop: true);
+				m_sfxThrust = scriptSFXManager.Play(scriptSFXManager.SFX_THRUST, transform, loop: true);
 			}
 			if (m_sfxThrustNoFuel == null)
 			{
-				m_sfxThrustNoFuel = scriptSFXManager.Play(38, base.transform, loop: true);
+				m_sfxThrustNoFuel = scriptSFXManager.Play(scriptSFXManager.SFX_THRUST_NO_FUEL, transform, loop: true);
 			}
-			if (!flag3)
+			if (!hasFuel)
 			{
 				if (m_sfxThrustNoFuel != null && !m_sfxThrustNoFuel.isPlaying)
 				{
@@ -723,84 +721,84 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		if (m_particleSystemThrust != null)
 		{
-			AttachParticleToTransform(m_particleSystemThrust, base.transform);
+			AttachParticleToTransform(m_particleSystemThrust, transform);
 		}
 		if (m_particleSystemThrustNoFuel != null)
 		{
-			AttachParticleToTransform(m_particleSystemThrustNoFuel, base.transform);
+			AttachParticleToTransform(m_particleSystemThrustNoFuel, transform);
 		}
-		Transform transform2 = m_particleSystemThrust;
-		if (!flag3)
+		Transform thrustParticles = m_particleSystemThrust;
+		if (!hasFuel)
 		{
-			transform2 = m_particleSystemThrustNoFuel;
+			thrustParticles = m_particleSystemThrustNoFuel;
 			DisableParticleEmission(m_particleSystemThrust);
 		}
 		else
 		{
 			DisableParticleEmission(m_particleSystemThrustNoFuel);
 		}
-		if (transform2 != null)
+		if (thrustParticles != null)
 		{
-			ParticleSystem component2 = transform2.GetComponent<ParticleSystem>();
+			ParticleSystem emitter = thrustParticles.GetComponent<ParticleSystem>();
 			if (isMine)
 			{
 				if (m_thrustParticlesTimer > 0f)
 				{
 					m_thrustParticlesTimer -= deltaTime;
-					component2.enableEmission = true;
+					emitter.enableEmission = true;
 				}
 				else
 				{
-					component2.enableEmission = false;
+					emitter.enableEmission = false;
 				}
 			}
-			else if ((num & 1) != 0 && !flag)
+			else if ((flags & 1) != 0 && !warp)
 			{
-				component2.enableEmission = true;
+				emitter.enableEmission = true;
 			}
 			else
 			{
-				component2.enableEmission = false;
+				emitter.enableEmission = false;
 			}
 			// Under special 10 the particles are black and are hidden entirely in local
 			// multiplayer. Under special 12 they are nearly transparent for everyone except the
 			// owner, in online play.
-			if (flag)
+			if (warp)
 			{
-				component2.startColor = new Color(0f, 0f, 0f, 1f);
+				emitter.startColor = new Color(0f, 0f, 0f, 1f);
 				if (scriptPlayTypeSelectionManager.sm_mode == scriptPlayTypeSelectionManager.MODE_LOCAL_MULTIPLAYER)
 				{
-					component2.enableEmission = false;
+					emitter.enableEmission = false;
 				}
 			}
-			else if (flag2)
+			else if (camouflage)
 			{
 				if (scriptPlayTypeSelectionManager.sm_mode == scriptPlayTypeSelectionManager.MODE_LOCAL_MULTIPLAYER)
 				{
-					component2.startColor = new Color(1f, 1f, 1f, 0.05f);
+					emitter.startColor = new Color(1f, 1f, 1f, 0.05f);
 				}
 				else if (isMine)
 				{
-					component2.startColor = new Color(1f, 1f, 1f, 0.3f);
+					emitter.startColor = new Color(1f, 1f, 1f, 0.3f);
 				}
 				else
 				{
-					component2.startColor = new Color(1f, 1f, 1f, 0.05f);
+					emitter.startColor = new Color(1f, 1f, 1f, 0.05f);
 				}
 			}
 			else
 			{
-				component2.startColor = new Color(1f, 1f, 1f, 1f);
+				emitter.startColor = new Color(1f, 1f, 1f, 1f);
 			}
 		}
 		// Healing sound plays while landed, while special 13 is active, or when a remote owner
 		// reports bit 2.
-		if (m_landed || GetSpecialWeaponSlot(13) >= 0 || (num & 2) != 0)
+		if (m_landed || GetSpecialWeaponSlot(scriptBullet.TYPE_HEAL) >= 0 || (flags & 2) != 0)
 		{
-			num |= 2;
+			flags |= 2;
 			if (m_sfxHeal == null)
 			{
-				m_sfxHeal = scriptSFXManager.Play(0, base.transform, loop: true);
+				m_sfxHeal = scriptSFXManager.Play(scriptSFXManager.SFX_HEAL, transform, loop: true);
 			}
 			if (m_sfxHeal != null && !m_sfxHeal.isPlaying)
 			{
@@ -814,26 +812,26 @@ public sealed class scriptRocketShip : MonoBehaviour
 		if (isMine)
 		{
 			// Gun mode 0 maps to the machine-gun sound and mode 3 to the flamer sound.
-			if (m_gunButtonDown1 == 0 || m_gunButtonDown2 == 0)
+			if (m_gunButtonDown1 == scriptBullet.TYPE_MACHINE_GUN || m_gunButtonDown2 == scriptBullet.TYPE_MACHINE_GUN)
 			{
-				num |= 8;
+				flags |= 8;
 			}
-			if (m_gunButtonDown1 == 3 || m_gunButtonDown2 == 3)
+			if (m_gunButtonDown1 == scriptBullet.TYPE_FLAMER || m_gunButtonDown2 == scriptBullet.TYPE_FLAMER)
 			{
-				num |= 4;
+				flags |= 4;
 			}
 			if (m_fuel <= 0f)
 			{
-				num |= 16;
+				flags |= 16;
 			}
 			// Only the owner writes the flags, and the remote branches above read them.
-			component.m_flags = num;
+			networkRigidbody.m_flags = flags;
 		}
-		if ((num & 8) != 0)
+		if ((flags & 8) != 0)
 		{
 			if (m_sfxMachineGun == null)
 			{
-				m_sfxMachineGun = scriptSFXManager.Play(8, base.transform, loop: true);
+				m_sfxMachineGun = scriptSFXManager.Play(scriptSFXManager.SFX_FIRE_MACHINE_GUN, transform, loop: true);
 			}
 			if (m_sfxMachineGun != null && !m_sfxMachineGun.isPlaying)
 			{
@@ -844,11 +842,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			m_sfxMachineGun.Stop();
 		}
-		if ((num & 4) != 0)
+		if ((flags & 4) != 0)
 		{
 			if (m_sfxFlamer == null)
 			{
-				m_sfxFlamer = scriptSFXManager.Play(6, base.transform, loop: true);
+				m_sfxFlamer = scriptSFXManager.Play(scriptSFXManager.SFX_FIRE_FLAMER, transform, loop: true);
 			}
 			if (m_sfxFlamer != null && !m_sfxFlamer.isPlaying)
 			{
@@ -865,11 +863,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 			return;
 		}
 		// Below 20%: for example, under 23 health on a 115-health ship.
-		if (m_health / m_healthMax < 0.2f)
+		if (m_health / m_healthMax < WARNING_PCT_HEALTH)
 		{
 			if (m_sfxWarningHealthLow == null)
 			{
-				m_sfxWarningHealthLow = scriptSFXManager.Play(51, base.transform, loop: true);
+				m_sfxWarningHealthLow = scriptSFXManager.Play(scriptSFXManager.SFX_WARNING_HEALTH_LOW, transform, loop: true);
 			}
 			if (m_sfxWarningHealthLow != null && !m_sfxWarningHealthLow.isPlaying)
 			{
@@ -880,11 +878,11 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			m_sfxWarningHealthLow.Stop();
 		}
-		if (m_fuel / m_fuelMax < 0.2f)
+		if (m_fuel / m_fuelMax < WARNING_PCT_FUEL)
 		{
 			if (m_sfxWarningFuelLow == null)
 			{
-				m_sfxWarningFuelLow = scriptSFXManager.Play(52, base.transform, loop: true);
+				m_sfxWarningFuelLow = scriptSFXManager.Play(scriptSFXManager.SFX_WARNING_FUEL_LOW, transform, loop: true);
 			}
 			if (m_sfxWarningFuelLow != null && !m_sfxWarningFuelLow.isPlaying)
 			{
@@ -900,27 +898,27 @@ public sealed class scriptRocketShip : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	private void AttachParticleToTransform(Transform follower, Transform target)
 	{
-		float num = MULTIPLIER_PS_DISTANCE[m_type];
-		float num2 = (target.rotation.eulerAngles.z + 180f) / 180f * (float)Math.PI;
+		float distance = MULTIPLIER_PS_DISTANCE[m_type];
+		float angle = (target.rotation.eulerAngles.z + 180f) / 180f * Mathf.PI;
 		// The result of Sin/Cos is scaled by 180/π (about 57.3) and then by the per-type distance.
 		// For type 1 that puts the emitter about 28.6 units behind the ship, measured from its z
 		// rotation plus 180°.
-		follower.position = target.GetComponent<Rigidbody>().position + new Vector3(0f - Mathf.Sin(num2) * 180f / (float)Math.PI, Mathf.Cos(num2) * 180f / (float)Math.PI, 0f) * num;
-		num2 = (target.rotation.eulerAngles.z - 90f) / 180f * (float)Math.PI;
+		follower.position = target.GetComponent<Rigidbody>().position + new Vector3(0f - Mathf.Sin(angle) * 180f / Mathf.PI, Mathf.Cos(angle) * 180f / Mathf.PI, 0f) * distance;
+		angle = (target.rotation.eulerAngles.z - 90f) / 180f * Mathf.PI;
 		// The Sin/Cos pair is used as Euler angles here, not as a direction, and is scaled from
 		// radians to degrees the same way as the position.
-		follower.rotation = Quaternion.Euler(new Vector3(0f - Mathf.Sin(num2) * 180f / (float)Math.PI, Mathf.Cos(num2) * 180f / (float)Math.PI, 0f));
+		follower.rotation = Quaternion.Euler(new Vector3(0f - Mathf.Sin(angle) * 180f / Mathf.PI, Mathf.Cos(angle) * 180f / Mathf.PI, 0f));
 	}
 
 	[Obfuscar.Obfuscate]
 	public void DisableParticleEmission(Transform pST)
 	{
-		if (!(pST == null))
+		if (pST != null)
 		{
-			ParticleSystem component = pST.GetComponent<ParticleSystem>();
-			if (component.isPlaying)
+			ParticleSystem emitter = pST.GetComponent<ParticleSystem>();
+			if (emitter.isPlaying)
 			{
-				component.enableEmission = false;
+				emitter.enableEmission = false;
 			}
 		}
 	}
@@ -964,12 +962,12 @@ public sealed class scriptRocketShip : MonoBehaviour
 			if (m_lastHitTimer <= 0f)
 			{
 				m_lastHitByPlayer = Network.player.ToString();
-				m_lastHitByPlayerIndex = ((!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+				m_lastHitByPlayerIndex = m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex;
 			}
 		}
 		// This counts down without limit. Only its sign is checked before a collision sound.
 		m_playSFXCollisionSkipperS -= deltaTime;
-		bool flag = GetSpecialWeaponSlot(11) >= 0;
+		bool megathrust = GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0;
 		float speedMax = GetSpeedMax();
 		// The ship does not jump straight to the new limit. It moves toward it by 500 per second,
 		// so going from 950 to 2375 takes about 2.85 s.
@@ -984,7 +982,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			m_specialTimeLeft[i] -= deltaTime;
 			if (m_specialTimeLeft[i] <= 0f)
 			{
-				scriptGameController.SendSpecialWeaponDeactivated(i, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+				scriptGameController.SendSpecialWeaponDeactivated(i, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			}
 		}
 		if (m_gunsLockedTimer > 0f)
@@ -1006,36 +1004,36 @@ public sealed class scriptRocketShip : MonoBehaviour
 			if (m_playSFXCollision)
 			{
 				m_playSFXCollision = false;
-				if (!(m_playSFXCollisionSkipperS > 0f))
+				if (m_playSFXCollisionSkipperS <= 0f)
 				{
-					if (m_playSFXCollisionType == 7)
+					if (m_playSFXCollisionType == scriptLand.TYPE_RUBBER)
 					{
-						scriptSFXManager.PlayBounce(m_oldVelocity.magnitude, base.transform.position);
+						scriptSFXManager.PlayBounce(m_oldVelocity.magnitude, transform.position);
 					}
 					else
 					{
-						scriptSFXManager.PlayCollision(m_oldVelocity.magnitude, base.transform.position);
+						scriptSFXManager.PlayCollision(m_oldVelocity.magnitude, transform.position);
 					}
 					// Collision sounds repeat at most once every 0.2 s.
-					m_playSFXCollisionSkipperS = 0.2f;
+					m_playSFXCollisionSkipperS = SFX_SKIP_TIME;
 				}
 			}
 			// A collision while special 11 is active ends that special and spawns an object at the
 			// contact point. The networked object is destroyed again right away.
-			if (flag)
+			if (megathrust)
 			{
 				for (int j = 0; j < 2; j++)
 				{
-					if (m_specialActivated[j] != 11)
+					if (m_specialActivated[j] != scriptBullet.TYPE_MEGATHRUST)
 					{
 						continue;
 					}
-					scriptGameController.SendSpecialWeaponDeactivated(j, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+					scriptGameController.SendSpecialWeaponDeactivated(j, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 					string playerID;
 					int playerLocalID;
-					scriptNetworkID.GetNetworkID(base.transform, out playerID, out playerLocalID);
-					Transform transform = scriptGameController.SendCreateObject(2, 11, m_collisionPosition, 1f, Quaternion.identity, Vector3.zero, 0, true, playerID, playerLocalID);
-					Network.Destroy(transform.gameObject);
+					scriptNetworkID.GetNetworkID(transform, out playerID, out playerLocalID);
+					Transform bullet = scriptGameController.SendCreateObject(scriptNetworkID.TYPE_BULLET, scriptBullet.TYPE_MEGATHRUST, m_collisionPosition, 1f, Quaternion.identity, Vector3.zero, 0, true, playerID, playerLocalID);
+					Network.Destroy(bullet.gameObject);
 				}
 			}
 		}
@@ -1048,34 +1046,34 @@ public sealed class scriptRocketShip : MonoBehaviour
 			if (!m_landed)
 			{
 				m_landed = true;
-				scriptSFXManager.Play(37, base.transform, loop: false);
+				scriptSFXManager.Play(scriptSFXManager.SFX_DOCK, transform, loop: false);
 				ProcessSpecialWeapons();
-				m_gunButtonDown1 = -1;
-				m_gunButtonDown2 = -1;
+				m_gunButtonDown1 = scriptBullet.TYPE_NONE;
+				m_gunButtonDown2 = scriptBullet.TYPE_NONE;
 			}
 			// m_landedBase has to be set by whatever advanced the landing timer.
-			scriptBase component = m_landedBase.GetComponent<scriptBase>();
+			scriptBase landedBase = m_landedBase.GetComponent<scriptBase>();
 			// Health and fuel both refill at the base's single rate and are capped at their
 			// maximums.
-			m_health += component.m_refuelHealthSpeed * deltaTime;
+			m_health += landedBase.m_refuelHealthSpeed * deltaTime;
 			if (m_health > m_healthMax)
 			{
 				m_health = m_healthMax;
 			}
-			m_fuel += component.m_refuelHealthSpeed * deltaTime;
+			m_fuel += landedBase.m_refuelHealthSpeed * deltaTime;
 			if (m_fuel > m_fuelMax)
 			{
 				m_fuel = m_fuelMax;
 			}
-			float z = base.transform.eulerAngles.z;
-			float num = deltaTime * 200f;
+			float z = transform.eulerAngles.z;
+			float turn = deltaTime * 200f;
 			// The landed ship turns at 200°/s toward 0° under normal gravity, or toward 180° when
 			// gravity is negative, so it ends up upright for that gravity.
 			if (scriptEditorController.sm_gravity >= 0f)
 			{
 				if (z < 180f)
 				{
-					z -= num;
+					z -= turn;
 					if (z < 0f)
 					{
 						z = 0f;
@@ -1083,7 +1081,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 				}
 				else
 				{
-					z += num;
+					z += turn;
 					if (z >= 360f)
 					{
 						z = 0f;
@@ -1092,7 +1090,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 			else if (z < 180f)
 			{
-				z += num;
+				z += turn;
 				if (z > 180f)
 				{
 					z = 180f;
@@ -1100,20 +1098,20 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 			else
 			{
-				z -= num;
+				z -= turn;
 				if (z < 180f)
 				{
 					z = 180f;
 				}
 			}
-			base.transform.eulerAngles = new Vector3(base.transform.eulerAngles.x, base.transform.eulerAngles.y, z);
+			transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, z);
 		}
 		else
 		{
 			m_landed = false;
 		}
 		// Any speed above √10 (about 3.2) cancels the landing.
-		if (base.rigidbody.velocity.sqrMagnitude > 10f)
+		if (rigidbody.velocity.sqrMagnitude > 10f)
 		{
 			LeaveLanding();
 		}
@@ -1138,21 +1136,21 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		// Specials 10 and 11 keep guns above their overheat limit, which locks them. Special 10
 		// locks both guns and special 11 locks only the gun in its own slot.
-		if (m_specialActivated[0] == 10)
+		if (m_specialActivated[0] == scriptBullet.TYPE_WARP)
 		{
 			m_gunOverheat1 = m_gunOverheatMax1 + 1f;
 			m_gunOverheat2 = m_gunOverheatMax2 + 1f;
 		}
-		if (m_specialActivated[1] == 10)
+		if (m_specialActivated[1] == scriptBullet.TYPE_WARP)
 		{
 			m_gunOverheat1 = m_gunOverheatMax1 + 1f;
 			m_gunOverheat2 = m_gunOverheatMax2 + 1f;
 		}
-		if (m_specialActivated[0] == 11)
+		if (m_specialActivated[0] == scriptBullet.TYPE_MEGATHRUST)
 		{
 			m_gunOverheat1 = m_gunOverheatMax1 + 1f;
 		}
-		if (m_specialActivated[1] == 11)
+		if (m_specialActivated[1] == scriptBullet.TYPE_MEGATHRUST)
 		{
 			m_gunOverheat2 = m_gunOverheatMax2 + 1f;
 		}
@@ -1161,71 +1159,71 @@ public sealed class scriptRocketShip : MonoBehaviour
 		// radius and type 16 instead of 15.
 		if (m_health <= 0f && GetComponent<NetworkView>().isMine)
 		{
-			Vector3 position = base.gameObject.GetComponent<Rigidbody>().position;
-			scriptGameController.SendMyDeath(m_lastHitByPlayer, m_lastHitByPlayerIndex, (!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex);
+			Vector3 position = gameObject.GetComponent<Rigidbody>().position;
+			scriptGameController.SendMyDeath(m_lastHitByPlayer, m_lastHitByPlayerIndex, m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex);
 			if (m_suicidePressed)
 			{
-				scriptGameController.SendExplosion((!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius * 2f, true, 16);
+				scriptGameController.SendExplosion(m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius * 2f, true, scriptBullet.TYPE_ROCKETSHIP_SUICIDE);
 			}
 			else
 			{
-				scriptGameController.SendExplosion((!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius, true, 15);
+				scriptGameController.SendExplosion(m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex, position.x, position.y, m_explosionRadius, true, scriptBullet.TYPE_ROCKETSHIP_DEATH);
 			}
 			m_dead = true;
 		}
 		else
 		{
-			base.rigidbody.AddForce(0f, 0f, 0f);
+			rigidbody.AddForce(0f, 0f, 0f);
 		}
 		// A splash plays only when the ship moves into or out of land type 6, judged against last
 		// step's value.
-		if (m_insideLandOld != m_insideLand && (m_insideLandOld == 6 || m_insideLand == 6))
+		if (m_insideLandOld != m_insideLand && (m_insideLandOld == scriptLand.TYPE_WATER || m_insideLand == scriptLand.TYPE_WATER))
 		{
-			scriptSFXManager.PlayWaterSplash(base.rigidbody.velocity.magnitude, base.transform.position);
+			scriptSFXManager.PlayWaterSplash(rigidbody.velocity.magnitude, transform.position);
 		}
 		m_insideLandOld = m_insideLand;
 		// The value is reset every step and only set again by OnCollisionUpdate while the ship
 		// still touches type-6 land. So it holds for one step after the contact ends.
-		m_insideLand = -1;
+		m_insideLand = scriptLand.TYPE_NONE;
 		// The ray runs along z from -100 to 100 through the ship's x/y. It finds any solid land
 		// the ship has moved into during this step, catching tunnelling that the collision
 		// callbacks missed.
-		Vector3 position2 = base.rigidbody.position;
-		position2.z = 100f;
-		Vector3 position3 = base.rigidbody.position;
-		position3.z = -100f;
-		Vector3 vector = position2 - position3;
+		Vector3 rayEnd = rigidbody.position;
+		rayEnd.z = 100f;
+		Vector3 rayStart = rigidbody.position;
+		rayStart.z = -100f;
+		Vector3 direction = rayEnd - rayStart;
 		// While special 10 is active the ship can pass through land, so this check is skipped.
-		if (GetSpecialWeaponSlot(10) < 0)
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_WARP) < 0)
 		{
-			RaycastHit[] array = Physics.RaycastAll(position3, vector.normalized, vector.magnitude);
-			foreach (RaycastHit raycastHit in array)
+			RaycastHit[] hits = Physics.RaycastAll(rayStart, direction.normalized, direction.magnitude);
+			foreach (RaycastHit hit in hits)
 			{
-				GameObject gameObject = raycastHit.transform.gameObject;
+				GameObject hitObject = hit.transform.gameObject;
 				// Land of type 6 can be flown through and does not push the ship back.
-				if (gameObject.tag == "Land" && gameObject.GetComponent<scriptLand>().m_type != 6)
+				if (hitObject.tag == "Land" && hitObject.GetComponent<scriptLand>().m_type != scriptLand.TYPE_WATER)
 				{
 					// The ship goes back to the last position that was clear, and its velocity
 					// flips and drops to 30%. For example, (100, 0) becomes (-30, 0).
-					base.rigidbody.position = m_oldPosition;
-					base.rigidbody.velocity = -base.rigidbody.velocity * 0.3f;
-					OnCollisionUpdate(gameObject, base.transform.position, base.rigidbody.velocity);
+					rigidbody.position = m_oldPosition;
+					rigidbody.velocity = -rigidbody.velocity * 0.3f;
+					OnCollisionUpdate(hitObject, transform.position, rigidbody.velocity);
 					break;
 				}
 			}
 		}
 		// This must run after the land check so the position restored next time is one that was
 		// clear.
-		m_oldPosition = base.rigidbody.position;
+		m_oldPosition = rigidbody.position;
 	}
 
 	private void LateUpdate()
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			if (!(m_specialWeaponVisualizations[i] == null))
+			if (m_specialWeaponVisualizations[i] != null)
 			{
-				m_specialWeaponVisualizations[i].position = base.transform.position;
+				m_specialWeaponVisualizations[i].position = transform.position;
 			}
 		}
 	}
@@ -1245,17 +1243,17 @@ public sealed class scriptRocketShip : MonoBehaviour
 			return;
 		}
 		// The owner's own type-11 blast never damages the ship.
-		if (senderID == Network.player.ToString() && ((!(m_localPlayer != null)) ? (-1) : m_localPlayer.m_localPlayerIndex) == senderLocalID && bulletType == 11)
+		if (senderID == Network.player.ToString() && (m_localPlayer == null ? -1 : m_localPlayer.m_localPlayerIndex) == senderLocalID && bulletType == scriptBullet.TYPE_MEGATHRUST)
 		{
 			return;
 		}
 		// Special 11 cuts incoming damage to 25%.
-		if (GetSpecialWeaponSlot(11) >= 0)
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0)
 		{
 			damageMultiplier *= 0.25f;
 		}
 		float damage = 0f;
-		if (scriptMisc.cr(pX, pY, radius, base.gameObject, out damage))
+		if (scriptMisc.cr(pX, pY, radius, gameObject, out damage))
 		{
 			damage *= damageMultiplier;
 			LastHittedByUpdate(senderID, senderLocalID);
@@ -1270,23 +1268,23 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return;
 		}
-		float num = 0.1f * scriptBullet.BULLET_DAMAGE_MULTIPLIER[8];
-		if (GetSpecialWeaponSlot(11) >= 0)
+		float damageFactor = 0.1f * scriptBullet.BULLET_DAMAGE_MULTIPLIER[scriptBullet.TYPE_ELECTRIFIER];
+		if (GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0)
 		{
-			num *= 0.25f;
+			damageFactor *= 0.25f;
 		}
-		Vector3 position = base.gameObject.GetComponent<Rigidbody>().position;
-		float num2 = position.x - senderPos.x;
-		float num3 = position.y - senderPos.y;
-		float num4 = num2 * num2 + num3 * num3;
+		Vector3 position = gameObject.GetComponent<Rigidbody>().position;
+		float dx = position.x - senderPos.x;
+		float dy = position.y - senderPos.y;
+		float distanceSq = dx * dx + dy * dy;
 		// Damage falls off linearly with distance. A ship halfway out takes half of the range
 		// value times the multiplier.
-		if (num4 <= scriptBullet.ELECTRIFIER_RANGE * scriptBullet.ELECTRIFIER_RANGE)
+		if (distanceSq <= scriptBullet.ELECTRIFIER_RANGE * scriptBullet.ELECTRIFIER_RANGE)
 		{
-			float f = Mathf.Sqrt(num4);
-			float num5 = (scriptBullet.ELECTRIFIER_RANGE - f) * num;
+			float distance = Mathf.Sqrt(distanceSq);
+			float damage = (scriptBullet.ELECTRIFIER_RANGE - distance) * damageFactor;
 			LastHittedByUpdate(senderID, senderLocalID);
-			m_health -= num5;
+			m_health -= damage;
 		}
 	}
 
@@ -1297,13 +1295,13 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return;
 		}
-		float num = 1f;
-		if (base.rigidbody != null)
+		float mass = 1f;
+		if (rigidbody != null)
 		{
-			num = base.rigidbody.mass;
+			mass = rigidbody.mass;
 		}
 		// The impulse scales with mass, so heavier ships get the same change in speed.
-		scriptMisc.cr(base.transform, radius * impulseMultiplier * num, new Vector3(pX, pY, 0f), radius);
+		scriptMisc.cr(transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
 		LastHittedByUpdate(senderID, senderLocalID);
 	}
 
@@ -1315,7 +1313,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		else
 		{
-			OnCollisionUpdate(other.gameObject, other.transform.position, base.rigidbody.velocity);
+			OnCollisionUpdate(other.gameObject, other.transform.position, rigidbody.velocity);
 		}
 	}
 
@@ -1327,7 +1325,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 		}
 		else
 		{
-			OnCollisionUpdate(other.gameObject, other.transform.position, base.rigidbody.velocity);
+			OnCollisionUpdate(other.gameObject, other.transform.position, rigidbody.velocity);
 		}
 	}
 
@@ -1349,35 +1347,35 @@ public sealed class scriptRocketShip : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = GetSpecialWeaponSlot(11) >= 0;
-		float num = relativeVelocity.magnitude;
+		bool megathrust = GetSpecialWeaponSlot(scriptBullet.TYPE_MEGATHRUST) >= 0;
+		float speed = relativeVelocity.magnitude;
 		// Collision damage factor. Under special 11 the factor is zero, so ramming does no harm.
-		float num2 = 0.02f;
-		if (flag)
+		float damageFactor = 0.02f;
+		if (megathrust)
 		{
-			num2 = 0f;
+			damageFactor = 0f;
 		}
 		if (tag == "Land")
 		{
-			scriptLand component = gO.GetComponent<scriptLand>();
-			if (component.m_type == 6)
+			scriptLand land = gO.GetComponent<scriptLand>();
+			if (land.m_type == scriptLand.TYPE_WATER)
 			{
 				// Type-6 land is only recorded for the water speed penalty and splash, and is
 				// never treated as a collision.
-				m_insideLand = 6;
+				m_insideLand = scriptLand.TYPE_WATER;
 				return;
 			}
-			int type = component.m_type;
-			float num3 = num - scriptLand.COLLISION_SPEED_DAMAGE_THRESHOLD[type];
-			if (num3 > 0f || scriptLand.COLLISION_DAMAGE_ALWAYS[type])
+			int type = land.m_type;
+			float overSpeed = speed - scriptLand.COLLISION_SPEED_DAMAGE_THRESHOLD[type];
+			if (overSpeed > 0f || scriptLand.COLLISION_DAMAGE_ALWAYS[type])
 			{
 				// Example: speed 60 against a threshold of 20 gives 40 * 0.02 * multiplier * 0.5,
 				// which is 0.4 times the multiplier. Below the threshold the damage is zero.
-				float num4 = Mathf.Max(num3, 0f) * num2 * scriptLand.COLLISION_DAMAGE_MULTIPLIERS[type] * 0.5f;
-				m_health -= num4;
+				float damage = Mathf.Max(overSpeed, 0f) * damageFactor * scriptLand.COLLISION_DAMAGE_MULTIPLIERS[type] * 0.5f;
+				m_health -= damage;
 			}
 			m_playSFXCollision = true;
-			m_playSFXCollisionType = component.m_type;
+			m_playSFXCollisionType = land.m_type;
 		}
 		else
 		{
@@ -1397,36 +1395,36 @@ public sealed class scriptRocketShip : MonoBehaviour
 			}
 			if (tag == "PhysicsObject")
 			{
-				scriptEditorPhysicsObject component2 = gO.GetComponent<scriptEditorPhysicsObject>();
-				int type2 = component2.m_type;
-				float num5 = scriptEditorPhysicsObject.COLLISION_DAMAGE_MULTIPLIERS[type2];
+				scriptEditorPhysicsObject physicsObject = gO.GetComponent<scriptEditorPhysicsObject>();
+				int physicsObjectType = physicsObject.m_type;
+				float damageMultiplier = scriptEditorPhysicsObject.COLLISION_DAMAGE_MULTIPLIERS[physicsObjectType];
 				// Objects with almost no damage multiplier cause no damage, no sound and no
 				// collision flag.
-				if (num5 < 0.001f)
+				if (damageMultiplier < 0.001f)
 				{
 					return;
 				}
-				num2 *= num5;
-				if (type2 == 9)
+				damageFactor *= damageMultiplier;
+				if (physicsObjectType == scriptEditorPhysicsObject.TYPE_STAR)
 				{
 					// Touching a type-9 object kills the ship outright.
 					m_health = -100f;
 				}
 				else
 				{
-					if (num > component2.m_collisionSpeedDamageThreshold)
+					if (speed > physicsObject.m_collisionSpeedDamageThreshold)
 					{
-						float num6 = (num - component2.m_collisionSpeedDamageThreshold) * num2 * 0.5f;
-						m_health -= num6;
+						float damage = (speed - physicsObject.m_collisionSpeedDamageThreshold) * damageFactor * 0.5f;
+						m_health -= damage;
 					}
 					m_playSFXCollision = true;
-					m_playSFXCollisionType = -1;
+					m_playSFXCollisionType = scriptLand.TYPE_NONE;
 				}
 			}
 		}
 		// Under special 11, bullets and heal areas do not count as collisions, so they cannot
 		// trigger its end.
-		if ((tag == "Bullet" || tag == "Heal") && flag)
+		if ((tag == "Bullet" || tag == "Heal") && megathrust)
 		{
 			return;
 		}
@@ -1448,10 +1446,10 @@ public sealed class scriptRocketShip : MonoBehaviour
 	private void RPCVanishWithoutExplosion(NetworkViewID viewID)
 	{
 		NetworkView networkView = NetworkView.Find(viewID);
-		if (!(networkView == null))
+		if (networkView != null)
 		{
-			scriptRocketShip component = networkView.gameObject.GetComponent<scriptRocketShip>();
-			component.m_explosionWhenDies = false;
+			scriptRocketShip ship = networkView.gameObject.GetComponent<scriptRocketShip>();
+			ship.m_explosionWhenDies = false;
 		}
 	}
 }
