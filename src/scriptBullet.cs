@@ -195,7 +195,7 @@ public sealed class scriptBullet : MonoBehaviour
             mass = rigidbody.mass;
         }
 
-        scriptMisc.cr(m_transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
+        scriptMisc.ApplyExplosionImpulse(m_transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
     }
 
     void Awake()
@@ -525,7 +525,7 @@ public sealed class scriptBullet : MonoBehaviour
             }
 
             Vector3 direction;
-            if (!scriptMisc.cr(m_transform, enemy.transform, scriptBullet.SEEKER_MISSILE_VISION * scriptBullet.SEEKER_MISSILE_VISION, out direction))
+            if (!scriptMisc.IsInVisionRange(m_transform, enemy.transform, scriptBullet.SEEKER_MISSILE_VISION * scriptBullet.SEEKER_MISSILE_VISION, out direction))
             {
                 continue;
             }
@@ -650,7 +650,7 @@ public sealed class scriptBullet : MonoBehaviour
                 skip = true;
             }
 
-            bool isMyOwn = scriptMisc.nd(transform, go.transform);
+            bool isMyOwn = scriptMisc.IsSameNetworkObject(transform, go.transform);
 
             // Some bullet types explode on own bullets, some others don't
             if (isMyOwn)

@@ -424,7 +424,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		List<Transform> rockets = scriptRocketShip.sm_instances;
 		foreach(Transform tRocket in rockets) {
 			Vector3 diff;
-			if(!scriptMisc.cr(transform, tRocket, visionSqr, out diff)) {
+			if(!scriptMisc.IsInVisionRange(transform, tRocket, visionSqr, out diff)) {
 				continue;
 			}
 			scriptRocketShip sRocket = tRocket.GetComponent<scriptRocketShip>();
@@ -546,7 +546,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		List<Transform> rockets = scriptRocketShip.sm_instances;
 		foreach(Transform tRocket in rockets) {
 			Vector3 diff;
-			if(!scriptMisc.cr(transform, tRocket, visionSqr, out diff)) {
+			if(!scriptMisc.IsInVisionRange(transform, tRocket, visionSqr, out diff)) {
 				continue;
 			}
 			scriptRocketShip sRocket = tRocket.GetComponent<scriptRocketShip>();
@@ -729,13 +729,13 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		if(m_type == TYPE_TURRET_GUN || m_type == TYPE_TURRET_ROCKET) {
 			impulseMultiplier *= 0.25f;
 		}
-		scriptMisc.cr(transform, radius*impulseMultiplier*mass, new Vector3(pX, pY, 0), radius);
+		scriptMisc.ApplyExplosionImpulse(transform, radius*impulseMultiplier*mass, new Vector3(pX, pY, 0), radius);
 	}
 	
 	[Obfuscar.Obfuscate]
 	public void mm(string senderID, float pX, float pY, float radius, float damageMultiplier) {
 		float msgDmg;
-		if(scriptMisc.cr(pX, pY, radius, gameObject, out msgDmg)) {
+		if(scriptMisc.IsHitByExplosion(pX, pY, radius, gameObject, out msgDmg)) {
 			msgDmg *= damageMultiplier;
 			m_health -= msgDmg;
 		}

@@ -355,7 +355,7 @@ public sealed class scriptGameController : MonoBehaviour
 			scriptRocketShip ship = t.GetComponent<scriptRocketShip>();
 			ship.DoDamageInRadius(senderID, senderLocalID, x, y, radius, damageMultiplier, type);
 			float reached;
-			if (impulse && scriptMisc.cr(x, y, radius, t.gameObject, out reached))
+			if (impulse && scriptMisc.IsHitByExplosion(x, y, radius, t.gameObject, out reached))
 				ship.DoImpulseDamageInRadius(senderID, senderLocalID, x, y, radius, IMPULSE_MULTIPLIER);
 		}
 

@@ -242,9 +242,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         SetGameObjectColor(gO, color);
     }
 
-    // cr(), pX and pY are the explosion's X and Y coordinates:
+    // IsInRadius(), pX and pY are the explosion's X and Y coordinates:
     [Obfuscate]
-    public static bool cr(float pX, float pY, float radius, Vector3 pos)
+    public static bool IsInRadius(float pX, float pY, float radius, Vector3 pos)
     {
         float aX = pos.x - pX;
         float aY = pos.y - pY;        
@@ -259,9 +259,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         return false;
     }
 
-    // cr():
+    // IsLineOfSightClear():
 	[Obfuscate]
-    public static bool cr(Transform tA, Transform tB)
+    public static bool IsLineOfSightClear(Transform tA, Transform tB)
     {       
         // Samples every 100 units from A toward B, casting 80-unit spheres along +z from 500 units
         // behind each point. Hits on the two ends and on land of type 6 are skipped; any other hit
@@ -303,9 +303,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         return true;        
     }
 
-    // cr():
+    // IsInVisionRange():
 	[Obfuscate]
-    public static bool cr(Transform tA, Transform tB, float visionSqr, out Vector3 distance3D)
+    public static bool IsInVisionRange(Transform tA, Transform tB, float visionSqr, out Vector3 distance3D)
     {
         distance3D = tB.position - tA.position;
         // Flattened to XY before the range test; visionSqr is a squared distance, so 100 units of
@@ -320,9 +320,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         return true;
     }
 
-    // nd():
+    // IsSameNetworkObject():
 	[Obfuscate]
-    public static bool nd(Transform t1, Transform t2)
+    public static bool IsSameNetworkObject(Transform t1, Transform t2)
     {
         if (t1 == null || t2 == null)
             return false;
@@ -390,9 +390,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         return collision.contacts[0].normal;
     }
 
-    // cr(), applies an explosion impulse:
+    // ApplyExplosionImpulse():
 	[Obfuscate]
-    public static void cr(Transform objT, float impulseMultiplier, Vector3 explosionPos, float radius)
+    public static void ApplyExplosionImpulse(Transform objT, float impulseMultiplier, Vector3 explosionPos, float radius)
     {
         // Kinematic or missing rigidbodies get no impulse.
         if (objT.rigidbody == null || objT.rigidbody.isKinematic)
@@ -400,7 +400,7 @@ public sealed partial class scriptMisc : MonoBehaviour
 
         Vector3 fVector;
         // The impulse is applied at the explosion point, so it can also spin the body.
-        if (scriptMisc.cr(explosionPos.x, explosionPos.y, radius, objT.gameObject, out fVector))
+        if (scriptMisc.IsHitByExplosion(explosionPos.x, explosionPos.y, radius, objT.gameObject, out fVector))
             objT.rigidbody.AddForceAtPosition(fVector * impulseMultiplier * 0.002f, explosionPos, ForceMode.Impulse);
     }
 
@@ -442,11 +442,11 @@ public sealed partial class scriptMisc : MonoBehaviour
         return Mathf.Atan2(yDiff, xDiff) * 180 / Mathf.PI;
     }
 
-    // cr(), sphere collision:
+    // IsHitByExplosion(), sphere collision:
     // Return true if collides.
     // Damage is from 0 (touch) to full center (input radius):
 	[Obfuscate]
-    public static bool cr(float pX, float pY, float radius, GameObject target, out float damage)
+    public static bool IsHitByExplosion(float pX, float pY, float radius, GameObject target, out float damage)
     {
         // Get explosion position: pX, pY
         // Get target position:
@@ -524,13 +524,13 @@ public sealed partial class scriptMisc : MonoBehaviour
         return false;
     }
 
-    // cr(), explosion force:
+    // IsHitByExplosion(), explosion force:
     // The vector points from the blast to the target in XY, as long as the damage the hit does.
 	[Obfuscate]
-    public static bool cr(float pX, float pY, float radius, GameObject target, out Vector3 fVector)
+    public static bool IsHitByExplosion(float pX, float pY, float radius, GameObject target, out Vector3 fVector)
     {
         float damage;
-        bool hit = cr(pX, pY, radius, target, out damage);
+        bool hit = IsHitByExplosion(pX, pY, radius, target, out damage);
         fVector = m_explosionVector.normalized * damage;
         return hit;
     }

@@ -1255,7 +1255,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			damageMultiplier *= 0.25f;
 		}
 		float damage = 0f;
-		if (scriptMisc.cr(pX, pY, radius, base.gameObject, out damage))
+		if (scriptMisc.IsHitByExplosion(pX, pY, radius, base.gameObject, out damage))
 		{
 			damage *= damageMultiplier;
 			LastHittedByUpdate(senderID, senderLocalID);
@@ -1303,7 +1303,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			num = base.rigidbody.mass;
 		}
 		// The impulse scales with mass, so heavier ships get the same change in speed.
-		scriptMisc.cr(base.transform, radius * impulseMultiplier * num, new Vector3(pX, pY, 0f), radius);
+		scriptMisc.ApplyExplosionImpulse(base.transform, radius * impulseMultiplier * num, new Vector3(pX, pY, 0f), radius);
 		LastHittedByUpdate(senderID, senderLocalID);
 	}
 

@@ -131,7 +131,7 @@ public class LandTests : GameTest
 		kinematic.isKinematic = true;
 		foreach (Rigidbody body in new[] { near, far, outside, kinematic })
 		{
-			scriptMisc.cr(body.transform, 1000.0f, Vector3.zero, 100.0f);
+			scriptMisc.ApplyExplosionImpulse(body.transform, 1000.0f, Vector3.zero, 100.0f);
 		}
 		Assert.True(near.velocity.x > 0 && near.velocity.y == 0);
 		Assert.True(far.velocity.y < 0 && far.velocity.x == 0);
