@@ -292,7 +292,7 @@ public sealed partial class scriptMisc : MonoBehaviour
                 if (hitObj.tag == "Land")
                 {
                     scriptLand land = hitObj.GetComponent<scriptLand>();
-                    if(land.m_type == 6)
+                    if(land.m_type == scriptLand.TYPE_WATER)
                         continue;
                 }
                 
