@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 using Obfuscar;
 
-public sealed partial class scriptMisc : MonoBehaviour
+public sealed class scriptMisc : MonoBehaviour
 {
     static int sm_debugLogID = 0;
 
