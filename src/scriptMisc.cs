@@ -139,7 +139,7 @@ public sealed class scriptMisc : MonoBehaviour
     [Obfuscate]
     public static bool IntToBool(int i)
     {
-        return i != 0 ? true : false;
+        return i != 0;
     }
 
     // ColorToInt():
