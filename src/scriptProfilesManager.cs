@@ -92,7 +92,7 @@ public sealed class scriptProfilesManager : MonoBehaviour
 	{
 		if (button == scriptProfilesButtons.BUTTON_BACK)
 		{
-			scriptSaveGameManager.dh(true);
+			scriptSaveGameManager.Save(true);
 			Application.LoadLevel("sceneMainMenu");
 		}
 		else if (button == scriptProfilesButtons.BUTTON_SHIP_PREVIOUS || button == scriptProfilesButtons.BUTTON_SHIP_NEXT)

@@ -32,15 +32,15 @@ public static class scriptSaveGameManager
 	public static string[] sm_myMatchMakingServerList = NewMatchMakingSlots();
 
 	[Obfuscar.Obfuscate]
-	public static void oo()
+	public static void Load()
 	{
 		Sync(false, true);
 	}
 
 	[Obfuscar.Obfuscate]
-	public static void dh()
+	public static void Save()
 	{
-		dh(true);
+		Save(true);
 	}
 
 	/// <summary>
@@ -48,7 +48,7 @@ public static class scriptSaveGameManager
 	/// saveMatchData is set.
 	/// </summary>
 	[Obfuscar.Obfuscate]
-	public static void dh(bool saveMatchData)
+	public static void Save(bool saveMatchData)
 	{
 		Sync(true, saveMatchData);
 		PlayerPrefs.Save();
@@ -58,11 +58,11 @@ public static class scriptSaveGameManager
 	/// Stores the personal matchmaking address typed for a slot and saves.
 	/// </summary>
 	[Obfuscar.Obfuscate]
-	public static void dh(int slot, string address)
+	public static void SaveMatchMakingAddress(int slot, string address)
 	{
 		sm_myMatchMakingServerList[slot] = address;
-		op();
-		dh(false);
+		RebuildMatchMakingServerLists();
+		Save(false);
 	}
 
 	/// <summary>
@@ -71,7 +71,7 @@ public static class scriptSaveGameManager
 	/// NAT facilitator on the same host.
 	/// </summary>
 	[Obfuscar.Obfuscate]
-	public static void op()
+	public static void RebuildMatchMakingServerLists()
 	{
 		sm_systemMatchMakingServerList = scriptNetworkManager.sm_systemMatchMakingServers.ConvertAll(s => s.m_screenName).ToArray();
 
@@ -99,14 +99,9 @@ public static class scriptSaveGameManager
 		return slots;
 	}
 
-	public static void Save(bool saveMatchData)
-	{
-		dh(saveMatchData);
-	}
-
 	public static void SaveAll(bool saveMatchData)
 	{
-		dh(saveMatchData);
+		Save(saveMatchData);
 	}
 
 	public static void SetGFXQuality(int quality)

@@ -512,7 +512,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 	{
 		// Both connection boxes are closed in local mode; in matchmaking mode they are filled from
 		// the saved server lists and opened.
-		scriptSaveGameManager.op();
+		scriptSaveGameManager.RebuildMatchMakingServerLists();
 		TwoButtonSelectorManager locationSelection = m_locationSelector.gameObject.GetComponent<TwoButtonSelectorManager>();
 
 		int mode = locationSelection.GetSelection();
@@ -896,7 +896,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
     private void SaveMatchData()
 	{
 		sm_matchName = GetRecursiveLabel(m_labelMatchName);
-		scriptSaveGameManager.dh(true);
+		scriptSaveGameManager.Save(true);
 	}
 
 	[Obfuscar.Obfuscate]
@@ -970,7 +970,7 @@ public sealed class scriptServerScreenHostAGameManager : MonoBehaviour
 		{
 			// The filtered address is saved under this id before connecting.
 			string ip = FilterMatchMakingAddress(vals);
-			scriptSaveGameManager.dh(saveID, ip);
+			scriptSaveGameManager.SaveMatchMakingAddress(saveID, ip);
 			scriptNetworkManager.setMatchMakingServer(saveID, scriptNetworkManager.ServerMode.Personal);
 		}
 

@@ -32,7 +32,7 @@ public sealed class scriptSettingsManager : MonoBehaviour
 	{
 		if (button == scriptSettingsButtons.BUTTON_BACK)
 		{
-			scriptSaveGameManager.dh(false);
+			scriptSaveGameManager.Save(false);
 			Application.LoadLevel("sceneMainMenu");
 		}
 	}

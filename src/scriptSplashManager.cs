@@ -19,8 +19,8 @@ public class scriptSplashManager : MonoBehaviour {
 			SetAlpha (o, 0f);
 		}
 		//Load and save game data once here to avoid crashing at some other script
-		scriptSaveGameManager.oo ();
-		scriptSaveGameManager.dh ();
+		scriptSaveGameManager.Load ();
+		scriptSaveGameManager.Save ();
 
 		//Set target framerate to 60 FPS
 		Application.targetFrameRate = 60;

@@ -894,7 +894,7 @@ public class EditorTests : GameTest
 		m_panel.m_levelSlots.SendMessage("OnSubmitSelectionName_02", "Cave");
 		m_panel.m_levelSlots.SendMessage("OnButtonMessageSelection_02");
 		scriptPlayerProfiles.InitProfiles();
-		scriptSaveGameManager.oo();
+		scriptSaveGameManager.Load();
 		List<string> categories;
 		List<List<scriptLevel>> levels;
 		scriptPlayerProfiles.GetAllLevels(out categories, out levels);

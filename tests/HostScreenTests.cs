@@ -194,7 +194,7 @@ public class HostScreenTests : MatchTest
 		Assert.Equal("scenePlayTypeSelection", LastLevel);
 		scriptMatchData.sm_maxPlayersBackup = 0;
 		scriptServerScreenHostAGameManager.sm_matchName = "";
-		scriptSaveGameManager.oo();
+		scriptSaveGameManager.Load();
 		Assert.Equal(("Sunday", 10, 2), (scriptServerScreenHostAGameManager.sm_matchName, scriptMatchData.sm_scoreTargetBackup, scriptMatchData.sm_maxPlayersBackup));
 	}
 
@@ -247,7 +247,7 @@ public class HostScreenTests : MatchTest
 		scriptMatchData.sm_levelRotate180Backup[2] = false;
 		scriptServerScreenHostAGameManager.sm_levelName3 = "";
 		scriptPlayerProfiles.sm_selectedPlayerProfile[1] = 0;
-		scriptSaveGameManager.oo();
+		scriptSaveGameManager.Load();
 		BuildHostScreen();
 		Assert.Equal("LEVEL 2", m_host.m_buttonLevel3.GetComponentInChildren<UILabel>().text);
 		Assert.Equal((2, true, 3), (scriptMatchData.sm_levels[2], scriptMatchData.sm_levelRotate180[2], scriptPlayerProfiles.sm_selectedPlayerProfile[1]));
@@ -279,7 +279,7 @@ public class HostScreenTests : MatchTest
 
 		EngineHost.Reset();
 		scriptSaveGameManager.sm_myMatchMakingServerList[2] = "";
-		scriptSaveGameManager.oo();
+		scriptSaveGameManager.Load();
 		Assert.Equal("127.0.0.1:23467", scriptSaveGameManager.sm_myMatchMakingServerList[2]);
 	}
 

@@ -72,7 +72,7 @@ public class MenuTests : GameTest
 
 		EngineHost.Reset();
 		Defaults();
-		scriptSaveGameManager.oo();
+		scriptSaveGameManager.Load();
 		Assert.Equal((scriptSaveGameManager.GFX_QUALITY_LOW, true, 0.2f, 0.3f, 0.3f), (scriptSaveGameManager.sm_gfxQuality, scriptSaveGameManager.sm_showNetStatus, scriptBGMManager.sm_bgmVolume, scriptSFXManager.sm_sfxVolume, NGUITools.soundVolume));
 		Defaults();
 	}

@@ -29,14 +29,14 @@ public class ProfileTests : GameTest
 		scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyOS = true;
 		scriptSaveGameManager.SetGFXQuality(scriptSaveGameManager.GFX_QUALITY_LOWEST);
 		string player0 = scriptPlayerProfiles.sm_names[0];
-		scriptSaveGameManager.dh();
+		scriptSaveGameManager.Save();
 
 		EngineHost.Reset();
 		scriptPlayerProfiles.InitProfiles();
 		scriptSaveGameManager.sm_showNetStatus = false;
 		scriptSaveGameManager.sm_acceptConnectionsOnlyFromMyOS = false;
 		scriptSaveGameManager.SetGFXQuality(scriptSaveGameManager.GFX_QUALITY_NORMAL);
-		scriptSaveGameManager.oo();
+		scriptSaveGameManager.Load();
 
 		Assert.Equal(player0, scriptPlayerProfiles.sm_names[0]);
 		Assert.Equal("ALICE", scriptPlayerProfiles.sm_names[1]);
