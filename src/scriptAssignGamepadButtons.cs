@@ -73,8 +73,8 @@ public class scriptAssignGamepadButtons : MonoBehaviour {
             }
 
             UIButtonKeys closest = null;
-            bool isslider = ( key.GetComponent<UISlider>() == null );
-            if ( isslider || m_assignSliderVertical ) {
+            bool isNotSlider = ( key.GetComponent<UISlider>() == null );
+            if ( isNotSlider || m_assignSliderVertical ) {
                 // The first search accepts only neighbours whose span overlaps on the other axis.
                 // Unless m_requireOverlap is set, any neighbour in that direction is accepted when
                 // the first search finds none.
@@ -97,7 +97,7 @@ public class scriptAssignGamepadButtons : MonoBehaviour {
                 }
             }
 
-            if ( isslider || m_assignSliderHorizontal ) {
+            if ( isNotSlider || m_assignSliderHorizontal ) {
                 closest = GetClosest( key, m_allKeys, Direction.Right, true );
                 if ( closest == null && !m_requireOverlap ) {
                     closest = GetClosest( key, m_allKeys, Direction.Right, false );
