@@ -137,12 +137,12 @@ public sealed class scriptMainMenuManager : MonoBehaviour {
 		form.AddField("message", message);
 		
 		WWW www = new WWW("http://feedback.example/Multispace/multiSpace-Feedback.php", form);
-		StartCoroutine(WaitForRequestSubmitToContest(www));
+		StartCoroutine(WaitForRequestSendFeedback(www));
 	}
 	
 	
 	[Obfuscar.Obfuscate]
-	private IEnumerator WaitForRequestSubmitToContest(WWW www) {
+	private IEnumerator WaitForRequestSendFeedback(WWW www) {
 		yield return www;
 		
 		if (www.error == null) {
