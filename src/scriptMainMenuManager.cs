@@ -24,12 +24,12 @@ public sealed class scriptMainMenuManager : MonoBehaviour {
 	
 	void Start () {
 		
-		GameObject obj = GameObject.Find("ButtonGameCenter");
-		if (obj) {
-			obj.SetActiveRecursively(false);
+		GameObject gameCenterButton = GameObject.Find("ButtonGameCenter");
+		if (gameCenterButton) {
+			gameCenterButton.SetActiveRecursively(false);
 			
-			UIButtonKeys c = GameObject.Find("ButtonPlay").GetComponent<UIButtonKeys>();
-			c.selectOnLeft = null;
+			UIButtonKeys playKeys = GameObject.Find("ButtonPlay").GetComponent<UIButtonKeys>();
+			playKeys.selectOnLeft = null;
 		}
 		
 		scriptSaveGameManager.SetGFXQuality(scriptSaveGameManager.sm_gfxQuality);
@@ -184,11 +184,11 @@ public sealed class scriptMainMenuManager : MonoBehaviour {
 		// Ships turn 10 degrees per second in opposite directions.
 		float rot = Time.deltaTime * 10.0f;
 		
-		Vector3 a = m_rocketShipLeft.localRotation.eulerAngles;
-		m_rocketShipLeft.localRotation = Quaternion.Euler(a.x, a.y, a.z + rot);
+		Vector3 angles = m_rocketShipLeft.localRotation.eulerAngles;
+		m_rocketShipLeft.localRotation = Quaternion.Euler(angles.x, angles.y, angles.z + rot);
 		
-       	a = m_rocketShipRight.localRotation.eulerAngles;
-		m_rocketShipRight.localRotation = Quaternion.Euler(a.x, a.y, a.z - rot);
+       	angles = m_rocketShipRight.localRotation.eulerAngles;
+		m_rocketShipRight.localRotation = Quaternion.Euler(angles.x, angles.y, angles.z - rot);
 		
 	}
 	
