@@ -428,7 +428,7 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public static void SendAnalytics( int profileID )
 	{
-		int bestGun = -1;
+		int leastUsedGun = -1;
 		int mostUsedGun = -1;
 		float min = float.MaxValue;
 		float max = float.MinValue;
@@ -443,12 +443,12 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 			}
 			if ( sm_matchGunWieldTimeS[ profileID, i ] < min )
 			{
-				bestGun = i;
+				leastUsedGun = i;
 				min = sm_matchGunWieldTimeS[ profileID, i ];
 			}
 		}
 
-		int bestShipType = -1;
+		int leastUsedShipType = -1;
 		int mostUsedShipType = -1;
 		min = float.MaxValue;
 		max = float.MinValue;
@@ -461,7 +461,7 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 			}
 			if ( sm_matchRocketShipUsageTimeS[ profileID, i ] < min )
 			{
-				bestShipType = i;
+				leastUsedShipType = i;
 				min = sm_matchRocketShipUsageTimeS[ profileID, i ];
 			}
 		}
