@@ -129,25 +129,25 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 	public static string GenerateLevel( int size, int playersN, int theme, int gunTurrets, int rocketTurrets, int ufos )
 	{
 		int width = 0;
-		int heigth = 0;
+		int height = 0;
 		float obsDensity = 0.0f;
 		// Sizes 0 and 1 differ only in obstacle density; any other size leaves width and height 0.
 		if ( size == 0 )
 		{
 			width = 30;
-			heigth = 5;
+			height = 5;
 			obsDensity = 0.2f;
 		}
 		else if ( size == 1 )
 		{
 			width = 30;
-			heigth = 5;
+			height = 5;
 			obsDensity = 0.3f;
 		}
 		else if ( size == 2 )
 		{
 			width = 40;
-			heigth = 4;
+			height = 4;
 			obsDensity = 0.3f;
 		}
 		string resultLevelCode = null;
@@ -156,7 +156,7 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 		while ( true )
 		{
 			scriptLevelGenerator generator = new scriptLevelGenerator();
-			generator.Generate( width, width, playersN, heigth, obsDensity, theme, gunTurrets, rocketTurrets, ufos );
+			generator.Generate( width, width, playersN, height, obsDensity, theme, gunTurrets, rocketTurrets, ufos );
 			resultLevelCode = generator.GetLevelAsString();
 			if ( !generator.m_bad )
 				break;
