@@ -188,7 +188,7 @@ public sealed class scriptSelectionBoxNGUI : MonoBehaviour
         m_enabledSlots = number;
 
         // If not active, then shouldn't enable any children.
-        bool isActive = !(m_selectedMode == -1);
+        bool isActive = m_selectedMode != -1;
 
         for (int i = 0; i < MaximumNumberOfSlotsInUI; i++)
         {
