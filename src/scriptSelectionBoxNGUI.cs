@@ -70,7 +70,7 @@ public sealed class scriptSelectionBoxNGUI : MonoBehaviour
         }
 
         // Find the title label.
-        GameObject objLabelTitle = GameObject.Find(string.Format("labelTitle"));
+        GameObject objLabelTitle = GameObject.Find("labelTitle");
         if (objLabelTitle)
         {
             m_title = objLabelTitle.GetComponent<UILabel>();
@@ -387,7 +387,7 @@ public sealed class scriptSelectionBoxNGUI : MonoBehaviour
     /// </summary>
     private void CloseMyself()
     {
-        Debug.Log(string.Format("scriptSelectionBoxNGUI.CloseMyself()"));
+        Debug.Log("scriptSelectionBoxNGUI.CloseMyself()");
         NGUITools.SetActiveChildren(gameObject, false);
 
         // Send messages
