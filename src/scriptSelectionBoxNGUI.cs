@@ -86,28 +86,28 @@ public sealed class scriptSelectionBoxNGUI : MonoBehaviour
         // a "button" with a UIButton, or the dereference below throws and Awake stops partway.
         for (int i = 0; i < Slots.Length; i++)
         {
-            var obj = Slots[i];
-            m_slots.Add(obj);
+            var slot = Slots[i];
+            m_slots.Add(slot);
 
-            GameObject foundObj = obj.transform.FindChild("root/name").gameObject;
+            GameObject foundObj = slot.transform.FindChild("root/name").gameObject;
             m_nameLabels.Add(foundObj.GetComponent<UILabel>());
 
-            foundObj = obj.transform.FindChild("root/input").gameObject;
+            foundObj = slot.transform.FindChild("root/input").gameObject;
             m_nameInputs.Add(foundObj.GetComponent<UIInput>());
 
-            foundObj = obj.transform.FindChild("root/input").gameObject;
+            foundObj = slot.transform.FindChild("root/input").gameObject;
             m_bgSpriteInputs.Add(foundObj.GetComponent<UISlicedSprite>());
 
-            foundObj = obj.transform.FindChild("button/label").gameObject;
+            foundObj = slot.transform.FindChild("button/label").gameObject;
             m_buttonLabels.Add(foundObj.GetComponent<UILabel>());
 
             // The selected-sprite child is optional; a null entry is kept so index i still lines
             // up with slot i in every list.
-            var foundTrans = obj.transform.FindChild("selectionBoxSelectedSprite");
+            var foundTrans = slot.transform.FindChild("selectionBoxSelectedSprite");
             m_selectedSprites.Add(foundTrans != null ? foundTrans.gameObject : null);
 
-            UIButtonKeys currentInputKey = obj.transform.FindChild("root/input").gameObject.GetComponent<UIButtonKeys>();
-            UIButton uiButton = obj.transform.FindChild("button").GetComponent<UIButton>();
+            UIButtonKeys currentInputKey = slot.transform.FindChild("root/input").gameObject.GetComponent<UIButtonKeys>();
+            UIButton uiButton = slot.transform.FindChild("button").GetComponent<UIButton>();
             m_buttons.Add(uiButton);
             UIButtonKeys currentButtonKey = uiButton.GetComponent<UIButtonKeys>();
 
