@@ -10,8 +10,8 @@ public sealed class scriptApplicationStartManager : MonoBehaviour
     {
         // Keeps running in the background only when the scene contains the object looked up by
         // this name.
-        GameObject goOUYAGO = GameObject.Find( "OuyaGameObject" );
-        if ( goOUYAGO != null ) {
+        GameObject ouyaGameObject = GameObject.Find( "OuyaGameObject" );
+        if ( ouyaGameObject != null ) {
             Application.runInBackground = true;
         }
         else {
