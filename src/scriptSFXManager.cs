@@ -102,11 +102,11 @@ public sealed class scriptSFXManager : MonoBehaviour
 		// AudioSource component.
 		if (scriptPlayTypeSelectionManager.sm_localPlayerCount <= 1)
 		{
-			newAudioSourceT = (Transform)Instantiate(this.m_prefabAudioSourceSinglePlayer, new Vector3(0, 0, 0), Quaternion.identity);
+			newAudioSourceT = (Transform)Instantiate(m_prefabAudioSourceSinglePlayer, new Vector3(0, 0, 0), Quaternion.identity);
 		}
 		else
 		{
-			newAudioSourceT = (Transform)Instantiate(this.m_prefabAudioSourceMultiPlayer, new Vector3(0, 0, 0), Quaternion.identity);
+			newAudioSourceT = (Transform)Instantiate(m_prefabAudioSourceMultiPlayer, new Vector3(0, 0, 0), Quaternion.identity);
 		}
 		
 		// The ID in the name shows which effect each spawned source is playing.
