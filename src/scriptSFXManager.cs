@@ -441,14 +441,14 @@ public sealed class scriptSFXManager : MonoBehaviour
 		// sfxID indexes the clip table directly, so every SFX_ constant must match its clip's slot
 		// in m_sfxTable; SFX_NONE (-1) is out of range here.
 		AudioClip clipToPlay = sm_this.m_sfxTable[sfxID];
-		AudioSource aS = gO.GetComponent<AudioSource>();
-		aS.clip = clipToPlay;
+		AudioSource audioSource = gO.GetComponent<AudioSource>();
+		audioSource.clip = clipToPlay;
 		
-		aS.volume = volume;
-		aS.pitch = pitch;
-		aS.loop = loops;
+		audioSource.volume = volume;
+		audioSource.pitch = pitch;
+		audioSource.loop = loops;
 		
-		aS.Play();
+		audioSource.Play();
 		
 		if (loops == false)
 		{
@@ -457,7 +457,7 @@ public sealed class scriptSFXManager : MonoBehaviour
 			Destroy(gO, clipToPlay.length / pitch);
 		}
 		
-		return aS;
+		return audioSource;
 	}
 
 	public static int df;
