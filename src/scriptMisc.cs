@@ -461,15 +461,15 @@ public sealed class scriptMisc : MonoBehaviour
 
         // Normalize:
         Vector3 n = ad.normalized;
-        float l = ad.magnitude;
+        float distance = ad.magnitude;
 
         bool didIntersect = false;
-        float lestDistG = 0;
+        float hitDistance = 0;
 
         // If the projectile is right on the center, it will crash, so do a simple distance check:
-        if (l < 0.0001f)
+        if (distance < 0.0001f)
         {
-            lestDistG = 0;
+            hitDistance = 0;
             didIntersect = true;
         }
         else
@@ -479,35 +479,35 @@ public sealed class scriptMisc : MonoBehaviour
             RaycastHit raycastData;
 
             // Extract the sphere collider:
-            SphereCollider sC = target.GetComponent<SphereCollider>();
+            SphereCollider sphereCollider = target.GetComponent<SphereCollider>();
             float offsetRadius = 0;
 
-            if (sC != null)
+            if (sphereCollider != null)
             {
                 // Uses only the x component of the lossy scale, so the radius is assumed uniform.
-                offsetRadius = sC.radius * target.transform.lossyScale.x;
+                offsetRadius = sphereCollider.radius * target.transform.lossyScale.x;
 
-                if (l < offsetRadius)
+                if (distance < offsetRadius)
                 {
-                    lestDistG = 0;
+                    hitDistance = 0;
                     didIntersect = true;
                 }
-                else if (sC != null && l < (radius + offsetRadius))
+                else if (sphereCollider != null && distance < (radius + offsetRadius))
                 {
-                    lestDistG = l - offsetRadius;
+                    hitDistance = distance - offsetRadius;
                     didIntersect = true;
                 }
-                else if (sC != null && sC.Raycast(ray, out raycastData, radius))
+                else if (sphereCollider != null && sphereCollider.Raycast(ray, out raycastData, radius))
                 {
-                    lestDistG = raycastData.distance;
+                    hitDistance = raycastData.distance;
                     didIntersect = true;
                 }
             }
 
             // Targets without a sphere collider fall back to a centre-distance test.
-            if (!didIntersect && l <= radius)
+            if (!didIntersect && distance <= radius)
             {
-                lestDistG = l;
+                hitDistance = distance;
                 didIntersect = true;
             }
         }
@@ -516,7 +516,7 @@ public sealed class scriptMisc : MonoBehaviour
         {
             // Damage is blast radius minus distance: the full radius at the centre, falling to 0
             // at the edge.
-            damage = radius - lestDistG;
+            damage = radius - hitDistance;
             return true;
         }
 
