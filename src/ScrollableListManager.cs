@@ -91,17 +91,17 @@ public sealed class ScrollableListManager : MonoBehaviour
 			m_target.SendMessage("ScrollableListManagerListItemPressed", scrollableListItem, SendMessageOptions.DontRequireReceiver);
 	}
 
-	public void Initialize(ScrollableListData sLD, int category)
+	public void Initialize(ScrollableListData listData, int category)
 	{
 		if (m_twoButtonSelector != null)
 		{
 			TwoButtonSelectorManager twoButtonSelectorManager = m_twoButtonSelector.GetComponent<TwoButtonSelectorManager>();
-			twoButtonSelectorManager.SetSelectionItems(sLD.m_categoryLabels, category);
+			twoButtonSelectorManager.SetSelectionItems(listData.m_categoryLabels, category);
 		}
 
 		// Clear drops the old data, so the new data must be stored after it.
 		Clear();
-		m_scrollableListData = sLD;
+		m_scrollableListData = listData;
 
 		SetListItems(category);
 	}
