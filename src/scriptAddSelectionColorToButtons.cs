@@ -36,9 +36,6 @@ public sealed class scriptAddSelectionColorToButtons : MonoBehaviour {
             m_dontOperate.Add(o);
         }
 
-        m_resetInitialSelection = false;
-        m_addColors = true;
-
         m_addColors = false;
         m_resetInitialSelection = true;
 
