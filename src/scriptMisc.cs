@@ -9,7 +9,7 @@ public sealed class scriptMisc : MonoBehaviour
 
     // F2S_TABLE[4] = "0.####"
     static string[] F2S_TABLE = new string[] { "0.#", "0.#", "0.##", "0.###", "0.####", "0.#####" };
-    static Vector3 m_explosionVector = Vector3.zero;
+    static Vector3 sm_explosionVector = Vector3.zero;
 
     // SetVisibility():
     [Obfuscate]
@@ -457,7 +457,7 @@ public sealed class scriptMisc : MonoBehaviour
         Vector3 ad = new Vector3(ax, ay, 0);
 
         // Export data:
-        m_explosionVector = ad;
+        sm_explosionVector = ad;
 
         // Normalize:
         Vector3 n = ad.normalized;
@@ -531,7 +531,7 @@ public sealed class scriptMisc : MonoBehaviour
     {
         float damage;
         bool hit = IsHitByExplosion(pX, pY, radius, target, out damage);
-        fVector = m_explosionVector.normalized * damage;
+        fVector = sm_explosionVector.normalized * damage;
         return hit;
     }
 
