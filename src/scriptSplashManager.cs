@@ -72,13 +72,13 @@ public class scriptSplashManager : MonoBehaviour {
 
 	[Obfuscar.Obfuscate]private void SetAlpha (Transform rootT, float alpha) {
 		UISprite[] sprites = rootT.GetComponentsInChildren<UISprite> ();
-		foreach (UISprite com in sprites) {
-			com.alpha = alpha;
+		foreach (UISprite sprite in sprites) {
+			sprite.alpha = alpha;
 		}
 
 		UILabel[] labels = rootT.GetComponentsInChildren<UILabel> ();
-		foreach (UILabel com in labels) {
-			com.alpha = alpha;
+		foreach (UILabel label in labels) {
+			label.alpha = alpha;
 		}
 	}
 }
