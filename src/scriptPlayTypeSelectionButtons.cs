@@ -16,31 +16,31 @@ public sealed class scriptPlayTypeSelectionButtons : MonoBehaviour
 
 	void OnClick()
 	{
-		scriptPlayTypeSelectionManager script = m_manager.GetComponent<scriptPlayTypeSelectionManager>();
+		scriptPlayTypeSelectionManager manager = m_manager.GetComponent<scriptPlayTypeSelectionManager>();
 		
 		if( m_iD == BUTTON_BACK )
 		{
-			script.ButtonPressed (m_iD) ;
+			manager.ButtonPressed (m_iD) ;
 		}
 		if( m_iD == BUTTON_NEXT_MODE )
 		{
-			script.ButtonPressed (m_iD) ;
+			manager.ButtonPressed (m_iD) ;
 		}
 		if( m_iD == BUTTON_PREV_MODE )
 		{
-			script.ButtonPressed (m_iD) ;
+			manager.ButtonPressed (m_iD) ;
 		}
 		if( m_iD == BUTTON_PLAY)
 		{
-			script.ButtonPressed (m_iD) ;
+			manager.ButtonPressed (m_iD) ;
 		}
 		if( m_iD == BUTTON_HOST_A_GAME)
 		{
-			script.ButtonPressed (m_iD) ;
+			manager.ButtonPressed (m_iD) ;
 		}
 		if( m_iD == BUTTON_LOOK_FOR_A_GAME)
 		{
-			script.ButtonPressed (m_iD) ;
+			manager.ButtonPressed (m_iD) ;
 		}
 
 	}
