@@ -192,14 +192,14 @@ public sealed class scriptMisc : MonoBehaviour
 
     // ColorCodeString():
     [Obfuscate]
-    public static string ColorCodeString(string st, int c)
+    public static string ColorCodeString(string text, int c)
     {
         // NGUI colour tag: six hex digits, then the text, then [-] to close it.
-        string rst = "[" + c.ToString("X6") + "]";        
-        rst += st;
-        rst += "[-]";
+        string result = "[" + c.ToString("X6") + "]";        
+        result += text;
+        result += "[-]";
 
-        return rst;
+        return result;
     }
 
     // FloatToString():
