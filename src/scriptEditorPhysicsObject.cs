@@ -422,7 +422,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		List<Transform> rockets = scriptRocketShip.sm_instances;
 		foreach(Transform tRocket in rockets) {
 			Vector3 diff;
-			if(!scriptMisc.cr(transform, tRocket, visionSqr, out diff)) {
+			if(!scriptMisc.IsInVisionRange(transform, tRocket, visionSqr, out diff)) {
 				continue;
 			}
 			scriptRocketShip sRocket = tRocket.GetComponent<scriptRocketShip>();
@@ -543,7 +543,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		List<Transform> rockets = scriptRocketShip.sm_instances;
 		foreach(Transform tRocket in rockets) {
 			Vector3 diff;
-			if(!scriptMisc.cr(transform, tRocket, visionSqr, out diff)) {
+			if(!scriptMisc.IsInVisionRange(transform, tRocket, visionSqr, out diff)) {
 				continue;
 			}
 			scriptRocketShip sRocket = tRocket.GetComponent<scriptRocketShip>();
@@ -726,13 +726,13 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		if(m_type == TYPE_TURRET_GUN || m_type == TYPE_TURRET_ROCKET) {
 			impulseMultiplier *= 0.25f;
 		}
-		scriptMisc.cr(transform, radius*impulseMultiplier*mass, new Vector3(pX, pY, 0), radius);
+		scriptMisc.ApplyExplosionImpulse(transform, radius*impulseMultiplier*mass, new Vector3(pX, pY, 0), radius);
 	}
 	
 	[Obfuscar.Obfuscate]
 	public void DoDamageInRadius(string senderID, float pX, float pY, float radius, float damageMultiplier) {
 		float damage;
-		if(scriptMisc.cr(pX, pY, radius, gameObject, out damage)) {
+		if(scriptMisc.IsHitByExplosion(pX, pY, radius, gameObject, out damage)) {
 			damage *= damageMultiplier;
 			m_health -= damage;
 		}

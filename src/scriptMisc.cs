@@ -3,13 +3,13 @@ using System;
 using System.Globalization;
 using Obfuscar;
 
-public sealed partial class scriptMisc : MonoBehaviour
+public sealed class scriptMisc : MonoBehaviour
 {
     static int sm_debugLogID = 0;
 
     // F2S_TABLE[4] = "0.####"
     static string[] F2S_TABLE = new string[] { "0.#", "0.#", "0.##", "0.###", "0.####", "0.#####" };
-    static Vector3 m_explosionVector = Vector3.zero;
+    static Vector3 sm_explosionVector = Vector3.zero;
 
     // SetVisibility():
     [Obfuscate]
@@ -139,7 +139,7 @@ public sealed partial class scriptMisc : MonoBehaviour
     [Obfuscate]
     public static bool IntToBool(int i)
     {
-        return i != 0 ? true : false;
+        return i != 0;
     }
 
     // ColorToInt():
@@ -192,14 +192,14 @@ public sealed partial class scriptMisc : MonoBehaviour
 
     // ColorCodeString():
     [Obfuscate]
-    public static string ColorCodeString(string st, int c)
+    public static string ColorCodeString(string text, int c)
     {
         // NGUI colour tag: six hex digits, then the text, then [-] to close it.
-        string rst = "[" + c.ToString("X6") + "]";        
-        rst += st;
-        rst += "[-]";
+        string result = "[" + c.ToString("X6") + "]";        
+        result += text;
+        result += "[-]";
 
-        return rst;
+        return result;
     }
 
     // FloatToString():
@@ -242,9 +242,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         SetGameObjectColor(gO, color);
     }
 
-    // cr(), pX and pY are the explosion's X and Y coordinates:
+    // IsInRadius(), pX and pY are the explosion's X and Y coordinates:
     [Obfuscate]
-    public static bool cr(float pX, float pY, float radius, Vector3 pos)
+    public static bool IsInRadius(float pX, float pY, float radius, Vector3 pos)
     {
         float aX = pos.x - pX;
         float aY = pos.y - pY;        
@@ -259,9 +259,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         return false;
     }
 
-    // cr():
+    // IsLineOfSightClear():
 	[Obfuscate]
-    public static bool cr(Transform tA, Transform tB)
+    public static bool IsLineOfSightClear(Transform tA, Transform tB)
     {       
         // Samples every 100 units from A toward B, casting 80-unit spheres along +z from 500 units
         // behind each point. Hits on the two ends and on land of type 6 are skipped; any other hit
@@ -292,7 +292,7 @@ public sealed partial class scriptMisc : MonoBehaviour
                 if (hitObj.tag == "Land")
                 {
                     scriptLand land = hitObj.GetComponent<scriptLand>();
-                    if(land.m_type == 6)
+                    if(land.m_type == scriptLand.TYPE_WATER)
                         continue;
                 }
                 
@@ -303,9 +303,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         return true;        
     }
 
-    // cr():
+    // IsInVisionRange():
 	[Obfuscate]
-    public static bool cr(Transform tA, Transform tB, float visionSqr, out Vector3 distance3D)
+    public static bool IsInVisionRange(Transform tA, Transform tB, float visionSqr, out Vector3 distance3D)
     {
         distance3D = tB.position - tA.position;
         // Flattened to XY before the range test; visionSqr is a squared distance, so 100 units of
@@ -320,9 +320,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         return true;
     }
 
-    // nd():
+    // IsSameNetworkObject():
 	[Obfuscate]
-    public static bool nd(Transform t1, Transform t2)
+    public static bool IsSameNetworkObject(Transform t1, Transform t2)
     {
         if (t1 == null || t2 == null)
             return false;
@@ -390,9 +390,9 @@ public sealed partial class scriptMisc : MonoBehaviour
         return collision.contacts[0].normal;
     }
 
-    // cr(), applies an explosion impulse:
+    // ApplyExplosionImpulse():
 	[Obfuscate]
-    public static void cr(Transform objT, float impulseMultiplier, Vector3 explosionPos, float radius)
+    public static void ApplyExplosionImpulse(Transform objT, float impulseMultiplier, Vector3 explosionPos, float radius)
     {
         // Kinematic or missing rigidbodies get no impulse.
         if (objT.rigidbody == null || objT.rigidbody.isKinematic)
@@ -400,7 +400,7 @@ public sealed partial class scriptMisc : MonoBehaviour
 
         Vector3 fVector;
         // The impulse is applied at the explosion point, so it can also spin the body.
-        if (scriptMisc.cr(explosionPos.x, explosionPos.y, radius, objT.gameObject, out fVector))
+        if (scriptMisc.IsHitByExplosion(explosionPos.x, explosionPos.y, radius, objT.gameObject, out fVector))
             objT.rigidbody.AddForceAtPosition(fVector * impulseMultiplier * 0.002f, explosionPos, ForceMode.Impulse);
     }
 
@@ -442,11 +442,11 @@ public sealed partial class scriptMisc : MonoBehaviour
         return Mathf.Atan2(yDiff, xDiff) * 180 / Mathf.PI;
     }
 
-    // cr(), sphere collision:
+    // IsHitByExplosion(), sphere collision:
     // Return true if collides.
     // Damage is from 0 (touch) to full center (input radius):
 	[Obfuscate]
-    public static bool cr(float pX, float pY, float radius, GameObject target, out float damage)
+    public static bool IsHitByExplosion(float pX, float pY, float radius, GameObject target, out float damage)
     {
         // Get explosion position: pX, pY
         // Get target position:
@@ -457,19 +457,19 @@ public sealed partial class scriptMisc : MonoBehaviour
         Vector3 ad = new Vector3(ax, ay, 0);
 
         // Export data:
-        m_explosionVector = ad;
+        sm_explosionVector = ad;
 
         // Normalize:
         Vector3 n = ad.normalized;
-        float l = ad.magnitude;
+        float distance = ad.magnitude;
 
         bool didIntersect = false;
-        float lestDistG = 0;
+        float hitDistance = 0;
 
         // If the projectile is right on the center, it will crash, so do a simple distance check:
-        if (l < 0.0001f)
+        if (distance < 0.0001f)
         {
-            lestDistG = 0;
+            hitDistance = 0;
             didIntersect = true;
         }
         else
@@ -479,35 +479,35 @@ public sealed partial class scriptMisc : MonoBehaviour
             RaycastHit raycastData;
 
             // Extract the sphere collider:
-            SphereCollider sC = target.GetComponent<SphereCollider>();
+            SphereCollider sphereCollider = target.GetComponent<SphereCollider>();
             float offsetRadius = 0;
 
-            if (sC != null)
+            if (sphereCollider != null)
             {
                 // Uses only the x component of the lossy scale, so the radius is assumed uniform.
-                offsetRadius = sC.radius * target.transform.lossyScale.x;
+                offsetRadius = sphereCollider.radius * target.transform.lossyScale.x;
 
-                if (l < offsetRadius)
+                if (distance < offsetRadius)
                 {
-                    lestDistG = 0;
+                    hitDistance = 0;
                     didIntersect = true;
                 }
-                else if (sC != null && l < (radius + offsetRadius))
+                else if (sphereCollider != null && distance < (radius + offsetRadius))
                 {
-                    lestDistG = l - offsetRadius;
+                    hitDistance = distance - offsetRadius;
                     didIntersect = true;
                 }
-                else if (sC != null && sC.Raycast(ray, out raycastData, radius))
+                else if (sphereCollider != null && sphereCollider.Raycast(ray, out raycastData, radius))
                 {
-                    lestDistG = raycastData.distance;
+                    hitDistance = raycastData.distance;
                     didIntersect = true;
                 }
             }
 
             // Targets without a sphere collider fall back to a centre-distance test.
-            if (!didIntersect && l <= radius)
+            if (!didIntersect && distance <= radius)
             {
-                lestDistG = l;
+                hitDistance = distance;
                 didIntersect = true;
             }
         }
@@ -516,7 +516,7 @@ public sealed partial class scriptMisc : MonoBehaviour
         {
             // Damage is blast radius minus distance: the full radius at the centre, falling to 0
             // at the edge.
-            damage = radius - lestDistG;
+            damage = radius - hitDistance;
             return true;
         }
 
@@ -524,14 +524,14 @@ public sealed partial class scriptMisc : MonoBehaviour
         return false;
     }
 
-    // cr(), explosion force:
+    // IsHitByExplosion(), explosion force:
     // The vector points from the blast to the target in XY, as long as the damage the hit does.
 	[Obfuscate]
-    public static bool cr(float pX, float pY, float radius, GameObject target, out Vector3 fVector)
+    public static bool IsHitByExplosion(float pX, float pY, float radius, GameObject target, out Vector3 fVector)
     {
         float damage;
-        bool hit = cr(pX, pY, radius, target, out damage);
-        fVector = m_explosionVector.normalized * damage;
+        bool hit = IsHitByExplosion(pX, pY, radius, target, out damage);
+        fVector = sm_explosionVector.normalized * damage;
         return hit;
     }
 

@@ -129,25 +129,25 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 	public static string GenerateLevel( int size, int playersN, int theme, int gunTurrets, int rocketTurrets, int ufos )
 	{
 		int width = 0;
-		int heigth = 0;
+		int height = 0;
 		float obsDensity = 0.0f;
 		// Sizes 0 and 1 differ only in obstacle density; any other size leaves width and height 0.
 		if ( size == 0 )
 		{
 			width = 30;
-			heigth = 5;
+			height = 5;
 			obsDensity = 0.2f;
 		}
 		else if ( size == 1 )
 		{
 			width = 30;
-			heigth = 5;
+			height = 5;
 			obsDensity = 0.3f;
 		}
 		else if ( size == 2 )
 		{
 			width = 40;
-			heigth = 4;
+			height = 4;
 			obsDensity = 0.3f;
 		}
 		string resultLevelCode = null;
@@ -156,7 +156,7 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 		while ( true )
 		{
 			scriptLevelGenerator generator = new scriptLevelGenerator();
-			generator.Generate( width, width, playersN, heigth, obsDensity, theme, gunTurrets, rocketTurrets, ufos );
+			generator.Generate( width, width, playersN, height, obsDensity, theme, gunTurrets, rocketTurrets, ufos );
 			resultLevelCode = generator.GetLevelAsString();
 			if ( !generator.m_bad )
 				break;
@@ -428,7 +428,7 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 	[Obfuscar.Obfuscate]
 	public static void SendAnalytics( int profileID )
 	{
-		int bestGun = -1;
+		int leastUsedGun = -1;
 		int mostUsedGun = -1;
 		float min = float.MaxValue;
 		float max = float.MinValue;
@@ -443,12 +443,12 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 			}
 			if ( sm_matchGunWieldTimeS[ profileID, i ] < min )
 			{
-				bestGun = i;
+				leastUsedGun = i;
 				min = sm_matchGunWieldTimeS[ profileID, i ];
 			}
 		}
 
-		int bestShipType = -1;
+		int leastUsedShipType = -1;
 		int mostUsedShipType = -1;
 		min = float.MaxValue;
 		max = float.MinValue;
@@ -461,7 +461,7 @@ public sealed class scriptPlayerProfiles : MonoBehaviour
 			}
 			if ( sm_matchRocketShipUsageTimeS[ profileID, i ] < min )
 			{
-				bestShipType = i;
+				leastUsedShipType = i;
 				min = sm_matchRocketShipUsageTimeS[ profileID, i ];
 			}
 		}

@@ -1253,7 +1253,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			damageMultiplier *= 0.25f;
 		}
 		float damage = 0f;
-		if (scriptMisc.cr(pX, pY, radius, gameObject, out damage))
+		if (scriptMisc.IsHitByExplosion(pX, pY, radius, gameObject, out damage))
 		{
 			damage *= damageMultiplier;
 			LastHittedByUpdate(senderID, senderLocalID);
@@ -1301,7 +1301,7 @@ public sealed class scriptRocketShip : MonoBehaviour
 			mass = rigidbody.mass;
 		}
 		// The impulse scales with mass, so heavier ships get the same change in speed.
-		scriptMisc.cr(transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
+		scriptMisc.ApplyExplosionImpulse(transform, radius * impulseMultiplier * mass, new Vector3(pX, pY, 0f), radius);
 		LastHittedByUpdate(senderID, senderLocalID);
 	}
 

@@ -102,11 +102,11 @@ public sealed class scriptSFXManager : MonoBehaviour
 		// AudioSource component.
 		if (scriptPlayTypeSelectionManager.sm_localPlayerCount <= 1)
 		{
-			newAudioSourceT = (Transform)Instantiate(this.m_prefabAudioSourceSinglePlayer, new Vector3(0, 0, 0), Quaternion.identity);
+			newAudioSourceT = (Transform)Instantiate(m_prefabAudioSourceSinglePlayer, new Vector3(0, 0, 0), Quaternion.identity);
 		}
 		else
 		{
-			newAudioSourceT = (Transform)Instantiate(this.m_prefabAudioSourceMultiPlayer, new Vector3(0, 0, 0), Quaternion.identity);
+			newAudioSourceT = (Transform)Instantiate(m_prefabAudioSourceMultiPlayer, new Vector3(0, 0, 0), Quaternion.identity);
 		}
 		
 		// The ID in the name shows which effect each spawned source is playing.
@@ -441,14 +441,14 @@ public sealed class scriptSFXManager : MonoBehaviour
 		// sfxID indexes the clip table directly, so every SFX_ constant must match its clip's slot
 		// in m_sfxTable; SFX_NONE (-1) is out of range here.
 		AudioClip clipToPlay = sm_this.m_sfxTable[sfxID];
-		AudioSource aS = gO.GetComponent<AudioSource>();
-		aS.clip = clipToPlay;
+		AudioSource audioSource = gO.GetComponent<AudioSource>();
+		audioSource.clip = clipToPlay;
 		
-		aS.volume = volume;
-		aS.pitch = pitch;
-		aS.loop = loops;
+		audioSource.volume = volume;
+		audioSource.pitch = pitch;
+		audioSource.loop = loops;
 		
-		aS.Play();
+		audioSource.Play();
 		
 		if (loops == false)
 		{
@@ -457,7 +457,7 @@ public sealed class scriptSFXManager : MonoBehaviour
 			Destroy(gO, clipToPlay.length / pitch);
 		}
 		
-		return aS;
+		return audioSource;
 	}
 
 	public static int df;
