@@ -318,7 +318,7 @@ public sealed class scriptEditorPhysicsObject : MonoBehaviour {
 		// Water is land type 6. It lowers the speed cap to 65%, and the running cap eases toward
 		// the new value instead of jumping to it.
 		if(m_insideLand == scriptLand.TYPE_WATER) {
-			targetMaxSpeed *= 0.65f;
+			targetMaxSpeed *= scriptRocketShip.SPEED_IN_WATER_MULTIPLIER;
 		}
 		m_runningMaxSpeed = scriptRocketShip.DampenValue(m_runningMaxSpeed, targetMaxSpeed, deltaTime);
 		if(rigidbody != null) {
