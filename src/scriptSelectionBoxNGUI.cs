@@ -212,7 +212,7 @@ public sealed class scriptSelectionBoxNGUI : MonoBehaviour
             UISlicedSprite sprite = m_bgSpriteInputs[i];
             sprite.enabled = isActive && TextInputEnabledInMode[m_selectedMode];
 
-            m_nameLabels[i].color = isActive && TextInputEnabledInMode[m_selectedMode] ? m_originalTextInputLabelColor : InputDisabledColor;
+            m_nameLabels[i].color = input.collider.enabled ? m_originalTextInputLabelColor : InputDisabledColor;
         }
         // Refresh
         UpdateSelectedSprites(m_currentSelection);
